@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using CielaSpike;
+using Pelteto.Message;
+using Pelteto.Protocol;
+using SmallJson;
+using UnityEngine;
+using Debug = UnityEngine.Debug;
+
+namespace Pelteto
+{
+	/// <summary>
+	/// Compares PartyType values directly, which lets them be used as dictionary keys without the
+	/// default comparer.
+	/// </summary>
+	public class PartyTypeComparer : IEqualityComparer<PartyType>
+	{
+		public virtual bool Equals(PartyType x, PartyType y)
+		{
+			return x == y;
+		}
+
+		public virtual int GetHashCode(PartyType obj)
+		{
+			return obj.GetHashCode();
+		}
+	}
+}

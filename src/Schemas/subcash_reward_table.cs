@@ -1,0 +1,21 @@
+namespace Schemas {
+    using System;
+    using System.Diagnostics;
+    using System.Xml.Serialization;
+    using System.ComponentModel;
+    using System.Xml.Schema;
+    using System.Xml;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class subcash_reward_table {
+        
+        [System.Xml.Serialization.XmlElementAttribute("subcash_reward_template", Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public subcash_reward_t[] subcash_reward_template;
+    }
+}
