@@ -1,4 +1,3 @@
-using LOCALIZED;
 using Pelteto;
 using Pelteto.Protocol;
 using System;

@@ -1,5 +1,4 @@
 using EasyMobile;
-using Lanroto.BundleManagement;
 using UnityEngine;
 
 namespace Pelteto

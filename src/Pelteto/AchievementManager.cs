@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DataCode;
+using static Pelteto.DataCode;
 using Pelteto.Protocol;
 
 namespace Pelteto

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using DataCode;
+using static Pelteto.DataCode;
 using Pelteto.Protocol;
 using UnityEngine;
 

@@ -4,7 +4,7 @@ public static class AttendanceRewardCode
 	// ATTENDANCE_REWARD
 	public static bool isValid(DataCode.Value value)
 	{
-		if(DataCode.getCodeType(value) != DataCode.Type.AttendanceReward)	return false;
+		if(DataCode.getCodeType(value) != CodeType.Value.AttendanceReward)	return false;
 		return true;
 	}
 

@@ -2,8 +2,6 @@ namespace Pelteto {
     using Ionic.Zip;
     using Newtonsoft.Json;
     using Pelteto;
-    using Pelteto.Table;
-    using Pelteto.Util;
     using System.Security.Cryptography;
     using System.Xml.Serialization;
     using UnityEngine;

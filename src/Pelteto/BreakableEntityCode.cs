@@ -21,7 +21,7 @@ public static class BreakableEntityCode
 {
 	public static BreakableEntityType.Value getBreakableEntityType(DataCode.Value value)
 	{
-		if(DataCode.getCodeType(value) != DataCode.Type.BreakableEntity)		return BreakableEntityType.Value.Invalid;
+		if(DataCode.getCodeType(value) != CodeType.Value.Breakable)		return BreakableEntityType.Value.Invalid;
 		// The entity type is taken from bits 16 to 23 of the code.
 		return (BreakableEntityType.Value)(((int)value & 0x00ff0000) >> 16);
 	}

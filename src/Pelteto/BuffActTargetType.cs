@@ -7,6 +7,7 @@ namespace Pelteto {
         // sbyte
         public enum Value {
             All,
+            None = All,
             Tanker, // AIData.Type.Tank 과 일치
             Dealder, // AIData.Type.Dealer 과 일치
             Healder, // AIData.Type.Supporter 과 일치

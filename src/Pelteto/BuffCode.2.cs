@@ -7,7 +7,7 @@ namespace Pelteto {
     public static class BuffCode {
     
         public static bool isValid(DataCode.Value value) {
-            if ( DataCode.getCodeType(value) != DataCodeType.Value.BuffCode ) {
+            if ( DataCode.getCodeType(value) != CodeType.Value.Buff ) {
                 return false;
             }
 
@@ -19,7 +19,7 @@ namespace Pelteto {
         /// Any other code type yields 0, so 0 here means "not a buff code" as well as group 0.
         /// </summary>
         public static int getBuffGroup(DataCode.Value value) {
-            if ( DataCode.getCodeType(value) != DataCodeType.Value.BuffCode ) {
+            if ( DataCode.getCodeType(value) != CodeType.Value.Buff ) {
                 return 0;
             }
 
@@ -28,7 +28,7 @@ namespace Pelteto {
         }
 
         public static int getBuffIndex(DataCode.Value value) {
-            if ( DataCode.getCodeType(value) != DataCodeType.Value.BuffCode ) {
+            if ( DataCode.getCodeType(value) != CodeType.Value.Buff ) {
                 return 0;
             }
 

@@ -4,7 +4,6 @@ namespace Pelteto
 	using System.Collections.Generic;
 
 	using UnityEngine;
-	using UnityHelpers;
 
 	/// <summary>
 	/// Icons are pooled in a static list shared by every grid, so one grid's icons can be reused by

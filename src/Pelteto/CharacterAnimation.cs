@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Communication.PDef;
-using Pelteto.DocdocDragon;
-using UI;
 
 namespace Pelteto
 {

@@ -1,7 +1,6 @@
 using Pelteto;
 using Pelteto.Protocol;
 using UnityEngine;
-using game;
 
 namespace Pelteto
 {

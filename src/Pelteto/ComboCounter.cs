@@ -1,7 +1,6 @@
 namespace Pelteto
 {
 	using UnityEngine;
-	using UnityHelpers;
 
 	public class ComboCounter : DigitCounter
 	{

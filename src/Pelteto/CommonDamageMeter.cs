@@ -1,6 +1,5 @@
 using UnityEngine;
 using Pelteto;
-using Lanroto.TutorialMessage;
 
 namespace Pelteto
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using DataCode;
 using Pelteto.Protocol;
 using UnityEngine;
-using My;
 
 namespace Pelteto
 {

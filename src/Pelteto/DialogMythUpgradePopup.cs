@@ -2,7 +2,7 @@ using Pelteto.Protocol;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DataCode;
+using static Pelteto.DataCode;
 using UnityEngine;
 
 namespace Pelteto

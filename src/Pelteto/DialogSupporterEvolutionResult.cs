@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Pelteto.Protocol;
-using DataCode;
 using System;
 
 

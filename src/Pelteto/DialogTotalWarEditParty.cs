@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DataCode;
+using static Pelteto.DataCode;
 
 
 

@@ -3,7 +3,6 @@ namespace Pelteto
 	using System;
 
 	using UnityEngine;
-	using UnityHelpers;
 
 	[Serializable]
 	public class DragAttackGUI : MonoBehaviour

@@ -1,5 +1,4 @@
 using Pelteto;
-using Pelteto.Define;
 using System.Collections.Generic;
 
 using UnityEngine;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Pelteto;
 using Pelteto.Protocol;
 using UnityEngine;
-using game;
 
 namespace Pelteto
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Pelteto.Protocol;
 using UnityEngine;
-using game;
 using Pelteto;
 
 namespace Pelteto

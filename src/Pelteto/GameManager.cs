@@ -5,10 +5,9 @@ using Lnk;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Pelteto;
-using Pelteto.Detail;
 using Pelteto.Multi;
 using Pelteto.Protocol;
-using DataCode;
+using static Pelteto.DataCode;
 using CodeStage.AntiCheat.Detectors;
 
 namespace Pelteto

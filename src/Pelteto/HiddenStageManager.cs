@@ -1,6 +1,6 @@
 namespace Pelteto
 {
-    using DataCode;
+    using static DataCode;
     using Pelteto.Protocol;
     using System;
     using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-using Pelteto.Util;
 
 namespace Pelteto
 {

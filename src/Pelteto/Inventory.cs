@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Pelteto;
-using Pelteto.Define;
 using System;
 using Pelteto.Protocol;
-using Pelteto.Event;
 
 namespace Pelteto {
   /// <summary>

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using CielaSpike;
-using Pelteto.Message;
 using Pelteto.Protocol;
-using SmallJson;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Zalvevio.Library.Serialization;
 using System.Xml.Serialization;
 using Pelteto;
 using Pelteto.Protocol;

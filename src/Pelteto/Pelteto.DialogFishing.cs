@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Zalvevio.Library.ObjectModel;
-using Zalvevio.Library.Random;
-using Zalvevio.Library.Serialization;
 using System.Xml.Serialization;
 using Pelteto;
 using Pelteto.Protocol;

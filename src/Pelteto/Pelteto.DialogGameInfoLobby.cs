@@ -1,6 +1,5 @@
 using System.Collections;
 using Pelteto.Protocol;
-using Pelteto.Protocol.GameData;
 using UnityEngine;
 
 namespace Pelteto

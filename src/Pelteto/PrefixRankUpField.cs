@@ -1,6 +1,5 @@
 using System;
 using Pelteto;
-using Pelteto.Loca;
 using Pelteto.Protocol;
 using System.Collections.Generic;
 using System.Collections;

@@ -1,5 +1,4 @@
 using Pelteto;
-using Pelteto.Loca;
 using Pelteto.Protocol;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.Collections.Generic;
 
 using BestHTTP;
-using Pelteto.Compression;
 
 
 namespace Pelteto

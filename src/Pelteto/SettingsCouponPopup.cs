@@ -2,9 +2,6 @@ namespace Pelteto {
     using Ionic.Zip;
     using Newtonsoft.Json;
     using Pelteto;
-    using Pelteto.Message;
-    using Pelteto.Table;
-    using Pelteto.Util;
     using System;
     using System.Security.Cryptography;
     using System.Xml.Serialization;

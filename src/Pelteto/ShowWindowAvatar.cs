@@ -1,5 +1,4 @@
 using HedgehogTeam.EasyTouch;
-using Lanroto.ContentHelper;
 using UnityEngine;
 
 namespace Pelteto

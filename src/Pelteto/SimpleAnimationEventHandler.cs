@@ -2,9 +2,6 @@ namespace Pelteto {
     using Ionic.Zip;
     using Newtonsoft.Json;
     using Pelteto;
-    using Pelteto.Logic;
-    using Pelteto.Message;
-    using Pelteto.Util;
     using System.Security.Cryptography;
     using System.Xml.Serialization;
     using UnityEngine;

@@ -1,4 +1,3 @@
-using Lanroto.ContentHelper;
 using UnityEngine;
 
 namespace Pelteto

@@ -1,4 +1,3 @@
-using Pelteto.Util;
 
 using System;
 using UnityEngine;

@@ -3,8 +3,6 @@ using System;
 using UIWidgets;
 
 using Pelteto;
-using Pelteto.Message;
-using RawMessageId = Pelteto.Message.LiteralMessageId;
 
 namespace Pelteto
 {

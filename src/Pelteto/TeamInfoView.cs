@@ -1,5 +1,5 @@
 using UnityEngine;
-using Value = DataCode.Value;
+using Value = Pelteto.DataCode.Value;
 
 namespace Pelteto
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Dic = System.Collections.Generic.Dictionary<string, int>;
-using Value = DataCode.Value;
+using Value = Pelteto.DataCode.Value;
 
 namespace Pelteto
 {

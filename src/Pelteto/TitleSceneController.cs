@@ -2,13 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Constant;
-using Gsys;
-using Lnk;
 using Pelteto;
-using Pelteto.Impl;
-using Pelteto.UserContext;
-using Pelteto.Network.Handler;
 using Pelteto.Protocol;
 
 namespace Pelteto {

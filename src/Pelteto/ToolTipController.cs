@@ -1,7 +1,4 @@
 using Pelteto.Protocol;
-using Pelteto.Message;
-using Pelteto.Message.DynamicTable;
-using Pelteto.PacketDispatcher;
 using System;
 using UnityEngine;
 

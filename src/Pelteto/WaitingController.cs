@@ -1,6 +1,5 @@
 namespace Pelteto
 {
-    using Lanroto;
     using UnityEngine;
 
     /// <summary>

@@ -1,0 +1,10 @@
+namespace Pelteto
+{
+    /// <summary>
+    /// Attack kind of a player or NPC template; common matches every kind.
+    /// </summary>
+    public enum AttackPointType
+    {
+        common = 0,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Pelteto
+{
+    public enum AutoType
+    {
+        Skill = 0,
+        Move,
+    }
+}

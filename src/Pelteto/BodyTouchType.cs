@@ -1,0 +1,9 @@
+namespace Pelteto
+{
+    public enum BodyTouchType
+    {
+        None = 0,
+        Upper,
+        Lower,
+    }
+}

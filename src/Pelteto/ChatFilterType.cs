@@ -1,0 +1,10 @@
+namespace Pelteto
+{
+    public enum ChatFilterType
+    {
+        All = 0,
+        Guild,
+        Party,
+        Whisper,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Pelteto
+{
+    public enum ChatMessageType
+    {
+        Channel = 0,
+        Party,
+        Guild,
+        Whisper,
+        SystemMessage,
+        DaySeparator,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Pelteto
+{
+    static public class CostumeWearType
+    {
+        public enum Value
+        {
+            Whole = 0,
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Pelteto
+{
+    public enum DialogEventType
+    {
+        Tutorial = 0,
+        StageEnd,
+        Trigger,
+        GetHiddenStage,
+    }
+}

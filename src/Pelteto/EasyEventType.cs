@@ -1,0 +1,10 @@
+namespace Pelteto
+{
+    public enum EasyEventType
+    {
+        None = 0,
+        Touching,
+        Dragging,
+        Pinching,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Pelteto
+{
+    public enum ExpeditionBattleType
+    {
+        None = 0,
+        ExpeditionBattle,
+        HiddenStageBattle,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Pelteto
+{
+    public enum GameEventCycleType
+    {
+        Once = 0,
+        Daily,
+        Week,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Pelteto
+{
+    public enum GameEventType
+    {
+        Buff = 1,
+    }
+}

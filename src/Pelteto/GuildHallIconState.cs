@@ -1,0 +1,9 @@
+namespace Pelteto
+{
+    public enum GuildHallIconState
+    {
+        Ready = 0,
+        LevelUp,
+        Complete,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Pelteto
+{
+    public enum GuildTotalWarRankState
+    {
+        CoopRanking = 0,
+        WeeklyRanking,
+        PrevWeeklyRanking,
+        Boundary,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Pelteto
+{
+    public enum GuildTotalWarRewardBoxState
+    {
+        Idle = 0,
+        Ready,
+        Activated,
+        Received,
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Pelteto
+{
+    public static class Rotation
+    {
+        static public readonly Quaternion identity = Quaternion.identity;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Pelteto
+{
+    public enum SummonShopType
+    {
+        Pet = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Pelteto
+{
+    public enum TutorialOrderType
+    {
+        None = 0,
+        Tutorial = 1,
+    }
+}

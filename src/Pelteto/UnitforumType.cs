@@ -1,0 +1,13 @@
+namespace Pelteto
+{
+    public enum UnitforumType
+    {
+        Job = 0,
+        Equip,
+        ActiveSkill,
+        PassiveSkill,
+        Supporter,
+        Prefix,
+        Boundary,
+    }
+}

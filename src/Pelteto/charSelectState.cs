@@ -1,0 +1,10 @@
+namespace Pelteto
+{
+    public enum charSelectState
+    {
+        none = 0,
+        CretedCharacter,
+        beforePerchaseSlot,
+        PerchaseSlot,
+    }
+}

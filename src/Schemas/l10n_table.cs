@@ -1,0 +1,15 @@
+namespace Schemas {
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="", IsNullable=false)]
+    public partial class l10n_table {
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute("l10n_template", Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public l10n_t[] l10n_template;
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for NGUI (Unity UI plug-in): RealTime, time that does not follow the time scale.
+using UnityEngine;
+
+public static class RealTime
+{
+    public static float time { get { return Time.realtimeSinceStartup; } }
+    public static float deltaTime { get { return Time.unscaledDeltaTime; } }
+}

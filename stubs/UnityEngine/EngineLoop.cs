@@ -1,0 +1,511 @@
+// Stand-in for Unity's engine: the host's side (runs frames, builds scene objects, loads scenes) and the engine's registry and lifecycle.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class EngineLoop
+    {
+        static readonly List<GameObject> objects = new List<GameObject>();
+        static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<Object> pendingDestroy = new List<Object>();
+        static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
+        static readonly List<string> sceneOrder = new List<string>();
+        static readonly object NextFrame = new object();
+        static (string name, AsyncOperation op)? pendingScene;
+        internal static string activeScene = "";
+
+        // The host's part of loading a scene: called with the scene's name to build its objects.
+        public static Action<string> SceneBuilder { get; set; }
+
+        // One frame: Start on new scripts, Update, coroutines, LateUpdate, end-of-frame coroutines, Destroy, then a scene load if asked.
+        public static void RunFrame(float deltaSeconds)
+        {
+            Time.Advance(deltaSeconds);
+            foreach (var mb in behaviours.ToArray())
+                if (!mb.started && mb.awoken && mb.isActiveAndEnabled) CallStart(mb);
+            foreach (var mb in behaviours.ToArray())
+                if (mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
+            ResumeCoroutines(false);
+            foreach (var mb in behaviours.ToArray())
+                if (mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
+            ResumeCoroutines(true);
+            while (pendingDestroy.Count > 0)
+            {
+                var due = pendingDestroy.ToArray();
+                pendingDestroy.Clear();
+                foreach (var o in due) DestroyNow(o);
+            }
+            if (pendingScene is { } s)
+            {
+                pendingScene = null;
+                DoLoadScene(s.name, s.op);
+            }
+        }
+
+        // A scene's root object with its components, their serialized object fields filled with fresh child objects, then awoken.
+        public static GameObject CreateSceneObject(string name, params Type[] components)
+        {
+            var go = NewRawObject(name);
+            go.activeSelfFlag = false;
+            foreach (var t in components) AddComponentRaw(go, t);
+            foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
+            go.activeSelfFlag = true;
+            ActiveChanged(go, false);
+            return go;
+        }
+
+        // Back to a fresh engine: every object destroyed, the clock at zero, no scene.
+        public static void Reset()
+        {
+            foreach (var go in objects.Where(g => g.transform.parent is null).ToArray()) DestroyNow(go);
+            objects.Clear(); behaviours.Clear(); coroutines.Clear(); pendingDestroy.Clear(); sceneOrder.Clear();
+            pendingScene = null; activeScene = ""; SceneBuilder = null;
+            Time.ResetClock();
+        }
+
+        // ---- registry ----
+        internal static void Register(GameObject go) => objects.Add(go);
+        internal static IEnumerable<GameObject> AllGameObjects() => objects.Where(g => !g.destroyed).ToArray();
+
+        internal static IEnumerable<Object> FindObjects(Type type)
+        {
+            foreach (var go in AllGameObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                if (type.IsInstanceOfType(go)) yield return go;
+                foreach (var c in go.components) if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
+            }
+        }
+
+        // A name, or a path "a/b/c" (from the root when it starts with '/'), of an active object.
+        internal static GameObject FindGameObject(string name)
+        {
+            if (!name.Contains('/')) return AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            bool rooted = name.StartsWith("/");
+            var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
+            foreach (var g in AllGameObjects())
+            {
+                if (g.name != parts[0] || (rooted && g.transform.parent is not null)) continue;
+                var t = parts.Length > 1 ? g.transform.Find(parts[1]) : g.transform;
+                if (t is not null && t.gameObject.activeInHierarchy) return t.gameObject;
+            }
+            return null;
+        }
+
+        internal static IEnumerable<GameObject> Descendants(GameObject go, bool includeInactive)
+        {
+            if (!includeInactive && !go.activeInHierarchy) yield break;
+            yield return go;
+            foreach (var c in go.transform.children.ToArray())
+                foreach (var d in Descendants(c.gameObject, includeInactive)) yield return d;
+        }
+
+        internal static IEnumerable<GameObject> Ancestors(GameObject go)
+        {
+            for (var t = go.transform; t is not null; t = t.parent) yield return t.gameObject;
+        }
+
+        // ---- components and lifecycle ----
+        static GameObject NewRawObject(string name)
+        {
+            var go = new GameObject(name, true);
+            go.SetTransform((Transform)AddComponentRaw(go, typeof(Transform)));
+            return go;
+        }
+
+        internal static Component AddComponentRaw(GameObject go, Type type)
+        {
+            if (type == typeof(Transform) && go.transform is not null) return go.transform;
+            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (!rc.type.IsAbstract && go.GetComponent(rc.type) is null) AddComponentRaw(go, rc.type);
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.go = go;
+            go.components.Add(c);
+            if (c is MonoBehaviour mb) behaviours.Add(mb);
+            return c;
+        }
+
+        internal static Component AddComponent(GameObject go, Type type)
+        {
+            int before = go.components.Count;
+            var c = AddComponentRaw(go, type);
+            foreach (var added in go.components.Skip(before).ToArray())
+                if (added is MonoBehaviour mb) Refresh(mb);
+            return c;
+        }
+
+        // Brings a script in line with its object's state: Awake once active, then OnEnable/OnDisable as it is active and enabled.
+        static void Refresh(MonoBehaviour mb)
+        {
+            if (mb.destroyed) return;
+            if (!mb.awoken && mb.go.activeInHierarchy)
+            {
+                mb.awoken = true;
+                Call(mb, "Awake");
+            }
+            if (!mb.awoken || mb.destroyed) return;
+            bool want = mb.isActiveAndEnabled;
+            if (want && !mb.onEnableCalled) { mb.onEnableCalled = true; Call(mb, "OnEnable"); }
+            else if (!want && mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, "OnDisable"); }
+        }
+
+        internal static void EnabledChanged(Behaviour b)
+        {
+            if (b is MonoBehaviour mb) Refresh(mb);
+        }
+
+        internal static void ActiveChanged(GameObject go, bool wasActive)
+        {
+            bool now = go.activeInHierarchy;
+            if (now == wasActive) return;
+            foreach (var g in Descendants(go, true).ToArray())
+                foreach (var c in g.components.ToArray())
+                {
+                    if (c is not MonoBehaviour mb) continue;
+                    Refresh(mb);
+                    if (!now) StopCoroutines(mb, co => true);
+                }
+        }
+
+        static void CallStart(MonoBehaviour mb)
+        {
+            mb.started = true;
+            var m = Message(mb.GetType(), "Start");
+            if (m is null) return;
+            try
+            {
+                if (m.Invoke(mb, null) is IEnumerator e) StartCoroutine(mb, e);
+            }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+        }
+
+        // A script's exception is logged and the frame goes on, as in Unity.
+        static void Call(MonoBehaviour mb, string message)
+        {
+            var m = Message(mb.GetType(), message);
+            if (m is null) return;
+            try { m.Invoke(mb, null); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+        }
+
+        static MethodInfo Message(Type type, string name)
+        {
+            if (!messageCache.TryGetValue((type, name), out var m)) messageCache[(type, name)] = m = FindMethod(type, name);
+            return m;
+        }
+
+        // The parameterless method of that name, of any access, declared by the script's class or a base class.
+        static MethodInfo FindMethod(Type type, string name)
+        {
+            for (var t = type; t is not null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                var m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                if (m is not null) return m;
+            }
+            return null;
+        }
+
+        internal static void Broadcast(string message)
+        {
+            foreach (var mb in behaviours.ToArray()) if (mb.isActiveAndEnabled) Call(mb, message);
+        }
+
+        internal static bool CallMessage(MonoBehaviour mb, string name)
+        {
+            if (Message(mb.GetType(), name) is null) return false;
+            Call(mb, name);
+            return true;
+        }
+
+        // ---- destroy ----
+        internal static void ScheduleDestroy(Object obj)
+        {
+            if (obj) pendingDestroy.Add(obj);
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (!obj) return;
+            if (obj is GameObject go)
+            {
+                var tree = Descendants(go, true).ToArray();
+                var scripts = tree.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray();
+                foreach (var mb in scripts)
+                    if (mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, "OnDisable"); }
+                foreach (var mb in scripts) EndBehaviour(mb);
+                foreach (var g in tree)
+                {
+                    foreach (var c in g.components) c.destroyed = true;
+                    g.destroyed = true;
+                    objects.Remove(g);
+                }
+                go.transform.parentTr?.children.Remove(go.transform);
+            }
+            else if (obj is Component c)
+            {
+                if (c is Transform) { Debug.LogError("Destroying the transform component is not permitted."); return; }
+                if (c is MonoBehaviour mb)
+                {
+                    if (mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, "OnDisable"); }
+                    EndBehaviour(mb);
+                }
+                c.destroyed = true;
+                c.go.components.Remove(c);
+            }
+            else obj.destroyed = true;
+        }
+
+        static void EndBehaviour(MonoBehaviour mb)
+        {
+            StopCoroutines(mb, co => true);
+            if (mb.awoken && !mb.destroyed) Call(mb, "OnDestroy");
+            mb.destroyed = true;
+            behaviours.Remove(mb);
+        }
+
+        // ---- coroutines: run at once to the first yield, then resumed by RunFrame ----
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            if (routine is null) throw new NullReferenceException("routine is null");
+            if (!owner.gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                return null;
+            }
+            var co = new Coroutine { owner = owner, routine = routine };
+            co.stack.Push(routine);
+            coroutines.Add(co);
+            Step(co);
+            return co;
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+        {
+            foreach (var co in coroutines.ToArray())
+                if (ReferenceEquals(co.owner, owner) && which(co)) Finish(co);
+        }
+
+        static void Finish(Coroutine co)
+        {
+            co.done = true;
+            co.stack.Clear();
+            coroutines.Remove(co);
+        }
+
+        static void Step(Coroutine co)
+        {
+            while (!co.done)
+            {
+                var top = co.stack.Peek();
+                bool moved;
+                try { moved = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); Finish(co); return; }
+                if (co.done) return;
+                if (!moved)
+                {
+                    co.stack.Pop();
+                    if (co.stack.Count == 0) { Finish(co); return; }
+                    continue;
+                }
+                co.resumeTime = Time.frameCount;
+                switch (top.Current)
+                {
+                    case WaitForSeconds w: co.waitFor = w; co.resumeTime = Time.time + w.seconds; return;
+                    case WaitForEndOfFrame e: co.waitFor = e; return;
+                    case Coroutine c when c.done: continue;
+                    case Coroutine c: co.waitFor = c; return;
+                    case AsyncOperation op when op.isDone: continue;
+                    case AsyncOperation op: co.waitFor = op; return;
+                    case IEnumerator inner: co.stack.Push(inner); continue;
+                    default: co.waitFor = NextFrame; return;
+                }
+            }
+        }
+
+        static void ResumeCoroutines(bool endOfFrame)
+        {
+            foreach (var co in coroutines.ToArray())
+            {
+                if (co.done) continue;
+                bool ready = endOfFrame ? co.waitFor is WaitForEndOfFrame : co.waitFor switch
+                {
+                    WaitForEndOfFrame => false,
+                    WaitForSeconds => Time.time >= co.resumeTime,
+                    Coroutine c => c.done,
+                    AsyncOperation op => op.isDone,
+                    _ => co.resumeTime < Time.frameCount,
+                };
+                if (ready) { co.waitFor = null; Step(co); }
+            }
+        }
+
+        // ---- scenes: build indices follow the order scenes are first loaded (the first, the title, is 0) ----
+        internal static string SceneName(int index) => index >= 0 && index < sceneOrder.Count ? sceneOrder[index] : throw new ArgumentException("Scene with build index " + index + " was never loaded");
+
+        internal static AsyncOperation LoadScene(string name, bool async)
+        {
+            var op = async ? new AsyncOperation() : null;
+            pendingScene = (name, op);
+            return op;
+        }
+
+        static void DoLoadScene(string name, AsyncOperation op)
+        {
+            foreach (var go in AllGameObjects().Where(g => g.transform.parent is null && !g.dontDestroy)) DestroyNow(go);
+            activeScene = name;
+            if (!sceneOrder.Contains(name)) sceneOrder.Add(name);
+            Time.LevelLoaded();
+            SceneBuilder?.Invoke(name);
+            op?.Finish();
+            SceneManager.RaiseSceneLoaded(new Scene(name), LoadSceneMode.Single);
+        }
+
+        // ---- Instantiate: a copy of the hierarchy whose references inside it point into the copy ----
+        internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldStays)
+        {
+            if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
+            var map = new Dictionary<Object, Object>();
+            var srcGo = original as GameObject ?? (original as Component)?.gameObject;
+            if (srcGo is null)
+            {
+                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                CopyFields(original, copy, map, 0);
+                copy.name = original.name + "(Clone)";
+                return copy;
+            }
+            var root = CloneTree(srcGo, map);
+            root.name = srcGo.name + "(Clone)";
+            Transform rt = root.transform, st = srcGo.transform;
+            if (parent is not null && !worldStays) rt.SetParent(parent, false);
+            else
+            {
+                rt.localPos = st.position;
+                rt.localRot = st.rotation;
+                if (parent is not null) rt.SetParent(parent, true);
+            }
+            if (position is { } p) rt.position = p;
+            if (rotation is { } r) rt.rotation = r;
+            foreach (var pair in map) if (pair.Value is Component c) CopyFields(pair.Key, c, map, 0);
+            root.activeSelfFlag = srcGo.activeSelfFlag;
+            ActiveChanged(root, false);
+            return map[original];
+        }
+
+        static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
+        {
+            var go = new GameObject(src.name, true) { tag = src.tag, layer = src.layer };
+            go.activeSelfFlag = false;
+            map[src] = go;
+            foreach (var c in src.components)
+            {
+                var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                copy.go = go;
+                go.components.Add(copy);
+                if (copy is MonoBehaviour mb) behaviours.Add(mb);
+                if (copy is Transform t)
+                {
+                    go.SetTransform(t);
+                    var st = (Transform)c;
+                    t.localPos = st.localPos; t.localRot = st.localRot; t.localScl = st.localScl;
+                }
+                if (copy is Behaviour b) b.enabledFlag = ((Behaviour)c).enabledFlag;
+                map[c] = copy;
+            }
+            foreach (var child in src.transform.children)
+            {
+                var cg = CloneTree(child.gameObject, map);
+                cg.transform.parentTr = go.transform;
+                go.transform.children.Add(cg.transform);
+                cg.activeSelfFlag = child.gameObject.activeSelfFlag;
+            }
+            return go;
+        }
+
+        static bool IsEngineBase(Type t) => t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform) || t == typeof(GameObject) || t == typeof(ScriptableObject);
+        static bool IsStub(Type t) => t.Assembly == typeof(Object).Assembly;
+        static bool IsSerialized(FieldInfo f) => !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+
+        // Unity copies serialized fields: public or [SerializeField], not [NonSerialized]; the stand-ins' own fields are all copied.
+        static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
+        {
+            for (var t = src.GetType(); t is not null && t != typeof(object) && !IsEngineBase(t); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((IsSerialized(f) || (IsStub(t) && !f.IsInitOnly && !f.IsNotSerialized)) && TryCopy(f.GetValue(src), map, depth, out var v))
+                        f.SetValue(dst, v);
+        }
+
+        // Engine objects are remapped into the copy, lists and arrays and [Serializable] classes copied deep; anything else keeps the new object's own value.
+        static bool TryCopy(object value, Dictionary<Object, Object> map, int depth, out object result)
+        {
+            result = value;
+            switch (value)
+            {
+                case null: return true;
+                case Object o: result = map.TryGetValue(o, out var m) ? m : o; return true;
+                case string: return true;
+                case Delegate: return false;
+                case Array arr:
+                    var na = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
+                    for (int i = 0; i < arr.Length; i++)
+                    {
+                        if (!TryCopy(arr.GetValue(i), map, depth + 1, out var e)) return false;
+                        na.SetValue(e, i);
+                    }
+                    result = na;
+                    return true;
+            }
+            var type = value.GetType();
+            if (type.IsValueType) return true;
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var list = (IList)Activator.CreateInstance(type);
+                foreach (var item in (IList)value)
+                {
+                    if (!TryCopy(item, map, depth + 1, out var e)) return false;
+                    list.Add(e);
+                }
+                result = list;
+                return true;
+            }
+            if (depth > 7 || !type.IsSerializable || type.Assembly == typeof(object).Assembly || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) is null)
+                return false;
+            result = Activator.CreateInstance(type, true);
+            CopyFields(value, result, map, depth + 1);
+            return true;
+        }
+
+        // As a scene load would: strings "", arrays and lists empty, object fields a fresh child object (three levels deep); the stand-ins' fields are left alone.
+        static void FillSerialized(Component c, int depth)
+        {
+            for (var t = c.GetType(); !IsStub(t); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f)) continue;
+                    var value = f.GetValue(c);
+                    var ft = f.FieldType;
+                    if (value is not null && !(value is Object o && !o)) continue;
+                    if (ft == typeof(string)) f.SetValue(c, "");
+                    else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (depth < 3 && (ft == typeof(GameObject) || ft == typeof(Transform) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !IsEngineBase(ft))))
+                    {
+                        var child = NewRawObject(f.Name);
+                        child.transform.SetParent(c.transform, false);
+                        if (ft == typeof(GameObject)) f.SetValue(c, child);
+                        else if (ft == typeof(Transform)) f.SetValue(c, child.transform);
+                        else
+                        {
+                            f.SetValue(c, AddComponentRaw(child, ft));
+                            foreach (var comp in child.components.ToArray()) FillSerialized(comp, depth + 1);
+                        }
+                    }
+                }
+        }
+    }
+}
