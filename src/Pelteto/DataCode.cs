@@ -3,13 +3,14 @@ namespace Pelteto
     static public class DataCode
     {
         /// <summary>
-        /// Named values are only the zero sentinels; real codes are built by combining a type byte
+        /// Named values are the zero sentinels and the codes the files name; real codes combine a type byte
         /// with a 24-bit index.
         /// </summary>
         public enum Value : int
         {
             Invalid = 0x00000000,
             Any = 0x00000000,
+            SlotStall_St_B_01_B = 0x1A000001,   // the first stall: CodeType.Stall (26) << 24 | 1
         }
 
         /// <summary>

@@ -264,6 +264,16 @@ public enum PartyType
     SupporterExpChange,
 
     None,
+
+    NormalPartyMin = NormalParty1,
+    NormalPartyBoundary = NormalBoundary,
+    RaidPartyMin = RaidParty1,
+    RaidPartyBoundary = RaidBoundary,
+    TotalWarPartyMin = TotalWarParty1,
+    TotalWarPartyBoundary = TotalWarBoundary,
+    TotalWarParty4 = TotalWarBoundary,
+    GuildTotalWarPartyMin = GuildTotalWarParty1,
+    GuildTotalWarPartyBoundary = GuildTotalWarBoundary,
 };
 
 // 정지 방식

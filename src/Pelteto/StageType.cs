@@ -11,6 +11,7 @@ namespace Pelteto
 		public enum Value : byte
 		{
 			Mission = 0,
+			Scenario = Mission,
 
 			Raid = 1,
 			DailyDungeon = 2,

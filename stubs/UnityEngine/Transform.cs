@@ -71,6 +71,7 @@ namespace UnityEngine
         }
 
         public void Translate(Vector3 translation) => position += rotation * translation;
+        public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
         public void Rotate(float xAngle, float yAngle, float zAngle) => localRot = localRot * Quaternion.Euler(xAngle, yAngle, zAngle);
         public void Rotate(Vector3 axis, float angle) => localRot = localRot * Quaternion.AngleAxis(angle, axis);
         public void RotateAround(Vector3 point, Vector3 axis, float angle)

@@ -1,0 +1,95 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Pelteto.Tests
+{
+    // The game's own MonoBehaviours, run on the engine and NGUI stand-ins frame by frame.
+    public class EngineTests : IDisposable
+    {
+        public EngineTests()
+        {
+            EngineLoop.Reset();
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+        }
+
+        [Fact]
+        public void fps_counter_samples_its_updates_each_time_its_coroutine_has_waited_its_seconds()
+        {
+            FpsCounter counter = MonoSingleton<FpsCounter>.instance;
+            Assert.Equal(0f, FpsCounter.fps);
+
+            for (int i = 0; i < 14; ++i)
+                EngineLoop.RunFrame(1f / 30f);
+            Assert.Equal(0f, FpsCounter.fps);
+
+            EngineLoop.RunFrame(1f / 30f);
+            EngineLoop.RunFrame(1f / 30f);
+            Assert.InRange(FpsCounter.fps, 29.9f, 30.1f);
+            Assert.Same(counter, MonoSingleton<FpsCounter>.instance);
+        }
+
+        static TableController makeTable(out GameObject prefab)
+        {
+            prefab = new GameObject("Row");
+            UIWidget widget = prefab.AddComponent<UIWidget>();
+            widget.width = 100;
+            widget.height = 40;
+
+            GameObject root = EngineLoop.CreateSceneObject("Table", typeof(UITable), typeof(TableController));
+            root.GetComponent<UITable>().columns = 1;
+            TableController table = root.GetComponent<TableController>();
+            typeof(TableController).GetField("itemPrefabObjects", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(table, new[] { prefab });
+            return table;
+        }
+
+        [Fact]
+        public void table_controller_adds_lays_out_and_removes_its_items()
+        {
+            GameObject prefab;
+            TableController table = makeTable(out prefab);
+
+            GameObject first = table.addItem();
+            GameObject second = table.addItem();
+            GameObject third = table.addItem();
+            Assert.Equal(3, table.childCounts);
+            Assert.NotSame(prefab, first);
+            Assert.Same(table.transform, second.transform.parent);
+            Assert.Equal(-40f, second.transform.localPosition.y - first.transform.localPosition.y, 3);
+
+            table.removeAt(1);
+            Assert.Equal(2, table.childCounts);
+            Assert.Same(third, table.getItemObject(1));
+            Assert.Equal(-40f, third.transform.localPosition.y - first.transform.localPosition.y, 3);
+            Assert.Null(table.getItemObject(2));
+
+            EngineLoop.RunFrame(1f / 30f);
+            Assert.True(second == null);
+            Assert.False(first == null);
+        }
+
+        [Fact]
+        public void table_controller_hidden_clears_its_items_at_the_end_of_the_frame()
+        {
+            GameObject prefab;
+            TableController table = makeTable(out prefab);
+            GameObject item = table.addItem();
+            table.addItem();
+
+            table.gameObject.SetActive(false);
+            Assert.Equal(2, table.childCounts);
+
+            EngineLoop.RunFrame(1f / 30f);
+            Assert.Equal(0, table.childCounts);
+            Assert.True(item == null);
+        }
+    }
+}
