@@ -1,14 +1,6 @@
-// Stand-in for BestHTTP's HTTPMethods and HTTPRequestStates enums.
+// Stand-in for BestHTTP's HTTPRequestStates enum.
 namespace BestHTTP
 {
-    public enum HTTPMethods
-    {
-        Get,
-        Post,
-        Put,
-        Delete
-    }
-
     public enum HTTPRequestStates
     {
         Initial,

@@ -2,10 +2,8 @@
 // the callback on the frame loop; a coroutine may yield on it until it is done.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -17,7 +15,6 @@ namespace BestHTTP
     public sealed class HTTPRequest : IEnumerator
     {
         public Uri Uri { get; set; }
-        public HTTPMethods MethodType { get; set; }
         public OnRequestFinishedDelegate Callback { get; set; }
         public OnDownloadProgressDelegate OnProgress { get; set; }
         public HTTPRequestStates State { get => state; private set => state = value; }
@@ -27,40 +24,16 @@ namespace BestHTTP
         public TimeSpan Timeout { get; set; } = HTTPManager.RequestTimeout;
         public bool UseStreaming { get; set; }
         public int StreamFragmentSize { get; set; } = 4 * 1024;
-        public byte[] RawData { get; set; }
-        public object Tag { get; set; }
-        public bool DisableCache { get; set; }
         public HTTPProxy Proxy { get; set; }
 
         volatile HTTPRequestStates state;
-        readonly Dictionary<string, List<string>> headers = new(StringComparer.OrdinalIgnoreCase);
-        readonly List<KeyValuePair<string, string>> fields = new();
-        readonly List<(string field, byte[] data, string fileName, string mimeType)> binaries = new();
         CancellationTokenSource abort;
 
-        public HTTPRequest(Uri uri) : this(uri, HTTPMethods.Get, null) { }
-        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, callback) { }
-
-        public HTTPRequest(Uri uri, HTTPMethods methodType, OnRequestFinishedDelegate callback)
+        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback)
         {
             Uri = uri;
-            MethodType = methodType;
             Callback = callback;
         }
-
-        public void AddHeader(string name, string value)
-        {
-            if (!headers.TryGetValue(name, out var values))
-                headers[name] = values = new List<string>();
-            values.Add(value);
-        }
-
-        public void SetHeader(string name, string value) => headers[name] = new List<string> { value };
-
-        public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
-
-        public void AddBinaryData(string fieldName, byte[] content, string fileName = null, string mimeType = null)
-            => binaries.Add((fieldName, content, fileName ?? fieldName, mimeType ?? "application/octet-stream"));
 
         public HTTPRequest Send()
         {
@@ -72,38 +45,13 @@ namespace BestHTTP
             return this;
         }
 
-        public void Abort() => abort?.Cancel();
 
         HttpRequestMessage BuildMessage()
         {
-            var message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), Uri);
+            var message = new HttpRequestMessage(HttpMethod.Get, Uri);
             message.Options.Set(HTTPManager.ConnectTimeoutKey, ConnectTimeout);
             if (!HTTPManager.KeepAliveDefaultValue)
                 message.Headers.ConnectionClose = true;
-            if (RawData != null)
-                message.Content = new ByteArrayContent(RawData);
-            else if (binaries.Count > 0)
-            {
-                var multipart = new MultipartFormDataContent();
-                foreach (var field in fields)
-                    multipart.Add(new StringContent(field.Value), field.Key);
-                foreach (var binary in binaries)
-                {
-                    var part = new ByteArrayContent(binary.data);
-                    part.Headers.ContentType = MediaTypeHeaderValue.Parse(binary.mimeType);
-                    multipart.Add(part, binary.field, binary.fileName);
-                }
-                message.Content = multipart;
-            }
-            else if (fields.Count > 0)
-                message.Content = new FormUrlEncodedContent(fields);
-            foreach (var header in headers)
-            {
-                if (message.Headers.TryAddWithoutValidation(header.Key, header.Value) || message.Content == null)
-                    continue;
-                message.Content.Headers.Remove(header.Key);
-                message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
-            }
             return message;
         }
 

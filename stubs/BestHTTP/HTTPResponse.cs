@@ -13,7 +13,6 @@ namespace BestHTTP
         public bool IsSuccess => (StatusCode >= 200 && StatusCode < 300) || StatusCode == 304;
         public Dictionary<string, List<string>> Headers { get; } = new();
         public byte[] Data { get; internal set; }
-        public string DataAsText => Data == null ? string.Empty : Encoding.UTF8.GetString(Data);
         public bool IsStreamingFinished { get; internal set; }
 
         readonly List<byte[]> fragments = new();
@@ -30,9 +29,6 @@ namespace BestHTTP
                 values.AddRange(header.Value);
             }
         }
-
-        public string GetFirstHeaderValue(string name)
-            => Headers.TryGetValue(name.ToLowerInvariant(), out var values) && values.Count > 0 ? values[0] : null;
 
         internal bool HasFragments { get { lock (fragments) return fragments.Count > 0; } }
 

@@ -6,9 +6,7 @@ namespace UnityEngine
         Vector3 dest;
         public Vector3 destination { get => dest; set => SetDestination(value); }
         public bool SetDestination(Vector3 target) { dest = target; return true; }
-        public bool isStopped { get; set; }
         public float speed { get; set; } = 3.5f;
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; dest = newPosition; return true; }
     }
 }
 

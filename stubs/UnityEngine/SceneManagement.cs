@@ -16,9 +16,7 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         internal static void RaiseSceneLoaded(Scene s, LoadSceneMode mode) => sceneLoaded?.Invoke(s, mode);
-        public static Scene GetActiveScene() => new Scene(EngineLoop.activeScene);
         public static void LoadScene(string sceneName) => EngineLoop.LoadScene(sceneName, false);
         public static void LoadScene(int sceneBuildIndex) => EngineLoop.LoadScene(EngineLoop.SceneName(sceneBuildIndex), false);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => EngineLoop.LoadScene(sceneName, true);
     }
 }

@@ -39,7 +39,7 @@ namespace BestHTTP.WebSocket
 
         public WebSocket(Uri uri, string origin, string protocol, params IExtension[] extensions)
         {
-            InternalRequest = new HTTPRequest(uri);
+            InternalRequest = new HTTPRequest(uri, null);
             this.origin = origin;
             this.protocol = protocol;
         }
