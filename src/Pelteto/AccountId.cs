@@ -1,4 +1,3 @@
-using System;
 using System.Globalization;
 using Newtonsoft.Json;
 
@@ -8,7 +7,7 @@ namespace Pelteto
     /// An account's id as the servers send it: a number in JSON, the bare number in URLs and form fields.
     /// 0 is no id; null counts as 0.
     /// </summary>
-    [JsonConverter(typeof(AccountId.Converter))]
+    [JsonConverter(typeof(IdJsonConverter))]
     public class AccountId
     {
         static public readonly AccountId invalid = new AccountId(0);
@@ -54,28 +53,6 @@ namespace Pelteto
         public override string ToString()
         {
             return _value.ToString(CultureInfo.InvariantCulture);
-        }
-
-        public class Converter : JsonConverter
-        {
-            public override bool CanConvert(Type objectType)
-            {
-                return objectType == typeof(AccountId);
-            }
-
-            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
-            {
-                if (reader.TokenType == JsonToken.Null)
-                {
-                    return null;
-                }
-                return new AccountId(Convert.ToUInt64(reader.Value, CultureInfo.InvariantCulture));
-            }
-
-            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
-            {
-                writer.WriteValue((ulong)(AccountId)value);
-            }
         }
     }
 }

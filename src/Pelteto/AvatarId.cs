@@ -1,4 +1,3 @@
-using System;
 using System.Globalization;
 using Newtonsoft.Json;
 
@@ -8,7 +7,7 @@ namespace Pelteto
     /// An avatar's (character's) id as the servers send it: a number in JSON, the bare number in URLs and form fields.
     /// 0 is no id; null counts as 0.
     /// </summary>
-    [JsonConverter(typeof(AvatarId.Converter))]
+    [JsonConverter(typeof(IdJsonConverter))]
     public class AvatarId
     {
         static public readonly AvatarId invalid = new AvatarId(0);
@@ -54,28 +53,6 @@ namespace Pelteto
         public override string ToString()
         {
             return _value.ToString(CultureInfo.InvariantCulture);
-        }
-
-        public class Converter : JsonConverter
-        {
-            public override bool CanConvert(Type objectType)
-            {
-                return objectType == typeof(AvatarId);
-            }
-
-            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
-            {
-                if (reader.TokenType == JsonToken.Null)
-                {
-                    return null;
-                }
-                return new AvatarId(Convert.ToUInt64(reader.Value, CultureInfo.InvariantCulture));
-            }
-
-            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
-            {
-                writer.WriteValue((ulong)(AvatarId)value);
-            }
         }
     }
 }
