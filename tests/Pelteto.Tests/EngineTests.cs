@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -7,6 +9,16 @@ using Xunit;
 
 namespace Pelteto.Tests
 {
+    static class TestData
+    {
+        // PlayerPrefs of the tests go to a folder of their own, not the user's.
+        [ModuleInitializer]
+        internal static void init()
+        {
+            Environment.SetEnvironmentVariable("PELTETO_DATA", Path.Combine(Path.GetTempPath(), "pelteto-tests-" + Environment.ProcessId));
+        }
+    }
+
     // The game's own MonoBehaviours, run on the engine and NGUI stand-ins frame by frame.
     public class EngineTests : IDisposable
     {
