@@ -40,21 +40,17 @@ namespace Pelteto.Tests
         }
 
         [Fact]
-        public void buff_code_splits_group_and_index()
+        public void buff_code_splits_group_and_index_of_buff_codes_only()
         {
             DataCode.Value code = (DataCode.Value)0x10345678;
             Assert.True(BuffCode.isValid(code));
             Assert.Equal(0x3456, BuffCode.getBuffGroup(code));
             Assert.Equal(0x78, BuffCode.getBuffIndex(code));
-        }
 
-        [Fact]
-        public void buff_code_of_another_type_gives_zero()
-        {
-            DataCode.Value code = (DataCode.Value)0x03345678;
-            Assert.False(BuffCode.isValid(code));
-            Assert.Equal(0, BuffCode.getBuffGroup(code));
-            Assert.Equal(0, BuffCode.getBuffIndex(code));
+            DataCode.Value other = (DataCode.Value)0x03345678;
+            Assert.False(BuffCode.isValid(other));
+            Assert.Equal(0, BuffCode.getBuffGroup(other));
+            Assert.Equal(0, BuffCode.getBuffIndex(other));
         }
 
         [Fact]
