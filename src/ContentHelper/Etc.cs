@@ -30,7 +30,7 @@ namespace ContentHelper
             string result = string.Empty;
             switch (SupportLanguages.defaultLanguage)
             {
-                case SupportLanguages.Code.ko:
+                case SupportLanguages.Code.Korean:
                     result = order.ToString();
                     break;
                 default:

@@ -4,6 +4,11 @@ namespace ContentHelper
 {
     public static class Fish
     {
+        public static bool isRange(PaymentMethod payMethod)
+        {
+            return PaymentMethod.Fish_Start <= payMethod && payMethod <= PaymentMethod.Fish_End;
+        }
+
         /// <summary>
         /// Fish codes sit at the start of the Fish code range, offset by the payment method value,
         /// so method 2 gives the minimum fish code plus 2.

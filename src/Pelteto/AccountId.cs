@@ -29,6 +29,16 @@ namespace Pelteto
             return ReferenceEquals(id, null) ? 0 : id._value;
         }
 
+        static public explicit operator AccountId(long value)
+        {
+            return new AccountId((ulong)value);
+        }
+
+        static public explicit operator long(AccountId id)
+        {
+            return (long)(ulong)id;
+        }
+
         static public bool operator ==(AccountId a, AccountId b)
         {
             return (ulong)a == (ulong)b;

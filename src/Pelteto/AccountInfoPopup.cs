@@ -52,8 +52,8 @@ namespace Pelteto
 
             guiLinks.avatarName.text = avatar.name;
             guiLinks.combatPower.text = string.Format("{0} {1}", L10n.getText("txt_ui_battlepower"), L10n.toIntString(MonoSingleton<GameManager>.instance.getAvatarBaseBattlePower(avatar)));
-            guiLinks.typeIcon.spriteName = Lanroto.ContentHelper.Supporter.getMarkByType(template.roleType);
-            guiLinks.typeName.text = string.Format("{0} {1}", Lanroto.ContentHelper.Npc.getSubRoleTypeName(template.subRoleType), Lanroto.ContentHelper.Npc.getRoleTypeName(template.roleType));
+            guiLinks.typeIcon.spriteName = ContentHelper.Supporter.getMarkByType(template.roleType);
+            guiLinks.typeName.text = string.Format("{0} {1}", SubRoleType.getString(template.subRoleType), RoleType.getString(template.roleType));
             guiLinks.avatarIllust.mainTexture = MonoSingleton<ResourceManager>.instance.loadTalkTexture(avatar.dialogPortraitName);
             guiLinks.avatarPortraitFB.avatarPortrait.spriteName = Singleton<Account>.instance.activeAvatar.portaitName;
 
@@ -80,7 +80,7 @@ namespace Pelteto
 
             guiLinks.supporterLevelName.text = string.Format("Lv{0} {1}", supporter.currentLevel, supporter.name);
             guiLinks.supporterGradeStar.setGrade(25, supporter.groupIndex, false);
-            guiLinks.supporterGradeLabel.text = Lanroto.ContentHelper.NpcCode.getGradeText(supporter.groupIndex);
+            guiLinks.supporterGradeLabel.text = NpcCode.getGradeText(supporter.groupIndex);
             guiLinks.representativeBuff.text = string.Format( L10n.getText("txt_ui_buff_representative_supporter_1"), Singleton<Account>.instance.getRepresentativeSupporterBonus());
         }
 

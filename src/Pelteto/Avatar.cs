@@ -602,7 +602,7 @@ namespace Pelteto
             dataCode = playerCode;
             renewSkills(isReset);
             if ( isReset ) resetSkillPoints();
-            updateStats(character, fullHpCp: true, includeSkill: false);
+            updateStats(character);
         }
 
         public void resetSkillPoints()

@@ -9,6 +9,8 @@ namespace Pelteto {
             Owner,
             ActTarget,
             Boundary,
+
+            unique = Owner,
         }
 
         public static bool isValid( Value type ) {

@@ -219,8 +219,8 @@ namespace Pelteto
 				SceneTemplate template = BaseDataTable<SceneTable, SceneTemplate, DataCode.Value>.instance.getTemplate(currentSceneCode);
 				// The stop reason is checked after the rewards have been applied, so a stop still
 				// keeps this run's items and clear record.
-				ContinuousBattleManager.StopReason stopResonResult = MonoSingleton<ContinuousBattleManager>.instance.getStopReson(template, activatedHiddenStage);
-				if (stopResonResult != ContinuousBattleManager.StopReason.None)
+				ContinuousBattleManager.StopResonType stopResonResult = MonoSingleton<ContinuousBattleManager>.instance.getStopReson(template, activatedHiddenStage);
+				if (stopResonResult != ContinuousBattleManager.StopResonType.None)
 				{
 					// When continuous battle ends for any reason, the screen leaves to the world
 					// map that matches the stage type instead of retrying.
@@ -518,7 +518,7 @@ namespace Pelteto
 		private void showSummonSupporter(ItemInfo itemInfo)
 		{
 			_dialogSummonSupporter = GUIObject.activate<DialogSummonSupporter>(ref _summonSupporterObject, "SummonSupporter", base.transform);
-			_dialogSummonSupporter.update(itemInfo.itemDataCode, isShop: false, isUseMileage: false, isCNY: false);
+			_dialogSummonSupporter.update(itemInfo.itemDataCode, false, false, false);
 			_dialogSummonSupporter.setResultReward(showClearRankReport);
 		}
 
@@ -608,7 +608,7 @@ namespace Pelteto
 					if (itemInfo.uid != 0)
 					{
 						Singleton<Account>.instance.inventory.addNewID(_rewardItem.itemId);
-						Singleton<Account>.instance.inventory.addItem(_rewardItem, mustBeAlready: true);
+						Singleton<Account>.instance.inventory.addItem(_rewardItem, isNew: true);
 					}
 				}
 			}
@@ -932,7 +932,7 @@ namespace Pelteto
 				for (int i = 0; i < num2; i++)
 				{
 					num++;
-					questMgr.updatedQuestInfo(new QuestUpdateInfo(QuestTargetType.CharacterReachLevel, isDrop: false, (uint)num));
+					questMgr.updatedQuestInfo(new QuestUpdateInfo(QuestTargetType.CharacterReachLevel, isAddType: false, (uint)num));
 				}
 			}
 		}

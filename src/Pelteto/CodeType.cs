@@ -80,7 +80,11 @@ namespace Pelteto
             EffectGroup = 111,
             Word = 126,
             Boundary = 127,
+
+            CONSUMABLE_ITEM = ConsumableItem, EQUIP = Equipment, PREFIX = PrefixItem, NPC = Npc, PachinkoList = Package,
         }
+
+        public const Value equipment = Value.Equipment, special = Value.ConsumableItem, hero = Value.Player, SUPPORTER = Value.Npc;
 
         /// <summary>
         /// Invalid (-1) and Boundary (127) are both excluded.

@@ -10,7 +10,25 @@ namespace Pelteto
         {
             Invalid = 0x00000000,
             Any = 0x00000000,
+            None = 0x00000000, Null = 0x00000000, UNDEFINED = 0x00000000,
             SlotStall_St_B_01_B = 0x1A000001,   // the first stall: CodeType.Stall (26) << 24 | 1
+            Armor_Normal_1 = 0x02050001,        // CodeType.Equipment << 24 | EquipPart.Armor << 16 | 1
+        }
+
+        public const Value NONE = Value.Invalid;
+        public const Value EQU_AXE_01 = (Value)0x02020001;    // the first right-hand weapon
+        public const Value STA_2_6 = (Value)0x32010216;       // nation 1, region 2, Normal, stage 6
+        public const CodeType.Value CODE_TYPE_PLAYER = CodeType.Value.Player;
+
+        static public class Type
+        {
+            public const CodeType.Value PLAYER = CodeType.Value.Player, User = CodeType.Value.Player, Character = CodeType.Value.Player,
+                GUILD_MEMBER = CodeType.Value.Npc, Mob = CodeType.Value.Npc, Equipment = CodeType.Value.Equipment;
+        }
+
+        static public class SubType
+        {
+            public const CodeType.Value Package = CodeType.Value.Package;
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace Pelteto
             return isPassedMoreTime(time, TimeSpan.FromDays(1));
         }
 
-        static public bool isPassedMoreTime(DateTime time, TimeSpan term)
+        static public bool isPassedMoreTime(this DateTime time, TimeSpan term)
         {
             return TimeManager.serverTime - toLocal(time) >= term;
         }

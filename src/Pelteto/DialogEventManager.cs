@@ -57,7 +57,7 @@ namespace Pelteto {
 			}
 		}
 
-		public bool runTalk(int groupId, DialogEventType type, System.Action callback, int rewardGroupId = 0, float duration = 0)
+		public bool runTalk(int groupId, DialogEventType type, System.Action callback = null, int rewardGroupId = 0, float duration = 0)
 		{
 			// Tutorial dialogs skip the stage type check; other kinds stop here on stages that do
 			// not allow dialogs.

@@ -1109,6 +1109,7 @@ namespace Pelteto
 		{
 			Manager,
 			SubManager,
+			Master = Manager,
 		}
 		#endregion
 

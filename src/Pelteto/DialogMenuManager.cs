@@ -230,7 +230,7 @@ namespace Pelteto
 			dialog.openSupporter = openSupporter;
 		}
 
-		public void openSupporterInfo(DataCode.Value avatarCode, InfoTabType tabType)
+		public void openSupporterInfo(DataCode.Value avatarCode, InfoTabType tabType = InfoTabType.InfoTab)
 		{
 			DialogEquipment dialog = openSubDialog(SceneSubType.InventoryMenu) as DialogEquipment;
 			dialog.setSupporterInfo(avatarCode, tabType);

@@ -100,12 +100,12 @@ namespace Pelteto
 			{
 				// The shortage and confirm popups are made once under this dialog's parent and
 				// reused on later opens; the null check keeps them from being created again.
-				_mythShortageMaterial = GUIObject.activate(ref _mythShortageMaterialPopup, mythShortageMaterialObject, transform.parent);
+				_mythShortageMaterial = GUIObject.activate<ShortageMaterialPopup>(ref _mythShortageMaterialPopup, mythShortageMaterialObject, transform.parent);
 				_mythShortageMaterialPopup.SetActive(false);
 			}
 			if (_mythUpgradePopup == null)
 			{
-				_mythUpgrade = GUIObject.activate(ref _mythUpgradePopup, mythUpgradeObject, transform.parent);
+				_mythUpgrade = GUIObject.activate<MythUpgradePopup>(ref _mythUpgradePopup, mythUpgradeObject, transform.parent);
 				_mythUpgradePopup.SetActive(false);
 				// Subscribed only when the confirm popup is first created, so reopening the dialog
 				// does not add a second upgrade request handler.

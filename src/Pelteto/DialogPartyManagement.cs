@@ -630,7 +630,7 @@ namespace Pelteto
             List<Supporter> tanker = new List<Supporter>(_account.supporterCount);
             List<Supporter> dealer = new List<Supporter>(_account.supporterCount);
 
-            foreach (var item in _account.supporters)
+            foreach (var item in _account.copySupporters())
             {
                 Supporter sup = item.Value;
 

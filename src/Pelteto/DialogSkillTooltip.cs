@@ -4,7 +4,7 @@ namespace Pelteto {
 	//-------------------------------------------------------------------------
 	public class DialogSkillTooltip : MonoBehaviour {
 
-		public SkillTooltipObject guiLinker = null;
+		public SkillTooltipObject guiLinker;
 
 		Skill _playerSkill = null;
 		public Skill playerSkill {

@@ -294,7 +294,7 @@ namespace Pelteto
             List<Supporter> tankerList = new List<Supporter>();
             List<Supporter> dealerList = new List<Supporter>();
 
-            var iter = Singleton<Account>.instance.supporters.GetEnumerator();
+            var iter = Singleton<Account>.instance.supporters;
 
             while (iter.MoveNext())
             {

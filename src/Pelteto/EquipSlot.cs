@@ -19,7 +19,8 @@ namespace Pelteto
             Necklace,
             LeftRing,
             RightRing,
-            Boundary
+            Boundary,
+            MAX = Boundary
         }
     
         public static bool isValid(Value index)

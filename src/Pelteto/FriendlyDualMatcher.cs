@@ -135,7 +135,7 @@ namespace Pelteto
 			SupporterManager instance2 = Singleton<SupporterManager>.instance;
 			// A false return means the request could not be sent. Closing also disconnects, so the
 			// connection is not left open.
-			if (!MonoSingleton<MatchingManager>.instance.requestFriendlyStartMatch(instance.id, instance.activeAvatar.id, _toAvatarId, (int)instance2.selectedNormalPartyType, is_vip: false, pvpMatchType))
+			if (!MonoSingleton<MatchingManager>.instance.requestFriendlyStartMatch(instance.id, instance.activeAvatar.id, _toAvatarId, (int)instance2.selectedNormalPartyType, autoskill: false, pvpMatchType))
 			{
 				close();
 			}

@@ -80,6 +80,11 @@ namespace Pelteto
 
         public bool isCinemaPlaying { get; private set; }
 
+        public bool isEpisodeScene
+        {
+            get { return MonoSingleton<SceneManager>.instance.currentSceneType == SceneType.ScenarioStage; }
+        }
+
         public DateTime fatigueRefreshRemainTime
         {
             get
@@ -218,7 +223,7 @@ namespace Pelteto
             _isOnline = isOnline;
         }
 
-        public void playGame(Value sceneCode, bool useAutoSkill, TeamType teamType = TeamType.none)
+        public void playGame(Value sceneCode, bool useAutoSkill = false, TeamType teamType = TeamType.none)
         {
             var account = Account.instance;
 

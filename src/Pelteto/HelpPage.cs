@@ -11,6 +11,8 @@ namespace Pelteto
 	/// across pages.
 	/// </summary>
 	public class HelpPage : MonoBehaviour {
+		public enum PageNumber_Index { first }
+
 		[SerializeField]
 		private List<GUIHelpPageContents> guiLinker;
 		[SerializeField]

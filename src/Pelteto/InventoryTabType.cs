@@ -12,7 +12,8 @@ public enum InventoryTabType
 	/// <summary>
 	/// Boundary counts the tabs before it (5), so it can serve as a loop limit or an array size.
 	/// </summary>
-	Boundary
+	Boundary,
+	MAX = Boundary
 };
 
 }

@@ -105,7 +105,7 @@ namespace Pelteto
         /// <summary>
         /// A whole number with group separators, e.g. 12345 gives "12,345".
         /// </summary>
-        static public string toIntString<T>(T value)
+        static public string toIntString<T>(this T value)
         {
             return string.Format("{0:N0}", value);
         }

@@ -15,7 +15,9 @@ namespace Pelteto
             Archer = 5,
             Fighter = 6,
             Bard = 7,
-            Boundary = 8
+            Boundary = 8,
+
+            none = Invalid,
         }
 
         public static bool isValid(Value value)
@@ -58,7 +60,9 @@ namespace Pelteto
             SecondB = 4,
             ThirdA = 5,
             ThirdB = 6,
-            Boundary = 7
+            Boundary = 7,
+
+            Starting = None, Script1 = FirstB, Script2 = SecondB,
         }
 
         public static bool isValid(Value value)

@@ -8,7 +8,9 @@ namespace Pelteto
             tanker,
             dealer,
             supporter,
-            Boundary
+            Boundary,
+
+            Tank = tanker, Damage = dealer, Heal = supporter,
         }
 
         public static bool isValid(Value value)

@@ -1,4 +1,4 @@
-using Lanroto;
+using Lnk;
 using System;
 using UnityEngine;
 

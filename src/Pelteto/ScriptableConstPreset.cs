@@ -68,6 +68,7 @@ public enum MessageBoxAction
 	Yes,			// 예
 	No,				// 부정
 	Another,		// 그 이외
+	OK = Ok, confirm = Ok,
 };
 
 public enum PopupMenuTarget
@@ -103,6 +104,7 @@ public enum PostRewardNoticeAction
 	Ok = 0,			// 긍정
 	GotoMenu,		// 메뉴 이동
 	Close,			// 단순 닫기
+	RecieveAndGoMail = GotoMenu,
 };
 
 // 프리픽스창 메뉴 상태
@@ -297,6 +299,7 @@ public enum PaymentMessageBoxAction
 	UsePaymentType1,
 	UsePaymentType2,
 	Exit,
+	Ok = UsePaymentType1, OK = Ok, Yes = Ok, YesPayment = Ok, Payment = Ok, PayLeft = Ok, PaySuccess = Ok, Buy = Ok, buy = Ok,
 };
 
 // 지불 수단
@@ -519,6 +522,7 @@ public enum QuestState
 	Accepted,
 	HasReward,
 	Cleared,
+	Init = Default,
 }
 
 // 퀘스트 탭 UI 타입
@@ -575,6 +579,11 @@ public enum QuestTargetType : short
 	OwnGoldAmount = 250,            // 소유골드
 	Boundary = 251, 
 
+	ClearStageReachedToCurrentTown = 4,
+	MaterialPossessionCount = 160,
+	SpendGolds = 240,
+	Golds = OwnGoldAmount,
+
 };
 
 // 퀘스트 종류 구분
@@ -594,7 +603,8 @@ public enum QuestType : byte
 	JobQuest2,           
 	JobQuest3, 
 
-    Boundary
+    Boundary,
+	Invalid = None, Town = TownQuest,
 };
 
 // 파티
@@ -714,7 +724,9 @@ public enum SceneSubType
 
     SupporterExpChange,  				// 서포터 경험치 이동
 	Impregnability,						// 난공불락 난이도를 보여주는 창
-	ReviewSurvey						// 리뷰설문용
+	ReviewSurvey,						// 리뷰설문용
+	CbtSurvey,
+	Lobby = None,
 };
 
 // 씬 타입
@@ -734,7 +746,8 @@ public enum SceneType
 	GuildHall		= 8,
 	gymnasium_1		= 9,
 	Tutorial		= 10,
-	ScenarioStage	= 11
+	ScenarioStage	= 11,
+	AvatarCreator	= 12
 }
 
 // 아이템 사용시 스킬 정보 타입
@@ -860,7 +873,8 @@ public enum SkillEditTab
 	Normal = 0,
 	Transform,
 	Passive,
-	Boundary
+	Boundary,
+	Tab_01 = Normal
 };
 
 // 스킬 아이콘 UI

@@ -423,7 +423,7 @@ namespace Pelteto
         /// <summary>
         /// Sets the filter, then rebuilds once the shop item list has been fetched.
         /// </summary>
-        public void update(ConsumableItemType.Value targetType, int targetIndex, Action callback)
+        public void update(ConsumableItemType.Value targetType, int targetIndex, Action callback = null)
         {
             _targetType = targetType;
             _targetIndex = targetIndex;

@@ -10,6 +10,9 @@ namespace Pelteto {
     /// </summary>
     [Serializable]
     public class Skill {
+        public const int CountACTIVE = 6;
+        public const int CountPASSIVE = 16;
+
         public SkillCategory.Value category;
         public int groupCode;
         public int level;

@@ -50,7 +50,7 @@ namespace Pelteto {
             this.lockSkillBtn(true);
         }
 
-        public void setSkillButton(int index, Skill skill, DialogSkillEdit.dShowSkillTooltip showSkillTooltip, DialogSkillEdit.dGetRemainPoint getRemainPoint, int addedPoint) {
+        public void setSkillButton(int index, Skill skill, DialogSkillEdit.dShowSkillTooltip showSkillTooltip, DialogSkillEdit.dGetRemainPoint getRemainPoint, int addedPoint = 0) {
             this._skill = skill;
             // Cost and cap must be set before resetPoint, because setLevel divides by _useSp and
             // compares against _maxLevel.
@@ -73,7 +73,7 @@ namespace Pelteto {
             base.gameObject.SetActive(false);
         }
 
-        public void resetPoint(int remainPoint, int addedPoint) {
+        public void resetPoint(int remainPoint, int addedPoint = 0) {
             this._addedPoint = addedPoint;
             if (this._isAliveSlot) {
                 this.setLevel(remainPoint);

@@ -444,11 +444,11 @@ namespace Pelteto
 		{
 			if (string.IsNullOrEmpty(prevString))  // 첫 값
 			{
-				return ContentHelper.Npc.getRoleTypeName(roleType);
+				return RoleType.getString(roleType);
 			}
 			else
 			{
-				return string.Format("{0}/{1}", prevString, ContentHelper.Npc.getRoleTypeName(roleType));
+				return string.Format("{0}/{1}", prevString, RoleType.getString(roleType));
 			}
 		}
 

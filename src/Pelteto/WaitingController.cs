@@ -20,7 +20,7 @@ namespace Pelteto
         {
             // Returns null while asset bundles or GUI prefabs are unavailable, so callers must
             // handle a missing indicator.
-            if (Lanroto.AssetUpdater.canUseAssetBundle == false)
+            if (Lnk.AssetUpdater.canUseAssetBundle == false)
             {
                 return null;
             }

@@ -9,5 +9,13 @@ namespace Schemas {
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
         public uint subcash_reward_code;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public uint target_amount;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public uint reward_amount;
     }
 }

@@ -1,6 +1,14 @@
-// Stand-in for BestHTTP's HTTPRequestStates enum.
+// Stand-in for BestHTTP's HTTPMethods and HTTPRequestStates enums.
 namespace BestHTTP
 {
+    public enum HTTPMethods
+    {
+        Get,
+        Post,
+        Put,
+        Delete
+    }
+
     public enum HTTPRequestStates
     {
         Initial,

@@ -2,6 +2,7 @@
 // the callback on the frame loop; a coroutine may yield on it until it is done.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading;
@@ -15,6 +16,7 @@ namespace BestHTTP
     public sealed class HTTPRequest : IEnumerator
     {
         public Uri Uri { get; set; }
+        public HTTPMethods MethodType { get; set; }
         public OnRequestFinishedDelegate Callback { get; set; }
         public OnDownloadProgressDelegate OnProgress { get; set; }
         public HTTPRequestStates State { get => state; private set => state = value; }
@@ -27,13 +29,23 @@ namespace BestHTTP
         public HTTPProxy Proxy { get; set; }
 
         volatile HTTPRequestStates state;
+        readonly List<KeyValuePair<string, string>> headers = new();
+        readonly List<KeyValuePair<string, string>> fields = new();
         CancellationTokenSource abort;
 
-        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback)
+        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, callback) { }
+
+        public HTTPRequest(Uri uri, HTTPMethods methodType, OnRequestFinishedDelegate callback)
         {
             Uri = uri;
+            MethodType = methodType;
             Callback = callback;
         }
+
+        public void AddHeader(string name, string value) => headers.Add(new KeyValuePair<string, string>(name, value));
+
+        // Fields go out as a form-urlencoded body.
+        public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
 
         public HTTPRequest Send()
         {
@@ -48,10 +60,14 @@ namespace BestHTTP
 
         HttpRequestMessage BuildMessage()
         {
-            var message = new HttpRequestMessage(HttpMethod.Get, Uri);
+            var message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), Uri);
             message.Options.Set(HTTPManager.ConnectTimeoutKey, ConnectTimeout);
             if (!HTTPManager.KeepAliveDefaultValue)
                 message.Headers.ConnectionClose = true;
+            if (fields.Count > 0)
+                message.Content = new FormUrlEncodedContent(fields);
+            foreach (var header in headers)
+                message.Headers.TryAddWithoutValidation(header.Key, header.Value);
             return message;
         }
 

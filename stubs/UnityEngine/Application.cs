@@ -57,6 +57,13 @@ namespace UnityEngine
     {
         public static int width => 1280;
         public static int height => 720;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
     }
 
     public static class Input

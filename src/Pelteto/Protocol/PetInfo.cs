@@ -36,4 +36,46 @@ namespace Pelteto.Protocol
         public List<PetPassiveSkill>   skills;
 	}
 
+	/// <summary>
+	/// One pet; petCode holds the pet group, petDataCode joins it with the grade.
+	/// </summary>
+	[Serializable]
+	public class PetInfo
+	{
+		public ulong petId;
+		public uint petCode;
+		public byte grade = 1;
+		public byte lockState;
+		public sbyte partyNo = -1;
+		public sbyte slot = -1;
+		public DataCode.Value activeSkill;
+		public byte skillLevel = 1;
+		public ushort activePoint;
+		public DateTime lastUseAPTime;
+
+		public PetInfo()
+		{
+		}
+
+		public PetInfo(SimplePetInfo info)
+		{
+			petId = info.petId;
+			petCode = info.petCode;
+			grade = info.grade;
+			slot = info.slot;
+			skillLevel = info.skillLevel;
+			activePoint = info.activePoint;
+			lastUseAPTime = info.lastUseAPTime;
+		}
+
+		public DataCode.Value petGroupCode {
+			get { return (DataCode.Value)petCode; }
+			set { petCode = (uint)value; }
+		}
+
+		public DataCode.Value petDataCode {
+			get { return PetCode.getDataCode(petCode, grade); }
+			set { petCode = (uint)PetCode.getPetGroupCode(value); }
+		}
+	}
 }

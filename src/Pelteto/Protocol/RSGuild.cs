@@ -275,6 +275,7 @@ namespace Pelteto.Protocol
         public enum NonHistoryType : int
         { 
             None = 0,
+            none = None,
             upgradeGuildHallStart,
             upgradeCampfireStart,
             upgradeFirewoodStart,

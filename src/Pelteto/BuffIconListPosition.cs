@@ -1,0 +1,9 @@
+namespace Pelteto
+{
+    public enum BuffIconListPosition
+    {
+        Lobby,
+        WorldMap,
+        AlignLeft,
+    }
+}

@@ -1,0 +1,236 @@
+using Pelteto.Protocol;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Pelteto
+{
+    /// <summary>
+    /// Skill part of an entity: its buffs, its skill cooldowns, its current skill and target.
+    /// </summary>
+    public class CharacterSkill : MonoBehaviour, IHitDetectable
+    {
+        BaseEntity _owner;
+        Dictionary<DataCode.Value, float> _cooldownEndTimes = new Dictionary<DataCode.Value, float>();
+        List<Buff> _tickingBuffs = new List<Buff>();
+
+        public BuffController buffController { get; private set; }
+        public SkillTemplate currentSkillTemplate { get; protected set; }
+        public int currentSkillNumber { get; protected set; }
+        public BaseEntity currentTarget { get; private set; }
+        public int aggroThreat { get; private set; }
+
+        protected virtual void Awake()
+        {
+            _owner = GetComponent<BaseEntity>();
+            buffController = new BuffController(_owner);
+        }
+
+        protected BaseEntity owner { get { return _owner; } }
+
+        /// <summary>
+        /// Lets each running buff check its time; a buff that ends leaves the controller.
+        /// </summary>
+        public void tick()
+        {
+            var active = buffController.activeBuffs;
+            while (active.MoveNext())
+            {
+                _tickingBuffs.Add(active.Current.Value);
+            }
+            var passive = buffController.passiveBuffs;
+            while (passive.MoveNext())
+            {
+                _tickingBuffs.Add(passive.Current);
+            }
+            for (int i = 0, count = _tickingBuffs.Count; i < count; ++i)
+            {
+                _tickingBuffs[i].tick();
+            }
+            _tickingBuffs.Clear();
+        }
+
+        public void startCooldown(DataCode.Value skillCode, float cooldownTime)
+        {
+            _cooldownEndTimes[skillCode] = Time.time + cooldownTime;
+        }
+
+        public bool isCoolingDown(DataCode.Value skillCode)
+        {
+            float endTime;
+            return _cooldownEndTimes.TryGetValue(skillCode, out endTime) && Time.time < endTime;
+        }
+
+        /// <summary>
+        /// Invalid resets every skill.
+        /// </summary>
+        public void resetCooldownTime(DataCode.Value skillCode)
+        {
+            if (skillCode == DataCode.Value.Invalid)
+            {
+                _cooldownEndTimes.Clear();
+            }
+            else
+            {
+                _cooldownEndTimes.Remove(skillCode);
+            }
+        }
+
+        public void hitByWeapon(GameObject go, WeaponItem weapon)
+        {
+            BaseCharacter character = _owner as BaseCharacter;
+            hit(go.GetComponent<BaseEntity>(), character != null ? (int)character.avatarStats.physicalAp : 0, BuffActType.Value.ComboHit);
+        }
+
+        public void hitByAoe(GameObject go, SkillTemplate skillTemplate, SkillStepTemplate skillStepTemplate)
+        {
+            BaseCharacter character = _owner as BaseCharacter;
+            hit(go.GetComponent<BaseEntity>(), character != null ? (int)character.avatarStats.magicAp : 0, BuffActType.Value.SkillHit);
+        }
+
+        /// <summary>
+        /// Only the controlling client hits, and only hostile, living targets.
+        /// </summary>
+        void hit(BaseEntity target, int attackPoint, BuffActType.Value actType)
+        {
+            if (target == null || target.isDead() || !_owner.shouldControl() || !_owner.isHostileTo(target))
+            {
+                return;
+            }
+            BaseCharacter character = target as BaseCharacter;
+            if (character != null)
+            {
+                character.takeDamage(_owner, attackPoint);
+                buffController.act(actType, target);
+                return;
+            }
+            BreakableEntity breakable = target as BreakableEntity;
+            if (breakable != null)
+            {
+                breakable.hitBy(_owner);
+            }
+        }
+
+        public bool shouldResetComboState()
+        {
+            return currentSkillTemplate == null;
+        }
+
+        public void applyAoeAggro(int threat)
+        {
+            aggroThreat += threat;
+        }
+
+        public void syncSkillTarget(BaseEntity target)
+        {
+            currentTarget = target;
+        }
+
+        public void syncCasterBuff(DataCode.Value buffCode, byte skillLevel, ScrollSkillEffect scrollSkillEffect)
+        {
+            buffController.applyRemoteBuff(_owner, buffCode, skillLevel, scrollSkillEffect);
+        }
+
+        public void syncCasteeBuff(BaseEntity castee, DataCode.Value buffCode, int skillLevel, ScrollSkillEffect scrollSkillEffect)
+        {
+            if (castee.cachedSkill != null)
+            {
+                castee.cachedSkill.buffController.applyRemoteBuff(_owner, buffCode, skillLevel, scrollSkillEffect);
+            }
+        }
+
+        public void syncBuffAct(BaseEntity target, int buffGroupCode, EffectResult effectResult)
+        {
+            buffController.actRemoteBuff(target, buffGroupCode, effectResult);
+        }
+
+        /// <summary>
+        /// A remote character started a combo step, or a counterattack, at target.
+        /// </summary>
+        public void syncComboSkill(BaseEntity target, DataCode.Value skillCode, int comboStep, bool isCounterattack)
+        {
+            currentTarget = target;
+            currentSkillTemplate = SkillTable.instance.getTemplate(skillCode);
+            currentSkillNumber = 0;
+            BaseCharacter character = _owner as BaseCharacter;
+            if (character == null || character.cachedCharacterAnimation == null)
+            {
+                return;
+            }
+            if (isCounterattack)
+            {
+                character.cachedCharacterAnimation.counterattack();
+            }
+            else
+            {
+                character.cachedCharacterAnimation.comboAttack(comboStep);
+            }
+        }
+
+        public void syncActiveSkill(BaseEntity target, DataCode.Value skillCode, int skillNumber)
+        {
+            currentTarget = target;
+            currentSkillTemplate = SkillTable.instance.getTemplate(skillCode);
+            currentSkillNumber = skillNumber;
+            BaseCharacter character = _owner as BaseCharacter;
+            if (character != null && character.cachedCharacterAnimation != null)
+            {
+                character.cachedCharacterAnimation.setSkillNumber(skillNumber);
+            }
+        }
+
+        /// <summary>
+        /// Shows where a remote caster's area step lands; the pull itself comes as its own sync.
+        /// </summary>
+        public void syncAoePositionsAndPuller(Vector3[] aoePositions, DataCode.Value skillStepCode, EntityInfo puller)
+        {
+            SkillStepTemplate skillStepTemplate = SkillStepTable.instance.getTemplate(skillStepCode);
+            if (skillStepTemplate == null || aoePositions == null)
+            {
+                return;
+            }
+            ObjectPool pool = ObjectPoolManager.getParticlePool(skillStepTemplate.entry.aoe_begin_effect);
+            if (pool == null)
+            {
+                return;
+            }
+            for (int i = 0; i < aoePositions.Length; ++i)
+            {
+                Particle particle = pool.acquire<Particle>();
+                particle.setPosition(aoePositions[i]);
+                particle.play();
+            }
+        }
+
+        /// <summary>
+        /// Damage another client worked out for a skill hit is taken here; other results
+        /// arrive with the hp already set.
+        /// </summary>
+        public void syncSkillEffectResult(BaseEntity hittee, SkillTemplate skillTemplate, SkillStepTemplate skillStepTemplate, EffectResult effectResult)
+        {
+            takeEffectResult(hittee, effectResult);
+        }
+
+        public void syncBuffEffectResult(BaseEntity target, string messageDot, EffectResult effectResult)
+        {
+            takeEffectResult(target, effectResult);
+        }
+
+        void takeEffectResult(BaseEntity target, EffectResult effectResult)
+        {
+            BaseCharacter character = target as BaseCharacter;
+            if (character != null && effectResult.isDamaged())
+            {
+                character.changeHpCp(_owner, -effectResult.damage, 0);
+            }
+        }
+
+        public void syncHpCpDelta(BaseEntity target, int hpDelta, int cpDelta, bool isByItem)
+        {
+            BaseCharacter character = target as BaseCharacter;
+            if (character != null && character.shouldControl())
+            {
+                character.changeHpCp(_owner, hpDelta, cpDelta);
+            }
+        }
+    }
+}

@@ -1,0 +1,80 @@
+using System;
+using UnityEngine;
+using Pelteto.Protocol;
+
+namespace Pelteto
+{
+	/// <summary>
+	/// List of the account's running expeditions: region, avatar and time left, or done. The
+	/// register button hands over to eventClicked, which DialogMenuManager points at the register
+	/// screen.
+	/// </summary>
+	public class DialogExpedition : DialogBase
+	{
+		[Serializable]
+		public struct GUIExpedition
+		{
+			public GridController gridCtrl;
+			public UIScrollView scrollView;
+		}
+
+		public GUIExpedition guiLinker;
+
+		public Action eventClicked;
+
+		public override void onActivateDialogMenu()
+		{
+			base.onActivateDialogMenu();
+			base.init(L10n.getText("txt_ui_title_expedition"), gameObject);
+			updateContents();
+		}
+
+		public override void backFromOtherDialogMenu()
+		{
+			base.backFromOtherDialogMenu();
+			Singleton<Account>.instance.reqExpeditionInfo(updateContents);
+		}
+
+		public void gevRegister()
+		{
+			if (null != eventClicked)
+			{
+				eventClicked();
+			}
+		}
+
+		/// <summary>
+		/// Rows are found by child name: "Name", "Avatar" and "Time" labels in the row prefab.
+		/// </summary>
+		private void updateContents()
+		{
+			base.uiUpdate();
+
+			Account account = Singleton<Account>.instance;
+			guiLinker.gridCtrl.removeAllItem();
+			for (int i = 0; i < account.expeditions.Count; i++)
+			{
+				Expedition expedition = account.expeditions[i];
+				GameObject row = guiLinker.gridCtrl.addItem(false);
+				setLabel(row, "Name", L10n.getDataCodeName(expedition.expeditionDataCode));
+				Avatar avatar = account.findAvatarFromID(expedition.avatarId);
+				setLabel(row, "Avatar", null == avatar ? string.Empty : avatar.name);
+
+				TimeSpan rest = expedition.endTimeUTC - TimeManager.serverTimeUTC;
+				setLabel(row, "Time", 0 >= rest.TotalSeconds ? L10n.getText("txt_ui_complete")
+					: string.Format("{0:D2}:{1:D2}:{2:D2}", (int)rest.TotalHours, rest.Minutes, rest.Seconds));
+			}
+			guiLinker.gridCtrl.reposition();
+			guiLinker.scrollView.ResetPosition();
+		}
+
+		private void setLabel(GameObject row, string childName, string text)
+		{
+			GameObject child = guiLinker.gridCtrl.getChildObjectInItem(row, childName);
+			if (null != child)
+			{
+				child.GetComponent<UILabel>().text = text;
+			}
+		}
+	}
+}

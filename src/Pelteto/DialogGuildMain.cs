@@ -1,0 +1,61 @@
+using System;
+using UnityEngine;
+
+namespace Pelteto
+{
+	/// <summary>
+	/// Main screen of the account's guild: the guild's info board, the managing popup (a child of
+	/// this dialog) and the way to the guild total war lobby.
+	/// </summary>
+	public class DialogGuildMain : DialogBase
+	{
+		[Serializable]
+		public struct GUIGuildMain
+		{
+			public GUIGuildInfoBase guildInfo;
+			public DialogGuildManagingPopup managingPopup;
+		}
+
+		public GUIGuildMain guiLinker;
+
+		public override void onActivateDialogMenu()
+		{
+			base.onActivateDialogMenu();
+			base.init(L10n.getText("txt_ui_guild"), gameObject);
+		}
+
+		/// <summary>
+		/// Asks for the guild again; without a guild any more (left or dismissed) the dialog closes.
+		/// </summary>
+		public void initialize()
+		{
+			guiLinker.managingPopup.gameObject.SetActive(false);
+			Singleton<Account>.instance.reqGetMyGuildInfo(updateContents, true);
+		}
+
+		public void gevOpenManaging()
+		{
+			guiLinker.managingPopup.eventClosePopup -= updateContents;
+			guiLinker.managingPopup.eventClosePopup += updateContents;
+			guiLinker.managingPopup.gameObject.SetActive(true);
+		}
+
+		public void gevGuildTotalWar()
+		{
+			MonoSingleton<DialogMenuManager>.instance.openGuildTotalWarLobby();
+		}
+
+		private void updateContents()
+		{
+			Account account = Singleton<Account>.instance;
+			if (!account.isGuildJoined())
+			{
+				closeDialogMenu();
+				return;
+			}
+
+			base.uiUpdate();
+			guiLinker.guildInfo.updateContents(account.guild.guildInfo);
+		}
+	}
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Pelteto
+{
+	/// <summary>
+	/// Town quest popup opened by a square NPC: each town quest with its progress, rewardable
+	/// ones first.
+	/// </summary>
+	public class DialogQuestPopup : DialogBase
+	{
+		[Serializable]
+		public struct GUIQuestPopup
+		{
+			public GridController questGrid;
+			public UIScrollView scrollView;
+			public GameObject emptyLabel;
+		}
+
+		public GUIQuestPopup guiLinker;
+
+		/// <summary>
+		/// The NPC's event type only decides that the popup opens; every NPC shows the town
+		/// quests, asked of the server again first.
+		/// </summary>
+		public void initEventType(SquareEventType eventType)
+		{
+			base.init(L10n.getText("txt_ui_quest"), gameObject);
+			Singleton<Account>.instance.questMgr.reqQuestList(updateContents);
+		}
+
+		private void updateContents()
+		{
+			base.uiUpdate();
+
+			List<QuestInfo> quests = Singleton<Account>.instance.questMgr.getListByType(QuestType.TownQuest);
+			quests.Sort((lhs, rhs) => rhs.isRewardable.CompareTo(lhs.isRewardable));
+			guiLinker.questGrid.removeAllItem();
+			for (int i = 0; i < quests.Count; i++)
+			{
+				GameObject row = guiLinker.questGrid.addItem(false);
+				setLabel(row, "Name", L10n.getDataCodeName(quests[i].questCode));
+				setLabel(row, "Count", string.Format("{0}/{1}", Math.Min(quests[i].currentCount, quests[i].target_value), quests[i].target_value));
+			}
+			guiLinker.emptyLabel.SetActive(0 == quests.Count);
+			guiLinker.questGrid.reposition();
+			guiLinker.scrollView.ResetPosition();
+		}
+
+		private void setLabel(GameObject row, string childName, string text)
+		{
+			GameObject child = guiLinker.questGrid.getChildObjectInItem(row, childName);
+			if (null != child)
+			{
+				child.GetComponent<UILabel>().text = text;
+			}
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Pelteto
+{
+    public enum ElementBonus
+    {
+        none,
+        advantage,
+        disadvantage,
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Pelteto
+{
+    /// <summary>
+    /// Widgets of the screen, linked in the prefab, that its script fills.
+    /// </summary>
+    public class GUIFriendSupporterInfo : MonoBehaviour
+    {
+        public Transform addFriendSupporterButtonTransform;
+        public Transform friendSupporterPopupTransform;
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Pelteto
+{
+    /// <summary>
+    /// Widgets of the screen, linked in the prefab, that its script fills.
+    /// </summary>
+    public class GUIFriendsSearch : MonoBehaviour
+    {
+        public GridController gridController;
+        public UIInput        inputName;
+    }
+}

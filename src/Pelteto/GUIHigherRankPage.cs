@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Pelteto
+{
+    /// <summary>
+    /// Widgets of the screen, linked in the prefab, that its script fills.
+    /// </summary>
+    public class GUIHigherRankPage : MonoBehaviour
+    {
+        public UIScrollView   scrollView;
+        public GridController gridRankList;
+    }
+}

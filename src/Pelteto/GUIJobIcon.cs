@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Pelteto
+{
+    /// <summary>
+    /// One job icon of the job change screen.
+    /// </summary>
+    public class GUIJobIcon : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Pelteto
+{
+    /// <summary>
+    /// Widgets of the screen, linked in the prefab, that its script fills.
+    /// </summary>
+    public class GUIPvPBase : MonoBehaviour
+    {
+        public UIToggle[] tabs;
+    }
+}

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using BestHTTP.WebSocket;
+using BestHTTP.WebSocket.Extensions;
+using Pelteto.Protocol;
+using UnityEngine;
+
+namespace Pelteto.Multi
+{
+    /// <summary>
+    /// The link to the game server of a multiplayer match (PvP, friendly duel, raid): a WebSocket
+    /// opened with the room the match server handed out. Messages come as
+    /// MatchingManager.WebsocketMessage envelopes; the game steps go to the GameManager callback.
+    /// </summary>
+    public class MultiPlayManager : MonoSingleton<MultiPlayManager>
+    {
+        // More messages than this in one second count as an overloaded network.
+        const int OverloadMessagesPerSecond = 60;
+
+        private WebSocket _webSocket;
+        private MultiPlayManagerCallback _callback;
+        private GameSyncRpcController _gameSyncRpcController;
+        private Dictionary<AvatarId, MultiPlayUserInfo> _gameUsers = new Dictionary<AvatarId, MultiPlayUserInfo>();
+        private uint _roomId;
+        private uint _secret;
+        private StageType.Value _stageType;
+        private DataCode.Value _sceneCode;
+        private bool _useAutoSkill;
+        private int _sentInWindow;
+        private int _sentInLastWindow;
+        private float _windowStart;
+
+        public bool isConnected { get; private set; }
+        public bool isHost { get; private set; }
+        public bool isNetworkOverloaded { get { return _sentInLastWindow > OverloadMessagesPerSecond; } }
+
+        public override void Init()
+        {
+            DontDestroyOnLoad(this);
+        }
+
+        public void login(string address, ushort port, uint roomId, uint secret, StageType.Value stageType, DataCode.Value sceneCode)
+        {
+            disconnect();
+            _roomId = roomId;
+            _secret = secret;
+            _stageType = stageType;
+            _sceneCode = sceneCode;
+            _callback = MonoSingleton<GameManager>.instance;
+            _gameSyncRpcController = new GameSyncRpcController(send);
+            _gameUsers.Clear();
+
+            _webSocket = new WebSocket(new Uri(string.Format("ws://{0}:{1}", address, port)), SessionManager.instance.getSessionId(), "game-protocol", new IExtension[0]);
+            _webSocket.OnOpen += onOpen;
+            _webSocket.OnMessage += onMessage;
+            _webSocket.OnClosed += (WebSocket ws, ushort code, string message) => disconnect();
+            _webSocket.OnError += (WebSocket ws, Exception ex) => disconnect();
+            _webSocket.Open();
+        }
+
+        public void setAutoSkill(bool useAutoSkill)
+        {
+            _useAutoSkill = useAutoSkill;
+        }
+
+        public MultiPlayUserInfo getGameUserInfo(AvatarId avatarId)
+        {
+            MultiPlayUserInfo info = null;
+            _gameUsers.TryGetValue(avatarId, out info);
+            return info;
+        }
+
+        public void pvpFinished(PlayResult result)
+        {
+            send(string.Format("{{\"method\":\"pvp.finish\",\"result\":{0}}}", (int)result));
+            disconnect();
+        }
+
+        /// <summary>
+        /// Runs every frame: counts the messages sent in each second for the overload check.
+        /// </summary>
+        public void tick()
+        {
+            if (Time.unscaledTime - _windowStart >= 1f)
+            {
+                _sentInLastWindow = _sentInWindow;
+                _sentInWindow = 0;
+                _windowStart = Time.unscaledTime;
+            }
+        }
+
+        void send(string message)
+        {
+            if (_webSocket == null || !_webSocket.IsOpen)
+            {
+                return;
+            }
+            _webSocket.Send(message);
+            _sentInWindow++;
+        }
+
+        void disconnect()
+        {
+            if (_webSocket != null && _webSocket.IsOpen)
+            {
+                _webSocket.Close();
+            }
+            _webSocket = null;
+            isConnected = false;
+            isHost = false;
+        }
+
+        void onOpen(WebSocket ws)
+        {
+            Account account = Account.instance;
+            Dictionary<string, object> login = new Dictionary<string, object>();
+            login.Add("method", "login");
+            login.Add("roomId", _roomId);
+            login.Add("secret", _secret);
+            login.Add("accountId", (ulong)account.id);
+            login.Add("avatarId", (ulong)account.activeAvatar.id);
+            login.Add("sceneCode", (uint)_sceneCode);
+            login.Add("autoSkill", _useAutoSkill);
+            login.Add("userInfo", account.makeMultiPlayUserInfo(_stageType));
+            ws.Send(JsonUtil.toJson(login));
+        }
+
+        void onMessage(WebSocket ws, string message)
+        {
+            MatchingManager.WebsocketMessage msg = JsonUtil.fromJson<MatchingManager.WebsocketMessage>(message);
+            switch (msg.type)
+            {
+            case "login":
+                isConnected = true;
+                isHost = msg.value == "host";
+                _callback.multiPlayLoggedIn(_roomId);
+                break;
+            case "user.info":
+                MultiPlayUserInfo userInfo = JsonUtil.fromJson<MultiPlayUserInfo>(msg.value);
+                _gameUsers[(AvatarId)userInfo.avatarInfo.avatarId] = userInfo;
+                break;
+            case "prepare":
+                _callback.multiPlayPrepared(playerSpawned);
+                break;
+            case "start":
+                _callback.multiPlayStarted();
+                break;
+            case "ping":
+                send(string.Format("{{\"method\":\"ping\",\"value\":{0}}}", msg.value));
+                break;
+            }
+        }
+
+        void playerSpawned(Player player)
+        {
+            player.cachedCharacterNetwork.spawned(true, isHost, _gameSyncRpcController, false);
+            send("{\"method\":\"ready\"}");
+        }
+    }
+}

@@ -1,0 +1,194 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Pelteto
+{
+    /// <summary>
+    /// Runs one stage battle: keeps every entity by its id, the local player and the game mode of
+    /// the stage, and the play state (prepared, playing, paused, finished).
+    /// </summary>
+    public class PlayManager : MonoSingleton<PlayManager>
+    {
+        readonly Dictionary<uint, BaseEntity> _entities = new Dictionary<uint, BaseEntity>();
+        readonly Dictionary<uint, Player> _players = new Dictionary<uint, Player>();
+
+        public Dictionary<uint, BaseEntity> entities { get { return _entities; } }
+        public Dictionary<uint, Player> players { get { return _players; } }
+        public Player localPlayer { get; private set; }
+        public Avatar avatar { get; private set; }
+        public GameMode currentGameMode { get; private set; }
+        public bool isMaster { get; private set; }
+        public bool isInitialized { get; private set; }
+        public bool isPlaying { get; private set; }
+        public bool isFinished { get; private set; }
+        public bool isPaused { get; private set; }
+        public AutoMode autoMode { get; private set; }
+        public bool isAutoMoving { get; private set; }
+        public TeamType teamType { get; private set; }
+
+        public bool isMultiPlaying
+        {
+            get { return MonoSingleton<GameManager>.instance.isMultiPlaying(); }
+        }
+
+        public void initialize(Avatar avatar, bool isMaster)
+        {
+            this.avatar = avatar;
+            this.isMaster = isMaster;
+            currentGameMode = GameMode.create(MonoSingleton<SceneManager>.instance.currentStageType, this);
+            isInitialized = true;
+        }
+
+        /// <summary>
+        /// Waits until the level's waves are set up, then hands over to the caller, which starts
+        /// play (or waits for the multiplayer match).
+        /// </summary>
+        public void preparePlay(Action onPrepared)
+        {
+            StartCoroutine(waitPrepared(onPrepared));
+        }
+
+        IEnumerator waitPrepared(Action onPrepared)
+        {
+            while (WaveManager.hasInstance() && !currentGameMode.isWaveSet)
+            {
+                yield return null;
+            }
+            if (onPrepared != null)
+            {
+                onPrepared();
+            }
+        }
+
+        public Player spawnLocalPlayerForMultiPlay(TeamType teamType)
+        {
+            this.teamType = teamType;
+            return spawnLocalPlayer();
+        }
+
+        public void startPlay(TeamType teamType)
+        {
+            this.teamType = teamType;
+            if (localPlayer == null)
+            {
+                spawnLocalPlayer();
+            }
+            isFinished = false;
+            isPlaying = true;
+            continuePlay();
+        }
+
+        Player spawnLocalPlayer()
+        {
+            var player = new GameObject("LocalPlayer").AddComponent<Player>();
+            player.initialize(EntityType.Value.Player, null);
+
+            var spawnPoint = PlayerSpawnPoints.hasInstance() ? PlayerSpawnPoints.instance.defaultSpawnPoint : null;
+            if (spawnPoint != null)
+            {
+                player.setPosition(spawnPoint.getSpawnPosition());
+            }
+
+            localPlayer = player;
+            addNamedEntity(player);
+            player.spawned();
+            return player;
+        }
+
+        public void pausePlay()
+        {
+            if (isPaused)
+            {
+                return;
+            }
+            isPaused = true;
+            TimeManager.pause();
+        }
+
+        public void continuePlay()
+        {
+            if (!isPaused)
+            {
+                return;
+            }
+            isPaused = false;
+            TimeManager.resume();
+        }
+
+        public void setAutoMode(AutoMode mode)
+        {
+            autoMode = mode;
+        }
+
+        /// <summary>
+        /// setOption also keeps the choice in the account settings for the stage type; isOp marks
+        /// a change made by the game rather than by the player.
+        /// </summary>
+        public void changeAutoMoving(bool isAutoMoving, bool setOption, bool isOp)
+        {
+            this.isAutoMoving = isAutoMoving;
+            if (setOption && !isOp)
+            {
+                Account.instance.saveAutoMove(MonoSingleton<SceneManager>.instance.currentStageType, isAutoMoving);
+            }
+        }
+
+        public void addNamedEntity(BaseEntity entity)
+        {
+            _entities[entity.entityInfo.entityId] = entity;
+            var player = entity as Player;
+            if (player != null)
+            {
+                _players[entity.entityInfo.entityId] = player;
+            }
+        }
+
+        public BaseEntity getEntity(EntityInfo entityInfo)
+        {
+            BaseEntity entity;
+            if (entityInfo == null || !_entities.TryGetValue(entityInfo.entityId, out entity))
+            {
+                return null;
+            }
+            return entity;
+        }
+
+        public void despawn(BaseEntity entity)
+        {
+            _entities.Remove(entity.entityInfo.entityId);
+            _players.Remove(entity.entityInfo.entityId);
+            if (entity == localPlayer)
+            {
+                localPlayer = null;
+            }
+            entity.despawned();
+        }
+
+        public void reviveCharacter(EntityInfo entityInfo, float hpRate)
+        {
+            var character = getEntity(entityInfo) as BaseCharacter;
+            if (character != null && character.isDead())
+            {
+                character.revived(hpRate);
+            }
+        }
+
+        public void quit()
+        {
+            quit(SceneType.Lobby, SceneSubType.None);
+        }
+
+        /// <summary>
+        /// Ends the battle and goes to the given scene, opening the sub menu there.
+        /// </summary>
+        public void quit(SceneType sceneType, SceneSubType subType)
+        {
+            isPlaying = false;
+            isFinished = true;
+            continuePlay();
+            MonoSingleton<SceneManager>.instance.ChangeScene(sceneType, subType, null, true);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Pelteto.Protocol
+{
+	[Serializable]
+	public class AvatarMissionRecord
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Pelteto.Protocol
+{
+	[Serializable]
+	public class PrefixRerollResult
+	{
+		public PrefixScroll prefix;
+	}
+}

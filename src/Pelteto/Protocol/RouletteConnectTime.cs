@@ -1,0 +1,15 @@
+using System;
+
+namespace Pelteto.Protocol
+{
+	[Serializable]
+	public class RouletteConnectTime
+	{
+		public int connectMinute;
+		public DateTime connectTime {
+			get { return connectTimeUTC.ToLocalTime(); }
+			set { connectTimeUTC = value.ToUniversalTime(); }
+		}
+		public DateTime connectTimeUTC;
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Pelteto.Protocol
+{
+	/// <summary>
+	/// The item a shop purchase gave.
+	/// </summary>
+	[Serializable]
+	public class ShopItemResult
+	{
+		public ItemInfo item;
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Pelteto.Protocol
+{
+	[Serializable]
+	public class SupporterSkillLevelupResult
+	{
+		public int level;
+		public int consumptionCount;
+	}
+}

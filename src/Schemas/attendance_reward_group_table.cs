@@ -1,0 +1,13 @@
+namespace Schemas {
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="", IsNullable=false)]
+    public partial class attendance_reward_group_table {
+        
+        [System.Xml.Serialization.XmlElementAttribute("attendance_reward_group_template", Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public attendance_reward_group_t[] attendance_reward_group_template;
+    }
+}

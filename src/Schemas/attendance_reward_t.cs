@@ -1,0 +1,17 @@
+namespace Schemas {
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class attendance_reward_t {
+        
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public uint attendance_reward_code;
+        
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public uint item_code;
+        
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public uint item_count;
+    }
+}
