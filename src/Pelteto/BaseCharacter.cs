@@ -132,18 +132,6 @@ namespace Pelteto
         }
 
         /// <summary>
-        /// Reward buffs of a mode (endless, challenge); kept so rebuilt stats count them too.
-        /// </summary>
-        public void setExtraBuffs(List<BuffTemplate> buffs)
-        {
-            _extraBuffs = new List<BuffTemplate>(buffs);
-            if (cachedSkill != null)
-            {
-                cachedSkill.buffController.applyExtraBuffs(_extraBuffs);
-            }
-        }
-
-        /// <summary>
         /// Share of hp left, kept when stats are rebuilt; 0 for a dead character.
         /// </summary>
         public float getFinalMaxHpRate()

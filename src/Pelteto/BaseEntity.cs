@@ -34,7 +34,6 @@ namespace Pelteto
         public bool isPet { get { return entityType == EntityType.Value.Pet; } }
         public bool isSummonee { get { return EntityType.isSummonee(entityType); } }
         public bool isBreakable { get { return entityType == EntityType.Value.BreakableEntity; } }
-        public bool isDropItem { get { return entityType == EntityType.Value.DropItem; } }
 
         /// <summary>
         /// On the players' side: players and supporters, and whatever they summoned.

@@ -31,7 +31,6 @@ namespace Pelteto
         public bool isBuff { get { return !buffTemplate.isDebuff; } }
         public bool isBuffUnreleasable { get { return buffTemplate.isBuffUnreleasable; } }
         public bool hasIcon { get { return buffTemplate.isActive; } }
-        public float remainTime { get { return _duration > 0f ? Mathf.Max(0f, startTime + _duration - Time.time) : 0f; } }
 
         public Buff(BaseEntity owner, BaseEntity caster, BuffTemplate buffTemplate, int skillLevel, IBuffCallback callback)
         {

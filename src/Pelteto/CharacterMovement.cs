@@ -55,11 +55,6 @@ namespace Pelteto
             _hasDestination = target != null;
         }
 
-        public bool isMoving()
-        {
-            return _hasDestination;
-        }
-
         public void stop()
         {
             _target = null;

@@ -49,17 +49,6 @@ namespace Pelteto
             _tickingBuffs.Clear();
         }
 
-        public void startCooldown(DataCode.Value skillCode, float cooldownTime)
-        {
-            _cooldownEndTimes[skillCode] = Time.time + cooldownTime;
-        }
-
-        public bool isCoolingDown(DataCode.Value skillCode)
-        {
-            float endTime;
-            return _cooldownEndTimes.TryGetValue(skillCode, out endTime) && Time.time < endTime;
-        }
-
         /// <summary>
         /// Invalid resets every skill.
         /// </summary>

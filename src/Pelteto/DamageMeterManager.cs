@@ -22,17 +22,6 @@ namespace Pelteto
         public ulong totalAllyDealtDamage { get; private set; }
         public ulong totalAllyHealedDamage { get; private set; }
 
-        public void reset()
-        {
-            _dealAlly.Clear();
-            _dealEnemy.Clear();
-            _healAlly.Clear();
-            _healEnemy.Clear();
-            _allyDealt.Clear();
-            _allyHealed.Clear();
-            totoaDealAlly = totalDealEnemy = totalHealAlly = totalHealEnemy = totalAllyDealtDamage = totalAllyHealedDamage = 0;
-        }
-
         /// <summary>
         /// amount is what the target lost; a summonee's damage counts for its summoner.
         /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Pelteto
 {
     /// <summary>
@@ -7,18 +5,8 @@ namespace Pelteto
     /// </summary>
     public class DestinationMarker : MonoSingleton<DestinationMarker>
     {
-        public bool isShown { get; private set; }
-
-        public void showMark(Vector3 position)
-        {
-            transform.position = position;
-            isShown = true;
-            gameObject.SetActive(true);
-        }
-
         public void hideMark()
         {
-            isShown = false;
             gameObject.SetActive(false);
         }
     }

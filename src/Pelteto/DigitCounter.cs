@@ -12,20 +12,10 @@ namespace Pelteto
         [SerializeField]
         protected UILabel countLabel;
 
-        private Transform _cachedTransform;
         private TweenScale _tween;
-
-        public Transform cachedTransform
-        {
-            get
-            {
-                return _cachedTransform;
-            }
-        }
 
         protected virtual void Awake()
         {
-            _cachedTransform = transform;
             _tween = root.GetComponent<TweenScale>();
             root.SetActive(false);
         }

@@ -9,11 +9,6 @@ namespace Pelteto
     {
         public bool isFishing { get; private set; }
 
-        public void startFishing()
-        {
-            isFishing = true;
-        }
-
         /// <summary>
         /// Stops fishing and closes the fishing dialog if it is open.
         /// </summary>

@@ -70,13 +70,6 @@ namespace Pelteto
             item.stateIcon.spriteName = stateSpriteNames[(int)guildInfo.getUpgradeState(info)];
         }
 
-        public void openLevelUpPopup(GuildObjectInfo info)
-        {
-            _popupItemType = info.itemType;
-            levelUpPopup.SetActive(true);
-            refreshGuildHallLevelUpPopup(info);
-        }
-
         /// <summary>
         /// Only the popup showing this object is redrawn.
         /// </summary>

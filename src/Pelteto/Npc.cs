@@ -14,7 +14,6 @@ namespace Pelteto
 
         public NpcTemplate npcTemplate { get; protected set; }
         public int npcLevel { get; protected set; }
-        public List<DataCode.Value> equipments { get { return _equipments; } }
         public NpcAI cachedNpcAI { get { return _ai; } }
 
         public bool isEliteAbove

@@ -4,18 +4,16 @@ using UnityEngine;
 namespace Pelteto
 {
     /// <summary>
-    /// Drop-down of parties: shows the current party and hands a picked one to the owner.
+    /// Drop-down of parties: shows the current party and keeps the owner's callback for a pick.
     /// </summary>
     public class PartySelectPopupList : MonoBehaviour
     {
         [SerializeField] UILabel partyLabel;
 
-        PartyType _partyType;
         Action<PartyType> _onSelect;
 
         public void setPartyType(PartyType partyType)
         {
-            _partyType = partyType;
             if (partyLabel != null)
             {
                 partyLabel.text = getPartyNumber(partyType).ToString();
@@ -25,17 +23,6 @@ namespace Pelteto
         public void setSelectParty(Action<PartyType> onSelect)
         {
             _onSelect = onSelect;
-        }
-
-        // Entry n (1-based) of the list, in the same group as the current party.
-        public void selectParty(int number)
-        {
-            var partyType = (PartyType)((int)_partyType - getPartyNumber(_partyType) + number);
-            setPartyType(partyType);
-            if (_onSelect != null)
-            {
-                _onSelect(partyType);
-            }
         }
 
         static int getPartyNumber(PartyType partyType)

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Pelteto
@@ -11,14 +10,12 @@ namespace Pelteto
     {
         public GameObject allyMark;
 
-        Dictionary<DataCode.Value, int> _takenItems = new Dictionary<DataCode.Value, int>();
         bool _refreshEquipmentWhenExitFishing;
 
         public Avatar avatar { get; private set; }
         public PlayerTemplate playerTemplate { get { return avatar.playerTemplate; } }
         public bool isTransformed { get; private set; }
         public BuffTemplate activatedBuffAfterTransform { get; set; }
-        public Dictionary<DataCode.Value, int> takenItems { get { return _takenItems; } }
 
         public PlayerFx cachedPlayerFx { get; private set; }
         public PlayerMovement cachedPlayerMovement { get; private set; }
@@ -127,15 +124,6 @@ namespace Pelteto
             activatedBuffAfterTransform = null;
         }
 
-        public void supporterSpawned(BaseEntity supporter)
-        {
-            BaseCharacter character = supporter as BaseCharacter;
-            if (character != null)
-            {
-                supporterFormation.add(character);
-            }
-        }
-
         public void reviveSupporters(float hpRate)
         {
             supporterFormation.revive(hpRate);
@@ -143,10 +131,6 @@ namespace Pelteto
 
         public void dropItemTaken(DropItemInfo dropItemInfo, DropItemTemplate dropItemTemplate)
         {
-            DataCode.Value rewardCode = dropItemTemplate.getRewardItemCode();
-            int count;
-            _takenItems.TryGetValue(rewardCode, out count);
-            _takenItems[rewardCode] = count + dropItemInfo.itemCount;
             if (cachedCharacterFx != null)
             {
                 cachedCharacterFx.playSound(dropItemTemplate.entry.take_sound);

@@ -6,15 +6,11 @@ using UnityEngine;
 namespace Pelteto
 {
     /// <summary>
-    /// Keeps the season bundle lists and fetches them again when forced or once the earliest
-    /// bundle has ended.
+    /// Fetches the season bundle lists when forced or once the earliest bundle has ended.
     /// </summary>
     public class SeasonBundleController
     {
         private DateTime _nextUpdateTime = DateTime.MinValue;
-
-        public List<SeasonBundleInfo> displayBundles { get; private set; }
-        public List<SeasonBundleInfo> personalBundles { get; private set; }
 
         public void checkSeasonBundleUpdateTime(bool force, Action callback)
         {
@@ -33,11 +29,9 @@ namespace Pelteto
                     MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
                     return;
                 }
-                displayBundles = value.display_list != null ? value.display_list : new List<SeasonBundleInfo>();
-                personalBundles = value.personal_list != null ? value.personal_list : new List<SeasonBundleInfo>();
                 _nextUpdateTime = TimeManager.serverTime.Date.AddDays(1);
-                updateNextTime(displayBundles);
-                updateNextTime(personalBundles);
+                updateNextTime(value.display_list);
+                updateNextTime(value.personal_list);
                 if (callback != null)
                 {
                     callback();
@@ -47,7 +41,7 @@ namespace Pelteto
 
         void updateNextTime(List<SeasonBundleInfo> bundles)
         {
-            for (int i = 0; i < bundles.Count; i++)
+            for (int i = 0; bundles != null && i < bundles.Count; i++)
             {
                 if (bundles[i].endTime > TimeManager.serverTime && bundles[i].endTime < _nextUpdateTime)
                 {

@@ -23,16 +23,15 @@ namespace Pelteto
         private List<PetEntity> _pets = new List<PetEntity>();
         private SquareNpc[] _squareNpcs = new SquareNpc[0];
         private SquareMenuObject[] _menuObjects = new SquareMenuObject[0];
+        // Guild shown for the local player, set when it changes before the account is reloaded.
+        private string _forcedGuildName;
+        private string _forcedGuildEmblem;
 
         public GameObject hudRoot { get { return _hudRoot; } }
         public bool isGuildHall { get { return _isGuildHall; } }
         public GuildHallItemController guildHallItemController { get { return _guildHallItemController; } }
         public Player localPlayer { get; private set; }
         public IEnumerable<BaseEntity> entities { get { return _entities; } }
-
-        // Guild shown for the local player, set when it changes before the account is reloaded.
-        public string localPlayerGuildName { get; private set; }
-        public string localPlayerGuildEmblem { get; private set; }
 
         public void initialize(Avatar avatar)
         {
@@ -122,8 +121,8 @@ namespace Pelteto
 
         public void setForceLocalPlayerGuildInfo(string guildName, string guildEmblem)
         {
-            localPlayerGuildName = guildName;
-            localPlayerGuildEmblem = guildEmblem;
+            _forcedGuildName = guildName;
+            _forcedGuildEmblem = guildEmblem;
         }
 
         /// <summary>

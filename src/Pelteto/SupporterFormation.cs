@@ -15,14 +15,6 @@ namespace Pelteto
             _owner = owner;
         }
 
-        public void add(BaseCharacter supporter)
-        {
-            if (!_supporters.Contains(supporter))
-            {
-                _supporters.Add(supporter);
-            }
-        }
-
         public void revive(float hpRate)
         {
             for (int i = 0, count = _supporters.Count; i < count; ++i)

@@ -3,15 +3,9 @@ using UnityEngine;
 namespace Pelteto
 {
     /// <summary>
-    /// A point players are led to in a stage; reached within radius.
+    /// A point players are led to in a stage.
     /// </summary>
     public class WayPoint : MonoBehaviour
     {
-        public float radius = 2f;
-
-        public bool isReachedBy(Transform target)
-        {
-            return Vector.getSqrDistanceXZ(transform, target) <= radius * radius;
-        }
     }
 }

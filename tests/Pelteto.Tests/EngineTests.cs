@@ -48,6 +48,24 @@ namespace Pelteto.Tests
             Assert.Same(counter, MonoSingleton<FpsCounter>.instance);
         }
 
+        [Fact]
+        public void a_weapon_collides_only_with_the_other_sides_bodies()
+        {
+            const int allyBody = 9, enemyBody = 10;
+            BaseCharacter ally = EngineLoop.CreateSceneObject("Ally", typeof(BaseCharacter)).GetComponent<BaseCharacter>();
+            BaseCharacter enemy = EngineLoop.CreateSceneObject("Enemy", typeof(BaseCharacter)).GetComponent<BaseCharacter>();
+            ally.gameObject.layer = allyBody;
+            enemy.gameObject.layer = enemyBody;
+
+            int allyHits = Layers.getCollisionLayerMaskOfWeapon(Layers.getWeaponLayer(ally));
+            int enemyHits = Layers.getCollisionLayerMaskOfWeapon(Layers.getWeaponLayer(enemy));
+
+            Assert.True(Layers.hasLayer(allyHits, enemyBody));
+            Assert.False(Layers.hasLayer(allyHits, allyBody));
+            Assert.True(Layers.hasLayer(enemyHits, allyBody));
+            Assert.False(Layers.hasLayer(enemyHits, enemyBody));
+        }
+
         static TableController makeTable(out GameObject prefab)
         {
             prefab = new GameObject("Row");
