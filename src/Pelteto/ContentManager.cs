@@ -38,27 +38,23 @@ namespace Pelteto
         /// </summary>
         public void setGoldwithUIEffect(uint gold)
         {
-            uint current = Account.instance.gold;
-            if (gold >= current)
-            {
-                pushGameConfig(ConsumableItemType.Value.Gold, gold - current);
-            }
-            else
-            {
-                pushGameConfigToUse(ConsumableItemType.Value.Gold, current - gold);
-            }
+            setWithUIEffect(ConsumableItemType.Value.Gold, Account.instance.gold, gold);
         }
 
         public void setCashwithUIEffect(uint cash)
         {
-            uint current = Account.instance.cash;
-            if (cash >= current)
+            setWithUIEffect(ConsumableItemType.Value.Cash, Account.instance.cash, cash);
+        }
+
+        private void setWithUIEffect(ConsumableItemType.Value type, uint current, uint total)
+        {
+            if (total >= current)
             {
-                pushGameConfig(ConsumableItemType.Value.Cash, cash - current);
+                pushGameConfig(type, total - current);
             }
             else
             {
-                pushGameConfigToUse(ConsumableItemType.Value.Cash, current - cash);
+                pushGameConfigToUse(type, current - total);
             }
         }
 
@@ -322,19 +318,8 @@ namespace Pelteto
         //------------------------ inventory expansion ------------------------
         public void expandEquipmentInvnetory(InventoryController controller, uint cost)
         {
-            if (!Account.instance.hasEnoughCash(cost))
+            expandInventory(cost, MonoSingleton<SessionManager>.instance.expandEquipmentInventory, () =>
             {
-                MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_not_enough_cash"));
-                return;
-            }
-            MonoSingleton<SessionManager>.instance.expandEquipmentInventory(Account.instance.id, (RequestResultCode requestResultCode, ExpandInventoryResult value, Action retryCallback) =>
-            {
-                if (!SessionManager.isOK(requestResultCode))
-                {
-                    MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
-                    return;
-                }
-                pushGameConfigToUse(ConsumableItemType.Value.Cash, value.cost);
                 Account.instance.addEquipExpandCount();
                 controller.updateInventory();
             });
@@ -342,12 +327,24 @@ namespace Pelteto
 
         public void expandPrefixInvnetory(PrefixRankUp prefixRankUp, uint cost)
         {
+            expandInventory(cost, MonoSingleton<SessionManager>.instance.expandPrefixInventory, () =>
+            {
+                Account.instance.addPrefixBagExpandCount();
+                prefixRankUp.updateInventory();
+            });
+        }
+
+        /// <summary>
+        /// Pays the expansion in cash once the server has made it, then runs expanded.
+        /// </summary>
+        private void expandInventory(uint cost, Action<AccountId, Action<RequestResultCode, ExpandInventoryResult, Action>> request, Action expanded)
+        {
             if (!Account.instance.hasEnoughCash(cost))
             {
                 MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_not_enough_cash"));
                 return;
             }
-            MonoSingleton<SessionManager>.instance.expandPrefixInventory(Account.instance.id, (RequestResultCode requestResultCode, ExpandInventoryResult value, Action retryCallback) =>
+            request(Account.instance.id, (RequestResultCode requestResultCode, ExpandInventoryResult value, Action retryCallback) =>
             {
                 if (!SessionManager.isOK(requestResultCode))
                 {
@@ -355,8 +352,7 @@ namespace Pelteto
                     return;
                 }
                 pushGameConfigToUse(ConsumableItemType.Value.Cash, value.cost);
-                Account.instance.addPrefixBagExpandCount();
-                prefixRankUp.updateInventory();
+                expanded();
             });
         }
 

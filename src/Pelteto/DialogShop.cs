@@ -125,6 +125,19 @@ namespace Pelteto
 
 		private void purchaseItem(DataCode.Value shopItemCode, PaymentMethod paymentMethod, uint cost)
 		{
+			buyItem(shopItemCode, paymentMethod, cost, (ShopItemResult value) => {
+				Account account = Singleton<Account>.instance;
+				account.addPurchasedItemToInventory(value.item);
+				account.reqGetShopBuyInfos(refreshShopMenu);
+			});
+		}
+
+		/// <summary>
+		/// Buys a shop item in game currency; the price is taken off once the server confirms, then
+		/// bought runs.
+		/// </summary>
+		static public void buyItem(DataCode.Value shopItemCode, PaymentMethod paymentMethod, uint cost, Action<ShopItemResult> bought)
+		{
 			Account account = Singleton<Account>.instance;
 			if (!account.hasEnoughPayment(paymentMethod, cost))
 			{
@@ -140,12 +153,11 @@ namespace Pelteto
 				}
 
 				usePayment(paymentMethod, cost);
-				account.addPurchasedItemToInventory(value.item);
-				account.reqGetShopBuyInfos(refreshShopMenu);
+				bought(value);
 			});
 		}
 
-		static public void usePayment(PaymentMethod paymentMethod, uint cost)
+		static void usePayment(PaymentMethod paymentMethod, uint cost)
 		{
 			switch (paymentMethod)
 			{

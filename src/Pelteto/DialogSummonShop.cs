@@ -63,23 +63,7 @@ namespace Pelteto
 
 		private void buyPet(DataCode.Value shopItemCode, PaymentMethod paymentMethod, uint cost)
 		{
-			Account account = Singleton<Account>.instance;
-			if (!account.hasEnoughPayment(paymentMethod, cost))
-			{
-				account.notEnoughPaymentMessage(paymentMethod);
-				return;
-			}
-
-			MonoSingleton<SessionManager>.instance.buyItem(account.id, account.activeAvatar.id, shopItemCode, paymentMethod, cost, (RequestResultCode requestResultCode, ShopItemResult value, Action retryCallback) => {
-				if (!SessionManager.isOK(requestResultCode))
-				{
-					MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
-					return;
-				}
-
-				DialogShop.usePayment(paymentMethod, cost);
-				reqNewPets();
-			});
+			DialogShop.buyItem(shopItemCode, paymentMethod, cost, (ShopItemResult value) => reqNewPets());
 		}
 
 		/// <summary>

@@ -15,9 +15,9 @@ namespace Pelteto.Protocol
 
 		public void setGuildTotalWarUserInfo(Dictionary<PartyType, RaidParty> parties)
 		{
-			teamMembers1 = makeTeam(parties[PartyType.GuildTotalWarParty1]);
-			teamMembers2 = makeTeam(parties[PartyType.GuildTotalWarParty2]);
-			teamMembers3 = makeTeam(parties[PartyType.GuildTotalWarParty3]);
+			teamMembers1 = TotalWarUserInfo.makeTeam(parties[PartyType.GuildTotalWarParty1]);
+			teamMembers2 = TotalWarUserInfo.makeTeam(parties[PartyType.GuildTotalWarParty2]);
+			teamMembers3 = TotalWarUserInfo.makeTeam(parties[PartyType.GuildTotalWarParty3]);
 		}
 
 		public void clearTeams()
@@ -25,20 +25,6 @@ namespace Pelteto.Protocol
 			teamMembers1 = new List<BaseSupporterInfo>();
 			teamMembers2 = new List<BaseSupporterInfo>();
 			teamMembers3 = new List<BaseSupporterInfo>();
-		}
-
-		static List<BaseSupporterInfo> makeTeam(RaidParty party)
-		{
-			List<BaseSupporterInfo> team = new List<BaseSupporterInfo>();
-			Supporter[] members = party.getMembers();
-			for (int i = 0; i < members.Length; i++)
-			{
-				if (members[i] != null)
-				{
-					team.Add(TotalWarUserInfo.makeSupporterInfo(members[i]));
-				}
-			}
-			return team;
 		}
 	}
 }

@@ -65,7 +65,7 @@ namespace Pelteto.Protocol
 			teamMembers3 = new List<BaseSupporterInfo>();
 		}
 
-		static List<BaseSupporterInfo> makeTeam(RaidParty party)
+		static public List<BaseSupporterInfo> makeTeam(RaidParty party)
 		{
 			List<BaseSupporterInfo> team = new List<BaseSupporterInfo>();
 			Supporter[] members = party.getMembers();
