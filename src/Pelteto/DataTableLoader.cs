@@ -169,10 +169,27 @@ namespace Pelteto
 
 		static T read<T>(TextAsset asset) where T : class
 		{
+			T table;
 			using (StringReader reader = new StringReader(asset.text))
 			{
-				return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
+				table = (T)new XmlSerializer(typeof(T)).Deserialize(reader);
 			}
+			// A table file without rows leaves its row array null; the tables read its Length.
+			foreach (System.Reflection.FieldInfo field in typeof(T).GetFields())
+			{
+				if (field.FieldType.IsArray && field.GetValue(table) == null)
+				{
+					field.SetValue(table, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+				}
+			}
+			foreach (System.Reflection.PropertyInfo property in typeof(T).GetProperties())
+			{
+				if (property.PropertyType.IsArray && property.CanWrite && property.GetValue(table, null) == null)
+				{
+					property.SetValue(table, Array.CreateInstance(property.PropertyType.GetElementType(), 0), null);
+				}
+			}
+			return table;
 		}
 	}
 }

@@ -53,6 +53,7 @@ namespace BestHTTP
             var message = BuildMessage();
             abort = new CancellationTokenSource();
             State = HTTPRequestStates.Queued;
+            Interlocked.Increment(ref UnityEngine.EngineLoop.pending);
             Task.Run(() => Run(message, abort));
             return this;
         }
@@ -117,7 +118,7 @@ namespace BestHTTP
                     : HTTPRequestStates.Error;
             }
             message.Dispose();
-            HTTPUpdateDelegator.Post(() => Finish(result, result == HTTPRequestStates.Finished ? response : null, error));
+            HTTPUpdateDelegator.Post(() => { Interlocked.Decrement(ref UnityEngine.EngineLoop.pending); Finish(result, result == HTTPRequestStates.Finished ? response : null, error); });
         }
 
         // While streaming, each batch of fragments reaches the callback with the state still Processing.

@@ -1,6 +1,7 @@
 // Stand-in for NGUI (Unity UI plug-in): UIScrollView, moves its content under the clip region of its UIPanel; bounds come from the widgets' sizes.
 using UnityEngine;
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
     public enum Movement { Horizontal, Vertical, Unrestricted, Custom }

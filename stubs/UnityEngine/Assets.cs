@@ -53,8 +53,18 @@ namespace UnityEngine
             return Directory.GetFiles(dir).Where(f => Path.GetFileNameWithoutExtension(f) == name && !f.EndsWith(".meta")).OrderBy(f => f).FirstOrDefault();
         }
 
+        static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+
         static Object LoadFile(string file, Type type)
         {
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                if (!file.EndsWith(".prefab")) return null;
+                if (!prefabs.TryGetValue(file, out var go))
+                    prefabs[file] = go = EngineLoop.CreatePrefab(Path.GetFileNameWithoutExtension(file), File.ReadAllText(file), p => Load<GameObject>(p));
+                return type == typeof(GameObject) ? go : go.GetComponent(type);
+            }
+            if (file.EndsWith(".asset")) return EngineLoop.CreateAsset(File.ReadAllText(file));
             if (!typeof(TextAsset).IsAssignableFrom(type) && type != typeof(Object)) return null;
             return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
         }

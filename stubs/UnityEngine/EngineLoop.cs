@@ -20,6 +20,10 @@ namespace UnityEngine
         static (string name, AsyncOperation op)? pendingScene;
         internal static string activeScene = "";
 
+        // Requests on their way to a server: the host runs frames until none is left.
+        public static int Pending => pending;
+        internal static int pending;
+
         // The host's part of loading a scene: called with the scene's name to build its objects.
         public static Action<string> SceneBuilder { get; set; }
 
@@ -49,16 +53,76 @@ namespace UnityEngine
         }
 
         // A scene's root object with its components, their serialized object fields filled with fresh child objects, then awoken.
-        public static GameObject CreateSceneObject(string name, params Type[] components)
+        public static GameObject CreateSceneObject(string name, params Type[] components) => CreateSceneObject(name, null, components);
+
+        // The same, with the scene's own values set (setup) before the object wakes.
+        public static GameObject CreateSceneObject(string name, Action<GameObject> setup, params Type[] components)
         {
             var go = NewRawObject(name);
             go.activeSelfFlag = false;
             foreach (var t in components) AddComponentRaw(go, t);
             foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
+            setup?.Invoke(go);
             go.activeSelfFlag = true;
             ActiveChanged(go, false);
             return go;
         }
+
+        // A prefab asset from its placeholder text: one line a root component's class, "field = path" a field that holds
+        // another prefab. It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
+        internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
+        {
+            var go = NewRawObject(name);
+            go.activeSelfFlag = false;
+            var links = new List<string[]>();
+            foreach (var raw in text.Split('\n'))
+            {
+                var line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                if (line.Contains('=')) { links.Add(line.Split('=', 2).Select(p => p.Trim()).ToArray()); continue; }
+                var type = FindType(line) ?? throw new ArgumentException("prefab " + name + ": no class " + line);
+                if (go.GetComponent(type) is null) AddComponentRaw(go, type);
+            }
+            foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
+            foreach (var link in links)
+            {
+                var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), link[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
+                var f = FieldOf(c.GetType(), link[0]);
+                var target = load(link[1]);
+                f.SetValue(c, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType));
+            }
+            foreach (var g in Descendants(go, true).ToArray())
+            {
+                objects.Remove(g);
+                foreach (var c in g.components) if (c is MonoBehaviour mb) behaviours.Remove(mb);
+            }
+            go.activeSelfFlag = true;
+            return go;
+        }
+
+        // A ScriptableObject asset from its placeholder text: the first line its class, then "field = value" lines.
+        internal static Object CreateAsset(string text)
+        {
+            var lines = text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).ToArray();
+            var asset = (Object)Activator.CreateInstance(FindType(lines[0]), true);
+            foreach (var pair in lines.Skip(1).Select(l => l.Split('=', 2).Select(p => p.Trim()).ToArray()))
+            {
+                var f = FieldOf(asset.GetType(), pair[0]);
+                f.SetValue(asset, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, pair[1]) : Convert.ChangeType(pair[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+            }
+            return asset;
+        }
+
+        static FieldInfo FieldOf(Type type, string name)
+        {
+            for (var t = type; t is not null; t = t.BaseType)
+                if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is { } f) return f;
+            return null;
+        }
+
+        static Type FindType(string name) => AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t is not null)
+            ?? AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t is not null); } })
+                .FirstOrDefault(t => t.Name == name && typeof(Object).IsAssignableFrom(t));
 
         // Back to a fresh engine: every object destroyed, the clock at zero, no scene.
         public static void Reset()
@@ -480,30 +544,43 @@ namespace UnityEngine
             return true;
         }
 
-        // As a scene load would: strings "", arrays and lists empty, object fields a fresh child object (three levels deep); the stand-ins' fields are left alone.
-        static void FillSerialized(Component c, int depth)
+        // As a scene load would: strings "", arrays and lists empty, object fields a fresh child object (five levels deep),
+        // [Serializable] classes and structs made and filled the same way; the stand-ins' fields are left alone.
+        static void FillSerialized(Component c, int depth) => FillFields(c, c.transform, depth);
+
+        static void FillFields(object target, Transform parent, int depth)
         {
-            for (var t = c.GetType(); !IsStub(t); t = t.BaseType)
+            for (var t = target.GetType(); t is not null && t != typeof(object) && t != typeof(ValueType) && !IsStub(t); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!IsSerialized(f)) continue;
-                    var value = f.GetValue(c);
+                    var value = f.GetValue(target);
                     var ft = f.FieldType;
-                    if (value is not null && !(value is Object o && !o)) continue;
-                    if (ft == typeof(string)) f.SetValue(c, "");
-                    else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-                    else if (depth < 3 && (ft == typeof(GameObject) || ft == typeof(Transform) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !IsEngineBase(ft))))
+                    if (ft == typeof(string)) { if (value is null) f.SetValue(target, ""); }
+                    else if (ft.IsArray) { if (value is null) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0)); }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { if (value is null) f.SetValue(target, Activator.CreateInstance(ft)); }
+                    else if (typeof(Object).IsAssignableFrom(ft))
                     {
-                        var child = NewRawObject(f.Name);
-                        child.transform.SetParent(c.transform, false);
-                        if (ft == typeof(GameObject)) f.SetValue(c, child);
-                        else if (ft == typeof(Transform)) f.SetValue(c, child.transform);
-                        else
+                        if ((value is not null && !(value is Object o && !o)) || depth >= 5) continue;
+                        if (ft == typeof(GameObject) || ft == typeof(Transform) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !IsEngineBase(ft)))
                         {
-                            f.SetValue(c, AddComponentRaw(child, ft));
-                            foreach (var comp in child.components.ToArray()) FillSerialized(comp, depth + 1);
+                            var child = NewRawObject(f.Name);
+                            child.transform.SetParent(parent, false);
+                            if (ft == typeof(GameObject)) f.SetValue(target, child);
+                            else if (ft == typeof(Transform)) f.SetValue(target, child.transform);
+                            else
+                            {
+                                f.SetValue(target, AddComponentRaw(child, ft));
+                                foreach (var comp in child.components.ToArray()) FillSerialized(comp, depth + 1);
+                            }
                         }
+                    }
+                    else if (ft.IsSerializable && !ft.IsPrimitive && !ft.IsEnum && ft.Assembly != typeof(object).Assembly && depth < 5
+                        && (ft.IsValueType || ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) is not null))
+                    {
+                        var inner = value ?? Activator.CreateInstance(ft, true);
+                        FillFields(inner, parent, depth + 1);
+                        f.SetValue(target, inner);
                     }
                 }
         }

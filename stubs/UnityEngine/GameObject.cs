@@ -43,6 +43,7 @@ namespace UnityEngine
         public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)EngineLoop.AddComponent(this, typeof(T));
+        public Component AddComponent(Type componentType) => EngineLoop.AddComponent(this, componentType);
         internal Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);

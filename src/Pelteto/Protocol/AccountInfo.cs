@@ -1,9 +1,21 @@
 using System;
+using System.Collections.Generic;
 
 namespace Pelteto.Protocol
 {
+	/// <summary>
+	/// The account as the character selection screen reads it: nickname, currencies, open avatar
+	/// slots, the avatars and the one last selected.
+	/// </summary>
 	[Serializable]
 	public class AccountInfo
 	{
+		public string nickname;
+		public uint gold;
+		public uint cash;
+		public uint subCash;
+		public uint slotCount;
+		public ulong selectedAvatarId;
+		public List<AvatarInfo> avatars;
 	}
 }

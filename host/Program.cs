@@ -1,0 +1,95 @@
+// The start: Unity's part for the game in src/. Starts the server stand-ins, builds the title scene, runs frames,
+// and takes typed lines on standard input as touches (see README).
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Pelteto;
+using StandIns;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Program
+    {
+        const float Frame = 1f / 30f;
+
+        public static void Main(string[] args)
+        {
+            Start();
+            string line;
+            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                if (line.Trim().Length == 0) continue;
+                Console.WriteLine("> " + line);
+                Console.WriteLine(Run(line));
+                Settle();
+            }
+            Stop();
+        }
+
+        // The servers at the addresses the game reads, the title scene loaded, frames run until the game waits.
+        public static void Start()
+        {
+            GameServerStandIn.Start(Url.getGameServerUrl());
+            UpdateServerStandIn.Start(Url.getBaseUpdateUrl());
+            EngineLoop.SceneBuilder = Scenes.Build;
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
+            Settle();
+        }
+
+        public static void Stop()
+        {
+            GameServerStandIn.Stop();
+            UpdateServerStandIn.Stop();
+        }
+
+        // Frames until no request is on its way and five seconds of game time have passed quietly (at most a minute).
+        public static void Settle()
+        {
+            float quietSince = Time.time, end = Time.time + 60f;
+            while (Time.time < end)
+            {
+                if (EngineLoop.Pending > 0) { quietSince = Time.time; Thread.Sleep(2); }
+                EngineLoop.RunFrame(Frame);
+                if (Time.time - quietSince >= 5f) return;
+            }
+        }
+
+        // "screen", "input NAME TEXT", or a handler: "[Class.]method [n] [argument]" called on the n-th active component that has it.
+        public static string Run(string line)
+        {
+            var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words[0] == "screen")
+                return string.Join("\n", Active<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.name + ": " + l.text)
+                    .Concat(Active<Transform>().Where(t => t.parent != null && t.parent.parent == null && t.GetComponent<UIWidget>() == null).Select(t => "[" + t.name + "]")));
+            if (words[0] == "input")
+            {
+                string value = words.Length > 2 ? words[2] : "";
+                var input = Active<UIInput>().FirstOrDefault(i => i.name == words[1]);
+                if (input != null) input.value = value;
+                // A popup list may be hidden: the typed value stands for the pick.
+                var list = Active<Transform>().Where(t => t.parent == null).SelectMany(t => t.GetComponentsInChildren<UIPopupList>(true)).FirstOrDefault(l => l.name == words[1]);
+                if (list != null) list.value = value;
+                return input == null && list == null ? "no input " + words[1] : words[1] + " = " + value;
+            }
+            var dot = words[0].LastIndexOf('.');
+            string cls = dot < 0 ? null : words[0].Substring(0, dot), method = words[0].Substring(dot + 1);
+            int n = words.Length > 1 && int.TryParse(words[1], out var k) ? k : 1;
+            string arg = words.Length > 1 && !int.TryParse(words[1], out _) ? string.Join(" ", words.Skip(1)) : words.Length > 2 ? words[2] : null;
+            var targets = Active<MonoBehaviour>().Where(b => (cls == null || b.GetType().Name == cls) && Handler(b, method) != null).ToArray();
+            if (targets.Length < n) return "nothing active has " + words[0] + (targets.Length > 0 ? " " + n : "");
+            var target = targets[n - 1];
+            var m = Handler(target, method);
+            var ps = m.GetParameters();
+            try { m.Invoke(target, ps.Length == 0 ? null : new object[] { Convert.ChangeType(arg, ps[0].ParameterType) }); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            return target.GetType().Name + "." + method + " called";
+        }
+
+        static MethodInfo Handler(MonoBehaviour b, string name) => b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1);
+
+        static T[] Active<T>() where T : Component => UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+    }
+}

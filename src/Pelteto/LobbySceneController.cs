@@ -1,0 +1,31 @@
+using UnityEngine;
+
+namespace Pelteto
+{
+    /// <summary>
+    /// The lobby scene's root: tells the game the lobby is up, starts the header's counters,
+    /// spawns the square and opens the menu asked for before the scene changed.
+    /// </summary>
+    public class LobbySceneController : MonoBehaviour
+    {
+        [SerializeField]
+        private DialogGameInfoLobby gameInfoLobby;
+
+        void Start()
+        {
+            GameManager gameManager = MonoSingleton<GameManager>.instance;
+            gameManager.lobbySceneLoaded();
+
+            gameInfoLobby.enableUIUpdate();
+            gameInfoLobby.updateContent();
+
+            gameManager.lobbySceneReadied();
+
+            DialogMenuManager menuManager = MonoSingleton<DialogMenuManager>.instance;
+            if (menuManager.nextMenu != SceneSubType.None)
+            {
+                menuManager.openDialogMenuInGameScene(menuManager.nextMenu);
+            }
+        }
+    }
+}

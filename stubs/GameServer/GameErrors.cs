@@ -1,0 +1,27 @@
+// Stand-in for the game server's error codes: the errorCode values its refusals carry, all in one place.
+namespace StandIns
+{
+    static class GameErrors
+    {
+        // RequestResultCode.shouldLogout: no session, or one that has ended; the client logs out.
+        public const int SessionExpired = 119;
+
+        // The others are error data codes (code type 20, ErrorCode.makeErrorCode(index)); the client shows their
+        // l10n description and the index (SessionManager.getErrorMessage).
+        public const int ServerFault = (20 << 24) + 1;      // the stand-in failed on the request (printed)
+        public const int NoRoute = (20 << 24) + 2;          // nothing answers this method and path (printed)
+        public const int BadRequest = (20 << 24) + 3;       // a field is missing or unreadable
+        public const int NotYourAccount = (20 << 24) + 4;   // the account in the path is not the session's
+        public const int LoginFailed = (20 << 24) + 10;     // a platform login without an access token
+        public const int AvatarNotFound = (20 << 24) + 20;
+        public const int NameEmpty = (20 << 24) + 21;
+        public const int NameTaken = (20 << 24) + 22;
+        public const int NameProhibited = (20 << 24) + 23;
+        public const int NoFreeSlot = (20 << 24) + 24;      // every open slot holds an avatar
+        public const int SlotNotNext = (20 << 24) + 30;     // a slot other than the next one
+        public const int SlotMax = (20 << 24) + 31;         // past count.max.avatar
+        public const int NotEnoughGold = (20 << 24) + 40;
+        public const int NotEnoughCash = (20 << 24) + 41;
+        public const int NotEnoughSubCash = (20 << 24) + 42;
+    }
+}
