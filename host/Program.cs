@@ -77,6 +77,14 @@ namespace Host
             string cls = dot < 0 ? null : words[0].Substring(0, dot), method = words[0].Substring(dot + 1);
             int n = words.Length > 1 && int.TryParse(words[1], out var k) ? k : 1;
             string arg = words.Length > 1 && !int.TryParse(words[1], out _) ? string.Join(" ", words.Skip(1)) : words.Length > 2 ? words[2] : null;
+            // A touch on an object: its scripts get OnClick, as NGUI sends it.
+            if (method == "OnClick" && cls != null)
+            {
+                var touched = Active<MonoBehaviour>().Where(b => b.GetType().Name == cls).ElementAtOrDefault(n - 1);
+                if (touched == null) return "nothing active is a " + cls + " " + n;
+                touched.gameObject.SendMessage("OnClick");
+                return cls + " " + n + " touched";
+            }
             var targets = Active<MonoBehaviour>().Where(b => (cls == null || b.GetType().Name == cls) && Handler(b, method) != null).ToArray();
             if (targets.Length < n) return "nothing active has " + words[0] + (targets.Length > 0 ? " " + n : "");
             var target = targets[n - 1];

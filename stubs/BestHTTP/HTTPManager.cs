@@ -22,11 +22,23 @@ namespace BestHTTP
         static HttpClient client;
         static readonly object clientLock = new();
 
-        // Built on the first send, from the settings as they stand then.
+        // Built on the first send, from the settings as they stand then; built again when cookies are turned on or off.
         internal static HttpClient Client
         {
-            get { lock (clientLock) return client ??= CreateClient(); }
+            get
+            {
+                lock (clientLock)
+                {
+                    if (client == null || clientCookies != IsCookiesEnabled)
+                    {
+                        clientCookies = IsCookiesEnabled;
+                        client = CreateClient();
+                    }
+                    return client;
+                }
+            }
         }
+        static bool clientCookies;
 
         static HttpClient CreateClient()
         {

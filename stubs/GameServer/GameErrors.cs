@@ -14,14 +14,14 @@ namespace StandIns
         public const int NotYourAccount = (20 << 24) + 4;   // the account in the path is not the session's
         public const int LoginFailed = (20 << 24) + 10;     // a platform login without an access token
         public const int AvatarNotFound = (20 << 24) + 20;
-        public const int NameEmpty = (20 << 24) + 21;
-        public const int NameTaken = (20 << 24) + 22;
-        public const int NameProhibited = (20 << 24) + 23;
-        public const int NoFreeSlot = (20 << 24) + 24;      // every open slot holds an avatar
+        public const int NameEmpty = (20 << 24) + 1003;
+        public const int NameTaken = (20 << 24) + 1001;
+        public const int NameProhibited = (20 << 24) + 1002;
+        public const int NoFreeSlot = (20 << 24) + 1004;      // every open slot holds an avatar
         public const int SlotNotNext = (20 << 24) + 30;     // a slot other than the next one
         public const int SlotMax = (20 << 24) + 31;         // past count.max.avatar
-        public const int NotEnoughGold = (20 << 24) + 40;
-        public const int NotEnoughCash = (20 << 24) + 41;
-        public const int NotEnoughSubCash = (20 << 24) + 42;
+        public const int NotEnoughGold = (20 << 24) + 1005;
+        public const int NotEnoughCash = (20 << 24) + 1005;
+        public const int NotEnoughSubCash = (20 << 24) + 1005;
     }
 }
