@@ -152,6 +152,7 @@ namespace Pelteto
                 setupCrashReporter();
                 setupAntiCheatDetector();
                 setupErrorHandler();
+                PlatFormService.initialize();
             }
             else
             {

@@ -48,7 +48,7 @@ namespace Pelteto.Tests
         }
 
         [Fact]
-        public void title_updates_loads_logs_in_as_guest_and_starts_while_google_is_refused()
+        public void title_updates_loads_logs_in_as_guest_and_starts_while_google_and_facebook_are_refused()
         {
             string screen = touch("input langPopupList en", "gevLanguageChanged");
             Assert.Contains("version: v" + CurrentBundleVersion.version, screen);
@@ -59,6 +59,9 @@ namespace Pelteto.Tests
             screen = touch("gevGooglePlayLogin");
             Assert.Contains("Google Play sign-in was cancelled", screen);
             Assert.False(MonoSingleton<GameManager>.instance.isLoggedIn);
+
+            screen = touch("gevOk", "gevFacebookLogin");
+            Assert.Contains("Facebook sign-in was cancelled", screen);
 
             screen = touch("gevOk", "gevGuestLogin");
             Assert.True(MonoSingleton<GameManager>.instance.isLoggedIn);
