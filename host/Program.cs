@@ -56,7 +56,7 @@ namespace Host
             }
         }
 
-        // "screen", "input NAME TEXT", or a handler: "[Class.]method [n] [argument]" called on the n-th active component that has it.
+        // "screen", "input NAME TEXT", or a handler: "[Class.]method[#n] [arguments]" called on the n-th active component that has it.
         public static string Run(string line)
         {
             var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -73,10 +73,12 @@ namespace Host
                 if (list != null) list.value = value;
                 return input == null && list == null ? "no input " + words[1] : words[1] + " = " + value;
             }
-            var dot = words[0].LastIndexOf('.');
-            string cls = dot < 0 ? null : words[0].Substring(0, dot), method = words[0].Substring(dot + 1);
-            int n = words.Length > 1 && int.TryParse(words[1], out var k) ? k : 1;
-            string arg = words.Length > 1 && !int.TryParse(words[1], out _) ? string.Join(" ", words.Skip(1)) : words.Length > 2 ? words[2] : null;
+            var parts = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            var head = parts[0].Split('#');
+            int n = head.Length > 1 ? int.Parse(head[1]) : 1;
+            var dot = head[0].LastIndexOf('.');
+            string cls = dot < 0 ? null : head[0].Substring(0, dot), method = head[0].Substring(dot + 1);
+            var args = parts.Skip(1).ToArray();
             // A touch on an object: its scripts get OnClick, as NGUI sends it.
             if (method == "OnClick" && cls != null)
             {
@@ -85,18 +87,22 @@ namespace Host
                 touched.gameObject.SendMessage("OnClick");
                 return cls + " " + n + " touched";
             }
-            var targets = Active<MonoBehaviour>().Where(b => (cls == null || b.GetType().Name == cls) && Handler(b, method) != null).ToArray();
-            if (targets.Length < n) return "nothing active has " + words[0] + (targets.Length > 0 ? " " + n : "");
+            var targets = Active<MonoBehaviour>().Where(b => (cls == null || b.GetType().Name == cls) && Handler(b, method, args.Length) != null).ToArray();
+            if (targets.Length < n) return "nothing active has " + parts[0];
             var target = targets[n - 1];
-            var m = Handler(target, method);
-            var ps = m.GetParameters();
-            try { m.Invoke(target, ps.Length == 0 ? null : new object[] { Convert.ChangeType(arg, ps[0].ParameterType) }); }
+            var m = Handler(target, method, args.Length);
+            // The button's parameters, as the scene sets them; the rest keep their defaults.
+            var values = m.GetParameters().Select((p, i) => i < args.Length ? Value(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+            try { m.Invoke(target, values); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return target.GetType().Name + "." + method + " called";
         }
 
-        static MethodInfo Handler(MonoBehaviour b, string name) => b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1);
+        static object Value(string text, Type type) => type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+
+        static MethodInfo Handler(MonoBehaviour b, string name, int args) => b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .FirstOrDefault(m => m.Name == name && m.GetParameters().Length >= args && m.GetParameters().Skip(args).All(p => p.HasDefaultValue)
+                && m.GetParameters().Take(args).All(p => p.ParameterType.IsEnum || p.ParameterType.IsPrimitive || p.ParameterType == typeof(string)));
 
         static T[] Active<T>() where T : Component => UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
     }

@@ -12,7 +12,8 @@ using Newtonsoft.Json.Linq;
 
 namespace StandIns
 {
-    public static class GameServerStandIn
+    // Each area of the game adds its routes in a file of its own: a static field whose name ends in "Routes".
+    public static partial class GameServerStandIn
     {
         const string SessionCookie = "_rs2m_sess";
         static readonly object gate = new object();
@@ -64,7 +65,11 @@ namespace StandIns
             }
         }
 
-        static readonly (string method, string path, Func<Call, object> answer)[] routes =
+        static readonly Lazy<(string method, string path, Func<Call, object> answer)[]> routes = new Lazy<(string, string, Func<Call, object>)[]>(() => typeof(GameServerStandIn)
+            .GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+            .Where(f => f.Name.EndsWith("Routes")).SelectMany(f => ((string, string, Func<Call, object>)[])f.GetValue(null)).ToArray());
+
+        static readonly (string method, string path, Func<Call, object> answer)[] startRoutes =
         {
             ("POST", "/login", Login),
             ("GET", "/logout", Logout),
@@ -88,7 +93,7 @@ namespace StandIns
         {
             HttpListenerRequest request = context.Request;
             var call = new Call { State = state, Response = context.Response };
-            var route = routes.FirstOrDefault(r => r.method == request.HttpMethod && Match(r.path, path, call.Path));
+            var route = routes.Value.FirstOrDefault(r => r.method == request.HttpMethod && Match(r.path, path, call.Path));
             if (route.answer == null)
             {
                 Console.WriteLine("GameServerStandIn: nothing answers " + request.HttpMethod + " " + path);

@@ -6,7 +6,8 @@ using Newtonsoft.Json.Linq;
 
 namespace StandIns
 {
-    sealed class AccountRecord
+    // Each area of the game adds its own fields in a file of its own (partial).
+    sealed partial class AccountRecord
     {
         public ulong Id, SelectedAvatarId;
         public int Platform;
@@ -17,7 +18,7 @@ namespace StandIns
         public readonly List<JObject> Buffs = new List<JObject>(), Posts = new List<JObject>(); // BuffInfo, PostData
     }
 
-    sealed class AvatarRecord
+    sealed partial class AvatarRecord
     {
         public ulong Id, AccountId, Experience;
         public string Name;
@@ -28,7 +29,7 @@ namespace StandIns
         public readonly List<JObject> Equipments = new List<JObject>(), Skills = new List<JObject>(); // ItemInfo, SkillInfo
     }
 
-    sealed class GameState
+    sealed partial class GameState
     {
         // What a new account starts with, for the start jobs (login, character select/create/delete/slots, lobby).
         public const uint StartGold = 100000, StartCash = 1000, StartSubCash = 1000, StartSlots = 2;

@@ -84,15 +84,15 @@ namespace Pelteto.Tests
             Assert.Equal(SceneType.CharacterSelect, MonoSingleton<SceneManager>.instance.currentSceneType);
             Assert.Equal("Hero", Account.instance.activeAvatar.name);
 
-            touch("CharSelectSlot.OnClick 2", "gevArcher", "gevNext", "input inputName Robin", "gevCreate");
+            touch("CharSelectSlot.OnClick#2", "gevArcher", "gevNext", "input inputName Robin", "gevCreate");
             Assert.Equal(2, Account.instance.avatars.Count);
             Assert.Equal(JobType.Value.Archer, Account.instance.activeAvatar.jobType);
 
-            string screen = touch("CharSelectSlot.OnClick 3", "gevNext", "gevPayment1");
+            string screen = touch("CharSelectSlot.OnClick#3", "gevNext", "gevPayment1");
             Assert.Equal(3u, Account.instance._slotCount);
             Assert.Contains("subCashText: 800", screen);
 
-            touch("gevOk", "gevBack", "CharSelectSlot.OnClick 2", "gevDelete", "gevYes");
+            touch("gevOk", "gevBack", "CharSelectSlot.OnClick#2", "gevDelete", "gevYes");
             Assert.Single(Account.instance.avatars);
 
             screen = touch("gevStart");
