@@ -8,9 +8,10 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // The start as the README runs it: the host's scenes, typed touches, and the server stand-ins on this machine.
-    public class StartTests : IDisposable
+    // A test class of a job derives from it: each test begins at a fresh title scene.
+    public class HostRun : IDisposable
     {
-        public StartTests()
+        public HostRun()
         {
             EngineLoop.Reset();
             Account.destroy();
@@ -37,7 +38,8 @@ namespace Pelteto.Tests
             return port;
         }
 
-        static string touch(params string[] lines)
+        // Each line as the host takes it, frames run until the game waits; then what the screen shows.
+        protected static string touch(params string[] lines)
         {
             foreach (string line in lines)
             {
@@ -47,6 +49,15 @@ namespace Pelteto.Tests
             return Program.Run("screen");
         }
 
+        // A guest with one swordsman named Hero, in the lobby.
+        protected static string enterLobby()
+        {
+            return touch("gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate", "UICharacterSelect.gevStart");
+        }
+    }
+
+    public class StartTests : HostRun
+    {
         [Fact]
         public void title_updates_loads_logs_in_as_guest_and_starts_while_google_and_facebook_are_refused()
         {
