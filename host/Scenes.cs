@@ -32,6 +32,31 @@ namespace Host
             f.SetValue(component, items);
         }
 
+        // The lobby square: the world map board with its icon, two campfire slots with their triggers, the buff icons.
+        static void Square(SquareManager square)
+        {
+            var board = EngineLoop.CreateSceneObject("WorldMapBoard", typeof(SquareMenuObject)).GetComponent<SquareMenuObject>();
+            board.transform.position = new Vector3(8f, 0f, 0f);
+            Set(board, "menuType", SceneSubType.WorldMapMenu);
+            Set(board, "iconName", "icon_square_worldmap");
+            Set(board, "headMessagePrefab", Resources.Load<GameObject>("guis/SquareMenuHeadMessage"));
+
+            var bonfires = (SquareBonfireController)Get(square, "_bonfireController");
+            Set(bonfires, "bonfireHeadMessagePrefab", Resources.Load<GameObject>("guis/SquareBonfireHeadMessage"));
+            var slots = new SquareBonfireGenInfo[2];
+            for (int i = 0; i < slots.Length; i++)
+            {
+                var place = new GameObject("bonfirePos" + (i + 1));
+                place.transform.SetParent(bonfires.transform, false);
+                place.transform.position = new Vector3(-6f, 0f, 4f * i);
+                slots[i] = new SquareBonfireGenInfo { prefabName = "SquareBonfire", scale = Vector3.one, generatePos = place, areaTrigger = place.AddComponent<AreaTrigger>() };
+            }
+            Set(bonfires, "bonfireGenInfos", slots);
+
+            var buffs = EngineLoop.CreateSceneObject("BuffIconList", typeof(BuffIconListInLobby)).GetComponent<BuffIconListInLobby>();
+            Set(buffs, "iconPrefab", null);
+        }
+
         // The root objects and their components, scene by scene; a play scene is any other name (a stage's asset name).
         public static void Build(string scene)
         {
@@ -64,7 +89,8 @@ namespace Host
                 case "Lobby":
                 case "GuildHall":
                     EngineLoop.CreateSceneObject("DialogMenuManager", typeof(DialogMenuManager));
-                    EngineLoop.CreateSceneObject("Square", go => Set(go.GetComponent<SquareManager>(), "_isGuildHall", scene == "GuildHall"), typeof(SquareManager));
+                    var square = EngineLoop.CreateSceneObject("Square", go => Set(go.GetComponent<SquareManager>(), "_isGuildHall", scene == "GuildHall"), typeof(SquareManager)).GetComponent<SquareManager>();
+                    if (scene == "Lobby") Square(square);
                     EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));
                     break;
                 default:

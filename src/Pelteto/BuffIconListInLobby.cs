@@ -47,7 +47,8 @@ namespace Pelteto
 
         public void refreshBuffList()
         {
-            List<BuffInfo> buffs = MonoSingleton<GameManager>.instance.getBuffList();
+            // getBuffList answers null when there is no buff.
+            List<BuffInfo> buffs = MonoSingleton<GameManager>.instance.getBuffList() ?? new List<BuffInfo>();
             while (_icons.Count < buffs.Count)
             {
                 GameObject prefab = iconPrefab != null ? iconPrefab : MonoSingleton<ResourceManager>.instance.loadGuiPrefab("BuffIconLobby");

@@ -38,7 +38,8 @@ namespace Pelteto
             Account account = Account.instance;
             account.setLobbyType(_isGuildHall);
 
-            Player player = new GameObject("LocalPlayer").AddComponent<Player>();
+            Player player = MonoSingleton<ResourceManager>.instance.loadPlayer(avatar);
+            player.name = "LocalPlayer";
             player.setAvatar(avatar);
             player.initialize(EntityType.Value.Player, null);
             if (_playerSpawnPoint != null)

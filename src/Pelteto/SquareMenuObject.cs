@@ -12,6 +12,8 @@ namespace Pelteto
     {
         [SerializeField] private SceneSubType menuType;
         [SerializeField] private AreaTrigger areaTrigger;
+        [SerializeField] private GameObject headMessagePrefab;
+        [SerializeField] private string iconName;
 
         private bool _isTriggerEnabled;
 
@@ -22,6 +24,12 @@ namespace Pelteto
             areaTrigger.setTarget(player);
             areaTrigger.eventTriggered -= onTriggered;
             areaTrigger.eventTriggered += onTriggered;
+
+            GameObject headObject = Unity.instantiate(headMessagePrefab, MonoSingleton<SquareManager>.instance.hudRoot.transform);
+            SquareMenuHeadMessageHelper headMessage = headObject.GetComponent<SquareMenuHeadMessageHelper>();
+            headMessage.setMenuObject(this);
+            headMessage.setTarget(transform);
+            headMessage.setSprite(iconName);
         }
 
         public void enableTriggerCollider(bool on)

@@ -23,5 +23,9 @@ namespace StandIns
         public const int NotEnoughGold = (20 << 24) + 1005;
         public const int NotEnoughCash = (20 << 24) + 1005;
         public const int NotEnoughSubCash = (20 << 24) + 1005;
+        public const int CampfireLit = (20 << 24) + 1700;     // the campfire slot burns already
+        public const int CampfireOut = (20 << 24) + 1701;     // no fire burns in that slot
+        public const int CampfireWarmed = (20 << 24) + 1702;  // this fire has warmed the avatar already
+        public const int DialogRewardTaken = (20 << 24) + 1703; // a dialog's reward is given once
     }
 }
