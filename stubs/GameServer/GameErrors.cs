@@ -23,5 +23,11 @@ namespace StandIns
         public const int NotEnoughGold = (20 << 24) + 1005;
         public const int NotEnoughCash = (20 << 24) + 1005;
         public const int NotEnoughSubCash = (20 << 24) + 1005;
+        public const int ItemNotFound = (20 << 24) + 1200;    // no such item in the bag or on the avatar
+        public const int CannotEquip = (20 << 24) + 1201;     // not an equipment of this job, or not for that slot
+        public const int InventoryFull = (20 << 24) + 1202;   // the bag has no room for the item
+        public const int CannotUse = (20 << 24) + 1203;       // not a consumable, or none left
+        public const int FatigueFull = (20 << 24) + 1204;     // a candy while fatigue is at its maximum
+        public const int ExpandMax = (20 << 24) + 1205;       // the bag is at count.max.equip.expand
     }
 }

@@ -69,7 +69,7 @@ namespace UnityEngine
         }
 
         // A prefab asset from its placeholder text: one line a root component's class, "field = path" a field that holds
-        // another prefab. It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
+        // another prefab, "field.field.list = n" an array of n parts, "field.field += Class" a component added to a part. It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
         {
             var go = NewRawObject(name);
@@ -86,7 +86,19 @@ namespace UnityEngine
             foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
             foreach (var link in links)
             {
-                var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), link[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
+                if (link[0].EndsWith("+"))
+                {
+                    // "a.b += Class": the part that the root's field path a.b holds gets that component too.
+                    object part = go;
+                    foreach (var n in link[0].TrimEnd('+').Trim().Split('.'))
+                        part = part is GameObject g ? g.components.Select(k => FieldOf(k.GetType(), n)?.GetValue(k)).First(v => v is not null) : FieldOf(part.GetType(), n).GetValue(part);
+                    var added = AddComponentRaw(part is GameObject pg ? pg : ((Component)part).gameObject, FindType(link[1]) ?? throw new ArgumentException("prefab " + name + ": no class " + link[1]));
+                    FillSerialized(added, 1);
+                    continue;
+                }
+                var path = link[0].Split('.');
+                var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), path[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
+                if (path.Length > 1 || FieldOf(c.GetType(), path[0]).FieldType == typeof(string) || int.TryParse(link[1], out _) || link[1].StartsWith("@")) { FillItems(c, path, link[1], name, load); continue; }
                 var f = FieldOf(c.GetType(), link[0]);
                 var target = load(link[1]);
                 f.SetValue(c, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType));
@@ -98,6 +110,47 @@ namespace UnityEngine
             }
             go.activeSelfFlag = true;
             return go;
+        }
+
+        // "a.b.name = text" sets a string field, "a.b.field = path" links a prefab, "a.b.field = @c.d" another part of the prefab; "a.b.list = n": the array field at the end of a path of serialized fields gets n child objects with its element component.
+        static void FillItems(object owner, string[] path, string count, string prefab, Func<string, GameObject> load)
+        {
+            var host = ((Component)owner).transform;
+            var start = owner;
+            for (int i = 0; i < path.Length - 1; i++)
+            {
+                owner = FieldOf(owner.GetType(), path[i])?.GetValue(owner) ?? throw new ArgumentException("prefab " + prefab + ": no field " + path[i]);
+                if (owner is Component oc) host = oc.transform;
+            }
+            var f = FieldOf(owner.GetType(), path[^1]) ?? throw new ArgumentException("prefab " + prefab + ": no field " + path[^1]);
+            if (f.FieldType == typeof(string)) { f.SetValue(owner, count); return; }
+            if (count.StartsWith("@"))
+            {
+                // "@a.b": the same part of this prefab that the root's field path a.b holds.
+                var names = count.Substring(1).Split('.');
+                object part = ((Component)start).gameObject.components.First(k => FieldOf(k.GetType(), names[0]) is not null);
+                foreach (var n in names) part = FieldOf(part.GetType(), n).GetValue(part);
+                f.SetValue(owner, part);
+                return;
+            }
+            if (!f.FieldType.IsArray) { var linked = load(count); f.SetValue(owner, f.FieldType == typeof(GameObject) ? linked : linked?.GetComponent(f.FieldType)); return; }
+            var type = f.FieldType.GetElementType() ?? throw new ArgumentException("prefab " + prefab + ": " + path[^1] + " is no array");
+            var items = Array.CreateInstance(type, int.Parse(count));
+            for (int i = 0; i < items.Length; i++)
+            {
+                if (!typeof(Object).IsAssignableFrom(type))
+                {
+                    items.SetValue(Activator.CreateInstance(type, true), i);
+                    FillFields(items.GetValue(i), host, 1);
+                    continue;
+                }
+                var child = NewRawObject(path[^1] + (i + 1));
+                child.transform.SetParent(host, false);
+                if (type == typeof(GameObject)) { items.SetValue(child, i); continue; }
+                items.SetValue(AddComponentRaw(child, type), i);
+                foreach (var comp in child.components.ToArray()) FillSerialized(comp, 1);
+            }
+            f.SetValue(owner, items);
         }
 
         // A ScriptableObject asset from its placeholder text: the first line its class, then "field = value" lines.
@@ -554,6 +607,8 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!IsSerialized(f)) continue;
+                    // A part hidden from the inspector is never wired there: it stays empty until the script sets it.
+                    if (typeof(Object).IsAssignableFrom(f.FieldType) && f.IsDefined(typeof(HideInInspector), true)) continue;
                     var value = f.GetValue(target);
                     var ft = f.FieldType;
                     if (ft == typeof(string)) { if (value is null) f.SetValue(target, ""); }

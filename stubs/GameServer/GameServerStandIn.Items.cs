@@ -1,0 +1,230 @@
+// Stand-in for the game server: the account's bag (equipments and consumables), equipping on an avatar, use, sell,
+// bag expansion and enchant; answered from GameState in the protocol's JSON shape.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+namespace StandIns
+{
+    sealed partial class AccountRecord
+    {
+        // ItemInfo of each item in the bag (not worn): equipments one a row, consumables stacked by itemCount.
+        public readonly List<JObject> Bag = new List<JObject>();
+        public uint EquipExpandCount;
+    }
+
+    sealed partial class GameState
+    {
+        ulong lastItemId;
+
+        // A new item in the account's bag: equipment at level 1 of its table's grade, or the stack of a consumable grown.
+        public JObject GiveItem(AccountRecord account, uint code, int count)
+        {
+            JObject stack = ItemRules.IsEquipment(code) ? null : account.Bag.Find(i => (uint)i["itemCode"] == code);
+            if (stack != null)
+            {
+                stack["itemCount"] = (int)stack["itemCount"] + count;
+                return stack;
+            }
+            var item = new JObject
+            {
+                ["uid"] = ++lastItemId, ["itemCode"] = code, ["itemCount"] = count, ["level"] = 1, ["lockState"] = 0,
+                ["rarity"] = ItemRules.Equip(code)?.grade ?? 0, ["enchant"] = 0, ["slot"] = -1,
+            };
+            account.Bag.Add(item);
+            return item;
+        }
+    }
+
+    // The rows of equip_table and player_table that the item rules read (the client's own tables).
+    static class ItemRules
+    {
+        public sealed record EquipRow(uint code, byte type, byte grade);
+
+        static readonly Lazy<Dictionary<uint, EquipRow>> equips = new Lazy<Dictionary<uint, EquipRow>>(() =>
+            Rows("tables/equip_table", "equip_template").Select(r => new EquipRow((uint)r.Attribute("equip_code"), (byte)(int)r.Attribute("equip_type"), (byte)(int)r.Attribute("item_grade")))
+                .ToDictionary(r => r.code));
+        static readonly Lazy<Dictionary<uint, (byte main, byte sub)>> weapons = new Lazy<Dictionary<uint, (byte, byte)>>(() =>
+            Rows("tables/player_table", "player_template").ToDictionary(r => (uint)r.Attribute("player_code"), r => ((byte)(int)r.Attribute("weapon_type"), (byte)(int)r.Attribute("subweapon_type"))));
+
+        public static bool IsEquipment(uint code) => code >> 24 == 2;
+
+        public static EquipRow Equip(uint code) => equips.Value.TryGetValue(code, out var row) ? row : null;
+
+        // As EquipSlot.getEquipSlot: weapons by hand, gear and accessories by their type; rings may take either ring slot.
+        public static int[] Slots(byte type) => type switch
+        {
+            >= 1 and <= 75 => new[] { 0 },
+            >= 81 and <= 84 => new[] { 1 },
+            >= 101 and <= 104 => new[] { type - 99 },
+            121 => new[] { 6 },
+            122 => new[] { 7 },
+            123 => new[] { 8, 9 },
+            _ => new int[0],
+        };
+
+        // As EquipmentItem.canEquip: gear and accessories fit every job, weapons only the job's own types.
+        public static bool CanEquip(uint playerCode, byte type) =>
+            type > 100 || (weapons.Value.TryGetValue(playerCode, out var w) && (type == w.main || type == w.sub));
+
+        // As Inventory.getSellGoldAmount: 10 a level, times the grade's rate.
+        public static uint SellGold(int level, byte grade) =>
+            (uint)Math.Round(10f * level * grade switch { 1 => 1f, 2 => 1.2f, 3 => 1.5f, 4 => 3f, 5 => 6f, _ => 0f });
+
+        static IEnumerable<XElement> Rows(string asset, string row)
+        {
+            string text = Resources.Load<TextAsset>(asset)?.text;
+            return text == null ? Enumerable.Empty<XElement>() : XDocument.Parse(text).Root.Elements(row);
+        }
+    }
+
+    public static partial class GameServerStandIn
+    {
+        static readonly (string method, string path, Func<Call, object> answer)[] itemRoutes =
+        {
+            ("GET", "/game/accounts/{account}/inventory", Inventory),
+            ("PUT", "/game/accounts/{account}/inventory/expand", ExpandInventory),
+            ("PUT", "/game/accounts/{account}/avatars/{avatar}/equipments", Equip),
+            ("DELETE", "/game/accounts/{account}/avatars/{avatar}/equipments/{item}", Unequip),
+            ("PUT", "/game/accounts/{account}/items/{item}/use", UseItem),
+            ("PUT", "/game/accounts/{account}/items/sell_by_grade", SellByGrade),
+        };
+
+        // A test's own call: the avatar's fatigue set, as if it had been spent in battles.
+        public static void SetFatigueForTest(string avatarName, int fatigue)
+        {
+            lock (gate)
+                state.Accounts.SelectMany(a => a.Avatars).First(v => v.Name == avatarName).Fatigue = (ushort)fatigue;
+        }
+
+        // A test's own call: the account's bag filled up to its size with copies of an equipment.
+        public static void FillBagForTest(string avatarName, uint code)
+        {
+            lock (gate)
+            {
+                AccountRecord a = state.Accounts.First(x => x.Avatars.Any(v => v.Name == avatarName));
+                while (a.Bag.Count(i => ItemRules.IsEquipment((uint)i["itemCode"])) < BagSize(state, a))
+                    state.GiveItem(a, code, 1);
+            }
+        }
+
+        static uint BagSize(GameState s, AccountRecord a) => s.Rules.Property("count.inventory.equip") + a.EquipExpandCount * s.Rules.Property("amount.equip.expand");
+
+        static JObject BagItem(AccountRecord a, ulong id) => a.Bag.Find(i => (ulong)i["uid"] == id) ?? throw new Refusal(404, GameErrors.ItemNotFound);
+
+        // InventoryInfo: the bag's consumables and equipments.
+        static object Inventory(Call c)
+        {
+            AccountRecord a = c.Own();
+            return new
+            {
+                items = a.Bag.Where(i => !ItemRules.IsEquipment((uint)i["itemCode"])).ToList(),
+                equipments = a.Bag.Where(i => ItemRules.IsEquipment((uint)i["itemCode"])).ToList(),
+            };
+        }
+
+        // ExpandInventoryResult: one more step of amount.equip.expand, paid in cash as InventoryController.gevBuyInvenSlot prices it.
+        static object ExpandInventory(Call c)
+        {
+            AccountRecord a = c.Own();
+            GameRules rules = c.State.Rules;
+            if (a.EquipExpandCount >= rules.Property("count.max.equip.expand"))
+                throw new Refusal(400, GameErrors.ExpandMax);
+            uint cost = rules.Property("cost.equip.expand.ratio") * (a.EquipExpandCount + 1);
+            GameState.Spend(ref a.Cash, cost, GameErrors.NotEnoughCash);
+            a.EquipExpandCount++;
+            return new { cost };
+        }
+
+        // EquipResult: each bag item put on in its slot; what the slot held goes back to the bag (unequips).
+        static object Equip(Call c)
+        {
+            AvatarRecord avatar = c.Avatar();
+            AccountRecord a = c.Session;
+            var equips = new List<object>();
+            var unequips = new List<ulong>();
+            foreach (JObject want in JArray.Parse(c.Field("equips")).Cast<JObject>())
+            {
+                JObject item = BagItem(a, (ulong)want["itemId"]);
+                int slot = (int)want["slot"];
+                var row = ItemRules.Equip((uint)item["itemCode"]) ?? throw new Refusal(400, GameErrors.CannotEquip);
+                if (!ItemRules.Slots(row.type).Contains(slot) || !ItemRules.CanEquip(avatar.PlayerCode, row.type))
+                    throw new Refusal(400, GameErrors.CannotEquip);
+                JObject worn = avatar.Equipments.Find(e => (int)e["slot"] == slot);
+                if (worn != null)
+                {
+                    avatar.Equipments.Remove(worn);
+                    worn["slot"] = -1;
+                    a.Bag.Add(worn);
+                    unequips.Add((ulong)worn["uid"]);
+                }
+                a.Bag.Remove(item);
+                item["slot"] = slot;
+                avatar.Equipments.Add(item);
+                equips.Add(new { itemId = (ulong)item["uid"], slot });
+            }
+            return new { equips, unequips };
+        }
+
+        // ItemBase of the item taken off into the bag, which must have room for it.
+        static object Unequip(Call c)
+        {
+            AvatarRecord avatar = c.Avatar();
+            AccountRecord a = c.Session;
+            ulong id = c.Number(c.Path["item"]);
+            JObject worn = avatar.Equipments.Find(e => (ulong)e["uid"] == id) ?? throw new Refusal(404, GameErrors.ItemNotFound);
+            if (a.Bag.Count(i => ItemRules.IsEquipment((uint)i["itemCode"])) >= BagSize(c.State, a))
+                throw new Refusal(400, GameErrors.InventoryFull);
+            avatar.Equipments.Remove(worn);
+            worn["slot"] = -1;
+            a.Bag.Add(worn);
+            return new { itemId = id, itemDataCode = (uint)worn["itemCode"] };
+        }
+
+        // One of a consumable used: a fatigue candy (code.fatigue) gives the selected avatar its level's full fatigue on top.
+        static object UseItem(Call c)
+        {
+            AccountRecord a = c.Own();
+            JObject item = BagItem(a, c.Number(c.Path["item"]));
+            if (ItemRules.IsEquipment((uint)item["itemCode"]) || (int)item["itemCount"] <= 0)
+                throw new Refusal(400, GameErrors.CannotUse);
+            if ((uint)item["itemCode"] == c.State.Rules.Property("code.fatigue"))
+            {
+                AvatarRecord avatar = a.Avatars.Find(v => v.Id == a.SelectedAvatarId) ?? throw new Refusal(404, GameErrors.AvatarNotFound);
+                c.State.RefillFatigue(avatar);
+                uint max = c.State.Rules.MaxFatigue(avatar.Level);
+                if (avatar.Fatigue >= max)
+                    throw new Refusal(400, GameErrors.FatigueFull);
+                avatar.Fatigue = (ushort)(avatar.Fatigue + max);
+            }
+            item["itemCount"] = (int)item["itemCount"] - 1;
+            if ((int)item["itemCount"] == 0)
+                a.Bag.Remove(item);
+            return new { };
+        }
+
+        // SoldItemByGradeResult: every unlocked bag equipment of the grades and categories asked (EquipPart: weapons 1-3,
+        // gear 4-7, accessories 8-11), without prefixes unless prefix is 1, sold for its gold.
+        static object SellByGrade(Call c)
+        {
+            AccountRecord a = c.Own();
+            var grades = (c.Fields.GetValues("grade_list[]") ?? new string[0]).Select(g => (int)c.Number(g)).ToList();
+            var types = (c.Fields.GetValues("type_list[]") ?? new string[0]).Select(t => (int)c.Number(t)).ToList();
+            bool withPrefix = c.Fields["prefix"] == "1";
+            int Category(uint code) => ((code >> 16) & 0xFF) switch { >= 1 and <= 2 => 1, 3 => 2, >= 4 and <= 7 => 3, _ => 4 };
+            var sold = a.Bag.Where(i => ItemRules.IsEquipment((uint)i["itemCode"]) && (int)i["lockState"] == 0 && grades.Contains((int)i["rarity"])
+                && types.Contains(Category((uint)i["itemCode"])) && (withPrefix || ((uint?)i["prefixCode1"] ?? 0) + ((uint?)i["prefixCode2"] ?? 0) == 0)).ToList();
+            uint gold = 0;
+            foreach (JObject item in sold)
+            {
+                gold += ItemRules.SellGold((int)item["level"], (byte)(int)item["rarity"]);
+                a.Bag.Remove(item);
+            }
+            a.Gold += gold;
+            return new { gradeList = grades, sellItemList = sold.Select(i => new { uid = (ulong)i["uid"] }).ToList(), gold };
+        }
+    }
+}
