@@ -23,5 +23,11 @@ namespace StandIns
         public const int NotEnoughGold = (20 << 24) + 1005;
         public const int NotEnoughCash = (20 << 24) + 1005;
         public const int NotEnoughSubCash = (20 << 24) + 1005;
+        // Growth and companions (1300..1399).
+        public const int SkillNotLearned = (20 << 24) + 1300;     // no such skill in that slot
+        public const int SkillTopLevel = (20 << 24) + 1301;       // past the skill's top level
+        public const int NotEnoughSkillPoints = (20 << 24) + 1302;
+        public const int JobLocked = (20 << 24) + 1303;           // the job quest of the next step is not cleared
+        public const int JobNotNext = (20 << 24) + 1304;          // not a branch of the avatar's next job step
     }
 }

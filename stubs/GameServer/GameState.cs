@@ -33,8 +33,9 @@ namespace StandIns
     {
         // What a new account starts with, for the start jobs (login, character select/create/delete/slots, lobby).
         public const uint StartGold = 100000, StartCash = 1000, StartSubCash = 1000, StartSlots = 2;
-        // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), nothing equipped, no skills.
-        public const ushort StartLevel = 1;
+        // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), nothing equipped, the starting
+        // skills of its job step (AvatarInfo.initSkills), a few skill points, no job quest cleared.
+        public const ushort StartLevel = 1, StartSkillPoints = 10, StartTransSkillPoints = 10;
         // Fatigue comes back one point every 10 minutes, as GameManager.updateFatigue counts it.
         static readonly TimeSpan FatigueStep = TimeSpan.FromMinutes(10);
         const int GuestPlatform = 1; // Rs2AppInfo.PlatformCode.Guest
@@ -84,7 +85,9 @@ namespace StandIns
             {
                 Id = ++lastAvatarId, AccountId = account.Id, Name = name, PlayerCode = playerCode, Level = StartLevel,
                 Fatigue = (ushort)Rules.MaxFatigue(StartLevel), FatigueUpdateUTC = DateTime.UtcNow,
+                SkillPoint = StartSkillPoints, TransSkillPoint = StartTransSkillPoints,
             };
+            avatar.Skills.AddRange(StartSkills(playerCode));
             account.Avatars.Add(avatar);
             return avatar;
         }

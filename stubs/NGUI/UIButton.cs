@@ -2,6 +2,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+// A button's object holds the collider that takes its touches, as every button of the game's scenes and prefabs does.
+[RequireComponent(typeof(BoxCollider))]
 public class UIButton : MonoBehaviour
 {
     public static UIButton current;

@@ -69,7 +69,7 @@ namespace UnityEngine
         }
 
         // A prefab asset from its placeholder text: one line a root component's class, "field = path" a field that holds
-        // another prefab. It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
+        // another prefab, "field = n" an array of n parts. It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
         {
             var go = NewRawObject(name);
@@ -86,8 +86,30 @@ namespace UnityEngine
             foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
             foreach (var link in links)
             {
-                var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), link[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
+                // "holder.field": a field of a [Serializable] field of the root's component.
+                var path = link[0].Split('.', 2);
+                var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), path[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
                 var f = FieldOf(c.GetType(), link[0]);
+                // "field = n": an array field holds n parts, child objects with its element component (as a scene's list).
+                if (path.Length > 1 || (f.FieldType.IsArray && int.TryParse(link[1], out _)))
+                {
+                    int n = int.Parse(link[1]);
+                    var holderField = path.Length > 1 ? FieldOf(c.GetType(), path[0]) : null;
+                    object holder = holderField?.GetValue(c) ?? c;
+                    f = FieldOf(holder.GetType(), path[path.Length - 1]);
+                    var type = f.FieldType.GetElementType();
+                    var items = Array.CreateInstance(type, n);
+                    for (int i = 0; i < n; i++)
+                    {
+                        var part = NewRawObject(link[0] + (i + 1));
+                        part.transform.SetParent(go.transform, false);
+                        items.SetValue(type == typeof(GameObject) ? part : AddComponentRaw(part, type), i);
+                        foreach (var comp in part.components.ToArray()) FillSerialized(comp, 1);
+                    }
+                    f.SetValue(holder, items);
+                    holderField?.SetValue(c, holder);
+                    continue;
+                }
                 var target = load(link[1]);
                 f.SetValue(c, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType));
             }
@@ -525,7 +547,15 @@ namespace UnityEngine
                     return true;
             }
             var type = value.GetType();
-            if (type.IsValueType) return true;
+            // A [Serializable] struct of the game is copied field by field, its engine objects remapped as a class's are.
+            if (type.IsValueType && !(type.IsSerializable && !type.IsPrimitive && !type.IsEnum && type.Assembly != typeof(object).Assembly && !IsStub(type) && depth <= 7))
+                return true;
+            if (type.IsValueType)
+            {
+                result = Activator.CreateInstance(type);
+                CopyFields(value, result, map, depth + 1);
+                return true;
+            }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var list = (IList)Activator.CreateInstance(type);
