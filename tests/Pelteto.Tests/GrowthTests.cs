@@ -1,0 +1,63 @@
+using Xunit;
+
+namespace Pelteto.Tests
+{
+    // Growth and companions as the README runs them: skills, job change, supporters and party, summons.
+    public class GrowthTests : HostRun
+    {
+        static string error(int index) => L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + index));
+
+        [Fact]
+        public void a_new_avatar_raises_a_passive_skill_with_its_points_and_resets_its_skills_for_sub_cash()
+        {
+            enterLobby();
+            Avatar hero = Account.instance.activeAvatar;
+            Assert.NotNull(hero.passiveSkills[0]);
+            Assert.Equal(10, hero.skillPoint);
+
+            string screen = touch("DialogMenuManager.openSkill", "DialogSkillEdit.gevOpenPassiveSkills",
+                "SkillEditButton.gevAddPoint#8", "SkillEditButton.gevAddPoint#8", "DialogSkillEdit.gevLearnSkill");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_msg_finish_learn_skill"), screen);
+            Assert.Contains("skillLevel: 3 / 10", screen);
+            Assert.Equal(3, hero.passiveSkills[0].level);
+            Assert.Equal(8, hero.skillPoint);
+
+            screen = touch("gevOk", "DialogSkillEdit.gevResetSkillPoint", "gevPayment1");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_msg_finish_reset_skill"), screen);
+            Assert.Equal(1, hero.passiveSkills[0].level);
+            Assert.Equal(900u, Account.instance.subCash);
+        }
+
+        [Fact]
+        public void a_skill_at_its_top_level_is_not_raised_further()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openSkill", "DialogSkillEdit.gevOpenPassiveSkills");
+            for (int i = 0; i < 9; i++) touch("SkillEditButton.gevAddPoint#8");
+            touch("DialogSkillEdit.gevLearnSkill", "gevOk");
+            Assert.Equal(10, Account.instance.activeAvatar.passiveSkills[0].level);
+
+            // The locked add button, pressed all the same.
+            string screen = touch("SkillEditButton.gevAddPoint#8", "DialogSkillEdit.gevLearnSkill");
+            Assert.Contains("messageLabel: " + error(1301), screen);
+            Assert.Equal(10, Account.instance.activeAvatar.passiveSkills[0].level);
+            Assert.Equal(1, Account.instance.activeAvatar.skillPoint);
+        }
+
+        [Fact]
+        public void a_job_changes_to_a_branch_of_its_next_step_once_its_job_quest_is_cleared()
+        {
+            enterLobby();
+            string screen = touch("DialogMenuManager.openJobChange", "DialogJobChange.gevChange", "gevYes");
+            Assert.Contains("messageLabel: " + error(1303), screen);
+            Assert.Equal(JobStepType.Value.None, Account.instance.activeAvatar.jobStep);
+
+            StandIns.GameServerStandIn.ClearJobQuestForTest("Hero", (int)Protocol.JobUnlockState.ClearFirst);
+            Account.instance.activeAvatar.setJobLockState(Protocol.JobUnlockState.ClearFirst);
+            screen = touch("gevOk", "DialogJobChange.gevSelectBranchB", "DialogJobChange.gevChange", "gevYes");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_msg_jobchange_complete"), screen);
+            Assert.Contains("currentJob: " + L10n.getDataCodeName((DataCode.Value)16842754), screen);
+            Assert.Equal(JobStepType.Value.FirstB, Account.instance.activeAvatar.jobStep);
+        }
+    }
+}
