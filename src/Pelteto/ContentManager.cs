@@ -155,7 +155,8 @@ namespace Pelteto
 
         //------------------------ party ------------------------
         /// <summary>
-        /// Sends the party when it differs from the saved copy; the callback runs once it is done.
+        /// Sends the party when it differs from the saved copy; the callback runs once the server has it (the callers
+        /// refresh their view themselves when nothing is sent).
         /// </summary>
         public void reqSetParty(PartyType partyType, Action callback, string from)
         {
@@ -164,10 +165,6 @@ namespace Pelteto
             bool changed = isNormal ? supporterManager.isNormalPartyChanged(partyType) : supporterManager.isRaidPartyChanged(partyType);
             if (!changed || !MonoSingleton<GameManager>.instance.isOnline)
             {
-                if (callback != null)
-                {
-                    callback();
-                }
                 return;
             }
             Party party = isNormal ? (Party)supporterManager.getNormalParty(partyType) : supporterManager.getRaidParty(partyType);

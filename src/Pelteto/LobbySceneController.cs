@@ -20,6 +20,8 @@ namespace Pelteto
             gameInfoLobby.updateContent();
 
             gameManager.lobbySceneReadied();
+            // The account's supporters and parties, for the square and the party screen.
+            Singleton<Account>.instance.reqSupporters(false, () => Singleton<SupporterManager>.instance.reqGetPartyAll());
 
             DialogMenuManager menuManager = MonoSingleton<DialogMenuManager>.instance;
             if (menuManager.nextMenu != SceneSubType.None)

@@ -29,5 +29,8 @@ namespace StandIns
         public const int NotEnoughSkillPoints = (20 << 24) + 1302;
         public const int JobLocked = (20 << 24) + 1303;           // the job quest of the next step is not cleared
         public const int JobNotNext = (20 << 24) + 1304;          // not a branch of the avatar's next job step
+        public const int SupporterNotOwned = (20 << 24) + 1305;
+        public const int SupporterTwiceInParty = (20 << 24) + 1306;
+        public const int PartyWithoutMain = (20 << 24) + 1307;    // a normal party's sub supporter without its main one
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the game server, growth and companions: skills (level up with skill points, paid reset) and job change.
+// Stand-in for the game server, growth and companions: skills (level up with skill points, paid reset), job change,
+// supporters and their parties.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,6 +11,12 @@ namespace StandIns
     {
         public ushort SkillPoint, TransSkillPoint;
         public int JobUnlock; // Protocol.JobUnlockState: 0 none accepted, 2/4/6 first/second/third job quest cleared
+    }
+
+    sealed partial class AccountRecord
+    {
+        public readonly List<JObject> Supporters = new List<JObject>(); // SupporterInfo
+        public readonly Dictionary<int, uint[]> Parties = new Dictionary<int, uint[]>(); // members by slot (0 none) of a PartyType
     }
 
     sealed partial class GameState
@@ -72,7 +79,40 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/avatars/{avatar}/skills", SkillLevelUp),
             ("PUT", "/game/accounts/{account}/avatars/{avatar}/skills/reset", SkillReset),
             ("PUT", "/game/accounts/{account}/avatars/{avatar}/jobs/{code}/change", ChangeJob),
+            ("GET", "/game/accounts/{account}/supporters", c => new { list = c.Own().Supporters }),
+            ("GET", "/game/accounts/{account}/parties", Parties),
+            ("PUT", "/game/accounts/{account}/parties/{type}", SetParty),
         };
+
+        // PartyInfoList: each party's members, slots from 1.
+        static object Parties(Call c) => new
+        {
+            list = c.Own().Parties.Select(p => new
+            {
+                partyType = p.Key,
+                supporters = p.Value.Select((code, i) => new { slot = i + 1, npcCode = code }).Where(m => m.npcCode != 0).ToList(),
+            }).ToList(),
+        };
+
+        // A party of the account's own supporters, each once; a normal party (PartyType 1..9: main and sub supporter)
+        // has its main supporter whenever it has a member, a raid party (11..19) five slots.
+        static object SetParty(Call c)
+        {
+            AccountRecord a = c.Own();
+            int type = (int)c.Number(c.Path["type"]);
+            uint[] members = (c.Fields.GetValues("members[]") ?? new string[0]).Select(m => (uint)c.Number(m)).ToArray();
+            int size = type >= 1 && type <= 9 ? 2 : type >= 11 && type <= 19 ? 5 : 0;
+            if (size == 0 || members.Length > size)
+                throw new Refusal(400, GameErrors.BadRequest);
+            if (members.Any(m => m != 0 && !a.Supporters.Any(s => (uint)s["npcCode"] == m)))
+                throw new Refusal(400, GameErrors.SupporterNotOwned);
+            if (members.Where(m => m != 0).GroupBy(m => m).Any(g => g.Count() > 1))
+                throw new Refusal(400, GameErrors.SupporterTwiceInParty);
+            if (size == 2 && members.Length > 0 && members[0] == 0 && members.Any(m => m != 0))
+                throw new Refusal(400, GameErrors.PartyWithoutMain);
+            a.Parties[type] = members.Concat(new uint[size]).Take(size).ToArray();
+            return new { result = type };
+        }
 
         // A test's own call: the avatar's job quest of a step cleared (JobUnlockState), as the quest server would record it.
         public static void ClearJobQuestForTest(string avatarName, int unlockState)

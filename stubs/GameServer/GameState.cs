@@ -33,6 +33,8 @@ namespace StandIns
     {
         // What a new account starts with, for the start jobs (login, character select/create/delete/slots, lobby).
         public const uint StartGold = 100000, StartCash = 1000, StartSubCash = 1000, StartSlots = 2;
+        // Two supporters (npc_table: group << 8 | grade step), the first the main supporter of normal party 1.
+        static readonly uint[] StartSupporters = { (4u << 24) | (1300 << 8) | 1, (4u << 24) | (1301 << 8) | 1 };
         // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), nothing equipped, the starting
         // skills of its job step (AvatarInfo.initSkills), a few skill points, no job quest cleared.
         public const ushort StartLevel = 1, StartSkillPoints = 10, StartTransSkillPoints = 10;
@@ -64,6 +66,9 @@ namespace StandIns
                 Id = ++lastAccountId, Platform = platform, UserId = token, GuestId = guest ? token : null, Uuid = Guid.NewGuid().ToString(),
                 Gold = StartGold, Cash = StartCash, SubCash = StartSubCash, SlotCount = StartSlots,
             };
+            foreach (uint npcCode in StartSupporters)
+                account.Supporters.Add(JObject.FromObject(new { npcCode, level = 1, experience = 0, skillLevel = 1, equipments = new object[0], cardCount = 0, state = 0 }));
+            account.Parties[1] = new[] { StartSupporters[0], 0u };
             Accounts.Add(account);
             return (account, true);
         }

@@ -69,7 +69,7 @@ namespace UnityEngine
         }
 
         // A prefab asset from its placeholder text: one line a root component's class, "field = path" a field that holds
-        // another prefab, "field = n" an array of n parts. It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
+        // another prefab, "field = n" an array of n parts, "field = text" a string field's text; "a.b" names a field of a field. It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
         {
             var go = NewRawObject(name);
@@ -86,17 +86,22 @@ namespace UnityEngine
             foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
             foreach (var link in links)
             {
-                // "holder.field": a field of a [Serializable] field of the root's component.
-                var path = link[0].Split('.', 2);
+                // "a.b.field": a field of what the root's component holds in its field a (a struct, a part), and so on.
+                var path = link[0].Split('.');
                 var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), path[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
-                var f = FieldOf(c.GetType(), link[0]);
-                // "field = n": an array field holds n parts, child objects with its element component (as a scene's list).
-                if (path.Length > 1 || (f.FieldType.IsArray && int.TryParse(link[1], out _)))
+                var holders = new List<(object holder, FieldInfo field)>();
+                object at = c;
+                foreach (var step in path)
                 {
-                    int n = int.Parse(link[1]);
-                    var holderField = path.Length > 1 ? FieldOf(c.GetType(), path[0]) : null;
-                    object holder = holderField?.GetValue(c) ?? c;
-                    f = FieldOf(holder.GetType(), path[path.Length - 1]);
+                    var sf = FieldOf(at.GetType(), step) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
+                    holders.Add((at, sf));
+                    at = sf.GetValue(at);
+                }
+                var (owner, f) = holders[^1];
+                object value;
+                // "field = n": an array field holds n parts, child objects with its element component (as a scene's list).
+                if (f.FieldType.IsArray && int.TryParse(link[1], out int n))
+                {
                     var type = f.FieldType.GetElementType();
                     var items = Array.CreateInstance(type, n);
                     for (int i = 0; i < n; i++)
@@ -106,12 +111,20 @@ namespace UnityEngine
                         items.SetValue(type == typeof(GameObject) ? part : AddComponentRaw(part, type), i);
                         foreach (var comp in part.components.ToArray()) FillSerialized(comp, 1);
                     }
-                    f.SetValue(holder, items);
-                    holderField?.SetValue(c, holder);
-                    continue;
+                    value = items;
                 }
-                var target = load(link[1]);
-                f.SetValue(c, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType));
+                // "field = text": a string field holds the text.
+                else if (f.FieldType == typeof(string))
+                    value = link[1];
+                else
+                {
+                    var target = load(link[1]);
+                    value = f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType);
+                }
+                f.SetValue(owner, value);
+                // A struct on the way is a copy: set back up the path.
+                for (int i = holders.Count - 2; i >= 0; i--)
+                    if (holders[i + 1].holder.GetType().IsValueType) holders[i].field.SetValue(holders[i].holder, holders[i + 1].holder);
             }
             foreach (var g in Descendants(go, true).ToArray())
             {
