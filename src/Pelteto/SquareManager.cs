@@ -144,7 +144,10 @@ namespace Pelteto
                 {
                     continue;
                 }
-                Npc npc = new GameObject(members[i].name).AddComponent<Npc>();
+                // A follower walks after the player: its movement is there before the Npc caches it.
+                GameObject follower = new GameObject(members[i].name);
+                follower.AddComponent<CharacterMovement>();
+                Npc npc = follower.AddComponent<Npc>();
                 npc.initialize(members[i].dataCode, members[i].currentLevel, EntityType.Value.Supporter, localPlayer);
                 spawnFollower(npc);
                 _supporters.Add(npc);

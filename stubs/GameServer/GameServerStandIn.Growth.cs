@@ -17,6 +17,7 @@ namespace StandIns
     {
         public readonly List<JObject> Supporters = new List<JObject>(); // SupporterInfo
         public readonly Dictionary<int, uint[]> Parties = new Dictionary<int, uint[]>(); // members by slot (0 none) of a PartyType
+        public readonly List<(string category, string content)> ErrorLog = new List<(string, string)>(); // what the client reports (a party's changes)
     }
 
     sealed partial class GameState
@@ -82,6 +83,7 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/supporters", c => new { list = c.Own().Supporters }),
             ("GET", "/game/accounts/{account}/parties", Parties),
             ("PUT", "/game/accounts/{account}/parties/{type}", SetParty),
+            ("POST", "/game/accounts/{account}/error_log", c => { c.Own().ErrorLog.Add((c.Field("category"), c.Field("content"))); return new { result = 0 }; }),
         };
 
         // PartyInfoList: each party's members, slots from 1.
