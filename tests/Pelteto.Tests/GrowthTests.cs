@@ -5,6 +5,8 @@ namespace Pelteto.Tests
     // Growth and companions as the README runs them: skills, job change, supporters and party, summons.
     public class GrowthTests : HostRun
     {
+        static readonly DataCode.Value guard = (DataCode.Value)((4 << 24) | (1300 << 8) | 1), healer = (DataCode.Value)((4 << 24) | (1301 << 8) | 1);
+
         static string error(int index) => L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + index));
 
         [Fact]
@@ -58,6 +60,35 @@ namespace Pelteto.Tests
             Assert.Contains("messageLabel: " + L10n.getText("txt_msg_jobchange_complete"), screen);
             Assert.Contains("currentJob: " + L10n.getDataCodeName((DataCode.Value)16842754), screen);
             Assert.Equal(JobStepType.Value.FirstB, Account.instance.activeAvatar.jobStep);
+        }
+
+        [Fact]
+        public void the_party_shows_its_main_supporter_and_an_auto_set_party_is_saved_when_the_screen_closes()
+        {
+            enterLobby();
+            string screen = touch("DialogMenuManager.openSupporter NormalParty1");
+            Assert.Contains("nameLabel: " + L10n.getDataCodeName(guard), screen);
+            Assert.Equal(guard, Singleton<SupporterManager>.instance.mainSupporter.dataCode);
+
+            // A swordsman, a tanker, takes the healer as main supporter.
+            touch("DialogPartyManagement.gevAutoSet", "DialogGameInfoUI.gevClose");
+            Assert.Equal(healer, Singleton<SupporterManager>.instance.mainSupporter.dataCode);
+            Assert.Equal(guard, Singleton<SupporterManager>.instance.subSupporter.dataCode);
+            Assert.False(Singleton<SupporterManager>.instance.isNormalPartyChanged(PartyType.NormalParty1));
+        }
+
+        [Fact]
+        public void a_party_without_its_main_supporter_is_refused()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openSupporter NormalParty1");
+            SupporterManager supporters = Singleton<SupporterManager>.instance;
+            supporters.updateNormalParty(0, DataCode.Value.Invalid);
+            supporters.updateNormalParty(1, healer);
+
+            string screen = touch("DialogGameInfoUI.gevClose");
+            Assert.Contains("messageLabel: " + error(1307), screen);
+            Assert.True(supporters.isNormalPartyChanged(PartyType.NormalParty1));
         }
     }
 }
