@@ -132,6 +132,7 @@ namespace Pelteto
         {
             for (int i = 0; i < _supporters.Count; i++)
             {
+                localPlayer.supporterFormation.remove(_supporters[i]);
                 despawn(_supporters[i]);
             }
             _supporters.Clear();
@@ -151,6 +152,7 @@ namespace Pelteto
                 npc.initialize(members[i].dataCode, members[i].currentLevel, EntityType.Value.Supporter, localPlayer);
                 spawnFollower(npc);
                 _supporters.Add(npc);
+                localPlayer.supporterFormation.add(npc);
             }
         }
 

@@ -15,6 +15,17 @@ namespace Pelteto
             _owner = owner;
         }
 
+        // The supporters that follow the owner, as they are spawned and despawned.
+        public void add(BaseCharacter supporter)
+        {
+            _supporters.Add(supporter);
+        }
+
+        public void remove(BaseCharacter supporter)
+        {
+            _supporters.Remove(supporter);
+        }
+
         public void revive(float hpRate)
         {
             for (int i = 0, count = _supporters.Count; i < count; ++i)

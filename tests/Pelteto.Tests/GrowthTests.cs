@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Pelteto.Tests
@@ -75,6 +76,8 @@ namespace Pelteto.Tests
             Assert.Equal(healer, Singleton<SupporterManager>.instance.mainSupporter.dataCode);
             Assert.Equal(guard, Singleton<SupporterManager>.instance.subSupporter.dataCode);
             Assert.False(Singleton<SupporterManager>.instance.isNormalPartyChanged(PartyType.NormalParty1));
+            // The square's followers are the new party's.
+            Assert.Equal(new[] { (int)healer, (int)guard }, MonoSingleton<SquareManager>.instance.entities.OfType<Npc>().Select(n => n.entityCode));
         }
 
         [Fact]
