@@ -20,8 +20,9 @@ namespace Pelteto
             gameInfoLobby.updateContent();
 
             gameManager.lobbySceneReadied();
-            // The account's supporters and parties, for the square and the party screen.
+            // The account's supporters, parties and pets, for the square and their screens.
             Singleton<Account>.instance.reqSupporters(false, () => Singleton<SupporterManager>.instance.reqGetPartyAll());
+            Singleton<Account>.instance.reqPetList();
 
             DialogMenuManager menuManager = MonoSingleton<DialogMenuManager>.instance;
             if (menuManager.nextMenu != SceneSubType.None)

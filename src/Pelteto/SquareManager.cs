@@ -191,7 +191,8 @@ namespace Pelteto
                 {
                     continue;
                 }
-                PetEntity pet = new GameObject("Pet" + i).AddComponent<PetEntity>();
+                // The pet's own model, as its npc names it.
+                PetEntity pet = Instantiate(MonoSingleton<ResourceManager>.instance.loadNpcPrefab(pets[i].getNpcCode())).GetComponent<PetEntity>();
                 pet.initialize(pets[i], localPlayer);
                 spawnFollower(pet);
                 _pets.Add(pet);

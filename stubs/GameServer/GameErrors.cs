@@ -32,5 +32,6 @@ namespace StandIns
         public const int SupporterNotOwned = (20 << 24) + 1305;
         public const int SupporterTwiceInParty = (20 << 24) + 1306;
         public const int PartyWithoutMain = (20 << 24) + 1307;    // a normal party's sub supporter without its main one
+        public const int PetNotFound = (20 << 24) + 1308;
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the game server, growth and companions: skills (level up with skill points, paid reset), job change,
-// supporters and their parties.
+// supporters and their parties, pets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +17,8 @@ namespace StandIns
     {
         public readonly List<JObject> Supporters = new List<JObject>(); // SupporterInfo
         public readonly Dictionary<int, uint[]> Parties = new Dictionary<int, uint[]>(); // members by slot (0 none) of a PartyType
+        public readonly List<JObject> Pets = new List<JObject>(); // PetInfo: petCode is the pet's group
+        public ulong LastPetId;
         public readonly List<(string category, string content)> ErrorLog = new List<(string, string)>(); // what the client reports (a party's changes)
     }
 
@@ -83,8 +85,20 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/supporters", c => new { list = c.Own().Supporters }),
             ("GET", "/game/accounts/{account}/parties", Parties),
             ("PUT", "/game/accounts/{account}/parties/{type}", SetParty),
+            ("GET", "/game/accounts/{account}/pets", c => new { pet_list = c.Own().Pets, skills = new List<JObject>() }),
+            ("PUT", "/game/accounts/{account}/pets/{pet}/lock", LockPet),
             ("POST", "/game/accounts/{account}/error_log", c => { c.Own().ErrorLog.Add((c.Field("category"), c.Field("content"))); return new { result = 0 }; }),
         };
+
+        static JObject Pet(Call c) => c.Own().Pets.Find(p => (ulong)p["petId"] == c.Number(c.Path["pet"])) ?? throw new Refusal(404, GameErrors.PetNotFound);
+
+        // A locked pet (state 1) cannot be let go or used as material.
+        static object LockPet(Call c)
+        {
+            JObject pet = Pet(c);
+            pet["lockState"] = c.Field("state") == "1" ? 1 : 0;
+            return new { result = (int)pet["lockState"] };
+        }
 
         // PartyInfoList: each party's members, slots from 1.
         static object Parties(Call c) => new

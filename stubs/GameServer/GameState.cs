@@ -35,6 +35,8 @@ namespace StandIns
         public const uint StartGold = 100000, StartCash = 1000, StartSubCash = 1000, StartSlots = 2;
         // Two supporters (npc_table: group << 8 | grade step), the first the main supporter of normal party 1.
         static readonly uint[] StartSupporters = { (4u << 24) | (1300 << 8) | 1, (4u << 24) | (1301 << 8) | 1 };
+        // Two pets of one group (pet_table) at grade 1, the first the main pet (slot 1).
+        const uint StartPetGroup = 1302;
         // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), nothing equipped, the starting
         // skills of its job step (AvatarInfo.initSkills), a few skill points, no job quest cleared.
         public const ushort StartLevel = 1, StartSkillPoints = 10, StartTransSkillPoints = 10;
@@ -69,6 +71,9 @@ namespace StandIns
             foreach (uint npcCode in StartSupporters)
                 account.Supporters.Add(JObject.FromObject(new { npcCode, level = 1, experience = 0, skillLevel = 1, equipments = new object[0], cardCount = 0, state = 0 }));
             account.Parties[1] = new[] { StartSupporters[0], 0u };
+            for (int slot = 1; slot >= 0; slot--)
+                account.Pets.Add(JObject.FromObject(new { petId = ++account.LastPetId, petCode = StartPetGroup, grade = 1, lockState = 0, partyNo = -1,
+                    slot = slot == 1 ? 1 : -1, activeSkill = 0, skillLevel = 1, activePoint = 100, lastUseAPTime = DateTime.UtcNow }));
             Accounts.Add(account);
             return (account, true);
         }
