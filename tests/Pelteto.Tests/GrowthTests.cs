@@ -77,7 +77,7 @@ namespace Pelteto.Tests
             Assert.Equal(guard, Singleton<SupporterManager>.instance.subSupporter.dataCode);
             Assert.False(Singleton<SupporterManager>.instance.isNormalPartyChanged(PartyType.NormalParty1));
             // The square's followers are the new party's.
-            Assert.Equal(new[] { (int)healer, (int)guard }, MonoSingleton<SquareManager>.instance.entities.OfType<Npc>().Select(n => n.entityCode));
+            Assert.Equal(new[] { (int)healer, (int)guard }, MonoSingleton<SquareManager>.instance.entities.OfType<Npc>().Where(n => !(n is PetEntity)).Select(n => n.entityCode));
         }
 
         [Fact]
@@ -92,6 +92,21 @@ namespace Pelteto.Tests
             string screen = touch("DialogGameInfoUI.gevClose");
             Assert.Contains("messageLabel: " + error(1307), screen);
             Assert.True(supporters.isNormalPartyChanged(PartyType.NormalParty1));
+        }
+
+        [Fact]
+        public void the_pets_are_listed_the_main_pet_follows_and_a_locked_pet_is_kept_from_growth()
+        {
+            enterLobby();
+            Assert.Single(MonoSingleton<SquareManager>.instance.entities.OfType<PetEntity>());
+            string screen = touch("DialogMenuManager.openPetManagement", "PetCardGridItem.gevCardPressed");
+            Assert.Contains("petCount: 2/", screen);
+            Assert.Contains("petName: " + L10n.getDataCodeName((DataCode.Value)((4 << 24) | (1302 << 8) | 1)), screen);
+
+            touch("PetToolTip.gevLock");
+            Assert.True(Account.instance.petInventory.getPets()[0].isLock);
+            screen = touch("PetToolTip.gevGotoGrowth");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_msg_cant_insert_locked_pet"), screen);
         }
     }
 }
