@@ -149,6 +149,8 @@ namespace StandIns
             foreach (JObject w in wanted.OfType<JObject>())
             {
                 int category = (int)w["category"], slot = (int)w["slotIndex"], level = (int)w["level"];
+                // The transform tab sends its slots as Transform; they are the transform active skills.
+                if (category == 4) category = 3;
                 JObject skill = avatar.Skills.Find(s => (int)s["category"] == category && (int)s["slotIndex"] == slot);
                 if (skill == null || GameState.SkillTopLevel(category) == 0)
                     throw new Refusal(400, GameErrors.SkillNotLearned);

@@ -38,7 +38,8 @@ namespace StandIns
         // Two pets of one group (pet_table) at grade 1, the first the main pet (slot 1).
         const uint StartPetGroup = 1302;
         // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), nothing equipped, the starting
-        // skills of its job step (AvatarInfo.initSkills), a few skill points, no job quest cleared.
+        // skills of its job step (AvatarInfo.initSkills) and its job's skills (skill_group_table) at level 1, a few skill
+        // points, no job quest cleared.
         public const ushort StartLevel = 1, StartSkillPoints = 10, StartTransSkillPoints = 10;
         // Fatigue comes back one point every 10 minutes, as GameManager.updateFatigue counts it.
         static readonly TimeSpan FatigueStep = TimeSpan.FromMinutes(10);
@@ -98,6 +99,7 @@ namespace StandIns
                 SkillPoint = StartSkillPoints, TransSkillPoint = StartTransSkillPoints,
             };
             avatar.Skills.AddRange(StartSkills(playerCode));
+            RenewSkills(avatar, false);
             account.Avatars.Add(avatar);
             return avatar;
         }

@@ -11,7 +11,7 @@ namespace Pelteto.Tests
         static string error(int index) => L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + index));
 
         [Fact]
-        public void a_new_avatar_raises_a_passive_skill_with_its_points_and_resets_its_skills_for_sub_cash()
+        public void a_new_avatar_raises_a_passive_and_a_transform_skill_with_its_points_and_resets_its_skills_for_sub_cash()
         {
             enterLobby();
             Avatar hero = Account.instance.activeAvatar;
@@ -24,6 +24,11 @@ namespace Pelteto.Tests
             Assert.Contains("skillLevel: 3 / 10", screen);
             Assert.Equal(3, hero.passiveSkills[0].level);
             Assert.Equal(8, hero.skillPoint);
+
+            // The transform tab's first skill, raised with transform points.
+            screen = touch("gevOk", "DialogSkillEdit.gevOpenTransformSkills", "SkillEditButton.gevAddPoint#25", "DialogSkillEdit.gevLearnSkill");
+            Assert.Contains("skillLevel: 2 / 20", screen);
+            Assert.Equal(8, hero.transSkillPoint);
 
             screen = touch("gevOk", "DialogSkillEdit.gevResetSkillPoint", "gevPayment1");
             Assert.Contains("messageLabel: " + L10n.getText("txt_msg_finish_reset_skill"), screen);
