@@ -133,6 +133,7 @@ namespace Pelteto
         {
             for (int i = 0; i < _supporters.Count; i++)
             {
+                localPlayer.supporterFormation.remove(_supporters[i]);
                 despawn(_supporters[i]);
             }
             _supporters.Clear();
@@ -145,10 +146,14 @@ namespace Pelteto
                 {
                     continue;
                 }
-                Npc npc = new GameObject(members[i].name).AddComponent<Npc>();
+                // A follower walks after the player: its movement is there before the Npc caches it.
+                GameObject follower = new GameObject(members[i].name);
+                follower.AddComponent<CharacterMovement>();
+                Npc npc = follower.AddComponent<Npc>();
                 npc.initialize(members[i].dataCode, members[i].currentLevel, EntityType.Value.Supporter, localPlayer);
                 spawnFollower(npc);
                 _supporters.Add(npc);
+                localPlayer.supporterFormation.add(npc);
             }
         }
 
@@ -187,7 +192,8 @@ namespace Pelteto
                 {
                     continue;
                 }
-                PetEntity pet = new GameObject("Pet" + i).AddComponent<PetEntity>();
+                // The pet's own model, as its npc names it.
+                PetEntity pet = Instantiate(MonoSingleton<ResourceManager>.instance.loadNpcPrefab(pets[i].getNpcCode())).GetComponent<PetEntity>();
                 pet.initialize(pets[i], localPlayer);
                 spawnFollower(pet);
                 _pets.Add(pet);

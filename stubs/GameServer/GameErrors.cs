@@ -33,5 +33,15 @@ namespace StandIns
         public const int CannotUse = (20 << 24) + 1203;       // not a consumable, or none left
         public const int FatigueFull = (20 << 24) + 1204;     // a candy while fatigue is at its maximum
         public const int ExpandMax = (20 << 24) + 1205;       // the bag is at count.max.equip.expand
+        // Growth and companions (1300..1399).
+        public const int SkillNotLearned = (20 << 24) + 1300;     // no such skill in that slot
+        public const int SkillTopLevel = (20 << 24) + 1301;       // past the skill's top level
+        public const int NotEnoughSkillPoints = (20 << 24) + 1302;
+        public const int JobLocked = (20 << 24) + 1303;           // the job quest of the next step is not cleared
+        public const int JobNotNext = (20 << 24) + 1304;          // not a branch of the avatar's next job step
+        public const int SupporterNotOwned = (20 << 24) + 1305;
+        public const int SupporterTwiceInParty = (20 << 24) + 1306;
+        public const int PartyWithoutMain = (20 << 24) + 1307;    // a normal party's sub supporter without its main one
+        public const int PetNotFound = (20 << 24) + 1308;
     }
 }

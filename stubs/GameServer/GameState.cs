@@ -33,8 +33,14 @@ namespace StandIns
     {
         // What a new account starts with, for the start jobs (login, character select/create/delete/slots, lobby).
         public const uint StartGold = 100000, StartCash = 1000, StartSubCash = 1000, StartSlots = 2;
-        // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), nothing equipped, no skills.
-        public const ushort StartLevel = 1;
+        // Two supporters (npc_table: group << 8 | grade step), the first the main supporter of normal party 1.
+        static readonly uint[] StartSupporters = { (4u << 24) | (1300 << 8) | 1, (4u << 24) | (1301 << 8) | 1 };
+        // Two pets of one group (pet_table) at grade 1, the first the main pet (slot 1).
+        const uint StartPetGroup = 1302;
+        // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), nothing equipped, the starting
+        // skills of its job step (AvatarInfo.initSkills) and its job's skills (skill_group_table) at level 1, a few skill
+        // points, no job quest cleared.
+        public const ushort StartLevel = 1, StartSkillPoints = 10, StartTransSkillPoints = 10;
         // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, and fatigue candies (code.fatigue).
         public static readonly (uint code, int count)[] StartItems = { (33686704, 1), (33883312, 1), (33621169, 1), (151453697, 3) };
         // Fatigue comes back one point every 10 minutes, as GameManager.updateFatigue counts it.
@@ -65,6 +71,12 @@ namespace StandIns
                 Id = ++lastAccountId, Platform = platform, UserId = token, GuestId = guest ? token : null, Uuid = Guid.NewGuid().ToString(),
                 Gold = StartGold, Cash = StartCash, SubCash = StartSubCash, SlotCount = StartSlots,
             };
+            foreach (uint npcCode in StartSupporters)
+                account.Supporters.Add(JObject.FromObject(new { npcCode, level = 1, experience = 0, skillLevel = 1, equipments = new object[0], cardCount = 0, state = 0 }));
+            account.Parties[1] = new[] { StartSupporters[0], 0u };
+            for (int slot = 1; slot >= 0; slot--)
+                account.Pets.Add(JObject.FromObject(new { petId = ++account.LastPetId, petCode = StartPetGroup, grade = 1, lockState = 0, partyNo = -1,
+                    slot = slot == 1 ? 1 : -1, activeSkill = 0, skillLevel = 1, activePoint = 100, lastUseAPTime = DateTime.UtcNow }));
             Accounts.Add(account);
             foreach (var (code, count) in StartItems)
                 GiveItem(account, code, count);
@@ -88,7 +100,10 @@ namespace StandIns
             {
                 Id = ++lastAvatarId, AccountId = account.Id, Name = name, PlayerCode = playerCode, Level = StartLevel,
                 Fatigue = (ushort)Rules.MaxFatigue(StartLevel), FatigueUpdateUTC = DateTime.UtcNow,
+                SkillPoint = StartSkillPoints, TransSkillPoint = StartTransSkillPoints,
             };
+            avatar.Skills.AddRange(StartSkills(playerCode));
+            RenewSkills(avatar, false);
             account.Avatars.Add(avatar);
             return avatar;
         }

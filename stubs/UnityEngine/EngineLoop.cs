@@ -68,8 +68,11 @@ namespace UnityEngine
             return go;
         }
 
-        // A prefab asset from its placeholder text: one line a root component's class, "field = path" a field that holds
-        // another prefab, "field.field.list = n" an array of n parts, "field.field += Class" a component added to a part. It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
+        // A prefab asset from its placeholder text: one line a root component's class, then "path = value" lines. A path names
+        // a field of a root component and of what it holds ("a.b.c", "a[1].b" an array's element). The value: another prefab's
+        // path; for an array, "n" (n parts, child objects with its element type) or "n parts" (each in a page object of its
+        // own); a string's text, a number, an enum name; "@a.b" the part that path of this prefab holds. "a.b += Class" adds a
+        // component to the part that path holds. The prefab stays out of the scene (no lifecycle, not found) until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
         {
             var go = NewRawObject(name);
@@ -88,20 +91,18 @@ namespace UnityEngine
             {
                 if (link[0].EndsWith("+"))
                 {
-                    // "a.b += Class": the part that the root's field path a.b holds gets that component too.
-                    object part = go;
-                    foreach (var n in link[0].TrimEnd('+').Trim().Split('.'))
-                        part = part is GameObject g ? g.components.Select(k => FieldOf(k.GetType(), n)?.GetValue(k)).First(v => v is not null) : FieldOf(part.GetType(), n).GetValue(part);
-                    var added = AddComponentRaw(part is GameObject pg ? pg : ((Component)part).gameObject, FindType(link[1]) ?? throw new ArgumentException("prefab " + name + ": no class " + link[1]));
+                    var part = Walk(go, link[0].TrimEnd('+').Trim(), name).Last().value;
+                    var added = AddComponentRaw(part as GameObject ?? ((Component)part).gameObject, FindType(link[1]) ?? throw new ArgumentException("prefab " + name + ": no class " + link[1]));
                     FillSerialized(added, 1);
                     continue;
                 }
-                var path = link[0].Split('.');
-                var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), path[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
-                if (path.Length > 1 || FieldOf(c.GetType(), path[0]).FieldType == typeof(string) || int.TryParse(link[1], out _) || link[1].StartsWith("@")) { FillItems(c, path, link[1], name, load); continue; }
-                var f = FieldOf(c.GetType(), link[0]);
-                var target = load(link[1]);
-                f.SetValue(c, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType));
+                var steps = Walk(go, link[0], name);
+                var (holder, f, _) = steps[^1];
+                var parent = steps.Select(st => st.holder).OfType<Component>().LastOrDefault()?.transform ?? go.transform;
+                f.SetValue(holder, PrefabValue(go, f, link[1], parent, load, name));
+                // A struct on the way is a copy: set it back up the path.
+                for (int i = steps.Count - 2; i >= 0; i--)
+                    if (steps[i].field.FieldType.IsValueType) steps[i].field.SetValue(steps[i].holder, steps[i + 1].holder);
             }
             foreach (var g in Descendants(go, true).ToArray())
             {
@@ -112,45 +113,60 @@ namespace UnityEngine
             return go;
         }
 
-        // "a.b.name = text" sets a string field, "a.b.field = path" links a prefab, "a.b.field = @c.d" another part of the prefab; "a.b.list = n": the array field at the end of a path of serialized fields gets n child objects with its element component.
-        static void FillItems(object owner, string[] path, string count, string prefab, Func<string, GameObject> load)
+        // The steps of a field path from the root: each holder, its field, and what the field holds ("a[1]": the array's element).
+        static List<(object holder, FieldInfo field, object value)> Walk(GameObject go, string path, string prefab)
         {
-            var host = ((Component)owner).transform;
-            var start = owner;
-            for (int i = 0; i < path.Length - 1; i++)
+            var steps = new List<(object, FieldInfo, object)>();
+            object holder = go;
+            foreach (var step in path.Split('.'))
             {
-                owner = FieldOf(owner.GetType(), path[i])?.GetValue(owner) ?? throw new ArgumentException("prefab " + prefab + ": no field " + path[i]);
-                if (owner is Component oc) host = oc.transform;
+                var part = step.Split('[', ']');
+                if (holder is Component k && FieldOf(k.GetType(), part[0]) is null) holder = k.gameObject;
+                if (holder is GameObject g) holder = g.components.FirstOrDefault(x => FieldOf(x.GetType(), part[0]) is not null);
+                var f = (holder is null ? null : FieldOf(holder.GetType(), part[0])) ?? throw new ArgumentException("prefab " + prefab + ": no field " + path);
+                var value = f.GetValue(holder);
+                steps.Add((holder, f, value));
+                holder = part.Length > 1 ? ((Array)value).GetValue(int.Parse(part[1])) : value;
             }
-            var f = FieldOf(owner.GetType(), path[^1]) ?? throw new ArgumentException("prefab " + prefab + ": no field " + path[^1]);
-            if (f.FieldType == typeof(string)) { f.SetValue(owner, count); return; }
-            if (count.StartsWith("@"))
+            return steps;
+        }
+
+        static object PrefabValue(GameObject go, FieldInfo field, string text, Transform parent, Func<string, GameObject> load, string prefab)
+        {
+            var type = field.FieldType;
+            if (text.StartsWith("@")) return Walk(go, text.Substring(1), prefab).Last().value;
+            if (type.IsArray && (int.TryParse(text, out _) || text.EndsWith(" parts")))
             {
-                // "@a.b": the same part of this prefab that the root's field path a.b holds.
-                var names = count.Substring(1).Split('.');
-                object part = ((Component)start).gameObject.components.First(k => FieldOf(k.GetType(), names[0]) is not null);
-                foreach (var n in names) part = FieldOf(part.GetType(), n).GetValue(part);
-                f.SetValue(owner, part);
-                return;
-            }
-            if (!f.FieldType.IsArray) { var linked = load(count); f.SetValue(owner, f.FieldType == typeof(GameObject) ? linked : linked?.GetComponent(f.FieldType)); return; }
-            var type = f.FieldType.GetElementType() ?? throw new ArgumentException("prefab " + prefab + ": " + path[^1] + " is no array");
-            var items = Array.CreateInstance(type, int.Parse(count));
-            for (int i = 0; i < items.Length; i++)
-            {
-                if (!typeof(Object).IsAssignableFrom(type))
+                bool pages = text.EndsWith(" parts");
+                var element = type.GetElementType();
+                var items = Array.CreateInstance(element, int.Parse(text.Split(' ')[0]));
+                for (int i = 0; i < items.Length; i++)
                 {
-                    items.SetValue(Activator.CreateInstance(type, true), i);
-                    FillFields(items.GetValue(i), host, 1);
-                    continue;
+                    if (!typeof(Object).IsAssignableFrom(element))
+                    {
+                        var plain = Activator.CreateInstance(element, true);
+                        FillFields(plain, parent, 1);
+                        items.SetValue(plain, i);
+                        continue;
+                    }
+                    var at = parent;
+                    if (pages)
+                    {
+                        var page = NewRawObject(element.Name + "Page" + (i + 1));
+                        page.transform.SetParent(parent, false);
+                        at = page.transform;
+                    }
+                    var part = NewRawObject((pages ? element.Name : field.Name) + (i + 1));
+                    part.transform.SetParent(at, false);
+                    items.SetValue(element == typeof(GameObject) ? part : AddComponentRaw(part, element), i);
+                    foreach (var comp in part.components.ToArray()) FillSerialized(comp, 1);
                 }
-                var child = NewRawObject(path[^1] + (i + 1));
-                child.transform.SetParent(host, false);
-                if (type == typeof(GameObject)) { items.SetValue(child, i); continue; }
-                items.SetValue(AddComponentRaw(child, type), i);
-                foreach (var comp in child.components.ToArray()) FillSerialized(comp, 1);
+                return items;
             }
-            f.SetValue(owner, items);
+            if (type.IsEnum) return Enum.Parse(type, text);
+            if (type.IsPrimitive || type == typeof(string)) return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+            var target = load(text);
+            return type == typeof(GameObject) ? target : (object)target?.GetComponent(type);
         }
 
         // A ScriptableObject asset from its placeholder text: the first line its class, then "field = value" lines.
@@ -578,7 +594,15 @@ namespace UnityEngine
                     return true;
             }
             var type = value.GetType();
-            if (type.IsValueType) return true;
+            // A [Serializable] struct of the game is copied field by field, its engine objects remapped as a class's are.
+            if (type.IsValueType && !(type.IsSerializable && !type.IsPrimitive && !type.IsEnum && type.Assembly != typeof(object).Assembly && !IsStub(type) && depth <= 7))
+                return true;
+            if (type.IsValueType)
+            {
+                result = Activator.CreateInstance(type);
+                CopyFields(value, result, map, depth + 1);
+                return true;
+            }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var list = (IList)Activator.CreateInstance(type);
