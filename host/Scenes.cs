@@ -1,5 +1,6 @@
 // The start: what each Unity scene of the game holds, as the host builds it on the engine stand-in.
 using System;
+using DarkTonic.MasterAudio;
 using Pelteto;
 using UnityEngine;
 
@@ -31,6 +32,10 @@ namespace Host
             }
             f.SetValue(component, items);
         }
+
+        // A scene's music: its playlist controller and the playlist it starts with.
+        static void Music(string playlist) =>
+            EngineLoop.CreateSceneObject("PlaylistController", go => go.GetComponent<PlaylistController>().startPlaylistName = playlist, typeof(PlaylistController));
 
         // The lobby square: the world map board with its icon, two campfire slots with their triggers, the buff icons.
         static void Square(SquareManager square)
@@ -66,6 +71,9 @@ namespace Host
                     EngineLoop.CreateSceneObject("GameManager", go => go.GetComponent<GameManager>().isFirst = true, typeof(GameManager));
                     EngineLoop.CreateSceneObject("AssetUpdateManager", typeof(AssetUpdateManager));
                     EngineLoop.CreateSceneObject("TitleSceneController", typeof(TitleSceneController));
+                    EngineLoop.CreateSceneObject("MasterAudio", go => UnityEngine.Object.DontDestroyOnLoad(go), typeof(MasterAudio));
+                    EngineLoop.CreateSceneObject("AudioManager", typeof(AudioManager));
+                    Music("BGMs_Title_001");
                     break;
                 case "Loading":
                     break;
@@ -76,6 +84,7 @@ namespace Host
                         int index = i;
                         EngineLoop.CreateSceneObject("CharSelectSlot" + i, go => go.GetComponent<CharSelectSlot>().slotindex = index, typeof(CharSelectSlot));
                     }
+                    Music("BGMs_CharacterSelect_001");
                     break;
                 case "CharacterCreate":
                     var create = EngineLoop.CreateSceneObject("CharacterCreate", typeof(CharacterCreateSceneController));
@@ -91,7 +100,9 @@ namespace Host
                     EngineLoop.CreateSceneObject("DialogMenuManager", typeof(DialogMenuManager));
                     var square = EngineLoop.CreateSceneObject("Square", go => Set(go.GetComponent<SquareManager>(), "_isGuildHall", scene == "GuildHall"), typeof(SquareManager)).GetComponent<SquareManager>();
                     if (scene == "Lobby") Square(square);
+                    Music(scene == "Lobby" ? "BGMs_Lobby_001" : "BGMs_GuildHall_001");
                     EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));
+                    EngineLoop.CreateSceneObject("DialogEventManager", typeof(DialogEventManager));
                     break;
                 default:
                     Debug.LogError("Host: no scene " + scene);

@@ -147,7 +147,18 @@ namespace Pelteto
 			{
 				items[i] = new ItemInfo((DataCode.Value)rewards[i].entry.item_code, (int)rewards[i].entry.item_count);
 			}
-			rewardPopup.setReward(L10n.getText("txt_ui_reward"), items, finish);
+			// The server sends the rewards to the post; the popup shows them once it has.
+			Account account = Singleton<Account>.instance;
+			MonoSingleton<SessionManager>.instance.recvDialogEventReward(account.id, account.activeAvatar.id, _rewardGroupId, (RequestResultCode requestResultCode, PostList value, Action retryCallback) =>
+			{
+				if (!SessionManager.isOK(requestResultCode))
+				{
+					MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
+					finish();
+					return;
+				}
+				rewardPopup.setReward(L10n.getText("txt_ui_reward"), items, finish);
+			});
 		}
 
 		/// <summary>

@@ -755,6 +755,12 @@ namespace Pelteto
             RequestPut (url, _formFields, callback, true);
         }
 
+        public void recvDialogEventReward( AccountId accountId, AvatarId avatarId, int rewardGroupId, Action<RequestResultCode, PostList, Action> callback )
+        {
+            string url = string.Format ("{0}/game/accounts/{1}/avatars/{2}/dialog_rewards/{3}", Url.getGameServerUrl (), accountId, avatarId, rewardGroupId);
+            RequestPut (url, null, callback, true);
+        }
+
         public void recvEventQuestReward( AccountId accountId, int questCode, Action<RequestResultCode, PostRewardResult, Action> callback )
         {
             string url = string.Format ("{0}/game/accounts/{1}/event_quests/{2}/reward", Url.getGameServerUrl (), accountId, questCode);

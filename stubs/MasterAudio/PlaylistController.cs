@@ -1,5 +1,6 @@
 // Stand-in for Master Audio (DarkTonic.MasterAudio.PlaylistController): a music player that keeps
-// its playlist name and volume (fading over frames); no clips are loaded, so no clip plays.
+// its playlist name and volume (fading over frames), starts the scene's playlist and prints what plays; no clips are
+// loaded, so no clip plays.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -15,6 +16,9 @@ namespace DarkTonic.MasterAudio
         float _fadeTime;
         float _fadeElapsed;
         bool _ready;
+
+        // The playlist the scene starts with, as set on the scene's controller.
+        public string startPlaylistName = "[None]";
 
         public float PlaylistVolume { get; private set; } = 1f;
         public string PlaylistName { get; private set; }
@@ -42,6 +46,12 @@ namespace DarkTonic.MasterAudio
             _instances = null;
         }
 
+        void Start()
+        {
+            if (!string.IsNullOrEmpty(startPlaylistName) && startPlaylistName != "[None]")
+                StartPlaylist(startPlaylistName);
+        }
+
         void OnDestroy()
         {
             _instances = null;
@@ -59,6 +69,7 @@ namespace DarkTonic.MasterAudio
         {
             PlaylistName = playlistName;
             CurrentPlaylistClip = null;
+            Debug.Log("Master Audio: " + name + " plays " + playlistName + (MasterAudio.PlaylistsMuted ? " (muted)" : " at music volume " + MasterAudio.PlaylistMasterVolume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
         }
 
         internal void StopPlaylist()

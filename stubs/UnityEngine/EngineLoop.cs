@@ -69,7 +69,7 @@ namespace UnityEngine
         }
 
         // A prefab asset from its placeholder text: one line a root component's class, "field = path" a field that holds
-        // another prefab. It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
+        // another prefab ("part.field = path" a field of a part the root holds). It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
         {
             var go = NewRawObject(name);
@@ -86,8 +86,17 @@ namespace UnityEngine
             foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
             foreach (var link in links)
             {
-                var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), link[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
-                var f = FieldOf(c.GetType(), link[0]);
+                // A dotted name reaches the field of a part the root holds ("popup.grid.item").
+                var names = link[0].Split('.');
+                object c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), names[0]) is not null);
+                for (int i = 0; c is not null && i < names.Length - 1; i++)
+                {
+                    c = FieldOf(c.GetType(), names[i]).GetValue(c);
+                    if (c is GameObject part) c = part.components.FirstOrDefault(k => FieldOf(k.GetType(), names[i + 1]) is not null);
+                    if (c is not null && FieldOf(c.GetType(), names[i + 1]) is null) c = null;
+                }
+                if (c is null) throw new ArgumentException("prefab " + name + ": no field " + link[0]);
+                var f = FieldOf(c.GetType(), names[^1]);
                 var target = load(link[1]);
                 f.SetValue(c, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType));
             }
