@@ -37,7 +37,7 @@ namespace Host
         static void Music(string playlist) =>
             EngineLoop.CreateSceneObject("PlaylistController", go => go.GetComponent<PlaylistController>().startPlaylistName = playlist, typeof(PlaylistController));
 
-        // The lobby square: the world map board with its icon, two campfire slots with their triggers, the buff icons.
+        // The lobby square: the world map board with its icon, the quest NPC with its icon, two campfire slots with their triggers, the buff icons.
         static void Square(SquareManager square)
         {
             var board = EngineLoop.CreateSceneObject("WorldMapBoard", typeof(SquareMenuObject)).GetComponent<SquareMenuObject>();
@@ -45,6 +45,10 @@ namespace Host
             Set(board, "menuType", SceneSubType.WorldMapMenu);
             Set(board, "iconName", "icon_square_worldmap");
             Set(board, "headMessagePrefab", Resources.Load<GameObject>("guis/SquareMenuHeadMessage"));
+
+            var npc = EngineLoop.CreateSceneObject("QuestNpc", typeof(SquareNpc)).GetComponent<SquareNpc>();
+            npc.transform.position = new Vector3(0f, 0f, 8f);
+            Set(npc, "headMessagePrefab", Resources.Load<GameObject>("guis/SquareNpcHeadMessage"));
 
             var bonfires = (SquareBonfireController)Get(square, "_bonfireController");
             Set(bonfires, "bonfireHeadMessagePrefab", Resources.Load<GameObject>("guis/SquareBonfireHeadMessage"));

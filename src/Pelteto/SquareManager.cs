@@ -115,6 +115,11 @@ namespace Pelteto
             moveLocalPlayer(bonfire.transform.position);
         }
 
+        public void tryToGoToSquareNpc(SquareNpc npc)
+        {
+            moveLocalPlayer(npc.transform.position);
+        }
+
         public void tryToGoToTargetTransform(SquareMenuObject menuObject)
         {
             moveLocalPlayer(menuObject.transform.position);

@@ -5,13 +5,14 @@ using UnityEngine;
 namespace Pelteto
 {
     /// <summary>
-    /// A lobby NPC. Touching it arms its trigger; the local player reaching it while armed opens
-    /// the NPC's quest popup.
+    /// A lobby NPC. Touching it (or its head icon) arms its trigger; the local player reaching it
+    /// while armed opens the NPC's quest popup.
     /// </summary>
     public class SquareNpc : MonoBehaviour
     {
         [SerializeField] private SquareEventType eventType;
         [SerializeField] private AreaTrigger areaTrigger;
+        [SerializeField] private GameObject headMessagePrefab;
 
         private bool _isTriggerEnabled;
 
@@ -20,6 +21,24 @@ namespace Pelteto
             areaTrigger.setTarget(player);
             areaTrigger.eventTriggered -= onTriggered;
             areaTrigger.eventTriggered += onTriggered;
+
+            GameObject headObject = Unity.instantiate(headMessagePrefab, MonoSingleton<SquareManager>.instance.hudRoot.transform);
+            SquareNpcHeadMessageHelperAlwaysPop headMessage = headObject.GetComponent<SquareNpcHeadMessageHelperAlwaysPop>();
+            headMessage.setTarget(transform, eventType);
+            headMessage.setEventAction(goToNpc);
+            headMessage.showIcon(true);
+        }
+
+        void goToNpc()
+        {
+            MonoSingleton<SquareManager>.instance.resetAllSquareNpcCollider();
+            enableTriggerCollider(true);
+            if (areaTrigger.isInside)
+            {
+                onTriggered(true);
+                return;
+            }
+            MonoSingleton<SquareManager>.instance.tryToGoToSquareNpc(this);
         }
 
         public void enableTriggerCollider(bool on)

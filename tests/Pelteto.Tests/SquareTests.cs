@@ -12,7 +12,7 @@ namespace Pelteto.Tests
         static float distanceTo(string sceneObject) => Mathf.Sqrt(Vector.getSqrDistanceXZ(localPlayer.cachedTransform, GameObject.Find(sceneObject).transform));
 
         [Fact]
-        public void the_player_shows_in_the_square_and_walks_to_the_world_map_board_its_icon_points_at()
+        public void the_player_shows_in_the_square_and_walks_to_the_board_and_the_npc_their_icons_point_at()
         {
             enterLobby();
             Assert.Equal("Hero", localPlayer.getName());
@@ -21,6 +21,11 @@ namespace Pelteto.Tests
             touch("gevGotoTargetObject");
             Assert.True(distanceTo("WorldMapBoard") <= 2f);
             Assert.True(localPlayer.cachedTransform.position.x > 5f);
+
+            // The quest NPC's icon: the player walks over and the NPC opens the town quest popup.
+            touch("gevClickedAction");
+            Assert.True(distanceTo("QuestNpc") <= 2f);
+            Assert.NotNull(Object.FindObjectOfType<DialogQuestPopup>());
         }
 
         [Fact]
