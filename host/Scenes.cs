@@ -18,6 +18,13 @@ namespace Host
         static object Get(object component, string field) =>
             component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(component);
 
+        // A field that holds a prefab asset, in place of the part the loading filled it with.
+        static void Prefab(object component, string field, string path)
+        {
+            if (Get(component, field) is GameObject part) UnityEngine.Object.DestroyImmediate(part);
+            Set(component, field, path == null ? null : Resources.Load<GameObject>(path));
+        }
+
         // A list of parts the scene holds: n child objects with the field's element component.
         static void Items(object component, string field, int n)
         {
@@ -44,14 +51,14 @@ namespace Host
             board.transform.position = new Vector3(8f, 0f, 0f);
             Set(board, "menuType", SceneSubType.WorldMapMenu);
             Set(board, "iconName", "icon_square_worldmap");
-            Set(board, "headMessagePrefab", Resources.Load<GameObject>("guis/SquareMenuHeadMessage"));
+            Prefab(board, "headMessagePrefab", "guis/SquareMenuHeadMessage");
 
             var npc = EngineLoop.CreateSceneObject("QuestNpc", typeof(SquareNpc)).GetComponent<SquareNpc>();
             npc.transform.position = new Vector3(0f, 0f, 8f);
-            Set(npc, "headMessagePrefab", Resources.Load<GameObject>("guis/SquareNpcHeadMessage"));
+            Prefab(npc, "headMessagePrefab", "guis/SquareNpcHeadMessage");
 
             var bonfires = (SquareBonfireController)Get(square, "_bonfireController");
-            Set(bonfires, "bonfireHeadMessagePrefab", Resources.Load<GameObject>("guis/SquareBonfireHeadMessage"));
+            Prefab(bonfires, "bonfireHeadMessagePrefab", "guis/SquareBonfireHeadMessage");
             var slots = new SquareBonfireGenInfo[2];
             for (int i = 0; i < slots.Length; i++)
             {
@@ -63,7 +70,7 @@ namespace Host
             Set(bonfires, "bonfireGenInfos", slots);
 
             var buffs = EngineLoop.CreateSceneObject("BuffIconList", typeof(BuffIconListInLobby)).GetComponent<BuffIconListInLobby>();
-            Set(buffs, "iconPrefab", null);
+            Prefab(buffs, "iconPrefab", "guis/BuffIconLobby");
         }
 
         // The root objects and their components, scene by scene; a play scene is any other name (a stage's asset name).
