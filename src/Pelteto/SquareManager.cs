@@ -8,9 +8,10 @@ namespace Pelteto
     /// <summary>
     /// The lobby square (or the guild hall): spawns the local player with its party supporters and
     /// pets, walks the player where the input points, and links the NPCs, menu objects and
-    /// campfires to the player.
+    /// campfires to the player. The other avatars of the chat channel come, move and go as the
+    /// chat server tells, and the local player's moves are told to it.
     /// </summary>
-    public class SquareManager : MonoSingleton<SquareManager>
+    public class SquareManager : MonoSingleton<SquareManager>, IChatManagerCallback
     {
         [SerializeField] private GameObject _hudRoot;
         [SerializeField] private bool _isGuildHall;
@@ -21,6 +22,7 @@ namespace Pelteto
         private List<BaseEntity> _entities = new List<BaseEntity>();
         private List<Npc> _supporters = new List<Npc>();
         private List<PetEntity> _pets = new List<PetEntity>();
+        private Dictionary<AvatarId, Player> _otherPlayers = new Dictionary<AvatarId, Player>(new AvatarIdComparer());
         private SquareNpc[] _squareNpcs = new SquareNpc[0];
         private SquareMenuObject[] _menuObjects = new SquareMenuObject[0];
         // Guild shown for the local player, set when it changes before the account is reloaded.
@@ -64,6 +66,17 @@ namespace Pelteto
                 _menuObjects[i].setPlayer(player.cachedTransform);
             }
 
+            ChatManager chat = MonoSingleton<ChatManager>.instance;
+            chat.setCallback(this);
+            if (_isGuildHall)
+            {
+                chat.setGuildAppearance(true, player.cachedTransform);
+            }
+            else
+            {
+                chat.setSquareAppearance(true, player.cachedTransform);
+            }
+
             InputManager input = MonoSingleton<InputManager>.instance;
             input.eventMoveByTouch += onMoveByTouch;
             input.eventMoveByPress += moveLocalPlayer;
@@ -87,6 +100,10 @@ namespace Pelteto
                 input.eventMoveByTouch -= onMoveByTouch;
                 input.eventMoveByPress -= moveLocalPlayer;
                 input.eventMoveToSquareNpc -= onMoveByTouch;
+            }
+            if (MonoSingleton<ChatManager>.hasInstance())
+            {
+                MonoSingleton<ChatManager>.instance.setCallback(null);
             }
             base.OnDestroy();
         }
@@ -207,11 +224,11 @@ namespace Pelteto
             _entities.Add(npc);
         }
 
-        void despawn(Npc npc)
+        void despawn(BaseEntity entity)
         {
-            _entities.Remove(npc);
-            npc.despawned();
-            Destroy(npc.gameObject);
+            _entities.Remove(entity);
+            entity.despawned();
+            Destroy(entity.gameObject);
         }
 
         static int countNotNull(PetData[] pets)
@@ -239,6 +256,154 @@ namespace Pelteto
                 return;
             }
             localPlayer.cachedCharacterMovement.moveTo(position);
+
+            ChatManager chat = MonoSingleton<ChatManager>.instance;
+            if (_isGuildHall)
+            {
+                chat.guildMoveTo(position, localPlayer.cachedTransform.rotation);
+            }
+            else
+            {
+                chat.moveTo(position, localPlayer.cachedTransform.rotation);
+            }
+        }
+
+        Player findOtherPlayer(AvatarId avatarId)
+        {
+            Player player;
+            _otherPlayers.TryGetValue(avatarId, out player);
+            return player;
+        }
+
+        void removeOtherPlayers()
+        {
+            foreach (Player player in _otherPlayers.Values)
+            {
+                despawn(player);
+            }
+            _otherPlayers.Clear();
+        }
+
+        public void onChatError(ChatCode code)
+        {
+            Debug.Log("Square: chat error " + code);
+        }
+
+        /// <summary>
+        /// A new channel has other avatars and other fires.
+        /// </summary>
+        public void onChannelChanged()
+        {
+            removeOtherPlayers();
+            if (!_isGuildHall && MonoSingleton<GameManager>.instance.isOnline)
+            {
+                reqCampfireList();
+            }
+        }
+
+        public void onDisconnected()
+        {
+            removeOtherPlayers();
+            if (!_isGuildHall)
+            {
+                _bonfireController.deactiveFires();
+            }
+        }
+
+        /// <summary>
+        /// Another avatar of the channel, at the place the chat server keeps for it.
+        /// </summary>
+        public void onAvatarEntered(OtherUserInfo userInfo, int index)
+        {
+            AvatarId avatarId = userInfo.avatarInfo.asAvatarId;
+            if (findOtherPlayer(avatarId) != null)
+            {
+                return;
+            }
+            Avatar avatar = new Avatar(userInfo);
+            Player player = MonoSingleton<ResourceManager>.instance.loadPlayer(avatar);
+            player.name = avatar.name;
+            player.setAvatar(avatar);
+            player.initialize(EntityType.Value.Player, null);
+            Participant participant = MonoSingleton<ChatManager>.instance.getChannelParticipant(avatarId);
+            if (participant != null && participant.transform != null)
+            {
+                player.setPosition(participant.transform.getPosition());
+                player.setRotation(participant.transform.getRotation());
+            }
+            else if (_playerSpawnPoint != null)
+            {
+                player.setPosition(_playerSpawnPoint.position);
+            }
+            player.spawned();
+            _otherPlayers.Add(avatarId, player);
+            _entities.Add(player);
+        }
+
+        public void onAvatarLeft(Participant p)
+        {
+            Player player = findOtherPlayer(p.avatarId);
+            if (player == null)
+            {
+                return;
+            }
+            _otherPlayers.Remove(p.avatarId);
+            despawn(player);
+        }
+
+        /// <summary>
+        /// Another avatar lit a fire: the slot is asked of the server.
+        /// </summary>
+        public void onCampfired(Participant p, int slot, bool big)
+        {
+            Account account = Account.instance;
+            uint channel = (uint)MonoSingleton<ChatManager>.instance.currentChannelId;
+            MonoSingleton<SessionManager>.instance.getCampfire(account.id, channel, (byte)slot, (RequestResultCode requestResultCode, CampfireList value, Action retryCallback) =>
+            {
+                if (!SessionManager.isOK(requestResultCode))
+                {
+                    MonoSingleton<SessionManager>.instance.logErrorMessage(requestResultCode);
+                    return;
+                }
+                if (this != null && value.list != null && value.list.Count > 0)
+                {
+                    _bonfireController.addFire(value.list[0]);
+                }
+            });
+        }
+
+        public void onAvatarMovedTo(AvatarId avatarId, Vector3 position)
+        {
+            Player player = findOtherPlayer(avatarId);
+            if (player != null)
+            {
+                player.cachedCharacterMovement.moveTo(position);
+            }
+        }
+
+        /// <summary>
+        /// Another avatar's evade: it turns to the angle (away from it when backward) and jumps in place.
+        /// </summary>
+        public void onAvatarEvaded(AvatarId avatarId, int angle, bool backward)
+        {
+            Player player = findOtherPlayer(avatarId);
+            if (player == null)
+            {
+                return;
+            }
+            player.setRotation(Quaternion.Euler(0f, backward ? angle + 180f : angle, 0f));
+            player.cachedCharacterMovement.evade(player.cachedTransform.position);
+        }
+
+        public void onAvatarTransformSynced(AvatarId avatarId, Vector3 position, Quaternion rotation)
+        {
+            Player player = findOtherPlayer(avatarId);
+            if (player != null)
+            {
+                player.cachedCharacterMovement.stop();
+                player.setPosition(position);
+                player.setRotation(rotation);
+            }
         }
 
         void reqCampfireList()

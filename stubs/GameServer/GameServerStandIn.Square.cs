@@ -1,4 +1,5 @@
-// Stand-in for the game server's lobby square: the campfires of a chat channel, lit by a player and warming those who come.
+// Stand-in for the game server's lobby square: the campfires of a chat channel, lit by a player and warming those who come,
+// and the other avatars the channel shows.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +13,20 @@ namespace StandIns
         {
             ("POST", "/game/accounts/{account}/campfires", MakeCampfire),
             ("PUT", "/game/accounts/{account}/avatars/{avatar}/campfires", CampfireBuff),
+            ("GET", "/game/avatars/{avatar}", OtherAvatar),
         };
+
+        // OtherUserInfo: another account's avatar, as the square shows it when the chat channel says it came.
+        static object OtherAvatar(Call c)
+        {
+            ulong id = c.Number(c.Path["avatar"]);
+            AvatarRecord v = c.State.Accounts.SelectMany(a => a.Avatars).FirstOrDefault(a => a.Id == id) ?? throw new Refusal(404, GameErrors.AvatarNotFound);
+            return new
+            {
+                accountId = v.AccountId,
+                avatarInfo = new { avatarId = v.Id, accountId = v.AccountId, name = v.Name, playerCode = v.PlayerCode, level = v.Level, experience = v.Experience, equipments = v.Equipments, skills = v.Skills },
+            };
+        }
 
         // CampfireInfo: the slot lit in the channel under the selected avatar's name, until it burns out.
         static object MakeCampfire(Call c)

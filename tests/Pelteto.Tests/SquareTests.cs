@@ -1,4 +1,5 @@
 using DarkTonic.MasterAudio;
+using Pelteto.Protocol;
 using UnityEngine;
 using Xunit;
 
@@ -25,7 +26,33 @@ namespace Pelteto.Tests
             // The quest NPC's icon: the player walks over and the NPC opens the town quest popup.
             touch("gevClickedAction");
             Assert.True(distanceTo("QuestNpc") <= 2f);
-            Assert.NotNull(Object.FindObjectOfType<DialogQuestPopup>());
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<DialogQuestPopup>());
+        }
+
+        [Fact]
+        public void other_avatars_of_the_chat_channel_come_walk_and_go_in_the_square()
+        {
+            // Robin stands for another device's avatar: the game server answers its info as for any avatar.
+            touch("gevGuestLogin", "gevNextScene", "gevArcher", "gevNext", "input inputName Robin", "gevCreate");
+            ulong avatar = Account.instance.activeAvatar.id;
+            touch("CharSelectSlot.OnClick#2", "gevNext", "input inputName Hero", "gevCreate", "UICharacterSelect.gevStart");
+            Assert.Equal("Hero", localPlayer.getName());
+            IChatManagerCallback square = MonoSingleton<SquareManager>.instance;
+
+            // What the chat manager passes on from the chat server: Robin comes (its info asked of the game server), walks, leaves.
+            MonoSingleton<SessionManager>.instance.getOtherUserInfoByAvatarId((AvatarId)avatar, (code, info, retry) => square.onAvatarEntered(info, 0));
+            touch("screen");
+            Player robin = GameObject.Find("Robin").GetComponent<Player>();
+            Assert.Equal(JobType.Value.Archer, robin.avatar.jobType);
+            Assert.Contains(robin, MonoSingleton<SquareManager>.instance.entities);
+
+            square.onAvatarMovedTo((AvatarId)avatar, new Vector3(-4f, 0f, 2f));
+            touch("screen");
+            Assert.True(Mathf.Sqrt(Vector.getSqrDistanceXZ(robin.cachedTransform.position, new Vector3(-4f, 0f, 2f))) <= robin.cachedCharacterMovement.stoppingDistance + 0.01f);
+
+            square.onAvatarLeft(new Participant { aid = avatar });
+            touch("screen");
+            Assert.Null(GameObject.Find("Robin"));
         }
 
         [Fact]
@@ -49,7 +76,7 @@ namespace Pelteto.Tests
         [Fact]
         public void each_scene_plays_its_music_at_the_volumes_kept_in_the_settings()
         {
-            PlaylistController music() => Object.FindObjectOfType<PlaylistController>();
+            PlaylistController music() => UnityEngine.Object.FindObjectOfType<PlaylistController>();
             Assert.Equal("BGMs_Title_001", music().PlaylistName);
             touch("gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
             Assert.Equal("BGMs_CharacterSelect_001", music().PlaylistName);
