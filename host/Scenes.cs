@@ -105,6 +105,7 @@ namespace Host
                     new GameObject("arrowSprite").transform.SetParent(arrow.transform, false);
                     // One job toggle a job, in the order of the jobs.
                     Items(Get(create.GetComponent<CharacterCreateSceneController>(), "uiCharacterCreate"), "jobButton", 7);
+                    Music("BGMs_CharacterSelect_001");
                     break;
                 case "Lobby":
                 case "GuildHall":
