@@ -1,5 +1,6 @@
 // The start: what each Unity scene of the game holds, as the host builds it on the engine stand-in.
 using System;
+using DarkTonic.MasterAudio;
 using Pelteto;
 using UnityEngine;
 
@@ -17,6 +18,13 @@ namespace Host
         static object Get(object component, string field) =>
             component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(component);
 
+        // A field that holds a prefab asset, in place of the part the loading filled it with.
+        static void Prefab(object component, string field, string path)
+        {
+            if (Get(component, field) is GameObject part) UnityEngine.Object.DestroyImmediate(part);
+            Set(component, field, path == null ? null : Resources.Load<GameObject>(path));
+        }
+
         // A list of parts the scene holds: n child objects with the field's element component.
         static void Items(object component, string field, int n)
         {
@@ -32,17 +40,25 @@ namespace Host
             f.SetValue(component, items);
         }
 
-        // The lobby square: the world map board with its icon, two campfire slots with their triggers, the buff icons.
+        // A scene's music: its playlist controller and the playlist it starts with.
+        static void Music(string playlist) =>
+            EngineLoop.CreateSceneObject("PlaylistController", go => go.GetComponent<PlaylistController>().startPlaylistName = playlist, typeof(PlaylistController));
+
+        // The lobby square: the world map board with its icon, the quest NPC with its icon, two campfire slots with their triggers, the buff icons.
         static void Square(SquareManager square)
         {
             var board = EngineLoop.CreateSceneObject("WorldMapBoard", typeof(SquareMenuObject)).GetComponent<SquareMenuObject>();
             board.transform.position = new Vector3(8f, 0f, 0f);
             Set(board, "menuType", SceneSubType.WorldMapMenu);
             Set(board, "iconName", "icon_square_worldmap");
-            Set(board, "headMessagePrefab", Resources.Load<GameObject>("guis/SquareMenuHeadMessage"));
+            Prefab(board, "headMessagePrefab", "guis/SquareMenuHeadMessage");
+
+            var npc = EngineLoop.CreateSceneObject("QuestNpc", typeof(SquareNpc)).GetComponent<SquareNpc>();
+            npc.transform.position = new Vector3(0f, 0f, 8f);
+            Prefab(npc, "headMessagePrefab", "guis/SquareNpcHeadMessage");
 
             var bonfires = (SquareBonfireController)Get(square, "_bonfireController");
-            Set(bonfires, "bonfireHeadMessagePrefab", Resources.Load<GameObject>("guis/SquareBonfireHeadMessage"));
+            Prefab(bonfires, "bonfireHeadMessagePrefab", "guis/SquareBonfireHeadMessage");
             var slots = new SquareBonfireGenInfo[2];
             for (int i = 0; i < slots.Length; i++)
             {
@@ -54,7 +70,7 @@ namespace Host
             Set(bonfires, "bonfireGenInfos", slots);
 
             var buffs = EngineLoop.CreateSceneObject("BuffIconList", typeof(BuffIconListInLobby)).GetComponent<BuffIconListInLobby>();
-            Set(buffs, "iconPrefab", null);
+            Prefab(buffs, "iconPrefab", "guis/BuffIconLobby");
         }
 
         // The root objects and their components, scene by scene; a play scene is any other name (a stage's asset name).
@@ -66,6 +82,9 @@ namespace Host
                     EngineLoop.CreateSceneObject("GameManager", go => go.GetComponent<GameManager>().isFirst = true, typeof(GameManager));
                     EngineLoop.CreateSceneObject("AssetUpdateManager", typeof(AssetUpdateManager));
                     EngineLoop.CreateSceneObject("TitleSceneController", typeof(TitleSceneController));
+                    EngineLoop.CreateSceneObject("MasterAudio", go => UnityEngine.Object.DontDestroyOnLoad(go), typeof(MasterAudio));
+                    EngineLoop.CreateSceneObject("AudioManager", typeof(AudioManager));
+                    Music("BGMs_Title_001");
                     break;
                 case "Loading":
                     break;
@@ -76,6 +95,7 @@ namespace Host
                         int index = i;
                         EngineLoop.CreateSceneObject("CharSelectSlot" + i, go => go.GetComponent<CharSelectSlot>().slotindex = index, typeof(CharSelectSlot));
                     }
+                    Music("BGMs_CharacterSelect_001");
                     break;
                 case "CharacterCreate":
                     var create = EngineLoop.CreateSceneObject("CharacterCreate", typeof(CharacterCreateSceneController));
@@ -85,13 +105,16 @@ namespace Host
                     new GameObject("arrowSprite").transform.SetParent(arrow.transform, false);
                     // One job toggle a job, in the order of the jobs.
                     Items(Get(create.GetComponent<CharacterCreateSceneController>(), "uiCharacterCreate"), "jobButton", 7);
+                    Music("BGMs_CharacterSelect_001");
                     break;
                 case "Lobby":
                 case "GuildHall":
                     EngineLoop.CreateSceneObject("DialogMenuManager", typeof(DialogMenuManager));
                     var square = EngineLoop.CreateSceneObject("Square", go => Set(go.GetComponent<SquareManager>(), "_isGuildHall", scene == "GuildHall"), typeof(SquareManager)).GetComponent<SquareManager>();
                     if (scene == "Lobby") Square(square);
+                    Music(scene == "Lobby" ? "BGMs_Lobby_001" : "BGMs_GuildHall_001");
                     EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));
+                    EngineLoop.CreateSceneObject("DialogEventManager", typeof(DialogEventManager));
                     break;
                 default:
                     Debug.LogError("Host: no scene " + scene);
