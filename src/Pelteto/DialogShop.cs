@@ -15,16 +15,14 @@ namespace Pelteto
 		[Serializable]
 		public struct GUIShop
 		{
-			public ShopMenuIcon[] menuIcons;
-			public UIToggle[] tabs;
+			/// <summary>
+			/// One ShopMenuIcon (with its tab toggle) per category of Account.shopMenuList.
+			/// </summary>
+			public GridController menuGrid;
 			public GridController itemGrid;
 			public UIScrollView scrollView;
 		}
 
-		/// <summary>
-		/// The category of each tab, in the order of menuIcons and tabs.
-		/// </summary>
-		public ShopCategory[] categories;
 		public GUIShop guiLinker;
 
 		private ShopCategory _category = ShopCategory.Default;
@@ -50,12 +48,16 @@ namespace Pelteto
 		{
 			base.uiUpdate();
 
-			for (int i = 0; i < guiLinker.menuIcons.Length; i++)
+			List<ShopCategory> categories = Singleton<Account>.instance.shopMenuList;
+			guiLinker.menuGrid.removeAllItem();
+			for (int i = 0; i < categories.Count; i++)
 			{
-				guiLinker.menuIcons[i].updateContent(categories[i]);
-				guiLinker.menuIcons[i].select(categories[i] == _category);
-				guiLinker.tabs[i].value = categories[i] == _category;
+				ShopMenuIcon menuIcon = guiLinker.menuGrid.addItem(false).GetComponent<ShopMenuIcon>();
+				menuIcon.updateContent(categories[i]);
+				menuIcon.select(categories[i] == _category);
+				menuIcon.GetComponent<UIToggle>().value = categories[i] == _category;
 			}
+			guiLinker.menuGrid.reposition();
 
 			DateTime utcNow = TimeManager.serverTimeUTC;
 			List<ShopItemInfo> items = Singleton<Account>.instance.shopItemList[_category];
@@ -76,11 +78,12 @@ namespace Pelteto
 		/// </summary>
 		public void gevTab()
 		{
-			for (int i = 0; i < guiLinker.tabs.Length; i++)
+			for (int i = 0; i < guiLinker.menuGrid.getItemCount(); i++)
 			{
-				if (guiLinker.tabs[i].value && categories[i] != _category)
+				ShopMenuIcon menuIcon = guiLinker.menuGrid.getItemObject(i).GetComponent<ShopMenuIcon>();
+				if (menuIcon.GetComponent<UIToggle>().value && menuIcon.shopCategory != _category)
 				{
-					openShop(categories[i]);
+					openShop(menuIcon.shopCategory);
 					return;
 				}
 			}

@@ -23,5 +23,10 @@ namespace StandIns
         public const int NotEnoughGold = (20 << 24) + 1005;
         public const int NotEnoughCash = (20 << 24) + 1005;
         public const int NotEnoughSubCash = (20 << 24) + 1005;
+        // Shops, rewards, coupons (issue 14: indexes 1400..1499).
+        public const int ShopItemUnknown = (20 << 24) + 1400;   // no such shop item, or not sold for this payment
+        public const int ShopPriceChanged = (20 << 24) + 1401;  // the cost sent is not the shop's price
+        public const int PurchaseNotStarted = (20 << 24) + 1402; // a store purchase finished that was never started
+        public const int PurchaseUnpaid = (20 << 24) + 1403;    // a store purchase without the store's receipt
     }
 }

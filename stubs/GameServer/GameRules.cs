@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace StandIns
 {
-    sealed class GameRules
+    sealed partial class GameRules
     {
         readonly Dictionary<string, string> properties = new Dictionary<string, string>();
         readonly Dictionary<int, uint> maxFatigue = new Dictionary<int, uint>();

@@ -84,12 +84,12 @@ namespace UnityEngine
                 if (go.GetComponent(type) is null) AddComponentRaw(go, type);
             }
             foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
+            // "field = path", or "field.inner.field = path" for a field of a part the root holds (a list's item prefab).
             foreach (var link in links)
             {
-                var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), link[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
-                var f = FieldOf(c.GetType(), link[0]);
-                var target = load(link[1]);
-                f.SetValue(c, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType));
+                var path = link[0].Split('.');
+                var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), path[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
+                LinkPath(c, path, 0, load(link[1]), name);
             }
             foreach (var g in Descendants(go, true).ToArray())
             {
@@ -98,6 +98,15 @@ namespace UnityEngine
             }
             go.activeSelfFlag = true;
             return go;
+        }
+
+        static void LinkPath(object holder, string[] path, int i, GameObject target, string prefab)
+        {
+            var f = FieldOf(holder.GetType(), path[i]) ?? throw new ArgumentException("prefab " + prefab + ": no field " + string.Join(".", path));
+            if (i == path.Length - 1) { f.SetValue(holder, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType)); return; }
+            var inner = f.GetValue(holder) ?? throw new ArgumentException("prefab " + prefab + ": no " + path[i]);
+            LinkPath(inner, path, i + 1, target, prefab);
+            if (f.FieldType.IsValueType) f.SetValue(holder, inner);
         }
 
         // A ScriptableObject asset from its placeholder text: the first line its class, then "field = value" lines.

@@ -1,0 +1,170 @@
+// Stand-in for the game server's shop: the shop's items from shop_item_table, buying in gold or cash, and store (in-app)
+// purchases that give their goods only with the store's receipt.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace StandIns
+{
+    sealed partial class AccountRecord
+    {
+        public readonly Dictionary<uint, int> ShopBuyCounts = new Dictionary<uint, int>();         // ShopBuyItemInfo by shop item code
+        public readonly Dictionary<uint, (ulong uid, int count)> Stacks = new Dictionary<uint, (ulong, int)>(); // consumables bought, by item code
+        public readonly List<StorePurchase> StorePurchases = new List<StorePurchase>();
+    }
+
+    sealed class StorePurchase
+    {
+        public long Idx;
+        public string ProductId;
+        public uint ShopItemCode;
+        public DateTime StartUTC, FinishUTC;
+        public bool Finished;
+    }
+
+    sealed partial class GameState
+    {
+        long lastPurchaseIdx;
+        ulong lastStackId = 1UL << 40; // apart from other item ids
+
+        public long NextPurchaseIdx() => ++lastPurchaseIdx;
+        public ulong NextStackId() => ++lastStackId;
+    }
+
+    // A shop_item_table row and an iap_table row, as the server reads them.
+    sealed record ShopRow(uint Code, int Category, int Display, int Order, int Payment, uint Cost, int Payment2, uint Cost2, uint Target, uint Count, string ProductId);
+    sealed record IapRow(string ProductId, uint ItemCode, uint ItemCount);
+
+    sealed partial class GameRules
+    {
+        const int RealMoney = 5; // PaymentMethod.RealMoney
+
+        readonly Lazy<Dictionary<uint, ShopRow>> shopRows = new Lazy<Dictionary<uint, ShopRow>>(() => Rows("tables/shop_item_table", "shop_item_template")
+            .Select(r => new ShopRow((uint)r.Attribute("shop_item_code"), (int)r.Attribute("category"), (int?)r.Attribute("display_in_shop") ?? 0,
+                (int?)r.Attribute("item_display_number") ?? 0, (int)r.Attribute("payment_method"), (uint?)r.Attribute("item_cost") ?? 0,
+                (int?)r.Attribute("payment_method2") ?? 0, (uint?)r.Attribute("item_cost2") ?? 0, (uint)r.Attribute("target_item_code"),
+                (uint?)r.Attribute("item_count") ?? 0, (string)r.Attribute("product_id") ?? ""))
+            .ToDictionary(r => r.Code));
+
+        readonly Lazy<Dictionary<string, IapRow>> iapRows = new Lazy<Dictionary<string, IapRow>>(() => Rows("tables/iap_table", "iap_template")
+            .Select(r => new IapRow((string)r.Attribute("product_id"), (uint)r.Attribute("item_code"), (uint?)r.Attribute("item_count") ?? 0))
+            .ToDictionary(r => r.ProductId));
+
+        public IEnumerable<ShopRow> ShopItems => shopRows.Value.Values;
+
+        public ShopRow ShopItem(uint code) => shopRows.Value.TryGetValue(code, out ShopRow row) ? row : null;
+
+        public IapRow Iap(string productId) => iapRows.Value.TryGetValue(productId ?? "", out IapRow row) ? row : null;
+
+        public static bool IsRealMoney(ShopRow row) => row.Payment == RealMoney;
+    }
+
+    public static partial class GameServerStandIn
+    {
+        const int ShopVersion = 1;
+
+        static readonly (string method, string path, Func<Call, object> answer)[] shopRoutes =
+        {
+            ("GET", "/game/accounts/{account}/shop", Shop),
+            ("GET", "/game/accounts/{account}/shop/buy_info", c => new { list = c.Own().ShopBuyCounts.Select(b => new { shopItemCode = b.Key, buycount = b.Value }) }),
+            ("POST", "/game/accounts/{account}/avatars/{avatar}/shop/items", BuyShopItem),
+            ("POST", "/game/accounts/{account}/purchases", StartPurchase),
+            ("PUT", "/game/accounts/{account}/purchases/finish", FinishPurchase),
+        };
+
+        // ShopInfo: every item the shop shows to all (display_in_shop 0), in its display order.
+        static object Shop(Call c)
+        {
+            c.Own();
+            var list = c.State.Rules.ShopItems.Where(r => r.Display == 0).OrderBy(r => r.Category).ThenBy(r => r.Order)
+                .Select(r => new { shopItemCode = r.Code, display_order = r.Order }).ToList();
+            return new { version = ShopVersion, list };
+        }
+
+        // ShopItemResult: paid in the table's payment (first or second) at the table's price; gold, cash and sub-cash go to the
+        // purse, other goods to a stack of the account. The item's count is what was added.
+        static object BuyShopItem(Call c)
+        {
+            AccountRecord a = c.Own();
+            c.Avatar();
+            ShopRow row = c.State.Rules.ShopItem((uint)c.Number(c.Field("shop_item_code")));
+            int payment = (int)c.Number(c.Field("payment_type"));
+            if (row == null || GameRules.IsRealMoney(row) || (payment != row.Payment && (row.Payment2 == 0 || payment != row.Payment2)))
+                throw new Refusal(400, GameErrors.ShopItemUnknown);
+            uint cost = payment == row.Payment ? row.Cost : row.Cost2;
+            if (c.Number(c.Field("cost")) != cost)
+                throw new Refusal(400, GameErrors.ShopPriceChanged);
+            Pay(a, payment, cost);
+            a.ShopBuyCounts[row.Code] = a.ShopBuyCounts.TryGetValue(row.Code, out int n) ? n + 1 : 1;
+            return new { item = Give(c.State, a, row.Target, row.Count) };
+        }
+
+        static void Pay(AccountRecord a, int payment, uint cost)
+        {
+            switch (payment)
+            {
+                case 1: GameState.Spend(ref a.Gold, cost, GameErrors.NotEnoughGold); break;
+                case 2: GameState.Spend(ref a.Cash, cost, GameErrors.NotEnoughCash); break;
+                case 3: GameState.Spend(ref a.SubCash, cost, GameErrors.NotEnoughSubCash); break;
+                default: throw new Refusal(400, GameErrors.ShopItemUnknown);
+            }
+        }
+
+        // ItemInfo of goods given: gold, cash and sub-cash (property_table's codes) into the purse, the rest stacked.
+        static object Give(GameState state, AccountRecord a, uint code, uint count)
+        {
+            GameRules rules = state.Rules;
+            if (code == rules.Property("code.gold"))
+                a.Gold += count;
+            else if (code == rules.Property("code.cash"))
+                a.Cash += count;
+            else if (code == rules.Property("code.subcash"))
+                a.SubCash += count;
+            else
+            {
+                var stack = a.Stacks.TryGetValue(code, out var s) ? s : (state.NextStackId(), 0);
+                a.Stacks[code] = (stack.Item1, stack.Item2 + (int)count);
+                return new { uid = stack.Item1, itemCode = code, itemCount = count };
+            }
+            return new { uid = 0, itemCode = code, itemCount = count };
+        }
+
+        // InAppPurchaseStartResult: a store product of the shop, started before the store is asked.
+        static object StartPurchase(Call c)
+        {
+            AccountRecord a = c.Own();
+            ShopRow row = c.State.Rules.ShopItem((uint)c.Number(c.Field("shop_item_code")));
+            string productId = c.Field("product_id");
+            if (row == null || !GameRules.IsRealMoney(row) || row.ProductId != productId || c.State.Rules.Iap(productId) == null)
+                throw new Refusal(400, GameErrors.ShopItemUnknown);
+            var purchase = new StorePurchase { Idx = c.State.NextPurchaseIdx(), ProductId = productId, ShopItemCode = row.Code, StartUTC = DateTime.UtcNow };
+            a.StorePurchases.Add(purchase);
+            return new { purchase_idx = purchase.Idx, start_time_utc = purchase.StartUTC };
+        }
+
+        // InAppPurchaseFinishResult: the started purchase of the product (by its index, or the last one when none is sent)
+        // gives iap_table's goods once, and only with the store's receipt; a finished one answers alreadyComplete.
+        static object FinishPurchase(Call c)
+        {
+            AccountRecord a = c.Own();
+            string productId = c.Field("product_id");
+            string idx = c.Fields["purchase_idx"] ?? "";
+            StorePurchase purchase = idx.Length > 0
+                ? a.StorePurchases.Find(p => p.Idx.ToString() == idx && p.ProductId == productId)
+                : a.StorePurchases.LastOrDefault(p => p.ProductId == productId && !p.Finished) ?? a.StorePurchases.LastOrDefault(p => p.ProductId == productId);
+            if (purchase == null)
+                throw new Refusal(400, GameErrors.PurchaseNotStarted);
+            if (purchase.Finished)
+                return new { purchase_idx = purchase.Idx, items = new object[0], alreadyComplete = 1, recv_time_utc = purchase.FinishUTC };
+            if (string.IsNullOrEmpty(c.Fields["signature"]))
+                throw new Refusal(400, GameErrors.PurchaseUnpaid);
+            IapRow iap = c.State.Rules.Iap(productId);
+            purchase.Finished = true;
+            purchase.FinishUTC = DateTime.UtcNow;
+            a.ShopBuyCounts[purchase.ShopItemCode] = a.ShopBuyCounts.TryGetValue(purchase.ShopItemCode, out int n) ? n + 1 : 1;
+            return new { purchase_idx = purchase.Idx, items = new[] { Give(c.State, a, iap.ItemCode, iap.ItemCount) }, alreadyComplete = 0, recv_time_utc = purchase.FinishUTC };
+        }
+    }
+}
