@@ -63,7 +63,13 @@ namespace Host
                     break;
                 case "Lobby":
                 case "GuildHall":
-                    EngineLoop.CreateSceneObject("DialogMenuManager", typeof(DialogMenuManager));
+                    // The shop, sales popup, costume and settings are loaded when opened, not held by the scene.
+                    EngineLoop.CreateSceneObject("DialogMenuManager", go =>
+                    {
+                        var menus = go.GetComponent<DialogMenuManager>();
+                        foreach (Component part in new Component[] { menus.dialogShop, menus.dialogSalesPopup, menus.dialogCostume, menus.settingsController })
+                            UnityEngine.Object.DestroyImmediate(part.gameObject);
+                    }, typeof(DialogMenuManager));
                     EngineLoop.CreateSceneObject("Square", go => Set(go.GetComponent<SquareManager>(), "_isGuildHall", scene == "GuildHall"), typeof(SquareManager));
                     EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));
                     break;

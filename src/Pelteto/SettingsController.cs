@@ -4,7 +4,8 @@ namespace Pelteto
 {
     /// <summary>
     /// The settings popup with its game and account tabs; closing hides it so the menu can show it
-    /// again.
+    /// again. The game tab holds the sound toggles and the language list, the account tab the
+    /// account's id, the coupon popup, the account info popup and the logout.
     /// </summary>
     public class SettingsController : MonoBehaviour
     {
@@ -12,12 +13,78 @@ namespace Pelteto
         private UIToggle gameTab;
         [SerializeField]
         private UIToggle accountTab;
+        [SerializeField]
+        private UIToggle bgmToggle;
+        [SerializeField]
+        private UIToggle sfxToggle;
+        [SerializeField]
+        private UIPopupList languagePopupList;
+        [SerializeField]
+        private UILabel accountIdLabel;
+
+        private GameObject _couponObject;
+        private GameObject _accountInfoObject;
 
         public void initialize(bool openAccountFirst)
         {
             gameObject.SetActive(true);
             gameTab.value = !openAccountFirst;
             accountTab.value = openAccountFirst;
+            bgmToggle.value = AudioManager.isBgmOn();
+            sfxToggle.value = AudioManager.isSfxOn();
+            languagePopupList.value = Settings.currentLanguage;
+            accountIdLabel.text = string.Format("{0} {1}", L10n.getText("txt_ui_setting_account_id"), (ulong)Singleton<Account>.instance.id);
+        }
+
+        public void gevBgm()
+        {
+            AudioManager.setBgm(bgmToggle.value);
+        }
+
+        public void gevSfx()
+        {
+            AudioManager.setSfx(sfxToggle.value);
+        }
+
+        /// <summary>
+        /// A new language reloads the data tables, as the title does, and the popup shows itself again
+        /// in it.
+        /// </summary>
+        public void gevLanguageChanged()
+        {
+            if (!Settings.setLanguage(languagePopupList.value))
+            {
+                return;
+            }
+
+            StartCoroutine(Singleton<DataTableLoader>.instance.reloadAllAsync(this, (float progress) => {}, (bool isSucceeded) => {
+                if (!isSucceeded)
+                {
+                    MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_error_restart"), (MessageBoxAction action) => {
+                        GameManager.resetApplication();
+                    });
+                    return;
+                }
+                initialize(accountTab.value);
+            }));
+        }
+
+        public void gevCoupon()
+        {
+            GUIObject.activate<SettingsCouponPopup>(ref _couponObject, "SettingsCouponPopup", transform).openCouponPopup();
+        }
+
+        public void gevAccountInfo()
+        {
+            GUIObject.activate<AccountInfoPopup>(ref _accountInfoObject, "AccountInfoPopup", transform).updateCurrentInfo();
+        }
+
+        /// <summary>
+        /// Asks first; a "no" leaves the popup open.
+        /// </summary>
+        public void gevLogout()
+        {
+            MonoSingleton<GameManager>.instance.logoutWithPrompt(() => {});
         }
 
         public void gevClose()

@@ -38,7 +38,7 @@ namespace Pelteto {
         /// is rejected locally without a request.
         /// </summary>
         public void gevSendCoupon() {
-            string text = this.couponCodeLabel.text;
+            string text = this.couponInput.value;
             if (text.Length == 0) {
                 MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_coupon_empty", null), null);
             } else if (text.Length < 0x10) {

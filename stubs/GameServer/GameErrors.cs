@@ -28,5 +28,7 @@ namespace StandIns
         public const int ShopPriceChanged = (20 << 24) + 1401;  // the cost sent is not the shop's price
         public const int PurchaseNotStarted = (20 << 24) + 1402; // a store purchase finished that was never started
         public const int PurchaseUnpaid = (20 << 24) + 1403;    // a store purchase without the store's receipt
+        public const int CouponUnknown = (20 << 24) + 1410;     // no coupon has this code
+        public const int CouponUsed = (20 << 24) + 1411;        // the account has used this coupon
     }
 }

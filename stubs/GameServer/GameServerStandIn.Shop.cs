@@ -13,6 +13,7 @@ namespace StandIns
         public readonly Dictionary<uint, int> ShopBuyCounts = new Dictionary<uint, int>();         // ShopBuyItemInfo by shop item code
         public readonly Dictionary<uint, (ulong uid, int count)> Stacks = new Dictionary<uint, (ulong, int)>(); // consumables bought, by item code
         public readonly List<StorePurchase> StorePurchases = new List<StorePurchase>();
+        public readonly HashSet<string> UsedCoupons = new HashSet<string>();
     }
 
     sealed class StorePurchase
@@ -27,7 +28,22 @@ namespace StandIns
     sealed partial class GameState
     {
         long lastPurchaseIdx;
-        ulong lastStackId = 1UL << 40; // apart from other item ids
+        ulong lastStackId = 1UL << 40, lastRewardPostId = 1UL << 40; // apart from other item and post ids
+
+        // Service coupons: code, and the goods (item code, count) each account may take once, sent to its post box.
+        public readonly Dictionary<string, (uint itemCode, int count)> Coupons = new Dictionary<string, (uint, int)>
+        {
+            ["PELTETOWELCOME01"] = (151650305, 5000), // gold
+        };
+
+        // A post of goods into the account's post box (PostData), kept for 30 days.
+        public JObject SendPost(AccountRecord account, uint itemCode, int count)
+        {
+            DateTime now = DateTime.UtcNow;
+            var post = JObject.FromObject(new { id = ++lastRewardPostId, itemCode, itemCount = count, sendTime = now, expireTime = now.AddDays(30) });
+            account.Posts.Add(post);
+            return post;
+        }
 
         public long NextPurchaseIdx() => ++lastPurchaseIdx;
         public ulong NextStackId() => ++lastStackId;
@@ -72,7 +88,21 @@ namespace StandIns
             ("POST", "/game/accounts/{account}/avatars/{avatar}/shop/items", BuyShopItem),
             ("POST", "/game/accounts/{account}/purchases", StartPurchase),
             ("PUT", "/game/accounts/{account}/purchases/finish", FinishPurchase),
+            ("PUT", "/game/accounts/{account}/coupon", UseCoupon),
         };
+
+        // CouponUseResult: a known code, once an account; its goods go to the post box.
+        static object UseCoupon(Call c)
+        {
+            AccountRecord a = c.Own();
+            string code = (c.Fields["code"] ?? "").Trim().ToUpperInvariant();
+            if (code.Length == 0 || !c.State.Coupons.TryGetValue(code, out var goods))
+                throw new Refusal(400, GameErrors.CouponUnknown);
+            if (!a.UsedCoupons.Add(code))
+                throw new Refusal(400, GameErrors.CouponUsed);
+            c.State.SendPost(a, goods.itemCode, goods.count);
+            return new { msg = code };
+        }
 
         // ShopInfo: every item the shop shows to all (display_in_shop 0), in its display order.
         static object Shop(Call c)

@@ -84,12 +84,13 @@ namespace UnityEngine
                 if (go.GetComponent(type) is null) AddComponentRaw(go, type);
             }
             foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
-            // "field = path", or "field.inner.field = path" for a field of a part the root holds (a list's item prefab).
+            // "field = path", or "field.inner.field = path" for a field of a part the root holds (a list's item prefab);
+            // "field = n" for an array field: n parts of its element type.
             foreach (var link in links)
             {
                 var path = link[0].Split('.');
                 var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), path[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
-                LinkPath(c, path, 0, load(link[1]), name);
+                LinkPath(c, path, 0, link[1], load, go.transform, name);
             }
             foreach (var g in Descendants(go, true).ToArray())
             {
@@ -100,12 +101,27 @@ namespace UnityEngine
             return go;
         }
 
-        static void LinkPath(object holder, string[] path, int i, GameObject target, string prefab)
+        static void LinkPath(object holder, string[] path, int i, string value, Func<string, GameObject> load, Transform root, string prefab)
         {
             var f = FieldOf(holder.GetType(), path[i]) ?? throw new ArgumentException("prefab " + prefab + ": no field " + string.Join(".", path));
-            if (i == path.Length - 1) { f.SetValue(holder, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType)); return; }
+            if (i == path.Length - 1 && f.FieldType.IsArray && int.TryParse(value, out int n))
+            {
+                var type = f.FieldType.GetElementType();
+                var parts = Array.CreateInstance(type, n);
+                var parent = holder is Component hc ? hc.transform : root;
+                for (int k = 0; k < n; k++)
+                {
+                    var child = NewRawObject(path[i] + (k + 1));
+                    child.transform.SetParent(parent, false);
+                    parts.SetValue(type == typeof(GameObject) ? child : AddComponentRaw(child, type), k);
+                    foreach (var comp in child.components.ToArray()) FillSerialized(comp, 1);
+                }
+                f.SetValue(holder, parts);
+                return;
+            }
+            if (i == path.Length - 1) { var target = load(value); f.SetValue(holder, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType)); return; }
             var inner = f.GetValue(holder) ?? throw new ArgumentException("prefab " + prefab + ": no " + path[i]);
-            LinkPath(inner, path, i + 1, target, prefab);
+            LinkPath(inner, path, i + 1, value, load, root, prefab);
             if (f.FieldType.IsValueType) f.SetValue(holder, inner);
         }
 
