@@ -4984,7 +4984,7 @@ namespace Pelteto
             }
         }
 
-        private void addItem(ItemInfo item)
+        public void addItem(ItemInfo item)
         {
             DataCode.Value value = (DataCode.Value)((int)item.itemCode);
             CodeType.Value codeType = DataCode.getCodeType(value);

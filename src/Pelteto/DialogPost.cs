@@ -143,6 +143,48 @@ namespace Pelteto
 			}
 		}
 
+		/// <summary>
+		/// Claims one post: its goods go to the account and the post leaves the box.
+		/// </summary>
+		public void receivePost(PostData post)
+		{
+			Account account = Singleton<Account>.instance;
+			MonoSingleton<SessionManager>.instance.receivePost(account.id, post.postId, (RequestResultCode requestResultCode, ReceivedPostItem value, Action retryCallback) => {
+				if (!SessionManager.isOK(requestResultCode))
+				{
+					MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
+					return;
+				}
+				account.removeRewardedPostItem(post.postId);
+				account.addItem(value.item);
+				updateContents();
+				MonoSingleton<CommonMessageBox>.instance.showOk(string.Format(L10n.getText("txt_msg_post_received"), L10n.getDataCodeName(post.itemCode), post.itemCount.toIntString()), null);
+			});
+		}
+
+		/// <summary>
+		/// Claims every gold, carrot and sub-carrot post at once; the box is fetched again for what is
+		/// left.
+		/// </summary>
+		public void gevReceiveAll()
+		{
+			Account account = Singleton<Account>.instance;
+			MonoSingleton<SessionManager>.instance.receivePostsAtOnce(account.id, (RequestResultCode requestResultCode, ReceivePostsAtOnce value, Action retryCallback) => {
+				if (!SessionManager.isOK(requestResultCode))
+				{
+					MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
+					return;
+				}
+				ContentManager content = MonoSingleton<ContentManager>.instance;
+				content.pushGameConfig(ConsumableItemType.Value.Gold, value.addGold);
+				content.pushGameConfig(ConsumableItemType.Value.Cash, value.addCash);
+				content.pushGameConfig(ConsumableItemType.Value.SubCash, value.addSubCash);
+				account.posts.Clear();
+				account.reqUpdateMailList(updateContents);
+				MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_post_received_all"), null);
+			});
+		}
+
 		private void setLabel(GridController grid, GameObject row, string childName, string text)
 		{
 			GameObject child = grid.getChildObjectInItem(row, childName);

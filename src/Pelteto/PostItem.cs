@@ -9,5 +9,14 @@ namespace Pelteto
     public class PostItem : MonoBehaviour
     {
         public PostData postData;
+
+        /// <summary>
+        /// The row's receive button: the post box claims this post.
+        /// </summary>
+        public void gevReceive()
+        {
+            DialogPost dialog = MonoSingleton<DialogMenuManager>.instance.getDialogBase(SceneSubType.PostMenu) as DialogPost;
+            dialog.receivePost(postData);
+        }
     }
 }

@@ -507,6 +507,20 @@ namespace Pelteto
             RequestGet (url, callback, true);
         }
 
+        public void receivePost( AccountId accountId, PostId postId, Action<RequestResultCode, ReceivedPostItem, Action> callback )
+        {
+            _formFields.Clear ();
+            string url = string.Format ("{0}/game/accounts/{1}/posts/{2}", Url.getGameServerUrl (), accountId, (ulong)postId);
+            RequestPut (url, _formFields, callback, true);
+        }
+
+        public void receivePostsAtOnce( AccountId accountId, Action<RequestResultCode, ReceivePostsAtOnce, Action> callback )
+        {
+            _formFields.Clear ();
+            string url = string.Format ("{0}/game/accounts/{1}/posts", Url.getGameServerUrl (), accountId);
+            RequestPut (url, _formFields, callback, true);
+        }
+
         public void getPrefixes( AccountId accountId, Action<RequestResultCode, PrefixList, Action> callback )
         {
             string url = string.Format ("{0}/game/accounts/{1}/prefixes", Url.getGameServerUrl (), accountId);

@@ -30,5 +30,6 @@ namespace StandIns
         public const int PurchaseUnpaid = (20 << 24) + 1403;    // a store purchase without the store's receipt
         public const int CouponUnknown = (20 << 24) + 1410;     // no coupon has this code
         public const int CouponUsed = (20 << 24) + 1411;        // the account has used this coupon
+        public const int PostNotFound = (20 << 24) + 1420;      // no such post: received already, or expired
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the game server's shop: the shop's items from shop_item_table, buying in gold or cash, and store (in-app)
-// purchases that give their goods only with the store's receipt.
+// purchases that give their goods only with the store's receipt, service coupons, and the post box's claims.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +14,7 @@ namespace StandIns
         public readonly Dictionary<uint, (ulong uid, int count)> Stacks = new Dictionary<uint, (ulong, int)>(); // consumables bought, by item code
         public readonly List<StorePurchase> StorePurchases = new List<StorePurchase>();
         public readonly HashSet<string> UsedCoupons = new HashSet<string>();
+        public readonly List<JObject> GmMessages = new List<JObject>(); // GmMessageData
     }
 
     sealed class StorePurchase
@@ -89,7 +90,55 @@ namespace StandIns
             ("POST", "/game/accounts/{account}/purchases", StartPurchase),
             ("PUT", "/game/accounts/{account}/purchases/finish", FinishPurchase),
             ("PUT", "/game/accounts/{account}/coupon", UseCoupon),
+            ("PUT", "/game/accounts/{account}/posts/{post}", ReceivePost),
+            ("PUT", "/game/accounts/{account}/posts", ReceivePostsAtOnce),
+            ("GET", "/game/accounts/{account}/gm_messages", c => new { list = c.Own().GmMessages.Where(m => (DateTime)m["expireDateUTC"] > DateTime.UtcNow).ToList() }),
         };
+
+        // ReceivedPostItem: the post's goods given once; the post leaves the box, so a second claim finds nothing.
+        static object ReceivePost(Call c)
+        {
+            AccountRecord a = c.Own();
+            ulong id = c.Number(c.Path["post"]);
+            JObject post = a.Posts.Find(p => (ulong)p["id"] == id && (DateTime)p["expireTime"] > DateTime.UtcNow) ?? throw new Refusal(400, GameErrors.PostNotFound);
+            a.Posts.Remove(post);
+            uint code = (uint)post["itemCode"];
+            object item = Give(c.State, a, code, (uint)(int)post["itemCount"]);
+            return new { id, postedItemCode = code, totalCount = TotalOf(c.State, a, code), item };
+        }
+
+        // ReceivePostsAtOnce: every gold, cash and sub-cash post; the others stay for one by one.
+        static object ReceivePostsAtOnce(Call c)
+        {
+            AccountRecord a = c.Own();
+            GameRules rules = c.State.Rules;
+            uint gold = rules.Property("code.gold"), cash = rules.Property("code.cash"), subCash = rules.Property("code.subcash");
+            uint addGold = 0, addCash = 0, addSubCash = 0;
+            foreach (JObject post in a.Posts.Where(p => (DateTime)p["expireTime"] > DateTime.UtcNow).ToList())
+            {
+                uint code = (uint)post["itemCode"], count = (uint)(int)post["itemCount"];
+                if (code == gold) addGold += count;
+                else if (code == cash) addCash += count;
+                else if (code == subCash) addSubCash += count;
+                else continue;
+                Give(c.State, a, code, count);
+                a.Posts.Remove(post);
+            }
+            return new
+            {
+                addGold, totalGold = a.Gold, addCash, totalCash = a.Cash, addSubCash, totalSubCash = a.SubCash,
+                addCashPoint = 0, totalCashPoint = 0, addRaidTicket = 0, totalRaidTicket = 0, updateTimeUTC = DateTime.UtcNow,
+            };
+        }
+
+        static int TotalOf(GameState state, AccountRecord a, uint code)
+        {
+            GameRules rules = state.Rules;
+            if (code == rules.Property("code.gold")) return (int)a.Gold;
+            if (code == rules.Property("code.cash")) return (int)a.Cash;
+            if (code == rules.Property("code.subcash")) return (int)a.SubCash;
+            return a.Stacks.TryGetValue(code, out var s) ? s.count : 0;
+        }
 
         // CouponUseResult: a known code, once an account; its goods go to the post box.
         static object UseCoupon(Call c)

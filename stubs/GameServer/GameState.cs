@@ -35,6 +35,8 @@ namespace StandIns
         public const uint StartGold = 100000, StartCash = 1000, StartSubCash = 1000, StartSlots = 2;
         // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), nothing equipped, no skills.
         public const ushort StartLevel = 1;
+        // Welcome posts in the post box (item code, count): raid tickets and gold, for the post job.
+        static readonly (uint itemCode, int count)[] StartPosts = { (151584769, 3), (151650305, 1000) };
         // Fatigue comes back one point every 10 minutes, as GameManager.updateFatigue counts it.
         static readonly TimeSpan FatigueStep = TimeSpan.FromMinutes(10);
         const int GuestPlatform = 1; // Rs2AppInfo.PlatformCode.Guest
@@ -64,6 +66,8 @@ namespace StandIns
                 Gold = StartGold, Cash = StartCash, SubCash = StartSubCash, SlotCount = StartSlots,
             };
             Accounts.Add(account);
+            foreach (var (itemCode, count) in StartPosts)
+                SendPost(account, itemCode, count);
             return (account, true);
         }
 
