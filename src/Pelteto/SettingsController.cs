@@ -36,14 +36,19 @@ namespace Pelteto
             accountIdLabel.text = string.Format("{0} {1}", L10n.getText("txt_ui_setting_account_id"), (ulong)Singleton<Account>.instance.id);
         }
 
+        /// <summary>
+        /// Each sound button turns its sound on or off, and its toggle shows the new state.
+        /// </summary>
         public void gevBgm()
         {
-            AudioManager.setBgm(bgmToggle.value);
+            AudioManager.setBgm(!AudioManager.isBgmOn());
+            bgmToggle.value = AudioManager.isBgmOn();
         }
 
         public void gevSfx()
         {
-            AudioManager.setSfx(sfxToggle.value);
+            AudioManager.setSfx(!AudioManager.isSfxOn());
+            sfxToggle.value = AudioManager.isSfxOn();
         }
 
         /// <summary>

@@ -76,14 +76,14 @@ namespace StandIns
                 body = new { errorCode = GameErrors.ServerFault };
             }
             byte[] bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(body));
-            response.ContentType = "application/json; charset=utf-8";
-            response.ContentLength64 = bytes.Length;
             try
             {
+                response.ContentType = "application/json; charset=utf-8";
+                response.ContentLength64 = bytes.Length;
                 response.OutputStream.Write(bytes, 0, bytes.Length);
                 response.Close();
             }
-            catch (Exception) { } // the client went away
+            catch (Exception) { } // the client went away, or the listener was closed
         }
     }
 }
