@@ -52,8 +52,8 @@ namespace Pelteto
         }
 
         /// <summary>
-        /// A new language reloads the data tables, as the title does, and the popup shows itself again
-        /// in it.
+        /// A new language reloads the data tables at once, so nothing reads them half loaded, and the
+        /// popup shows itself again in it.
         /// </summary>
         public void gevLanguageChanged()
         {
@@ -62,16 +62,10 @@ namespace Pelteto
                 return;
             }
 
-            StartCoroutine(Singleton<DataTableLoader>.instance.reloadAllAsync(this, (float progress) => {}, (bool isSucceeded) => {
-                if (!isSucceeded)
-                {
-                    MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_error_restart"), (MessageBoxAction action) => {
-                        GameManager.resetApplication();
-                    });
-                    return;
-                }
-                initialize(accountTab.value);
-            }));
+            DataTableLoader loader = Singleton<DataTableLoader>.instance;
+            loader.unloadAll();
+            loader.loadAll();
+            initialize(accountTab.value);
         }
 
         public void gevCoupon()
