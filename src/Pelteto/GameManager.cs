@@ -729,6 +729,12 @@ namespace Pelteto
 
         public void lobbySceneLoaded()
         {
+            // The first lobby of a session claims the day's attendance; the manager claims again each
+            // server midnight.
+            if (wasLobbySceneLoadedOnce == false && isOnline)
+            {
+                attendanceCheckManager.reqAttendanceReward();
+            }
             wasLobbySceneLoadedOnce = true;
 
             // This call keeps the online flag as it is; it only passes through the single setter.

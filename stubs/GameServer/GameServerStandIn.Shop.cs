@@ -15,6 +15,8 @@ namespace StandIns
         public readonly List<StorePurchase> StorePurchases = new List<StorePurchase>();
         public readonly HashSet<string> UsedCoupons = new HashSet<string>();
         public readonly List<JObject> GmMessages = new List<JObject>(); // GmMessageData
+        public int AttendanceDays;                // days attended in all
+        public DateTime AttendanceLastUTC = DateTime.MinValue;
     }
 
     sealed class StorePurchase
@@ -76,6 +78,21 @@ namespace StandIns
         public IapRow Iap(string productId) => iapRows.Value.TryGetValue(productId ?? "", out IapRow row) ? row : null;
 
         public static bool IsRealMoney(ShopRow row) => row.Payment == RealMoney;
+
+        // attendance_reward_table's goods by code (33<<24 | group<<8 | day), and each group's days (its code with day 0).
+        readonly Lazy<Dictionary<uint, (uint itemCode, int count)>> attendanceRewards = new Lazy<Dictionary<uint, (uint, int)>>(() =>
+            Rows("tables/attendance_reward_table", "attendance_reward_template")
+                .ToDictionary(r => (uint)r.Attribute("attendance_reward_code"), r => ((uint)r.Attribute("item_code"), (int?)r.Attribute("item_count") ?? 0)));
+
+        readonly Lazy<Dictionary<uint, int>> attendanceDays = new Lazy<Dictionary<uint, int>>(() =>
+            Rows("tables/attendance_reward_group_table", "attendance_reward_group_template")
+                .ToDictionary(r => (uint)r.Attribute("attendance_reward_group_code"), r => (int?)r.Attribute("total_days") ?? 0));
+
+        public static uint AttendanceCode(int group, int day) => 0x21000000u + ((uint)group << 8) + (uint)day;
+
+        public int AttendanceTotalDays(int group) => attendanceDays.Value.TryGetValue(AttendanceCode(group, 0), out int days) ? days : 0;
+
+        public (uint itemCode, int count)? AttendanceReward(int group, int day) => attendanceRewards.Value.TryGetValue(AttendanceCode(group, day), out var goods) ? goods : null;
     }
 
     public static partial class GameServerStandIn
@@ -92,6 +109,9 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/coupon", UseCoupon),
             ("PUT", "/game/accounts/{account}/posts/{post}", ReceivePost),
             ("PUT", "/game/accounts/{account}/posts", ReceivePostsAtOnce),
+            ("GET", "/game/accounts/{account}/attendance", Attendance),
+            ("GET", "/attendance/event", c => throw new Refusal(400, (int)c.State.Rules.Property("code.error.no.event.attendance"))),
+            ("GET", "/game/accounts/{account}/attendance/event", c => throw new Refusal(400, (int)c.State.Rules.Property("code.error.no.event.attendance"))),
             ("GET", "/game/accounts/{account}/gm_messages", c => new { list = c.Own().GmMessages.Where(m => (DateTime)m["expireDateUTC"] > DateTime.UtcNow).ToList() }),
         };
 
@@ -138,6 +158,26 @@ namespace StandIns
             if (code == rules.Property("code.cash")) return (int)a.Cash;
             if (code == rules.Property("code.subcash")) return (int)a.SubCash;
             return a.Stacks.TryGetValue(code, out var s) ? s.count : 0;
+        }
+
+        // AttendanceReward: once a day (UTC), the next day of property_table's attendance group, its goods sent to the post box;
+        // a second claim the same day is refused with the code the client knows (code.error.already.received.attendance.reward).
+        static object Attendance(Call c)
+        {
+            AccountRecord a = c.Own();
+            GameRules rules = c.State.Rules;
+            DateTime now = DateTime.UtcNow;
+            if (a.AttendanceLastUTC.Date == now.Date)
+                throw new Refusal(400, (int)rules.Property("code.error.already.received.attendance.reward"));
+            int group = (int)rules.Property("attendance.group"), total = rules.AttendanceTotalDays(group);
+            if (total == 0)
+                throw new Refusal(400, (int)rules.Property("code.error.no.event.attendance"));
+            int day = a.AttendanceDays % total + 1;
+            a.AttendanceDays++;
+            a.AttendanceLastUTC = now;
+            if (rules.AttendanceReward(group, day) is { } goods)
+                c.State.SendPost(a, goods.itemCode, goods.count);
+            return new { recvTimeUTC = now, type = 0, group, day, hasContReward = false, contRecvDay = 0, contCurrDay = a.AttendanceDays };
         }
 
         // CouponUseResult: a known code, once an account; its goods go to the post box.

@@ -75,10 +75,12 @@ namespace UnityEngine
             var go = NewRawObject(name);
             go.activeSelfFlag = false;
             var links = new List<string[]>();
+            var adds = new List<string[]>();
             foreach (var raw in text.Split('\n'))
             {
                 var line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
+                if (line.Contains("+=")) { adds.Add(line.Split("+=", 2).Select(p => p.Trim()).ToArray()); continue; }
                 if (line.Contains('=')) { links.Add(line.Split('=', 2).Select(p => p.Trim()).ToArray()); continue; }
                 var type = FindType(line) ?? throw new ArgumentException("prefab " + name + ": no class " + line);
                 if (go.GetComponent(type) is null) AddComponentRaw(go, type);
@@ -91,6 +93,13 @@ namespace UnityEngine
                 var path = link[0].Split('.');
                 var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), path[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
                 LinkPath(c, path, 0, link[1], load, go.transform, name);
+            }
+            // "field.inner += Class": the part in that field (each part of an array on the way) also holds that component.
+            foreach (var add in adds)
+            {
+                var path = add[0].Split('.');
+                var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), path[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + add[0]);
+                AddToPath(c, path, 0, FindType(add[1]) ?? throw new ArgumentException("prefab " + name + ": no class " + add[1]), name);
             }
             foreach (var g in Descendants(go, true).ToArray())
             {
@@ -123,6 +132,19 @@ namespace UnityEngine
             var inner = f.GetValue(holder) ?? throw new ArgumentException("prefab " + prefab + ": no " + path[i]);
             LinkPath(inner, path, i + 1, value, load, root, prefab);
             if (f.FieldType.IsValueType) f.SetValue(holder, inner);
+        }
+
+        static void AddToPath(object holder, string[] path, int i, Type type, string prefab)
+        {
+            if (holder is Array parts) { foreach (var part in parts) AddToPath(part, path, i, type, prefab); return; }
+            if (i == path.Length)
+            {
+                var g = holder as GameObject ?? (holder as Component)?.gameObject ?? throw new ArgumentException("prefab " + prefab + ": not a part " + string.Join(".", path));
+                if (g.GetComponent(type) is null) FillSerialized(AddComponentRaw(g, type), 1);
+                return;
+            }
+            var f = FieldOf(holder.GetType(), path[i]) ?? throw new ArgumentException("prefab " + prefab + ": no field " + string.Join(".", path));
+            AddToPath(f.GetValue(holder), path, i + 1, type, prefab);
         }
 
         // A ScriptableObject asset from its placeholder text: the first line its class, then "field = value" lines.

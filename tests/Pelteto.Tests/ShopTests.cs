@@ -74,8 +74,9 @@ namespace Pelteto.Tests
             Assert.Contains("messageLabel: Received Raid Ticket x3.", screen);
             Assert.Equal(3u, Account.instance.raidTicket);
 
+            // The welcome gold and the first day's attendance gold.
             touch("gevOk", "DialogPost.gevReceiveAll");
-            Assert.Equal(101000u, Account.instance.gold);
+            Assert.Equal(102000u, Account.instance.gold);
             Assert.Empty(Account.instance.posts);
         }
 
@@ -92,6 +93,21 @@ namespace Pelteto.Tests
             Program.Settle();
             Assert.Equal((20 << 24) + 1420, result.Value.errorCode);
             Assert.Equal(3u, Account.instance.raidTicket);
+        }
+
+        [Fact]
+        public void the_lobby_claims_the_day_of_attendance_once_and_the_book_shows_it()
+        {
+            lobby();
+            string screen = touch("DialogMenuManager.openAttendanceMenu");
+            Assert.Contains("titleLabel: Daily Attendance", screen);
+            Assert.Contains("rewardName: Gold x1,000", screen);
+            Assert.Equal(1, Account.instance.getLastAttendanceRecord().day);
+
+            RequestResultCode? result = null;
+            MonoSingleton<SessionManager>.instance.getAttendanceReward(Account.instance.id, (code, value, retry) => result = code);
+            Program.Settle();
+            Assert.Equal(PropertyTable.alreadyReceivedAttendanceReward, result.Value.errorCode);
         }
 
         [Fact]
