@@ -15,6 +15,8 @@ namespace StandIns
         public readonly List<StorePurchase> StorePurchases = new List<StorePurchase>();
         public readonly HashSet<string> UsedCoupons = new HashSet<string>();
         public readonly List<JObject> GmMessages = new List<JObject>(); // GmMessageData
+        public int NormalMileage, PremiumMileage; // ShopBonusInfo
+        public DateTime NormalBonusUTC = DateTime.MinValue, PremiumBonusUTC = DateTime.MinValue;
         public int AttendanceDays;                // days attended in all
         public DateTime AttendanceLastUTC = DateTime.MinValue;
     }
@@ -104,6 +106,7 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/shop", Shop),
             ("GET", "/game/accounts/{account}/shop/buy_info", c => new { list = c.Own().ShopBuyCounts.Select(b => new { shopItemCode = b.Key, buycount = b.Value }) }),
             ("POST", "/game/accounts/{account}/avatars/{avatar}/shop/items", BuyShopItem),
+            ("GET", "/game/accounts/{account}/shop/bonus", ShopBonus),
             ("POST", "/game/accounts/{account}/purchases", StartPurchase),
             ("PUT", "/game/accounts/{account}/purchases/finish", FinishPurchase),
             ("PUT", "/game/accounts/{account}/coupon", UseCoupon),
@@ -200,6 +203,17 @@ namespace StandIns
             var list = c.State.Rules.ShopItems.Where(r => r.Display == 0).OrderBy(r => r.Category).ThenBy(r => r.Order)
                 .Select(r => new { shopItemCode = r.Code, display_order = r.Order }).ToList();
             return new { version = ShopVersion, list };
+        }
+
+        // ShopBonusInfo: the account's mileage and its last free summons.
+        static object ShopBonus(Call c)
+        {
+            AccountRecord a = c.Own();
+            return new
+            {
+                normalMileage = a.NormalMileage, premiumMileage = a.PremiumMileage, normalSupporterCouponTimeInterval = 0, premiumSupporterCouponTimeInterval = 0,
+                normalBuyTimeUTC = a.NormalBonusUTC, premiumBuyTimeUTC = a.PremiumBonusUTC,
+            };
         }
 
         // ShopItemResult: paid in the table's payment (first or second) at the table's price; gold, cash and sub-cash go to the

@@ -63,6 +63,21 @@ namespace Pelteto.Tests
         }
 
         [Fact]
+        public void a_store_purchase_the_store_approves_gives_its_gems_once()
+        {
+            lobby();
+            UnityEngine.Purchasing.StandInStore.ApproveNextPurchaseForTest("test-receipt");
+            string screen = touch("DialogGameInfoLobby.gevBuyCash", "ShopItemIcon.gevClicked");
+            Assert.Contains("messageLabel: Purchase complete.", screen);
+            Assert.Equal(1100u, Account.instance.cash);
+
+            // The store's next answer is unpaid again.
+            screen = touch("gevOk", "ShopItemIcon.gevClicked");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_msg_inapp_invigorate_payment"), screen);
+            Assert.Equal(1100u, Account.instance.cash);
+        }
+
+        [Fact]
         public void the_post_box_lists_posts_and_claims_one_and_all()
         {
             lobby();
