@@ -29,6 +29,8 @@ namespace Pelteto
 		public GUILobby guiLinker;
 		public Transform invitationParent;
 
+		private GameObject _eventQuestObject;
+
 		private void Awake()
 		{
 			instance = this;
@@ -66,6 +68,14 @@ namespace Pelteto
 				}
 				guiLinker.eventQuestNew.SetActive(hasReward);
 			});
+		}
+
+		/// <summary>
+		/// The event quest button: the event quest popup, loaded under the lobby menu the first time.
+		/// </summary>
+		public void gevEventQuest()
+		{
+			GUIObject.activate<DialogEventQuestPopup>(ref _eventQuestObject, "DialogEventQuestPopup", transform).openEventQuestPopup();
 		}
 
 		public void googleLoggedOut()

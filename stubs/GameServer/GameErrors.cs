@@ -31,5 +31,8 @@ namespace StandIns
         public const int CouponUnknown = (20 << 24) + 1410;     // no coupon has this code
         public const int CouponUsed = (20 << 24) + 1411;        // the account has used this coupon
         public const int PostNotFound = (20 << 24) + 1420;      // no such post: received already, or expired
+        public const int EventQuestUnknown = (20 << 24) + 1430; // no event quest has this code
+        public const int EventQuestNotDone = (20 << 24) + 1431; // the quest's target is not reached yet
+        public const int RewardTaken = (20 << 24) + 1432;       // the reward has been taken already
     }
 }

@@ -17,6 +17,7 @@ namespace StandIns
         public readonly List<JObject> GmMessages = new List<JObject>(); // GmMessageData
         public int NormalMileage, PremiumMileage; // ShopBonusInfo
         public DateTime NormalBonusUTC = DateTime.MinValue, PremiumBonusUTC = DateTime.MinValue;
+        public readonly HashSet<int> EventQuestsRewarded = new HashSet<int>();
         public int AttendanceDays;                // days attended in all
         public DateTime AttendanceLastUTC = DateTime.MinValue;
     }
@@ -40,6 +41,15 @@ namespace StandIns
         {
             ["PELTETOWELCOME01"] = (151650305, 5000), // gold
         };
+
+        // The common event quests (CommonEventQuestInfo): code, what is counted, the target, the reward, open from a day ago
+        // for a month. Counted: 1 days attended, 2 shop purchases.
+        public readonly List<(int code, int targetType, int target, uint itemCode, int itemCount)> EventQuests = new List<(int, int, int, uint, int)>
+        {
+            ((35 << 24) + 1400, 1, 1, 151715841, 50),   // attend once: 50 gems
+            ((35 << 24) + 1401, 2, 3, 151650305, 3000), // buy three times in the shop: 3,000 gold
+        };
+        public readonly DateTime EventQuestStartUTC = DateTime.UtcNow.Date.AddDays(-1);
 
         // A post of goods into the account's post box (PostData), kept for 30 days.
         public JObject SendPost(AccountRecord account, uint itemCode, int count)
@@ -115,6 +125,9 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/attendance", Attendance),
             ("GET", "/attendance/event", c => throw new Refusal(400, (int)c.State.Rules.Property("code.error.no.event.attendance"))),
             ("GET", "/game/accounts/{account}/attendance/event", c => throw new Refusal(400, (int)c.State.Rules.Property("code.error.no.event.attendance"))),
+            ("GET", "/game/accounts/{account}/event_quests", EventQuests),
+            ("PUT", "/game/accounts/{account}/event_quests/{quest}/reward", EventQuestReward),
+            ("GET", "/banners/{name}", c => new { banner = c.Path["name"] }), // no art: a banner names itself
             ("GET", "/game/accounts/{account}/gm_messages", c => new { list = c.Own().GmMessages.Where(m => (DateTime)m["expireDateUTC"] > DateTime.UtcNow).ToList() }),
         };
 
@@ -181,6 +194,53 @@ namespace StandIns
             if (rules.AttendanceReward(group, day) is { } goods)
                 c.State.SendPost(a, goods.itemCode, goods.count);
             return new { recvTimeUTC = now, type = 0, group, day, hasContReward = false, contRecvDay = 0, contCurrDay = a.AttendanceDays };
+        }
+
+        // What an event quest counts, for the account.
+        static int EventQuestCount(AccountRecord a, int targetType) => targetType switch
+        {
+            1 => a.AttendanceDays,
+            2 => a.ShopBuyCounts.Values.Sum(),
+            _ => 0,
+        };
+
+        // EventQuestList: the common quests, and the account's progress in each (is_cleared once its reward is taken).
+        static object EventQuests(Call c)
+        {
+            AccountRecord a = c.Own();
+            GameState s = c.State;
+            string banners = c.Request.Url.GetLeftPart(UriPartial.Authority) + "/banners/";
+            DateTime end = s.EventQuestStartUTC.AddDays(30);
+            return new
+            {
+                common_list = s.EventQuests.Select(q => new
+                {
+                    quest_code = q.code, target_type = q.targetType, target_value = q.target, url = banners + q.code, itemCode = q.itemCode,
+                    itemCount = q.itemCount, s_timeUTC = s.EventQuestStartUTC, e_timeUTC = end,
+                }),
+                personal_list = s.EventQuests.Select(q => new
+                {
+                    accountId = a.Id, quest_code = q.code, target_type = q.targetType, target_value = q.target, currentCount = EventQuestCount(a, q.targetType),
+                    is_cleared = a.EventQuestsRewarded.Contains(q.code) ? 1 : 0, s_timeUTC = s.EventQuestStartUTC, e_timeUTC = end,
+                }),
+            };
+        }
+
+        // PostRewardResult: a reached quest's reward, once, sent to the post box.
+        static object EventQuestReward(Call c)
+        {
+            AccountRecord a = c.Own();
+            int code = (int)c.Number(c.Path["quest"]);
+            var quest = c.State.EventQuests.Find(q => q.code == code);
+            if (quest.code == 0)
+                throw new Refusal(404, GameErrors.EventQuestUnknown);
+            if (a.EventQuestsRewarded.Contains(code))
+                throw new Refusal(400, GameErrors.RewardTaken);
+            if (EventQuestCount(a, quest.targetType) < quest.target)
+                throw new Refusal(400, GameErrors.EventQuestNotDone);
+            a.EventQuestsRewarded.Add(code);
+            c.State.SendPost(a, quest.itemCode, quest.itemCount);
+            return new { itemCode = quest.itemCode, itemCount = quest.itemCount };
         }
 
         // CouponUseResult: a known code, once an account; its goods go to the post box.

@@ -45,6 +45,7 @@ namespace StandIns
         sealed class Call
         {
             public GameState State;
+            public HttpListenerRequest Request;
             public HttpListenerResponse Response;
             public NameValueCollection Fields;
             public string Token;
@@ -92,7 +93,7 @@ namespace StandIns
         static object Answer(HttpListenerContext context, string path)
         {
             HttpListenerRequest request = context.Request;
-            var call = new Call { State = state, Response = context.Response };
+            var call = new Call { State = state, Request = request, Response = context.Response };
             var route = routes.Value.FirstOrDefault(r => r.method == request.HttpMethod && Match(r.path, path, call.Path));
             if (route.answer == null)
             {

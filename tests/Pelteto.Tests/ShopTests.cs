@@ -126,6 +126,25 @@ namespace Pelteto.Tests
         }
 
         [Fact]
+        public void an_event_quest_reached_gives_its_reward_once_and_one_not_reached_none()
+        {
+            lobby();
+            string screen = touch("DialogLobby.gevEventQuest");
+            Assert.Contains("progress: 1/1", screen);
+            Assert.Contains("progress: 0/3", screen);
+
+            screen = touch("EventQuestItem.gevReward");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_ui_quest_desc_reward"), screen);
+            Assert.Contains("count: 1/2", screen);
+
+            screen = touch("gevOk", "EventQuestItem.gevReward");
+            Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1432)), screen);
+
+            screen = touch("gevOk", "EventQuestItem.gevReward#2");
+            Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1431)), screen);
+        }
+
+        [Fact]
         public void settings_switch_sound_and_language_show_the_account_and_log_out_to_the_title()
         {
             lobby();
