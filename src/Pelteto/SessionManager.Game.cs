@@ -507,6 +507,12 @@ namespace Pelteto
             RequestGet (url, callback, true);
         }
 
+        public void getAchievements( AccountId accountId, Action<RequestResultCode, AchievementList, Action> callback )
+        {
+            string url = string.Format ("{0}/game/accounts/{1}/achievements", Url.getGameServerUrl (), accountId);
+            RequestGet (url, callback, true);
+        }
+
         public void receivePost( AccountId accountId, PostId postId, Action<RequestResultCode, ReceivedPostItem, Action> callback )
         {
             _formFields.Clear ();

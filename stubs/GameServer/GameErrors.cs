@@ -34,5 +34,7 @@ namespace StandIns
         public const int EventQuestUnknown = (20 << 24) + 1430; // no event quest has this code
         public const int EventQuestNotDone = (20 << 24) + 1431; // the quest's target is not reached yet
         public const int RewardTaken = (20 << 24) + 1432;       // the reward has been taken already
+        public const int AchievementUnknown = (20 << 24) + 1440; // no achievement has this code
+        public const int AchievementNotDone = (20 << 24) + 1441; // the achievement's target is not reached yet
     }
 }

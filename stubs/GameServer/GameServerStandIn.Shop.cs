@@ -18,6 +18,8 @@ namespace StandIns
         public int NormalMileage, PremiumMileage; // ShopBonusInfo
         public DateTime NormalBonusUTC = DateTime.MinValue, PremiumBonusUTC = DateTime.MinValue;
         public readonly HashSet<int> EventQuestsRewarded = new HashSet<int>();
+        public readonly HashSet<uint> AchievementsCleared = new HashSet<uint>();
+        public int StageClears;                   // AccountAchievementRecord.stage
         public int AttendanceDays;                // days attended in all
         public DateTime AttendanceLastUTC = DateTime.MinValue;
     }
@@ -100,6 +102,14 @@ namespace StandIns
             Rows("tables/attendance_reward_group_table", "attendance_reward_group_template")
                 .ToDictionary(r => (uint)r.Attribute("attendance_reward_group_code"), r => (int?)r.Attribute("total_days") ?? 0));
 
+        // achievement_table: code, target type, value, count, bonus type and value.
+        readonly Lazy<Dictionary<uint, (int type, uint value, uint count, int bonusType, int bonus)>> achievements = new Lazy<Dictionary<uint, (int, uint, uint, int, int)>>(() =>
+            Rows("tables/achievement_table", "achievement_template").ToDictionary(r => (uint)r.Attribute("achievement_code"),
+                r => ((int)r.Attribute("target_type"), (uint?)r.Attribute("target_value") ?? 0, (uint?)r.Attribute("target_count") ?? 0,
+                    (int?)r.Attribute("bonus_type") ?? 0, (int?)r.Attribute("bonus_value") ?? 0)));
+
+        public (int type, uint value, uint count, int bonusType, int bonus)? Achievement(uint code) => achievements.Value.TryGetValue(code, out var row) ? row : null;
+
         public static uint AttendanceCode(int group, int day) => 0x21000000u + ((uint)group << 8) + (uint)day;
 
         public int AttendanceTotalDays(int group) => attendanceDays.Value.TryGetValue(AttendanceCode(group, 0), out int days) ? days : 0;
@@ -125,6 +135,8 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/attendance", Attendance),
             ("GET", "/attendance/event", c => throw new Refusal(400, (int)c.State.Rules.Property("code.error.no.event.attendance"))),
             ("GET", "/game/accounts/{account}/attendance/event", c => throw new Refusal(400, (int)c.State.Rules.Property("code.error.no.event.attendance"))),
+            ("GET", "/game/accounts/{account}/achievements", Achievements),
+            ("PUT", "/game/accounts/{account}/achievements/{achievement}/clear", ClearAchievement),
             ("GET", "/game/accounts/{account}/event_quests", EventQuests),
             ("PUT", "/game/accounts/{account}/event_quests/{quest}/reward", EventQuestReward),
             ("GET", "/banners/{name}", c => new { banner = c.Path["name"] }), // no art: a banner names itself
@@ -194,6 +206,49 @@ namespace StandIns
             if (rules.AttendanceReward(group, day) is { } goods)
                 c.State.SendPost(a, goods.itemCode, goods.count);
             return new { recvTimeUTC = now, type = 0, group, day, hasContReward = false, contRecvDay = 0, contCurrDay = a.AttendanceDays };
+        }
+
+        // AchievementList: the record (counts, and the stat bonuses of the achievements cleared, as AchievementManager adds them)
+        // and the codes cleared.
+        static object Achievements(Call c)
+        {
+            AccountRecord a = c.Own();
+            int[] stats = new int[10]; // AchievementBonusType strength..maxCp at 2..10, less 1
+            foreach (uint code in a.AchievementsCleared)
+                if (c.State.Rules.Achievement(code) is { } row && row.bonusType >= 1 && row.bonusType <= 10)
+                    for (int t = 2; t <= 10; t++)
+                        if (row.bonusType == 1 || row.bonusType == t)
+                            stats[t - 1] += row.bonus;
+            return new
+            {
+                record = new
+                {
+                    stage = a.StageClears, minion = 0, boss = 0, raid = 0, guildRaid = 0, guildJoin = 0, expedition = 0, allStat = 0,
+                    strength = stats[1], dexterity = stats[2], constitution = stats[3], intelligence = stats[4], wisdom = stats[5],
+                    charisma = stats[6], lucky = stats[7], maxHp = stats[8], maxCp = stats[9],
+                },
+                cleared = a.AchievementsCleared.ToList(),
+            };
+        }
+
+        // AchievementClearResult: an achievement whose target the account has reached, once.
+        static object ClearAchievement(Call c)
+        {
+            AccountRecord a = c.Own();
+            uint code = (uint)c.Number(c.Path["achievement"]);
+            var row = c.State.Rules.Achievement(code) ?? throw new Refusal(404, GameErrors.AchievementUnknown);
+            if (a.AchievementsCleared.Contains(code))
+                throw new Refusal(400, GameErrors.RewardTaken);
+            bool reached = row.type switch
+            {
+                1 => a.StageClears >= row.value,                                            // StageClearCount
+                9 or 10 => a.Avatars.Count(v => v.Level >= row.value) >= row.count,         // AvatarsLevelCount, AvatarLevel_TowerFreeKey
+                _ => false,
+            };
+            if (!reached)
+                throw new Refusal(400, GameErrors.AchievementNotDone);
+            a.AchievementsCleared.Add(code);
+            return new { };
         }
 
         // What an event quest counts, for the account.

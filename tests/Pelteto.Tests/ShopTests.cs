@@ -145,6 +145,26 @@ namespace Pelteto.Tests
         }
 
         [Fact]
+        public void an_achievement_reached_is_cleared_once_for_its_bonus_and_one_not_reached_is_refused()
+        {
+            lobby();
+            string screen = touch("DialogMenuManager.openAchievement");
+            Assert.Contains("nameLabel: A Hero Is Born", screen);
+            Assert.Contains("progressLabel: 0/1", screen);
+
+            screen = touch("AchievementItem.gevClear");
+            Assert.Contains("progressLabel: " + L10n.getText("txt_ui_achievement_done"), screen);
+            Assert.Equal(1, Account.instance.achieveMgr.achievementRecord.strength);
+
+            screen = touch("gevOk", "AchievementItem.gevClear");
+            Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1432)), screen);
+            Assert.Equal(1, Account.instance.achieveMgr.achievementRecord.strength);
+
+            screen = touch("gevOk", "AchievementItem.gevClear#2");
+            Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1441)), screen);
+        }
+
+        [Fact]
         public void settings_switch_sound_and_language_show_the_account_and_log_out_to_the_title()
         {
             lobby();
