@@ -39,22 +39,11 @@ namespace Pelteto
 			guiLinker.questGrid.removeAllItem();
 			for (int i = 0; i < quests.Count; i++)
 			{
-				GameObject row = guiLinker.questGrid.addItem(false);
-				setLabel(row, "Name", L10n.getDataCodeName(quests[i].questCode));
-				setLabel(row, "Count", string.Format("{0}/{1}", Math.Min(quests[i].currentCount, quests[i].target_value), quests[i].target_value));
+				guiLinker.questGrid.addItem(false).GetComponent<QuestItem>().setData(quests[i]);
 			}
 			guiLinker.emptyLabel.SetActive(0 == quests.Count);
 			guiLinker.questGrid.reposition();
 			guiLinker.scrollView.ResetPosition();
-		}
-
-		private void setLabel(GameObject row, string childName, string text)
-		{
-			GameObject child = guiLinker.questGrid.getChildObjectInItem(row, childName);
-			if (null != child)
-			{
-				child.GetComponent<UILabel>().text = text;
-			}
 		}
 	}
 }

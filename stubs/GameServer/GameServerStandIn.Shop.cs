@@ -110,6 +110,13 @@ namespace StandIns
 
         public (int type, uint value, uint count, int bonusType, int bonus)? Achievement(uint code) => achievements.Value.TryGetValue(code, out var row) ? row : null;
 
+        // quest_table's town quests (quest_type 1): code, what is counted, the target.
+        readonly Lazy<List<(uint code, int targetType, uint target)>> townQuests = new Lazy<List<(uint, int, uint)>>(() =>
+            Rows("tables/quest_table", "quest_template").Where(r => (int)r.Attribute("quest_type") == 1)
+                .Select(r => ((uint)r.Attribute("quest_code"), (int)r.Attribute("target_type"), (uint?)r.Attribute("target_value") ?? 0)).ToList());
+
+        public List<(uint code, int targetType, uint target)> TownQuests => townQuests.Value;
+
         public static uint AttendanceCode(int group, int day) => 0x21000000u + ((uint)group << 8) + (uint)day;
 
         public int AttendanceTotalDays(int group) => attendanceDays.Value.TryGetValue(AttendanceCode(group, 0), out int days) ? days : 0;
@@ -137,6 +144,7 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/attendance/event", c => throw new Refusal(400, (int)c.State.Rules.Property("code.error.no.event.attendance"))),
             ("GET", "/game/accounts/{account}/achievements", Achievements),
             ("PUT", "/game/accounts/{account}/achievements/{achievement}/clear", ClearAchievement),
+            ("GET", "/game/accounts/{account}/avatars/{avatar}/quests", TownQuests),
             ("GET", "/game/accounts/{account}/event_quests", EventQuests),
             ("PUT", "/game/accounts/{account}/event_quests/{quest}/reward", EventQuestReward),
             ("GET", "/banners/{name}", c => new { banner = c.Path["name"] }), // no art: a banner names itself
@@ -249,6 +257,23 @@ namespace StandIns
                 throw new Refusal(400, GameErrors.AchievementNotDone);
             a.AchievementsCleared.Add(code);
             return new { };
+        }
+
+        // QuestDataList: the town quests of the day, each accepted, with what the account has done toward it (target types the
+        // stand-in counts: 100 shop purchases, 101 days attended; others count 0); they end at the next midnight (UTC).
+        static object TownQuests(Call c)
+        {
+            AccountRecord a = c.Own();
+            c.Avatar();
+            DateTime end = DateTime.UtcNow.Date.AddDays(1);
+            return new
+            {
+                quest_list = c.State.Rules.TownQuests.Select(q =>
+                {
+                    int count = q.targetType == 100 ? a.ShopBuyCounts.Values.Sum() : q.targetType == 101 ? a.AttendanceDays : 0;
+                    return new { questCode = q.code, questType = 1, count, isAccepted = true, isCleared = count >= q.target, endTimeUTC = end };
+                }),
+            };
         }
 
         // What an event quest counts, for the account.

@@ -126,6 +126,16 @@ namespace Pelteto.Tests
         }
 
         [Fact]
+        public void the_quest_popup_shows_the_town_quests_with_the_progress_the_server_counts()
+        {
+            lobby();
+            string screen = touch("DialogMenuManager.openQuestPopup 0");
+            Assert.Contains("nameLabel: Morning Roll Call", screen);
+            Assert.Contains("countLabel: 1/1", screen);
+            Assert.Contains("countLabel: 0/2", screen);
+        }
+
+        [Fact]
         public void an_event_quest_reached_gives_its_reward_once_and_one_not_reached_none()
         {
             lobby();
