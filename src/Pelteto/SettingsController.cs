@@ -4,8 +4,8 @@ namespace Pelteto
 {
     /// <summary>
     /// The settings popup with its game and account tabs; closing hides it so the menu can show it
-    /// again. The game tab holds the sound toggles and the language list, the account tab the
-    /// account's id, the coupon popup, the account info popup and the logout.
+    /// again. The game tab holds the sound toggles, the push options and the language list, the
+    /// account tab the account's id, the coupon popup, the account info popup and the logout.
     /// </summary>
     public class SettingsController : MonoBehaviour
     {
@@ -21,6 +21,11 @@ namespace Pelteto
         private UIPopupList languagePopupList;
         [SerializeField]
         private UILabel accountIdLabel;
+        /// <summary>
+        /// One push option toggle per NotificationType, in its order.
+        /// </summary>
+        [SerializeField]
+        private UIToggle[] pushToggles;
 
         private GameObject _couponObject;
         private GameObject _accountInfoObject;
@@ -33,6 +38,10 @@ namespace Pelteto
             bgmToggle.value = AudioManager.isBgmOn();
             sfxToggle.value = AudioManager.isSfxOn();
             languagePopupList.value = Settings.currentLanguage;
+            for (int i = 0; i < pushToggles.Length; i++)
+            {
+                pushToggles[i].value = MonoSingleton<NotificationService>.instance.getSettingNotification((NotificationType)i);
+            }
             accountIdLabel.text = string.Format("{0} {1}", L10n.getText("txt_ui_setting_account_id"), (ulong)Singleton<Account>.instance.id);
         }
 
@@ -49,6 +58,16 @@ namespace Pelteto
         {
             AudioManager.setSfx(!AudioManager.isSfxOn());
             sfxToggle.value = AudioManager.isSfxOn();
+        }
+
+        /// <summary>
+        /// A push option's button turns that kind of notification on or off.
+        /// </summary>
+        public void gevPush(NotificationType type)
+        {
+            NotificationService notifications = MonoSingleton<NotificationService>.instance;
+            notifications.setSettingNotification(type, !notifications.getSettingNotification(type));
+            pushToggles[(int)type].value = notifications.getSettingNotification(type);
         }
 
         /// <summary>

@@ -182,6 +182,10 @@ namespace Pelteto.Tests
             Assert.Contains("accountIdLabel: Account ID " + (ulong)Account.instance.id, screen);
             Assert.False(AudioManager.isBgmOn());
 
+            bool fatigueReminder = MonoSingleton<NotificationService>.instance.getSettingNotification(NotificationType.Fatigue);
+            touch("SettingsController.gevPush Fatigue");
+            Assert.NotEqual(fatigueReminder, MonoSingleton<NotificationService>.instance.getSettingNotification(NotificationType.Fatigue));
+
             screen = touch("input languagePopupList ja", "SettingsController.gevLanguageChanged");
             Assert.Equal("ja", Settings.currentLanguage);
             Assert.Contains("accountIdLabel: アカウントID", screen);
