@@ -109,7 +109,13 @@ namespace Host
                     break;
                 case "Lobby":
                 case "GuildHall":
-                    EngineLoop.CreateSceneObject("DialogMenuManager", typeof(DialogMenuManager));
+                    // The shop, sales popup, costume and settings are loaded when opened, not held by the scene.
+                    EngineLoop.CreateSceneObject("DialogMenuManager", go =>
+                    {
+                        var menus = go.GetComponent<DialogMenuManager>();
+                        foreach (Component part in new Component[] { menus.dialogShop, menus.dialogSalesPopup, menus.dialogCostume, menus.settingsController })
+                            UnityEngine.Object.DestroyImmediate(part.gameObject);
+                    }, typeof(DialogMenuManager));
                     var square = EngineLoop.CreateSceneObject("Square", go => Set(go.GetComponent<SquareManager>(), "_isGuildHall", scene == "GuildHall"), typeof(SquareManager)).GetComponent<SquareManager>();
                     if (scene == "Lobby") Square(square);
                     Music(scene == "Lobby" ? "BGMs_Lobby_001" : "BGMs_GuildHall_001");

@@ -43,5 +43,18 @@ namespace StandIns
         public const int SupporterTwiceInParty = (20 << 24) + 1306;
         public const int PartyWithoutMain = (20 << 24) + 1307;    // a normal party's sub supporter without its main one
         public const int PetNotFound = (20 << 24) + 1308;
+        // Shops, rewards, coupons (issue 14: indexes 1400..1499).
+        public const int ShopItemUnknown = (20 << 24) + 1400;   // no such shop item, or not sold for this payment
+        public const int ShopPriceChanged = (20 << 24) + 1401;  // the cost sent is not the shop's price
+        public const int PurchaseNotStarted = (20 << 24) + 1402; // a store purchase finished that was never started
+        public const int PurchaseUnpaid = (20 << 24) + 1403;    // a store purchase without the store's receipt
+        public const int CouponUnknown = (20 << 24) + 1410;     // no coupon has this code
+        public const int CouponUsed = (20 << 24) + 1411;        // the account has used this coupon
+        public const int PostNotFound = (20 << 24) + 1420;      // no such post: received already, or expired
+        public const int EventQuestUnknown = (20 << 24) + 1430; // no event quest has this code
+        public const int EventQuestNotDone = (20 << 24) + 1431; // the quest's target is not reached yet
+        public const int RewardTaken = (20 << 24) + 1432;       // the reward has been taken already
+        public const int AchievementUnknown = (20 << 24) + 1440; // no achievement has this code
+        public const int AchievementNotDone = (20 << 24) + 1441; // the achievement's target is not reached yet
     }
 }

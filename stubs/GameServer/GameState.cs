@@ -43,6 +43,8 @@ namespace StandIns
         public const ushort StartLevel = 1, StartSkillPoints = 10, StartTransSkillPoints = 10;
         // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, and fatigue candies (code.fatigue).
         public static readonly (uint code, int count)[] StartItems = { (33686704, 1), (33883312, 1), (33621169, 1), (151453697, 3) };
+        // Welcome posts in the post box (item code, count): raid tickets and gold, for the post job.
+        static readonly (uint itemCode, int count)[] StartPosts = { (151584769, 3), (151650305, 1000) };
         // Fatigue comes back one point every 10 minutes, as GameManager.updateFatigue counts it.
         static readonly TimeSpan FatigueStep = TimeSpan.FromMinutes(10);
         const int GuestPlatform = 1; // Rs2AppInfo.PlatformCode.Guest
@@ -80,6 +82,8 @@ namespace StandIns
             Accounts.Add(account);
             foreach (var (code, count) in StartItems)
                 GiveItem(account, code, count);
+            foreach (var (itemCode, count) in StartPosts)
+                SendPost(account, itemCode, count);
             return (account, true);
         }
 

@@ -89,13 +89,7 @@ namespace UnityEngine
             foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
             foreach (var link in links)
             {
-                if (link[0].EndsWith("+"))
-                {
-                    var part = Walk(go, link[0].TrimEnd('+').Trim(), name).Last().value;
-                    var added = AddComponentRaw(part as GameObject ?? ((Component)part).gameObject, FindType(link[1]) ?? throw new ArgumentException("prefab " + name + ": no class " + link[1]));
-                    FillSerialized(added, 1);
-                    continue;
-                }
+                if (link[0].EndsWith("+")) continue;
                 var steps = Walk(go, link[0], name);
                 var (holder, f, _) = steps[^1];
                 var parent = steps.Select(st => st.holder).OfType<Component>().LastOrDefault()?.transform ?? go.transform;
@@ -104,6 +98,9 @@ namespace UnityEngine
                 for (int i = steps.Count - 2; i >= 0; i--)
                     if (steps[i].field.FieldType.IsValueType) steps[i].field.SetValue(steps[i].holder, steps[i + 1].holder);
             }
+            // "a.b += Class" after the parts are made: the part that path holds (each part of an array on the way) gets that component too.
+            foreach (var link in links.Where(l => l[0].EndsWith("+")))
+                AddToPath(go, link[0].TrimEnd('+').Trim().Split('.'), 0, FindType(link[1]) ?? throw new ArgumentException("prefab " + name + ": no class " + link[1]), name);
             foreach (var g in Descendants(go, true).ToArray())
             {
                 objects.Remove(g);
@@ -129,6 +126,21 @@ namespace UnityEngine
                 holder = part.Length > 1 ? ((Array)value).GetValue(int.Parse(part[1])) : value;
             }
             return steps;
+        }
+
+        static void AddToPath(object holder, string[] path, int i, Type type, string prefab)
+        {
+            if (holder is Array parts) { foreach (var part in parts) AddToPath(part, path, i, type, prefab); return; }
+            if (i == path.Length)
+            {
+                var g = holder as GameObject ?? (holder as Component)?.gameObject ?? throw new ArgumentException("prefab " + prefab + ": not a part " + string.Join(".", path));
+                if (g.GetComponent(type) is null) FillSerialized(AddComponentRaw(g, type), 1);
+                return;
+            }
+            if (holder is Component k && FieldOf(k.GetType(), path[i]) is null) holder = k.gameObject;
+            if (holder is GameObject go) holder = go.components.FirstOrDefault(x => FieldOf(x.GetType(), path[i]) is not null);
+            var f = (holder is null ? null : FieldOf(holder.GetType(), path[i])) ?? throw new ArgumentException("prefab " + prefab + ": no field " + string.Join(".", path));
+            AddToPath(f.GetValue(holder), path, i + 1, type, prefab);
         }
 
         static object PrefabValue(GameObject go, FieldInfo field, string text, Transform parent, Func<string, GameObject> load, string prefab)
