@@ -23,5 +23,14 @@ namespace StandIns
         public const int NotEnoughGold = (20 << 24) + 1005;
         public const int NotEnoughCash = (20 << 24) + 1005;
         public const int NotEnoughSubCash = (20 << 24) + 1005;
+        // Friends, chat and guild (1500..1599).
+        public const int NoSuchPlayer = (20 << 24) + 1500;
+        public const int AlreadyFriend = (20 << 24) + 1501;
+        public const int AlreadyRequested = (20 << 24) + 1502;
+        public const int FriendRequestsFull = (20 << 24) + 1503;
+        public const int NoFriendRequest = (20 << 24) + 1504;
+        public const int FriendsFull = (20 << 24) + 1505;
+        public const int NotFriend = (20 << 24) + 1506;
+        public const int PointsAlreadySent = (20 << 24) + 1507;
     }
 }

@@ -64,6 +64,7 @@ namespace StandIns
                 Gold = StartGold, Cash = StartCash, SubCash = StartSubCash, SlotCount = StartSlots,
             };
             Accounts.Add(account);
+            StartSocial(account);
             return (account, true);
         }
 

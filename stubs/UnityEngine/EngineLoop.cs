@@ -86,10 +86,20 @@ namespace UnityEngine
             foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
             foreach (var link in links)
             {
-                var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), link[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
-                var f = FieldOf(c.GetType(), link[0]);
-                var target = load(link[1]);
-                f.SetValue(c, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType));
+                // "a.b[1].c": a field of a root component, or of what a field before it holds.
+                object holder = go;
+                FieldInfo f = null;
+                foreach (var step in link[0].Split('.'))
+                {
+                    if (f is not null) holder = f.GetValue(holder);
+                    var part = step.Split('[', ']');
+                    if (holder is Component k && FieldOf(k.GetType(), part[0]) is null) holder = k.gameObject;
+                    if (holder is GameObject g) holder = g.components.FirstOrDefault(x => FieldOf(x.GetType(), part[0]) is not null);
+                    f = holder is null ? null : FieldOf(holder.GetType(), part[0]);
+                    if (f is null) throw new ArgumentException("prefab " + name + ": no field " + link[0]);
+                    if (part.Length > 1) { holder = ((Array)f.GetValue(holder)).GetValue(int.Parse(part[1])); f = null; }
+                }
+                f.SetValue(holder, PrefabValue(f.FieldType, link[1], ((Component)holder).transform, load));
             }
             foreach (var g in Descendants(go, true).ToArray())
             {
@@ -98,6 +108,31 @@ namespace UnityEngine
             }
             go.activeSelfFlag = true;
             return go;
+        }
+
+        // A linked field's value: "n parts" fills an array with n fresh objects, each in a page object of its own (a tab's
+        // page); a number or an enum name a plain value; else the path of another prefab.
+        static object PrefabValue(Type type, string text, Transform parent, Func<string, GameObject> load)
+        {
+            if (type.IsArray && text.EndsWith(" parts"))
+            {
+                var element = type.GetElementType();
+                var items = Array.CreateInstance(element, int.Parse(text.Split(' ')[0]));
+                for (int i = 0; i < items.Length; i++)
+                {
+                    var page = NewRawObject(element.Name + "Page" + (i + 1));
+                    page.transform.SetParent(parent, false);
+                    var part = NewRawObject(element.Name + (i + 1));
+                    part.transform.SetParent(page.transform, false);
+                    items.SetValue(element == typeof(GameObject) ? part : AddComponentRaw(part, element), i);
+                    foreach (var comp in part.components.ToArray()) FillSerialized(comp, 1);
+                }
+                return items;
+            }
+            if (type.IsEnum) return Enum.Parse(type, text);
+            if (type.IsPrimitive || type == typeof(string)) return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+            var target = load(text);
+            return type == typeof(GameObject) ? target : (object)target?.GetComponent(type);
         }
 
         // A ScriptableObject asset from its placeholder text: the first line its class, then "field = value" lines.

@@ -1,0 +1,170 @@
+// Stand-in for the game server's social routes: friends (lists, recommended, search, requests, accept, reject, cancel,
+// delete, cash points), answered from GameState in the protocol's JSON (Pelteto.Protocol RSFriend).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace StandIns
+{
+    sealed partial class AccountRecord
+    {
+        // Friends by account id, with when this account last sent them cash points (MinValue: never).
+        public readonly Dictionary<ulong, DateTime> Friends = new Dictionary<ulong, DateTime>();
+        public readonly HashSet<ulong> FriendRequestsIn = new HashSet<ulong>(); // accounts that asked to be friends
+        public uint FriendPoints; // cash points received from friends
+    }
+
+    sealed partial class GameState
+    {
+        // The other players a new account meets: each is made once, with one avatar; the first has asked every new account to
+        // be friends, the others are there to be recommended.
+        static readonly (string name, uint playerCode, ushort level)[] OtherPlayers = { ("Mira", 16973824, 12), ("Rowan", 16908288, 8) };
+
+        public void StartSocial(AccountRecord account)
+        {
+            foreach (var (name, playerCode, level) in OtherPlayers)
+            {
+                if (Accounts.Any(a => a.UserId == "player:" + name))
+                    continue;
+                var other = new AccountRecord { Id = ++lastAccountId, UserId = "player:" + name, Uuid = Guid.NewGuid().ToString(), SlotCount = StartSlots };
+                Accounts.Add(other);
+                NewAvatar(other, name, playerCode).Level = level;
+                other.SelectedAvatarId = other.Avatars[0].Id;
+            }
+            account.FriendRequestsIn.Add(Accounts.First(a => a.UserId == "player:" + OtherPlayers[0].name).Id);
+        }
+
+        public AccountRecord Account(ulong id) => Accounts.Find(a => a.Id == id);
+    }
+
+    public static partial class GameServerStandIn
+    {
+        static readonly (string method, string path, Func<Call, object> answer)[] socialRoutes =
+        {
+            ("GET", "/game/accounts/{account}/friends", c => FriendList(c, c.Own().Friends.Keys)),
+            ("GET", "/game/accounts/{account}/friends/new", c => FriendList(c, c.Own().Friends.Keys)),
+            ("GET", "/game/accounts/{account}/friends/requested", c => FriendList(c, c.Own().FriendRequestsIn)),
+            ("GET", "/game/accounts/{account}/friends/requested/new", c => FriendList(c, c.Own().FriendRequestsIn)),
+            ("GET", "/game/accounts/{account}/friends/requested_by_me", c => FriendList(c, c.State.Accounts.Where(a => a.FriendRequestsIn.Contains(c.Own().Id)).Select(a => a.Id))),
+            ("GET", "/game/accounts/{account}/friends/recommend", RecommendFriends),
+            ("GET", "/game/accounts/{account}/friends/search", SearchFriend),
+            ("POST", "/game/accounts/{account}/friends/{friend}", RequestFriend),
+            ("PUT", "/game/accounts/{account}/friends/{friend}/accept", AcceptFriend),
+            ("PUT", "/game/accounts/{account}/friends/{friend}/reject", c => new { result = c.Own().FriendRequestsIn.Remove(Other(c).Id) ? 1 : 0 }),
+            ("PUT", "/game/accounts/{account}/friends/{friend}/cancel", c => new { result = Other(c).FriendRequestsIn.Remove(c.Own().Id) ? 1 : 0 }),
+            ("DELETE", "/game/accounts/{account}/friends/{friend}", DeleteFriend),
+            ("PUT", "/game/accounts/{account}/friends/{friend}/cash_point", SendCashPoint),
+            ("PUT", "/game/accounts/{account}/friends/cash_point", SendCashPointToAll),
+        };
+
+        static AccountRecord Other(Call c) => c.State.Account(c.Number(c.Path["friend"])) ?? throw new Refusal(404, GameErrors.NoSuchPlayer);
+
+        // FriendAccountInfo: the account as its selected avatar shows it.
+        static object FriendInfo(AccountRecord viewer, AccountRecord a)
+        {
+            AvatarRecord v = a.Avatars.Find(x => x.Id == a.SelectedAvatarId) ?? a.Avatars.FirstOrDefault();
+            return new
+            {
+                nickname = v?.Name ?? a.Nickname, accountId = a.Id, avatarId = v?.Id ?? 0, level = v?.Level ?? 0, playerCode = v?.PlayerCode ?? 0,
+                updateTimeUTC = DateTime.UtcNow, sendTimeUTC = viewer.Friends.TryGetValue(a.Id, out DateTime sent) ? sent : DateTime.MinValue,
+                user_id = a.UserId, visible = a.Visible,
+            };
+        }
+
+        static object FriendList(Call c, IEnumerable<ulong> ids) =>
+            new { list = ids.Select(c.State.Account).Where(a => a != null).Select(a => FriendInfo(c.Session, a)).ToList() };
+
+        // Players with an avatar that are neither this account, its friends, nor asked either way.
+        static object RecommendFriends(Call c)
+        {
+            AccountRecord me = c.Own();
+            return new
+            {
+                list = c.State.Accounts.Where(a => a != me && a.Avatars.Count > 0 && !me.Friends.ContainsKey(a.Id) && !me.FriendRequestsIn.Contains(a.Id) && !a.FriendRequestsIn.Contains(me.Id))
+                    .Take(10).Select(a => FriendInfo(me, a)).ToList(),
+            };
+        }
+
+        static object SearchFriend(Call c)
+        {
+            AccountRecord me = c.Own();
+            string name = c.Field("name");
+            AccountRecord found = c.State.Accounts.Find(a => a != me && a.Avatars.Any(v => string.Equals(v.Name, name, StringComparison.OrdinalIgnoreCase)))
+                ?? throw new Refusal(404, GameErrors.NoSuchPlayer);
+            return FriendInfo(me, found);
+        }
+
+        static object RequestFriend(Call c)
+        {
+            AccountRecord me = c.Own(), other = Other(c);
+            GameRules rules = c.State.Rules;
+            if (other == me || me.Friends.ContainsKey(other.Id))
+                throw new Refusal(400, GameErrors.AlreadyFriend);
+            if (c.State.Accounts.Count(a => a.FriendRequestsIn.Contains(me.Id)) >= rules.Property("count.max.propose.friend.count"))
+                throw new Refusal(400, GameErrors.FriendRequestsFull);
+            if (other.FriendRequestsIn.Count >= rules.Property("count.max.proposed.friend.count"))
+                throw new Refusal(400, GameErrors.FriendRequestsFull);
+            if (!other.FriendRequestsIn.Add(me.Id))
+                throw new Refusal(400, GameErrors.AlreadyRequested);
+            return new { result = other.FriendRequestsIn.Count };
+        }
+
+        static object AcceptFriend(Call c)
+        {
+            AccountRecord me = c.Own(), other = Other(c);
+            if (!me.FriendRequestsIn.Contains(other.Id))
+                throw new Refusal(400, GameErrors.NoFriendRequest);
+            uint max = c.State.Rules.Property("count.max.friend.count");
+            if (me.Friends.Count >= max || other.Friends.Count >= max)
+                throw new Refusal(400, GameErrors.FriendsFull);
+            me.FriendRequestsIn.Remove(other.Id);
+            other.FriendRequestsIn.Remove(me.Id);
+            me.Friends[other.Id] = DateTime.MinValue;
+            other.Friends[me.Id] = DateTime.MinValue;
+            return new { result = me.Friends.Count };
+        }
+
+        static object DeleteFriend(Call c)
+        {
+            AccountRecord me = c.Own(), other = Other(c);
+            if (!me.Friends.Remove(other.Id))
+                throw new Refusal(400, GameErrors.NotFriend);
+            other.Friends.Remove(me.Id);
+            return new { result = me.Friends.Count };
+        }
+
+        // Cash points go to a friend once a day (DialogFriendsItem counts 24 hours from the last send).
+        static bool Give(GameState state, AccountRecord me, ulong friend, uint point, DateTime now)
+        {
+            if (now - me.Friends[friend] < TimeSpan.FromDays(1))
+                return false;
+            me.Friends[friend] = now;
+            state.Account(friend).FriendPoints += point;
+            return true;
+        }
+
+        static object SendCashPoint(Call c)
+        {
+            AccountRecord me = c.Own(), other = Other(c);
+            if (!me.Friends.ContainsKey(other.Id))
+                throw new Refusal(400, GameErrors.NotFriend);
+            uint point = c.State.Rules.Property("count.friend.cash.point");
+            DateTime now = DateTime.UtcNow;
+            if (!Give(c.State, me, other.Id, point, now))
+                throw new Refusal(400, GameErrors.PointsAlreadySent);
+            return new { accountId = other.Id, point, sendTimeUTC = now };
+        }
+
+        // point: the cash points given in all.
+        static object SendCashPointToAll(Call c)
+        {
+            AccountRecord me = c.Own();
+            uint point = c.State.Rules.Property("count.friend.cash.point");
+            DateTime now = DateTime.UtcNow;
+            var sent = me.Friends.Keys.ToList().Where(id => Give(c.State, me, id, point, now)).ToList();
+            if (sent.Count == 0)
+                throw new Refusal(400, GameErrors.PointsAlreadySent);
+            return new { sendedFriend = sent, point = point * sent.Count, sendTimeUTC = now };
+        }
+    }
+}
