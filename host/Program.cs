@@ -33,6 +33,8 @@ namespace Host
         {
             GameServerStandIn.Start(Url.getGameServerUrl());
             UpdateServerStandIn.Start(Url.getBaseUpdateUrl());
+            KeyValue chat = Url.getChatServerAddress();
+            ChatServerStandIn.Start(chat.key, int.Parse(chat.value));
             EngineLoop.SceneBuilder = Scenes.Build;
             UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
             Settle();
@@ -42,6 +44,7 @@ namespace Host
         {
             GameServerStandIn.Stop();
             UpdateServerStandIn.Stop();
+            ChatServerStandIn.Stop();
         }
 
         // Frames until no request is on its way and five seconds of game time have passed quietly (at most a minute).

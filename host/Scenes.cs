@@ -66,6 +66,17 @@ namespace Host
                     EngineLoop.CreateSceneObject("DialogMenuManager", typeof(DialogMenuManager));
                     EngineLoop.CreateSceneObject("Square", go => Set(go.GetComponent<SquareManager>(), "_isGuildHall", scene == "GuildHall"), typeof(SquareManager));
                     EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));
+                    // The chat window, closed, with its controller inside.
+                    EngineLoop.CreateSceneObject("ChatDialogManager", go =>
+                    {
+                        var manager = go.GetComponent<ChatDialogManager>();
+                        var window = (GameObject)Get(manager, "chatDialog");
+                        var controller = (ChatDialogController)Get(manager, "_chatDlgCtrl");
+                        controller.transform.SetParent(window.transform, false);
+                        Set(controller, "balloonPrefab", Resources.Load<GameObject>("guis/ChatMessageBalloon"));
+                        Set(controller, "systemMessagePrefab", Resources.Load<GameObject>("guis/ChatSystemMessage"));
+                        window.SetActive(false);
+                    }, typeof(ChatDialogManager));
                     break;
                 default:
                     Debug.LogError("Host: no scene " + scene);

@@ -4,11 +4,68 @@ using UnityEngine;
 namespace Pelteto
 {
     /// <summary>
-    /// The chat window's message list: the kept chat history, one line a record.
+    /// The chat window: the kept chat history (one line a record, of the chosen filter), a balloon
+    /// for each message as it arrives, and the inputs a message is typed in: sent to the channel,
+    /// or whispered when a name is in the whisper input.
     /// </summary>
     public class ChatDialogController : MonoBehaviour
     {
+        // The most characters the chat input takes.
+        public const int maxMessageLength = 60;
+
         [SerializeField] UILabel messages;
+        [SerializeField] UIInput chatInput;
+        [SerializeField] UIInput whisperInput;
+        [SerializeField] UIInput channelInput;
+        [SerializeField] UITable balloonTable;
+        [SerializeField] GameObject balloonPrefab;
+        [SerializeField] GameObject systemMessagePrefab;
+
+        ChatFilterType _filter = ChatFilterType.All;
+        ChatRecord _lastRecord;
+
+        void Awake()
+        {
+            chatInput.characterLimit = maxMessageLength;
+        }
+
+        /// <summary>
+        /// Messages are taken from the chat manager's queue once a frame while the window is open;
+        /// the ones it keeps in its history get a balloon.
+        /// </summary>
+        void Update()
+        {
+            ChatManager chatManager = ChatManager.instance;
+            bool added = false;
+            ChatRecord record;
+            while ((record = chatManager.getOldestChatMessage()) != null)
+            {
+                var records = chatManager.getChatRecordsBack();
+                if (records.Count == 0 || records[records.Count - 1] != record || !record.shouldDisplyInLobbyChat)
+                {
+                    continue;
+                }
+                addBalloon(record);
+                added = true;
+            }
+            if (added)
+            {
+                refreshChatMessages();
+            }
+        }
+
+        void addBalloon(ChatRecord record)
+        {
+            if (record.isSystemMessage())
+            {
+                Unity.instantiate(systemMessagePrefab, balloonTable.transform).GetComponent<ChatSystemMessage>().updateMessage(record, true);
+            }
+            else
+            {
+                Unity.instantiate(balloonPrefab, balloonTable.transform).GetComponent<ChatMessageBalloon>().updateMessage(record, _lastRecord, true);
+            }
+            _lastRecord = record;
+        }
 
         public void refreshChatMessages()
         {
@@ -20,16 +77,45 @@ namespace Pelteto
                 {
                     continue;
                 }
+                if (_filter != ChatFilterType.All && records[i].toChatFilterType() != _filter)
+                {
+                    continue;
+                }
                 if (text.Length > 0)
                 {
                     text.Append('\n');
                 }
-                text.Append(ChatManager.makeChatMessage(records[i]));
+                text.Append(records[i].isSystemMessage() ? records[i].message : ChatManager.makeChatMessage(records[i]));
             }
             if (messages != null)
             {
                 messages.text = text.ToString();
             }
+        }
+
+        public void gevSend()
+        {
+            string text = chatInput.value;
+            chatInput.value = string.Empty;
+            if (!string.IsNullOrEmpty(whisperInput.value))
+            {
+                ChatManager.instance.sendWhisperMessage(text, whisperInput.value);
+            }
+            else
+            {
+                ChatManager.instance.sendChatMessage(text);
+            }
+        }
+
+        public void gevChangeChannel()
+        {
+            ChatManager.instance.changeChannel(channelInput.value);
+        }
+
+        public void gevFilter(ChatFilterType filter)
+        {
+            _filter = filter;
+            refreshChatMessages();
         }
     }
 }

@@ -68,6 +68,11 @@ namespace Pelteto
             input.eventMoveByPress += moveLocalPlayer;
             input.eventMoveToSquareNpc += onMoveByTouch;
 
+            // The square's channel: the local player appears in it once the chat server takes it.
+            ChatManager chat = MonoSingleton<ChatManager>.instance;
+            chat.setSquareAppearance(true, player.cachedTransform);
+            chat.checkConnection();
+
             if (_isGuildHall)
             {
                 _guildHallItemController.refreshAllItems();

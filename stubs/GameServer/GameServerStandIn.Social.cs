@@ -57,6 +57,17 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/friends/cash_point", SendCashPointToAll),
         };
 
+        // The chat server's view of a game session: its account and selected avatar; none for an unknown session.
+        internal static ChatUser ChatUser(string session)
+        {
+            lock (gate)
+            {
+                AccountRecord a = state?.SessionAccount(session);
+                AvatarRecord v = a?.Avatars.Find(x => x.Id == a.SelectedAvatarId);
+                return v == null ? null : new ChatUser { AccountId = a.Id, AvatarId = v.Id, PlayerCode = v.PlayerCode, Name = v.Name, Nickname = a.Nickname };
+            }
+        }
+
         static AccountRecord Other(Call c) => c.State.Account(c.Number(c.Path["friend"])) ?? throw new Refusal(404, GameErrors.NoSuchPlayer);
 
         // FriendAccountInfo: the account as its selected avatar shows it.

@@ -222,6 +222,8 @@ namespace StandIns
             if (a.Avatars.Count >= a.SlotCount)
                 throw new Refusal(400, GameErrors.NoFreeSlot);
             AvatarRecord avatar = c.State.NewAvatar(a, name, playerCode);
+            if (a.Nickname.Length == 0)
+                a.Nickname = name; // the account goes by its first avatar's name (chat, whispers)
             return new { avatarId = avatar.Id, asAvatarId = avatar.Id };
         }
 

@@ -48,6 +48,8 @@ namespace Pomelo.DotNetClient
         {
             HTTPUpdateDelegator.CheckInstance();
             changeState(NetWorkState.CONNECTING);
+            // The host runs frames while a connect or a request is on its way, as for an HTTP request.
+            Interlocked.Increment(ref UnityEngine.EngineLoop.pending);
             Task.Run(async () =>
             {
                 var client = new TcpClient();
@@ -60,12 +62,13 @@ namespace Pomelo.DotNetClient
                 {
                     client.Dispose();
                     var failed = e is OperationCanceledException ? NetWorkState.TIMEOUT : NetWorkState.ERROR;
-                    HTTPUpdateDelegator.Post(() => changeState(failed));
+                    HTTPUpdateDelegator.Post(() => { Interlocked.Decrement(ref UnityEngine.EngineLoop.pending); changeState(failed); });
                     return;
                 }
                 if (closed)
                 {
                     client.Dispose();
+                    Interlocked.Decrement(ref UnityEngine.EngineLoop.pending);
                     return;
                 }
                 tcp = client;
@@ -73,6 +76,7 @@ namespace Pomelo.DotNetClient
                 connected = true;
                 HTTPUpdateDelegator.Post(() =>
                 {
+                    Interlocked.Decrement(ref UnityEngine.EngineLoop.pending);
                     changeState(NetWorkState.CONNECTED);
                     callback();
                 });
@@ -87,8 +91,11 @@ namespace Pomelo.DotNetClient
 
         public void request(string route, JsonObject msg, Action<JsonObject> action)
         {
+            if (!connected)
+                return;
             long id = nextId++;
             pending[id] = action;
+            Interlocked.Increment(ref UnityEngine.EngineLoop.pending);
             send(id, route, msg);
         }
 
@@ -99,12 +106,21 @@ namespace Pomelo.DotNetClient
 
         public void disconnect()
         {
+            forget();
             connected = false;
             tcp?.Close();
             if (closed)
                 return;
             closed = true;
             changeState(NetWorkState.DISCONNECTED);
+        }
+
+        // Requests that will get no answer no longer keep the host running frames.
+        void forget()
+        {
+            foreach (var id in pending.Keys)
+                Interlocked.Add(ref UnityEngine.EngineLoop.pending, -1);
+            pending.Clear();
         }
 
         void changeState(NetWorkState state)
@@ -153,6 +169,7 @@ namespace Pomelo.DotNetClient
                 connected = false;
                 HTTPUpdateDelegator.Post(() =>
                 {
+                    forget();
                     if (closed)
                         return;
                     closed = true;
@@ -173,7 +190,10 @@ namespace Pomelo.DotNetClient
             if (id > 0)
             {
                 if (pending.Remove(id, out var answer))
+                {
+                    Interlocked.Decrement(ref UnityEngine.EngineLoop.pending);
                     answer(body);
+                }
             }
             else if (route != null && handlers.TryGetValue(route.ToString(), out var handler))
                 handler(body);

@@ -63,5 +63,38 @@ namespace Pelteto.Tests
             screen = touch("gevOk", "DialogFriendsItem.gevSendFatigue#2", "gevYes");
             Assert.Contains("Points were already sent today.", screen);
         }
+
+        [Fact]
+        public void chat_joins_a_channel_sends_whispers_and_moves()
+        {
+            lobby();
+            string screen = touch("DialogGameInfoUI.gevOpenChatDialog");
+            Assert.Contains("Joined chat channel 1.", screen);
+
+            screen = touch("input chatInput Hello square", "gevSend");
+            Assert.Contains("nickName: [FFFFFF]［Channel］[-][5CFF29]Hero[-]\nmessage: Hello square", screen);
+            Assert.Contains("Hero[-]: Hello square", ChatManager.instance.getChatRecordsBack().Select(ChatManager.makeChatMessage).Last());
+
+            screen = touch("input whisperInput Mira", "input chatInput psst", "gevSend");
+            Assert.Contains("nickName: To [5CFF29]Mira[-]\nmessage: psst", screen);
+            Assert.Contains("Mira[-] cannot receive whispers now.", screen);
+
+            screen = touch("input whisperInput ", "input channelInput 3", "gevChangeChannel");
+            Assert.Contains("Moved to chat channel 3.", screen);
+            Assert.Equal(3, ChatManager.instance.currentChannelId);
+        }
+
+        [Fact]
+        public void chat_the_input_holds_the_longest_message_and_the_server_refuses_a_longer_one()
+        {
+            lobby();
+            touch("DialogGameInfoUI.gevOpenChatDialog", "input chatInput " + new string('a', 70), "gevSend");
+            Assert.Equal(new string('a', ChatDialogController.maxMessageLength), ChatManager.instance.getChatRecordsBack().Last().message);
+
+            ChatManager.instance.sendChatMessage(new string('b', ChatDialogController.maxMessageLength + 1));
+            string screen = touch("screen");
+            Assert.Contains("The chat server turned the message down.", screen);
+            Assert.False(ChatManager.instance.isConnected);
+        }
     }
 }
