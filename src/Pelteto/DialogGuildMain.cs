@@ -45,6 +45,44 @@ namespace Pelteto
 			MonoSingleton<DialogMenuManager>.instance.openGuildTotalWarLobby();
 		}
 
+		/// <summary>
+		/// Leaves the guild once confirmed; the guild channel and the remembered guild go with it.
+		/// </summary>
+		public void gevLeave()
+		{
+			CommonMessageBox.instance.showYesNo(L10n.getText("txt_msg_guild_leave"), (clickedType) =>
+			{
+				if (MessageBoxAction.Yes == clickedType)
+				{
+					reqLeaveGuild();
+				}
+			});
+		}
+
+		private void reqLeaveGuild()
+		{
+			Account account = Singleton<Account>.instance;
+			SessionManager.instance.leaveGuild(account.id, account.guild.guildId, (result, value, retryCallback) =>
+			{
+				if (!SessionManager.isOK(result))
+				{
+					SessionManager.instance.requestErrorAction(result, retryCallback);
+					return;
+				}
+
+				if (ChatManager.instance.isConnected)
+					ChatManager.instance.leaveGuildChannel();
+				account.resetGuild();
+
+				AccountSettingManager accountSettingMgr = AccountSettingManager.instance;
+				accountSettingMgr.setting.lastGuildId = 0;
+				accountSettingMgr.setting.lastGuildName = string.Empty;
+				accountSettingMgr.save(true);
+
+				closeDialogMenu();
+			});
+		}
+
 		private void updateContents()
 		{
 			Account account = Singleton<Account>.instance;

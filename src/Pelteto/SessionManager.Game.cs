@@ -18,6 +18,12 @@ namespace Pelteto
             RequestPut (url, null, callback, true);
         }
 
+        public void applyGuild( AccountId accountId, int guildId, Action<RequestResultCode, ApplyResult, Action> callback )
+        {
+            string url = string.Format ("{0}/game/accounts/{1}/guilds/{2}/apply", Url.getGameServerUrl (), accountId, guildId);
+            RequestPost (url, null, callback, true);
+        }
+
         public void attendanceGuild( AccountId accountId, int guildId, Action<RequestResultCode, PublicResult, Action> callback )
         {
             string url = string.Format ("{0}/game/accounts/{1}/guilds/{2}/attendance", Url.getGameServerUrl (), accountId, guildId);
@@ -685,6 +691,12 @@ namespace Pelteto
             RequestPut (url, null, callback, true);
         }
 
+        public void leaveGuild( AccountId accountId, int guildId, Action<RequestResultCode, PublicResult, Action> callback )
+        {
+            string url = string.Format ("{0}/game/accounts/{1}/guilds/{2}/members/{1}", Url.getGameServerUrl (), accountId, guildId);
+            RequestDelete (url, null, callback, true);
+        }
+
         public void levelUpSkillPet( AccountId accountId, PetId basePetId, PetId materialPetId, byte skillLevel, byte materialGrade, Action<RequestResultCode, PublicResult, Action> callback )
         {
             _formFields.Clear ();
@@ -701,6 +713,15 @@ namespace Pelteto
             _formFields.Add (new KeyValue ("state", state.ToString()));
             string url = string.Format ("{0}/game/accounts/{1}/pets/{2}/lock", Url.getGameServerUrl (), accountId, petId);
             RequestPut (url, _formFields, callback, true);
+        }
+
+        public void makeGuild( AccountId accountId, string guildName, string emblem, Action<RequestResultCode, MakeGuildResult, Action> callback )
+        {
+            _formFields.Clear ();
+            _formFields.Add (new KeyValue ("name", guildName));
+            _formFields.Add (new KeyValue ("emblem", emblem));
+            string url = string.Format ("{0}/game/accounts/{1}/guilds", Url.getGameServerUrl (), accountId);
+            RequestPost (url, _formFields, callback, true);
         }
 
         public void metastasizeExp( AccountId accountId, PaymentMethod paymentMethod, int supporterId1, int supporterId2, Action<RequestResultCode, MetastasizeResult, Action> callback )

@@ -32,5 +32,12 @@ namespace StandIns
         public const int FriendsFull = (20 << 24) + 1505;
         public const int NotFriend = (20 << 24) + 1506;
         public const int PointsAlreadySent = (20 << 24) + 1507;
+        public const int NoSuchGuild = (20 << 24) + 1510;
+        public const int AlreadyInGuild = (20 << 24) + 1511;
+        public const int GuildNameLength = (20 << 24) + 1512;   // a guild name of 2 to 8 characters
+        public const int GuildNameTaken = (20 << 24) + 1513;
+        public const int GuildFull = (20 << 24) + 1514;
+        public const int NotInGuild = (20 << 24) + 1515;
+        public const int MasterCannotLeave = (20 << 24) + 1516;
     }
 }

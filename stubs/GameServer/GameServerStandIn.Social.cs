@@ -1,5 +1,5 @@
 // Stand-in for the game server's social routes: friends (lists, recommended, search, requests, accept, reject, cancel,
-// delete, cash points), answered from GameState in the protocol's JSON (Pelteto.Protocol RSFriend).
+// delete, cash points) and guilds (mine, search, found, apply, leave), answered from GameState in the protocol's JSON (Pelteto.Protocol RSFriend).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,8 +14,24 @@ namespace StandIns
         public uint FriendPoints; // cash points received from friends
     }
 
+    // A guild: its master and sub-master, its members (the master first) and the accounts that asked to join.
+    sealed class GuildRecord
+    {
+        public int Id;
+        public string Name, Emblem, Notice = "", Introduction = "";
+        public ulong Master, SubMaster;
+        public byte ApplyType; // 0: anyone joins at once; 1: a master takes the request
+        public long Point;
+        public DateTime Founded = DateTime.UtcNow;
+        public readonly List<ulong> Members = new List<ulong>(), Applicants = new List<ulong>();
+    }
+
     sealed partial class GameState
     {
+        public readonly List<GuildRecord> Guilds = new List<GuildRecord>();
+
+        public GuildRecord GuildOf(ulong account) => Guilds.Find(g => g.Members.Contains(account));
+
         // The other players a new account meets: each is made once, with one avatar; the first has asked every new account to
         // be friends, the others are there to be recommended.
         static readonly (string name, uint playerCode, ushort level)[] OtherPlayers = { ("Mira", 16973824, 12), ("Rowan", 16908288, 8) };
@@ -26,12 +42,19 @@ namespace StandIns
             {
                 if (Accounts.Any(a => a.UserId == "player:" + name))
                     continue;
-                var other = new AccountRecord { Id = ++lastAccountId, UserId = "player:" + name, Uuid = Guid.NewGuid().ToString(), SlotCount = StartSlots };
+                var other = new AccountRecord { Id = ++lastAccountId, UserId = "player:" + name, Nickname = name, Uuid = Guid.NewGuid().ToString(), SlotCount = StartSlots };
                 Accounts.Add(other);
                 NewAvatar(other, name, playerCode).Level = level;
                 other.SelectedAvatarId = other.Avatars[0].Id;
             }
             account.FriendRequestsIn.Add(Accounts.First(a => a.UserId == "player:" + OtherPlayers[0].name).Id);
+            // Rowan's guild takes anyone.
+            if (Guilds.Count == 0)
+            {
+                ulong rowan = Accounts.First(a => a.UserId == "player:" + OtherPlayers[1].name).Id;
+                Guilds.Add(new GuildRecord { Id = 1, Name = "Embers", Emblem = "Guildmark03", Master = rowan, Notice = "Camp at dusk." });
+                Guilds[0].Members.Add(rowan);
+            }
         }
 
         public AccountRecord Account(ulong id) => Accounts.Find(a => a.Id == id);
@@ -55,7 +78,122 @@ namespace StandIns
             ("DELETE", "/game/accounts/{account}/friends/{friend}", DeleteFriend),
             ("PUT", "/game/accounts/{account}/friends/{friend}/cash_point", SendCashPoint),
             ("PUT", "/game/accounts/{account}/friends/cash_point", SendCashPointToAll),
+            ("GET", "/game/accounts/{account}/guild", MyGuild),
+            ("GET", "/game/accounts/{account}/guilds/search", SearchGuild),
+            ("GET", "/game/accounts/{account}/guilds/applies", c => new { list = c.State.Guilds.Where(g => g.Applicants.Contains(c.Own().Id)).Select(g => GuildSimple(c.State, g)).ToList() }),
+            ("GET", "/game/accounts/{account}/guilds/{guild}/objects", GuildObjects),
+            ("POST", "/game/accounts/{account}/guilds", MakeGuild),
+            ("POST", "/game/accounts/{account}/guilds/{guild}/apply", ApplyGuild),
+            ("DELETE", "/game/accounts/{account}/guilds/{guild}/members/{member}", LeaveGuild),
         };
+
+        const int GuildNameMin = 2, GuildNameMax = 8;
+
+        static GuildRecord Guild(Call c) => c.State.Guilds.Find(g => g.Id == (int)Math.Min(c.Number(c.Path["guild"]), int.MaxValue)) ?? throw new Refusal(404, GameErrors.NoSuchGuild);
+
+        static string PlayerName(GameState state, ulong id)
+        {
+            AccountRecord a = state.Account(id);
+            return (a?.Avatars.Find(v => v.Id == a.SelectedAvatarId) ?? a?.Avatars.FirstOrDefault())?.Name ?? "";
+        }
+
+        // GuildSimpleInfo.
+        static object GuildSimple(GameState state, GuildRecord g) =>
+            new { guildId = g.Id, guildName = g.Name, guildEmblem = g.Emblem, masterName = PlayerName(state, g.Master), applyType = g.ApplyType };
+
+        // MyGuildInfoResult: guildId 0 without a guild. The guild hall's objects come with GuildObjects.
+        static object MyGuild(Call c)
+        {
+            GuildRecord g = c.State.GuildOf(c.Own().Id);
+            if (g == null)
+                return new { guildId = 0, memberList = new object[0], history = new object[0], attendance = new object[0] };
+            var info = new
+            {
+                guildId = g.Id, guildName = g.Name, guildEmblem = g.Emblem, masterName = PlayerName(c.State, g.Master), applyType = g.ApplyType,
+                guildLv = 1, introduction = g.Introduction, master = g.Master, subMaster = g.SubMaster, guildPoint = g.Point,
+                maxMember = c.State.Rules.Property("count.guild.max.member"), notice = g.Notice, reg_dateUTC = g.Founded, guildObjectInfo = new { },
+            };
+            var members = g.Members.Select(c.State.Account).Select(a =>
+            {
+                AvatarRecord v = a.Avatars.Find(x => x.Id == a.SelectedAvatarId) ?? a.Avatars.FirstOrDefault();
+                return new { accountId = a.Id, avatarId = v?.Id ?? 0, nickname = a.Nickname, name = v?.Name ?? "", level = v?.Level ?? 0, playerCode = v?.PlayerCode ?? 0, user_id = a.UserId, updateTimeUTC = DateTime.UtcNow };
+            }).ToList();
+            return new { guildId = g.Id, info, memberList = members, history = new object[0], attendance = new object[0] };
+        }
+
+        // GetObjectAllResult: the guild hall at level 1.
+        static object GuildObjects(Call c)
+        {
+            GuildRecord g = Guild(c);
+            if (!g.Members.Contains(c.Own().Id))
+                throw new Refusal(403, GameErrors.NotInGuild);
+            return new { list = new[] { new { objectId = 1, lv = 1 } } };
+        }
+
+        static object SearchGuild(Call c)
+        {
+            c.Own();
+            string name = c.Field("name");
+            GuildRecord g = c.State.Guilds.Find(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase)) ?? throw new Refusal(404, GameErrors.NoSuchGuild);
+            return GuildSimple(c.State, g);
+        }
+
+        // MakeGuildResult: the gold left and the new guild, led by the account.
+        static object MakeGuild(Call c)
+        {
+            AccountRecord a = c.Own();
+            string name = (c.Fields["name"] ?? "").Trim();
+            if (c.State.GuildOf(a.Id) != null)
+                throw new Refusal(400, GameErrors.AlreadyInGuild);
+            if (name.Length < GuildNameMin || name.Length > GuildNameMax)
+                throw new Refusal(400, GameErrors.GuildNameLength);
+            if (c.State.Rules.IsProhibited(name, a.Language))
+                throw new Refusal(400, GameErrors.NameProhibited);
+            if (c.State.Guilds.Any(g => string.Equals(g.Name, name, StringComparison.OrdinalIgnoreCase)))
+                throw new Refusal(400, GameErrors.GuildNameTaken);
+            GameState.Spend(ref a.Gold, c.State.Rules.Property("cost.guild.make.gold"), GameErrors.NotEnoughGold);
+            var guild = new GuildRecord { Id = c.State.Guilds.Max(g => g.Id) + 1, Name = name, Emblem = c.Fields["emblem"] ?? "", Master = a.Id };
+            guild.Members.Add(a.Id);
+            c.State.Guilds.Add(guild);
+            foreach (GuildRecord other in c.State.Guilds)
+                other.Applicants.Remove(a.Id);
+            return new { gold = a.Gold, guildId = guild.Id };
+        }
+
+        // ApplyResult: a guild of apply type 0 takes the account; another keeps it among its applicants.
+        static object ApplyGuild(Call c)
+        {
+            AccountRecord a = c.Own();
+            GuildRecord g = Guild(c);
+            if (c.State.GuildOf(a.Id) != null)
+                throw new Refusal(400, GameErrors.AlreadyInGuild);
+            if (g.Members.Count >= c.State.Rules.Property("count.guild.max.member"))
+                throw new Refusal(400, GameErrors.GuildFull);
+            if (g.ApplyType == 0)
+            {
+                g.Members.Add(a.Id);
+                foreach (GuildRecord other in c.State.Guilds)
+                    other.Applicants.Remove(a.Id);
+            }
+            else if (!g.Applicants.Contains(a.Id))
+                g.Applicants.Add(a.Id);
+            return new { guildId = g.Id, applyType = g.ApplyType };
+        }
+
+        // The account leaves; its master must hand the guild over or dismiss it first.
+        static object LeaveGuild(Call c)
+        {
+            AccountRecord a = c.Own();
+            GuildRecord g = Guild(c);
+            if (c.Number(c.Path["member"]) != a.Id || !g.Members.Contains(a.Id))
+                throw new Refusal(400, GameErrors.NotInGuild);
+            if (g.Master == a.Id)
+                throw new Refusal(400, GameErrors.MasterCannotLeave);
+            g.Members.Remove(a.Id);
+            if (g.SubMaster == a.Id)
+                g.SubMaster = 0;
+            return new { result = g.Members.Count };
+        }
 
         // The chat server's view of a game session: its account and selected avatar; none for an unknown session.
         internal static ChatUser ChatUser(string session)

@@ -86,20 +86,25 @@ namespace UnityEngine
             foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
             foreach (var link in links)
             {
-                // "a.b[1].c": a field of a root component, or of what a field before it holds.
+                // "a.b[1].c": a field of a root component, or of what a field before it holds (a struct is written back).
                 object holder = go;
                 FieldInfo f = null;
+                var chain = new List<(object holder, FieldInfo field)>();
+                Component owner = null;
                 foreach (var step in link[0].Split('.'))
                 {
-                    if (f is not null) holder = f.GetValue(holder);
+                    if (f is not null) { chain.Add((holder, f)); holder = f.GetValue(holder); }
                     var part = step.Split('[', ']');
                     if (holder is Component k && FieldOf(k.GetType(), part[0]) is null) holder = k.gameObject;
                     if (holder is GameObject g) holder = g.components.FirstOrDefault(x => FieldOf(x.GetType(), part[0]) is not null);
+                    if (holder is Component h) owner = h;
                     f = holder is null ? null : FieldOf(holder.GetType(), part[0]);
                     if (f is null) throw new ArgumentException("prefab " + name + ": no field " + link[0]);
-                    if (part.Length > 1) { holder = ((Array)f.GetValue(holder)).GetValue(int.Parse(part[1])); f = null; }
+                    if (part.Length > 1) { holder = ((Array)f.GetValue(holder)).GetValue(int.Parse(part[1])); f = null; chain.Clear(); }
                 }
-                f.SetValue(holder, PrefabValue(f.FieldType, link[1], ((Component)holder).transform, load));
+                f.SetValue(holder, PrefabValue(f.FieldType, link[1], owner.transform, load));
+                for (int i = chain.Count - 1; i >= 0 && chain[i].field.FieldType.IsValueType; i--)
+                    chain[i].field.SetValue(chain[i].holder, i + 1 < chain.Count ? chain[i + 1].holder : holder);
             }
             foreach (var g in Descendants(go, true).ToArray())
             {
@@ -560,7 +565,14 @@ namespace UnityEngine
                     return true;
             }
             var type = value.GetType();
-            if (type.IsValueType) return true;
+            // A [Serializable] struct of the game (a prefab's GUI linker) is copied field by field, so its object references point into the copy.
+            if (type.IsValueType)
+            {
+                if (type.IsPrimitive || type.IsEnum || !type.IsSerializable || IsStub(type) || type.Assembly == typeof(object).Assembly || depth > 7) return true;
+                result = Activator.CreateInstance(type);
+                CopyFields(value, result, map, depth + 1);
+                return true;
+            }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var list = (IList)Activator.CreateInstance(type);

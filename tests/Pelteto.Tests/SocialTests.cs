@@ -96,5 +96,42 @@ namespace Pelteto.Tests
             Assert.Contains("The chat server turned the message down.", screen);
             Assert.False(ChatManager.instance.isConnected);
         }
+
+        [Fact]
+        public void guild_search_join_members_leave_and_found_one()
+        {
+            lobby();
+            string screen = touch("DialogMenuManager.openGuildEstablish false", "gevSearch", "input inputName Embers", "gevSearchGuild");
+            Assert.Contains("guildName: Embers\nmasterName: Rowan", screen);
+
+            screen = touch("gevJoinGuild", "gevOpenManaging");
+            Assert.Contains("guildManager: Rowan", screen);
+            Assert.Contains("memberCount: 2/30", screen);
+            Assert.Contains("levelAndAvatarName: Lv1 Hero", screen);
+            Assert.True(Account.instance.isGuildJoined());
+
+            touch("gevLeave", "gevYes");
+            Assert.False(Account.instance.isGuildJoined());
+
+            screen = touch("DialogMenuManager.openGuildEstablish false", "input guildName Lanterns", "gevEstablish");
+            Assert.Contains("guildName: Lanterns", screen);
+            Assert.Contains("guildManager: Hero", screen);
+            Assert.Contains("goldText: 90,000", screen);
+        }
+
+        [Fact]
+        public void guild_names_refused_and_a_master_cannot_leave()
+        {
+            lobby();
+            touch("DialogMenuManager.openGuildEstablish false");
+            Assert.Contains("That name contains a word that is not allowed.", touch("input guildName badword", "gevEstablish"));
+            Assert.Contains("That guild name is already in use.", touch("gevOk", "input guildName embers", "gevEstablish"));
+            Assert.Contains("A guild name has 2 to 8 characters.", touch("gevOk", "input guildName Starlight", "gevEstablish"));
+            Assert.False(Account.instance.isGuildJoined());
+
+            touch("gevOk", "input guildName Lanterns", "gevEstablish");
+            Assert.Contains("The master must hand over the guild before leaving.", touch("gevLeave", "gevYes"));
+            Assert.True(Account.instance.isGuildJoined());
+        }
     }
 }
