@@ -59,8 +59,8 @@ namespace Pelteto
 		}
 
 		/// <summary>
-		/// A guild that takes anyone (apply type 0) takes the account at once; any other keeps the
-		/// request for its masters.
+		/// A guild that takes anyone (apply type 1, auto accept) takes the account at once; any other
+		/// keeps the request for its masters.
 		/// </summary>
 		private void reqApplyGuild(GuildSimpleInfo guildInfo)
 		{
@@ -74,7 +74,7 @@ namespace Pelteto
 				}
 
 				guiLinker.searchPopup.gameObject.SetActive(false);
-				if (value.applyType == 0)
+				if (value.applyType == 1)
 				{
 					openJoinedGuild();
 				}

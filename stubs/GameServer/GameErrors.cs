@@ -39,5 +39,7 @@ namespace StandIns
         public const int GuildFull = (20 << 24) + 1514;
         public const int NotInGuild = (20 << 24) + 1515;
         public const int MasterCannotLeave = (20 << 24) + 1516;
+        public const int NotGuildManager = (20 << 24) + 1517;
+        public const int NoGuildApplication = (20 << 24) + 1518;
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the game server's social routes: friends (lists, recommended, search, requests, accept, reject, cancel,
-// delete, cash points) and guilds (mine, search, found, apply, leave), answered from GameState in the protocol's JSON (Pelteto.Protocol RSFriend).
+// delete, cash points) and guilds (mine, search, found, apply, leave, applicants accepted or refused, sub-master, send
+// away), answered from GameState in the protocol's JSON (Pelteto.Protocol RSFriend).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,7 +21,7 @@ namespace StandIns
         public int Id;
         public string Name, Emblem, Notice = "", Introduction = "";
         public ulong Master, SubMaster;
-        public byte ApplyType; // 0: anyone joins at once; 1: a master takes the request
+        public byte ApplyType; // 1: anyone joins at once (auto accept); 0: a master takes the request
         public long Point;
         public DateTime Founded = DateTime.UtcNow;
         public readonly List<ulong> Members = new List<ulong>(), Applicants = new List<ulong>();
@@ -34,7 +35,7 @@ namespace StandIns
 
         // The other players a new account meets: each is made once, with one avatar; the first has asked every new account to
         // be friends, the others are there to be recommended.
-        static readonly (string name, uint playerCode, ushort level)[] OtherPlayers = { ("Mira", 16973824, 12), ("Rowan", 16908288, 8) };
+        public static readonly (string name, uint playerCode, ushort level)[] OtherPlayers = { ("Mira", 16973824, 12), ("Rowan", 16908288, 8) };
 
         public void StartSocial(AccountRecord account)
         {
@@ -48,11 +49,11 @@ namespace StandIns
                 other.SelectedAvatarId = other.Avatars[0].Id;
             }
             account.FriendRequestsIn.Add(Accounts.First(a => a.UserId == "player:" + OtherPlayers[0].name).Id);
-            // Rowan's guild takes anyone.
+            // Rowan's guild takes anyone; Mira, in no guild, asks to join each guild founded.
             if (Guilds.Count == 0)
             {
                 ulong rowan = Accounts.First(a => a.UserId == "player:" + OtherPlayers[1].name).Id;
-                Guilds.Add(new GuildRecord { Id = 1, Name = "Embers", Emblem = "Guildmark03", Master = rowan, Notice = "Camp at dusk." });
+                Guilds.Add(new GuildRecord { Id = 1, Name = "Embers", Emblem = "Guildmark03", Master = rowan, Notice = "Camp at dusk.", ApplyType = 1 });
                 Guilds[0].Members.Add(rowan);
             }
         }
@@ -85,7 +86,56 @@ namespace StandIns
             ("POST", "/game/accounts/{account}/guilds", MakeGuild),
             ("POST", "/game/accounts/{account}/guilds/{guild}/apply", ApplyGuild),
             ("DELETE", "/game/accounts/{account}/guilds/{guild}/members/{member}", LeaveGuild),
+            ("GET", "/game/accounts/{account}/guilds/{guild}/applies", c => new { memberList = Managed(c).Applicants.Select(id => GuildMember(c.State, id)).ToList() }),
+            ("PUT", "/game/accounts/{account}/guilds/{guild}/applies/{member}/accept", AcceptApplicant),
+            ("DELETE", "/game/accounts/{account}/guilds/{guild}/applies/{member}", c => new { result = Managed(c).Applicants.Remove(c.Number(c.Path["member"])) ? 1 : 0 }),
+            ("PUT", "/game/accounts/{account}/guilds/{guild}/sub_master/{member}", AppointSubMaster),
         };
+
+        // The account's guild, when it is its master or sub-master.
+        static GuildRecord Managed(Call c)
+        {
+            ulong me = c.Own().Id;
+            GuildRecord g = Guild(c);
+            return g.Master == me || g.SubMaster == me ? g : throw new Refusal(403, GameErrors.NotGuildManager);
+        }
+
+        // GuildMemberInfo.
+        static object GuildMember(GameState state, ulong id)
+        {
+            AccountRecord a = state.Account(id);
+            AvatarRecord v = a.Avatars.Find(x => x.Id == a.SelectedAvatarId) ?? a.Avatars.FirstOrDefault();
+            return new { accountId = a.Id, avatarId = v?.Id ?? 0, nickname = a.Nickname, name = v?.Name ?? "", level = v?.Level ?? 0, playerCode = v?.PlayerCode ?? 0, user_id = a.UserId, updateTimeUTC = DateTime.UtcNow };
+        }
+
+        static object AcceptApplicant(Call c)
+        {
+            GuildRecord g = Managed(c);
+            ulong id = c.Number(c.Path["member"]);
+            if (!g.Applicants.Remove(id))
+                throw new Refusal(400, GameErrors.NoGuildApplication);
+            if (c.State.GuildOf(id) != null)
+                throw new Refusal(400, GameErrors.AlreadyInGuild);
+            if (g.Members.Count >= c.State.Rules.Property("count.guild.max.member"))
+                throw new Refusal(400, GameErrors.GuildFull);
+            g.Members.Add(id);
+            foreach (GuildRecord other in c.State.Guilds)
+                other.Applicants.Remove(id);
+            return GuildMember(c.State, id);
+        }
+
+        // appoint 1 names a member sub-master, 0 takes the title back; the master only.
+        static object AppointSubMaster(Call c)
+        {
+            GuildRecord g = Guild(c);
+            ulong id = c.Number(c.Path["member"]);
+            if (g.Master != c.Own().Id)
+                throw new Refusal(403, GameErrors.NotGuildManager);
+            if (!g.Members.Contains(id) || id == g.Master)
+                throw new Refusal(400, GameErrors.NotInGuild);
+            g.SubMaster = c.Fields["appoint"] == "0" ? 0 : id;
+            return new { result = 1 };
+        }
 
         const int GuildNameMin = 2, GuildNameMax = 8;
 
@@ -113,11 +163,7 @@ namespace StandIns
                 guildLv = 1, introduction = g.Introduction, master = g.Master, subMaster = g.SubMaster, guildPoint = g.Point,
                 maxMember = c.State.Rules.Property("count.guild.max.member"), notice = g.Notice, reg_dateUTC = g.Founded, guildObjectInfo = new { },
             };
-            var members = g.Members.Select(c.State.Account).Select(a =>
-            {
-                AvatarRecord v = a.Avatars.Find(x => x.Id == a.SelectedAvatarId) ?? a.Avatars.FirstOrDefault();
-                return new { accountId = a.Id, avatarId = v?.Id ?? 0, nickname = a.Nickname, name = v?.Name ?? "", level = v?.Level ?? 0, playerCode = v?.PlayerCode ?? 0, user_id = a.UserId, updateTimeUTC = DateTime.UtcNow };
-            }).ToList();
+            var members = g.Members.Select(id => GuildMember(c.State, id)).ToList();
             return new { guildId = g.Id, info, memberList = members, history = new object[0], attendance = new object[0] };
         }
 
@@ -155,12 +201,15 @@ namespace StandIns
             var guild = new GuildRecord { Id = c.State.Guilds.Max(g => g.Id) + 1, Name = name, Emblem = c.Fields["emblem"] ?? "", Master = a.Id };
             guild.Members.Add(a.Id);
             c.State.Guilds.Add(guild);
+            AccountRecord mira = c.State.Accounts.Find(x => x.UserId == "player:" + GameState.OtherPlayers[0].name);
+            if (mira != null && c.State.GuildOf(mira.Id) == null)
+                guild.Applicants.Add(mira.Id);
             foreach (GuildRecord other in c.State.Guilds)
                 other.Applicants.Remove(a.Id);
             return new { gold = a.Gold, guildId = guild.Id };
         }
 
-        // ApplyResult: a guild of apply type 0 takes the account; another keeps it among its applicants.
+        // ApplyResult: a guild of apply type 1 takes the account; another keeps it among its applicants.
         static object ApplyGuild(Call c)
         {
             AccountRecord a = c.Own();
@@ -169,7 +218,7 @@ namespace StandIns
                 throw new Refusal(400, GameErrors.AlreadyInGuild);
             if (g.Members.Count >= c.State.Rules.Property("count.guild.max.member"))
                 throw new Refusal(400, GameErrors.GuildFull);
-            if (g.ApplyType == 0)
+            if (g.ApplyType == 1)
             {
                 g.Members.Add(a.Id);
                 foreach (GuildRecord other in c.State.Guilds)
@@ -180,17 +229,18 @@ namespace StandIns
             return new { guildId = g.Id, applyType = g.ApplyType };
         }
 
-        // The account leaves; its master must hand the guild over or dismiss it first.
+        // The account leaves (its master must hand the guild over or dismiss it first), or a master sends a member away.
         static object LeaveGuild(Call c)
         {
             AccountRecord a = c.Own();
-            GuildRecord g = Guild(c);
-            if (c.Number(c.Path["member"]) != a.Id || !g.Members.Contains(a.Id))
+            ulong id = c.Number(c.Path["member"]);
+            GuildRecord g = id == a.Id ? Guild(c) : Managed(c);
+            if (!g.Members.Contains(id))
                 throw new Refusal(400, GameErrors.NotInGuild);
-            if (g.Master == a.Id)
+            if (g.Master == id)
                 throw new Refusal(400, GameErrors.MasterCannotLeave);
-            g.Members.Remove(a.Id);
-            if (g.SubMaster == a.Id)
+            g.Members.Remove(id);
+            if (g.SubMaster == id)
                 g.SubMaster = 0;
             return new { result = g.Members.Count };
         }

@@ -1,4 +1,5 @@
 using System.Linq;
+using Pelteto.Protocol;
 using Xunit;
 
 namespace Pelteto.Tests
@@ -98,7 +99,7 @@ namespace Pelteto.Tests
         }
 
         [Fact]
-        public void guild_search_join_members_leave_and_found_one()
+        public void guild_search_join_members_leave_found_one_accept_a_request_and_name_a_sub_master()
         {
             lobby();
             string screen = touch("DialogMenuManager.openGuildEstablish false", "gevSearch", "input inputName Embers", "gevSearchGuild");
@@ -117,10 +118,21 @@ namespace Pelteto.Tests
             Assert.Contains("guildName: Lanterns", screen);
             Assert.Contains("guildManager: Hero", screen);
             Assert.Contains("goldText: 90,000", screen);
+
+            // Mira asks to join the new guild: taken in, then named sub-master.
+            screen = touch("gevOpenManaging", "gevTabAcceptMember");
+            Assert.Contains("requestCount: Requests 1 / 30", screen);
+            screen = touch("gevAccept", "gevYes", "gevTabGuildMember");
+            Assert.Contains("memberCount: 2/30", screen);
+            screen = touch("gevDelegateSubManager", "gevSelectItem", "gevConfirmDelegation");
+            Assert.Contains("Make Mira the sub-master?", screen);
+            touch("gevYes");
+            GuildMemberInfo mira = Account.instance.guild.guildMembers.Single(m => m.name == "Mira");
+            Assert.Equal(mira.accountId, Account.instance.guild.guildInfo.subMaster);
         }
 
         [Fact]
-        public void guild_names_refused_and_a_master_cannot_leave()
+        public void guild_names_refused_a_master_cannot_leave_and_a_request_is_turned_down()
         {
             lobby();
             touch("DialogMenuManager.openGuildEstablish false");
@@ -132,6 +144,11 @@ namespace Pelteto.Tests
             touch("gevOk", "input guildName Lanterns", "gevEstablish");
             Assert.Contains("The master must hand over the guild before leaving.", touch("gevLeave", "gevYes"));
             Assert.True(Account.instance.isGuildJoined());
+
+            // A request turned down is gone.
+            string screen = touch("gevOk", "gevOpenManaging", "gevTabAcceptMember", "gevRefusal", "gevYes");
+            Assert.Contains("requestCount: Requests 0 / 30", screen);
+            Assert.Equal(1, Account.instance.guild.guildMembers.Count);
         }
     }
 }
