@@ -79,6 +79,9 @@ namespace Pelteto.Tests
             screen = touch("input whisperInput Mira", "input chatInput psst", "gevSend");
             Assert.Contains("nickName: To [5CFF29]Mira[-]\nmessage: psst", screen);
             Assert.Contains("Mira[-] cannot receive whispers now.", screen);
+            screen = touch("gevFilter Whisper");
+            Assert.Contains("messages: [FC5598]［Whisper］[-][5CFF29]Hero[-]: psst\n", screen);
+            touch("gevFilter All");
 
             screen = touch("input whisperInput ", "input channelInput 3", "gevChangeChannel");
             Assert.Contains("Moved to chat channel 3.", screen);
@@ -149,6 +152,13 @@ namespace Pelteto.Tests
             string screen = touch("gevOk", "gevOpenManaging", "gevTabAcceptMember", "gevRefusal", "gevYes");
             Assert.Contains("requestCount: Requests 0 / 30", screen);
             Assert.Equal(1, Account.instance.guild.guildMembers.Count);
+        }
+
+        [Fact]
+        public void stall_menu_opens_from_the_lobby()
+        {
+            lobby();
+            Assert.Contains("titleText: Stall", touch("DialogMenuManager.openStallMenu"));
         }
     }
 }
