@@ -41,5 +41,7 @@ namespace StandIns
         public const int MasterCannotLeave = (20 << 24) + 1516;
         public const int NotGuildManager = (20 << 24) + 1517;
         public const int NoGuildApplication = (20 << 24) + 1518;
+        public const int CarrotsNotGrown = (20 << 24) + 1520;
+        public const int CarrotsAllHarvested = (20 << 24) + 1521;
     }
 }

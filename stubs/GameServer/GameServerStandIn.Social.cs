@@ -13,6 +13,8 @@ namespace StandIns
         public readonly Dictionary<ulong, DateTime> Friends = new Dictionary<ulong, DateTime>();
         public readonly HashSet<ulong> FriendRequestsIn = new HashSet<ulong>(); // accounts that asked to be friends
         public uint FriendPoints; // cash points received from friends
+        public int CarrotSteps; // harvest steps of the carrot farm taken today (CarrotDay)
+        public DateTime CarrotDay;
     }
 
     // A guild: its master and sub-master, its members (the master first) and the accounts that asked to join.
@@ -79,6 +81,7 @@ namespace StandIns
             ("DELETE", "/game/accounts/{account}/friends/{friend}", DeleteFriend),
             ("PUT", "/game/accounts/{account}/friends/{friend}/cash_point", SendCashPoint),
             ("PUT", "/game/accounts/{account}/friends/cash_point", SendCashPointToAll),
+            ("PUT", "/game/accounts/{account}/cash_point", HarvestCarrots),
             ("GET", "/game/accounts/{account}/guild", MyGuild),
             ("GET", "/game/accounts/{account}/guilds/search", SearchGuild),
             ("GET", "/game/accounts/{account}/guilds/applies", c => new { list = c.State.Guilds.Where(g => g.Applicants.Contains(c.Own().Id)).Select(g => GuildSimple(c.State, g)).ToList() }),
@@ -135,6 +138,36 @@ namespace StandIns
                 throw new Refusal(400, GameErrors.NotInGuild);
             g.SubMaster = c.Fields["appoint"] == "0" ? 0 : id;
             return new { result = 1 };
+        }
+
+        // subcash_reward_table: the carrot farm's steps, each a target of cash points and its sub-cash.
+        static readonly Lazy<(uint target, uint reward)[]> carrotSteps = new Lazy<(uint, uint)[]>(() =>
+        {
+            string text = UnityEngine.Resources.Load<UnityEngine.TextAsset>("tables/subcash_reward_table")?.text;
+            return text == null ? new (uint, uint)[0] : System.Xml.Linq.XDocument.Parse(text).Root.Elements("subcash_reward_template")
+                .Select(e => ((uint?)e.Attribute("target_amount") ?? 0, (uint?)e.Attribute("reward_amount") ?? 0)).OrderBy(r => r.Item1).ToArray();
+        });
+
+        // CashPointExchangeResult: the next step of the day, once the points reach its target (two an hour of the day, as
+        // the farm shows them, and the cash points friends sent); its sub-cash goes to the account.
+        static object HarvestCarrots(Call c)
+        {
+            AccountRecord a = c.Own();
+            DateTime now = DateTime.Now;
+            if (a.CarrotDay != now.Date)
+            {
+                a.CarrotDay = now.Date;
+                a.CarrotSteps = 0;
+            }
+            var steps = carrotSteps.Value;
+            if (a.CarrotSteps >= steps.Length)
+                throw new Refusal(400, GameErrors.CarrotsAllHarvested);
+            var step = steps[a.CarrotSteps];
+            if (step.target > (uint)(now.Hour + 1) * 2 + a.FriendPoints)
+                throw new Refusal(400, GameErrors.CarrotsNotGrown);
+            a.SubCash += step.reward;
+            a.CarrotSteps++;
+            return new { step = a.CarrotSteps, count = step.reward };
         }
 
         const int GuildNameMin = 2, GuildNameMax = 8;

@@ -116,7 +116,8 @@ namespace UnityEngine
         }
 
         // A linked field's value: "n parts" fills an array with n fresh objects, each in a page object of its own (a tab's
-        // page); a number or an enum name a plain value; else the path of another prefab.
+        // page), n blank textures, or n [Serializable] class values filled as fields; a number or an enum name a plain
+        // value; else the path of another prefab.
         static object PrefabValue(Type type, string text, Transform parent, Func<string, GameObject> load)
         {
             if (type.IsArray && text.EndsWith(" parts"))
@@ -125,6 +126,19 @@ namespace UnityEngine
                 var items = Array.CreateInstance(element, int.Parse(text.Split(' ')[0]));
                 for (int i = 0; i < items.Length; i++)
                 {
+                    // A texture (or another asset) is a blank one; a [Serializable] class is made and filled as a field would be.
+                    if (typeof(Object).IsAssignableFrom(element) && !typeof(Component).IsAssignableFrom(element) && element != typeof(GameObject))
+                    {
+                        items.SetValue(element == typeof(Texture2D) ? new Texture2D(1, 1) : Activator.CreateInstance(element, true), i);
+                        continue;
+                    }
+                    if (!typeof(Object).IsAssignableFrom(element))
+                    {
+                        var inner = Activator.CreateInstance(element, true);
+                        FillFields(inner, parent, 1);
+                        items.SetValue(inner, i);
+                        continue;
+                    }
                     var page = NewRawObject(element.Name + "Page" + (i + 1));
                     page.transform.SetParent(parent, false);
                     var part = NewRawObject(element.Name + (i + 1));

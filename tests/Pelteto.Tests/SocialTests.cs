@@ -160,5 +160,23 @@ namespace Pelteto.Tests
             lobby();
             Assert.Contains("titleText: Stall", touch("DialogMenuManager.openStallMenu"));
         }
+
+        [Fact]
+        public void carrot_farm_harvests_the_first_step_for_sub_cash_and_not_one_still_growing()
+        {
+            lobby();
+            string screen = touch("DialogMenuManager.openCarrotPoint");
+            Assert.Contains("progressLabel: " + (System.DateTime.Now.Hour + 1) * 2 + " / 80", screen);
+
+            screen = touch("gevPressedPointButton_1");
+            Assert.Contains("message: Harvest complete!", screen);
+            Assert.Equal(1005u, Account.instance.subCash);
+            Assert.Equal(1, (int)Account.instance.cashPointUsedCount);
+
+            // 80 points are more than the hours of a day give.
+            touch("gevPressedPointButton_5");
+            Assert.Equal(1005u, Account.instance.subCash);
+            Assert.Equal(1, (int)Account.instance.cashPointUsedCount);
+        }
     }
 }
