@@ -66,6 +66,7 @@ namespace Host
                     EngineLoop.CreateSceneObject("DialogMenuManager", typeof(DialogMenuManager));
                     EngineLoop.CreateSceneObject("Square", go => Set(go.GetComponent<SquareManager>(), "_isGuildHall", scene == "GuildHall"), typeof(SquareManager));
                     EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));
+                    EngineLoop.CreateSceneObject("FishingSpot", typeof(FishingController));
                     // The chat window, closed, with its controller inside.
                     EngineLoop.CreateSceneObject("ChatDialogManager", go =>
                     {

@@ -36,6 +36,14 @@ namespace Pelteto
             RequestDelete (url, null, callback, true);
         }
 
+        public void catchFish( AccountId accountId, bool chance, Action<RequestResultCode, Fish, Action> callback )
+        {
+            _formFields.Clear ();
+            _formFields.Add (new KeyValue ("chance", chance ? "1" : "0"));
+            string url = string.Format ("{0}/game/accounts/{1}/fishing", Url.getGameServerUrl (), accountId);
+            RequestPut (url, _formFields, callback, true);
+        }
+
         public void buyCoupon( AccountId accountId, DataCode.Value shopItemCode, PaymentMethod paymentMethod, uint cost, Action<RequestResultCode, ShopItemResult, Action> callback )
         {
             _formFields.Clear ();
@@ -972,6 +980,12 @@ namespace Pelteto
             _formFields.Add (new KeyValue ("message", message));
             string url = string.Format ("{0}/game/accounts/{1}/expeditions/{2}/supporters/{3}", Url.getGameServerUrl (), accountId, (uint)expeditionCode, (uint)supporterCode);
             RequestPost (url, _formFields, callback, true);
+        }
+
+        public void startFishing( AccountId accountId, Action<RequestResultCode, FishingStartResult, Action> callback )
+        {
+            string url = string.Format ("{0}/game/accounts/{1}/fishing", Url.getGameServerUrl (), accountId);
+            RequestPost (url, null, callback, true);
         }
 
         public void startGuildTotalWar( AccountId accountId, AvatarId avatarId, DataCode.Value guildTotalWarCode, bool autoSkill, bool autoTransform, Action<RequestResultCode, GuildTotalWarStartResult, Action> callback )

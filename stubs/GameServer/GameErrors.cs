@@ -43,5 +43,7 @@ namespace StandIns
         public const int NoGuildApplication = (20 << 24) + 1518;
         public const int CarrotsNotGrown = (20 << 24) + 1520;
         public const int CarrotsAllHarvested = (20 << 24) + 1521;
+        public const int NoBait = (20 << 24) + 1522;
+        public const int NothingBiting = (20 << 24) + 1523;
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the game server's social routes: friends (lists, recommended, search, requests, accept, reject, cancel,
 // delete, cash points) and guilds (mine, search, found, apply, leave, applicants accepted or refused, sub-master, send
-// away), answered from GameState in the protocol's JSON (Pelteto.Protocol RSFriend).
+// away), the carrot farm and fishing, answered from GameState in the protocol's JSON (Pelteto.Protocol RSFriend).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +15,9 @@ namespace StandIns
         public uint FriendPoints; // cash points received from friends
         public int CarrotSteps; // harvest steps of the carrot farm taken today (CarrotDay)
         public DateTime CarrotDay;
+        public readonly Dictionary<int, int> FishBowl = new Dictionary<int, int>(); // fish type (PaymentMethod) -> count
+        public int Casts; // casts of the line today (FishingDay)
+        public DateTime FishingDay, FishUpUTC; // FishUpUTC: when the fish on the line bites, MinValue when no line is out
     }
 
     // A guild: its master and sub-master, its members (the master first) and the accounts that asked to join.
@@ -82,6 +85,9 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/friends/{friend}/cash_point", SendCashPoint),
             ("PUT", "/game/accounts/{account}/friends/cash_point", SendCashPointToAll),
             ("PUT", "/game/accounts/{account}/cash_point", HarvestCarrots),
+            ("GET", "/game/accounts/{account}/fish_bowl", c => new { list = c.Own().FishBowl.Select(f => new { type = f.Key, value = f.Value }).ToList() }),
+            ("POST", "/game/accounts/{account}/fishing", CastLine),
+            ("PUT", "/game/accounts/{account}/fishing", CatchFish),
             ("GET", "/game/accounts/{account}/guild", MyGuild),
             ("GET", "/game/accounts/{account}/guilds/search", SearchGuild),
             ("GET", "/game/accounts/{account}/guilds/applies", c => new { list = c.State.Guilds.Where(g => g.Applicants.Contains(c.Own().Id)).Select(g => GuildSimple(c.State, g)).ToList() }),
@@ -168,6 +174,50 @@ namespace StandIns
             a.SubCash += step.reward;
             a.CarrotSteps++;
             return new { step = a.CarrotSteps, count = step.reward };
+        }
+
+        // fish_table: the fish types (their code's index, a PaymentMethod) from the plainest grade up.
+        static readonly Lazy<int[]> fishTypes = new Lazy<int[]>(() =>
+        {
+            string text = UnityEngine.Resources.Load<UnityEngine.TextAsset>("tables/fish_table")?.text;
+            return text == null ? new int[0] : System.Xml.Linq.XDocument.Parse(text).Root.Elements("fish_template")
+                .OrderBy(e => (uint?)e.Attribute("grade") ?? 0).Select(e => (int)(((uint?)e.Attribute("fish_code") ?? 0) & 0xFFFFFF)).ToArray();
+        });
+
+        // Seconds from a cast to the bite.
+        const int BiteSeconds = 2;
+
+        // FishingStartResult: a cast takes one bait of the day (count.fish.bait).
+        static object CastLine(Call c)
+        {
+            AccountRecord a = c.Own();
+            DateTime now = DateTime.UtcNow;
+            if (a.FishingDay != DateTime.Now.Date)
+            {
+                a.FishingDay = DateTime.Now.Date;
+                a.Casts = 0;
+            }
+            int max = (int)c.State.Rules.Property("count.fish.bait");
+            if (a.Casts >= max)
+                throw new Refusal(400, GameErrors.NoBait);
+            a.Casts++;
+            a.FishUpUTC = now.AddSeconds(BiteSeconds);
+            return new { fishUpTimeUTC = a.FishUpUTC, count = a.Casts, maxCount = max };
+        }
+
+        // Fish: the catch and the count of its kind now in the bowl; the chance button pulls the best grade in.
+        static object CatchFish(Call c)
+        {
+            AccountRecord a = c.Own();
+            if (a.FishUpUTC == DateTime.MinValue || DateTime.UtcNow < a.FishUpUTC)
+                throw new Refusal(400, GameErrors.NothingBiting);
+            a.FishUpUTC = DateTime.MinValue;
+            int[] types = fishTypes.Value;
+            if (types.Length == 0)
+                return new { type = 0, value = 0 };
+            int type = c.Fields["chance"] == "1" ? types[types.Length - 1] : types[0];
+            a.FishBowl[type] = a.FishBowl.TryGetValue(type, out int held) ? held + 1 : 1;
+            return new { type, value = a.FishBowl[type] };
         }
 
         const int GuildNameMin = 2, GuildNameMax = 8;

@@ -178,5 +178,32 @@ namespace Pelteto.Tests
             Assert.Equal(1005u, Account.instance.subCash);
             Assert.Equal(1, (int)Account.instance.cashPointUsedCount);
         }
+
+        [Fact]
+        public void fishing_casts_catches_into_the_fish_bowl_and_the_chance_pulls_the_best_fish()
+        {
+            lobby();
+            string screen = touch("FishingController.startFishing");
+            Assert.True(FishingController.instance.isFishing);
+            Assert.Contains("fishingCount: 4/5", screen);
+
+            touch("wait 2.5");
+            Assert.False(FishingController.instance.isFishing);
+            Assert.Equal(1, Account.instance.getFishList().Single(f => f.type == 115).value);   // Perch
+
+            touch("FishingController.startFishing", "gevChance", "wait 2.5");
+            Assert.Equal(1, Account.instance.getFishList().Single(f => f.type == 117).value);   // Goldfin
+        }
+
+        [Fact]
+        public void fishing_stops_when_the_day_s_bait_is_used()
+        {
+            lobby();
+            for (int i = 0; i < 5; i++)
+                touch("FishingController.startFishing", "wait 2.2");
+            Assert.Equal(5, Account.instance.getFishList().Single(f => f.type == 115).value);
+            Assert.Contains("No bait is left today.", touch("FishingController.startFishing"));
+            Assert.False(FishingController.instance.isFishing);
+        }
     }
 }
