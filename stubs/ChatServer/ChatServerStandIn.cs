@@ -166,7 +166,7 @@ namespace StandIns
                     Push(InChannel(link.Channel), "onCampfire", new JObject { ["uid"] = link.User.AccountId, ["slot"] = body["slot"], ["big"] = (int?)body["big"] == 1 });
                     return Code(Ok);
                 case "connector.entryHandler.broadcastToChatServers":
-                    return Broadcast(body);
+                    return Broadcast(link, body);
                 case "connector.entryHandler.enterGuild":
                     link.Guild = ulong.TryParse((string)body["gid"], out ulong gid) ? gid : 0;
                     Push(links.Where(l => l != link && l.Guild == link.Guild), "onGuildAdd", link.Participant());
@@ -207,9 +207,16 @@ namespace StandIns
         }
 
         // Whispers go to the links whose player bears the name; answers, invitations and their replies to the account "to".
-        static JObject Broadcast(JObject body)
+        // The sender is the link's player, whatever the message says.
+        static JObject Broadcast(Link link, JObject body)
         {
             string cmd = (string)body["cmd"];
+            body["fromAccountId"] = link.User.AccountId;
+            body["fromNickname"] = link.User.Nickname.Length > 0 ? link.User.Nickname : link.User.Name;
+            if (body["fromAvatarId"] != null)
+                body["fromAvatarId"] = link.User.AvatarId;
+            if (body["fromAvatarCode"] != null)
+                body["fromAvatarCode"] = link.User.PlayerCode;
             if (cmd == "whisper")
             {
                 string to = (string)body["toNickname"] ?? "";

@@ -89,6 +89,64 @@ namespace Pelteto.Tests
         }
 
         [Fact]
+        public void chat_a_whisper_goes_to_another_player_on_chat_and_one_comes_back()
+        {
+            lobby();
+            touch("DialogGameInfoUI.gevOpenChatDialog");
+            var whispers = new System.Collections.Generic.List<SimpleJson.JsonObject>();
+            var wren = otherPlayerOnChat("Wren", whispers);
+
+            string screen = touch("input whisperInput Wren", "input chatInput are you there", "gevSend", "wait 2.5");
+            Assert.Equal("are you there", (string)whispers.Single()["content"]);
+            Assert.DoesNotContain("cannot receive whispers", screen);
+
+            // The sender fields are left empty: the chat server names the link's player.
+            var whisper = new SimpleJson.JsonObject { { "cmd", "whisper" }, { "fromAccountId", 0 }, { "fromNickname", "" }, { "fromAvatarId", 0 },
+                { "fromAvatarCode", 16908288 }, { "toNickname", "Hero" }, { "content", "right here" } };
+            wren.request("connector.entryHandler.broadcastToChatServers", whisper, answer => { });
+            screen = touch("screen");
+            Assert.Contains("nickName: From [5CFF29]Wren[-]\nmessage: right here", screen);
+            wren.disconnect();
+        }
+
+        // Another guest of the game server with one avatar, on chat through a Pomelo link of its own; whispers to it are
+        // kept and answered as the game answers them.
+        static Pomelo.DotNetClient.PomeloClient otherPlayerOnChat(string name, System.Collections.Generic.List<SimpleJson.JsonObject> whispers)
+        {
+            string url = Url.getGameServerUrl();
+            var http = new System.Net.Http.HttpClient();
+            string post(string path, string form)
+            {
+                var content = new System.Net.Http.StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
+                var answer = http.PostAsync(url + path, content).Result;
+                if (answer.Headers.TryGetValues("Set-Cookie", out var cookies))
+                    http.DefaultRequestHeaders.Add("Cookie", cookies.First().Split(';')[0]);
+                return answer.Content.ReadAsStringAsync().Result;
+            }
+            var packed = new System.IO.MemoryStream();
+            using (var zlib = new System.IO.Compression.ZLibStream(packed, System.IO.Compression.CompressionLevel.Optimal, true))
+                zlib.Write(System.Text.Encoding.UTF8.GetBytes("platform=1&access_token=&language=en"));
+            string accountId = (string)Newtonsoft.Json.Linq.JObject.Parse(post("/login", "data=" + System.Uri.EscapeDataString(System.Convert.ToBase64String(packed.ToArray()))))["accountId"];
+            string avatarId = (string)Newtonsoft.Json.Linq.JObject.Parse(post("/game/accounts/" + accountId + "/avatars", "name=" + name + "&player_code=16908288"))["avatarId"];
+            http.GetAsync(url + "/game/accounts/" + accountId + "/avatars/" + avatarId).Result.EnsureSuccessStatusCode();
+            string session = http.DefaultRequestHeaders.GetValues("Cookie").First().Split('=')[1];
+
+            var chat = new Pomelo.DotNetClient.PomeloClient(false);
+            var address = Url.getChatServerAddress();
+            chat.initClientExtented(address.key, int.Parse(address.value), 1000, () => chat.connect(null, handshake =>
+                chat.request("connector.entryHandler.enter", new SimpleJson.JsonObject { { "sessionId", session }, { "appear", false }, { "rid", 1 },
+                    { "transform", new ChatTransform().toJson() } }, entered => { })));
+            chat.on("onWhisper", message =>
+            {
+                whispers.Add(message);
+                chat.request("connector.entryHandler.broadcastToChatServers", new SimpleJson.JsonObject { { "cmd", "whisper_response" },
+                    { "fromAccountId", ulong.Parse(accountId) }, { "fromNickname", name }, { "to", message["fromAccountId"] } }, answer => { });
+            });
+            touch("screen");
+            return chat;
+        }
+
+        [Fact]
         public void chat_the_input_holds_the_longest_message_and_the_server_refuses_a_longer_one()
         {
             lobby();
