@@ -1,6 +1,6 @@
 // Stand-in for the game server's social routes: friends (lists, recommended, search, requests, accept, reject, cancel,
 // delete, cash points) and guilds (mine, search, found, apply, leave, applicants accepted or refused, sub-master, send
-// away), the carrot farm and fishing, answered from GameState in the protocol's JSON (Pelteto.Protocol RSFriend).
+// away), the carrot farm and fishing, answered from GameState in the protocol's JSON (Pelteto.Protocol).
 using System;
 using System.Collections.Generic;
 using System.Linq;
