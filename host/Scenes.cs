@@ -121,6 +121,19 @@ namespace Host
                     Music(scene == "Lobby" ? "BGMs_Lobby_001" : "BGMs_GuildHall_001");
                     EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));
                     EngineLoop.CreateSceneObject("DialogEventManager", typeof(DialogEventManager));
+                    EngineLoop.CreateSceneObject("FishingSpot", typeof(FishingController));
+                    // The chat window, closed, with its controller inside.
+                    EngineLoop.CreateSceneObject("ChatDialogManager", go =>
+                    {
+                        var manager = go.GetComponent<ChatDialogManager>();
+                        var window = (GameObject)Get(manager, "chatDialog");
+                        var controller = (ChatDialogController)Get(manager, "_chatDlgCtrl");
+                        controller.transform.SetParent(window.transform, false);
+                        ((UIInput)Get(controller, "chatInput")).characterLimit = 60;
+                        Set(controller, "balloonPrefab", Resources.Load<GameObject>("guis/ChatMessageBalloon"));
+                        Set(controller, "systemMessagePrefab", Resources.Load<GameObject>("guis/ChatSystemMessage"));
+                        window.SetActive(false);
+                    }, typeof(ChatDialogManager));
                     break;
                 default:
                     Debug.LogError("Host: no scene " + scene);

@@ -82,6 +82,9 @@ namespace Pelteto
             input.eventMoveByPress += moveLocalPlayer;
             input.eventMoveToSquareNpc += onMoveByTouch;
 
+            // The square's channel: the local player appears in it once the chat server takes it.
+            chat.checkConnection();
+
             if (_isGuildHall)
             {
                 _guildHallItemController.refreshAllItems();

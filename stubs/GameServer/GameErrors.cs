@@ -56,5 +56,27 @@ namespace StandIns
         public const int RewardTaken = (20 << 24) + 1432;       // the reward has been taken already
         public const int AchievementUnknown = (20 << 24) + 1440; // no achievement has this code
         public const int AchievementNotDone = (20 << 24) + 1441; // the achievement's target is not reached yet
+        // Friends, chat and guild (1500..1599).
+        public const int NoSuchPlayer = (20 << 24) + 1500;
+        public const int AlreadyFriend = (20 << 24) + 1501;
+        public const int AlreadyRequested = (20 << 24) + 1502;
+        public const int FriendRequestsFull = (20 << 24) + 1503;
+        public const int NoFriendRequest = (20 << 24) + 1504;
+        public const int FriendsFull = (20 << 24) + 1505;
+        public const int NotFriend = (20 << 24) + 1506;
+        public const int PointsAlreadySent = (20 << 24) + 1507;
+        public const int NoSuchGuild = (20 << 24) + 1510;
+        public const int AlreadyInGuild = (20 << 24) + 1511;
+        public const int GuildNameLength = (20 << 24) + 1512;   // a guild name of 2 to 8 characters
+        public const int GuildNameTaken = (20 << 24) + 1513;
+        public const int GuildFull = (20 << 24) + 1514;
+        public const int NotInGuild = (20 << 24) + 1515;
+        public const int MasterCannotLeave = (20 << 24) + 1516;
+        public const int NotGuildManager = (20 << 24) + 1517;
+        public const int NoGuildApplication = (20 << 24) + 1518;
+        public const int CarrotsNotGrown = (20 << 24) + 1520;
+        public const int CarrotsAllHarvested = (20 << 24) + 1521;
+        public const int NoBait = (20 << 24) + 1522;
+        public const int NothingBiting = (20 << 24) + 1523;
     }
 }

@@ -84,6 +84,7 @@ namespace StandIns
                 GiveItem(account, code, count);
             foreach (var (itemCode, count) in StartPosts)
                 SendPost(account, itemCode, count);
+            StartSocial(account);
             return (account, true);
         }
 

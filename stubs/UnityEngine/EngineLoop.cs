@@ -154,6 +154,12 @@ namespace UnityEngine
                 var items = Array.CreateInstance(element, int.Parse(text.Split(' ')[0]));
                 for (int i = 0; i < items.Length; i++)
                 {
+                    // A texture (or another asset) is a blank one.
+                    if (typeof(Object).IsAssignableFrom(element) && !typeof(Component).IsAssignableFrom(element) && element != typeof(GameObject))
+                    {
+                        items.SetValue(element == typeof(Texture2D) ? new Texture2D(1, 1) : Activator.CreateInstance(element, true), i);
+                        continue;
+                    }
                     if (!typeof(Object).IsAssignableFrom(element))
                     {
                         var plain = Activator.CreateInstance(element, true);
