@@ -326,6 +326,65 @@ namespace Pelteto
             });
         }
 
+        /// <summary>
+        /// Locks or unlocks the equipment; the local state changes only after the server accepts it.
+        /// </summary>
+        public void gevLock()
+        {
+            EquipmentItem equipment = _item as EquipmentItem;
+            if (equipment == null || !_myInfo)
+            {
+                return;
+            }
+
+            byte state = (byte)(equipment.lockState == 1 ? 0 : 1);
+            MonoSingleton<SessionManager>.instance.lockItem(Singleton<Account>.instance.id, equipment.itemId, state, (resultCode, value, retry) =>
+            {
+                if (!SessionManager.isOK(resultCode))
+                {
+                    MonoSingleton<SessionManager>.instance.requestErrorAction(resultCode, retry);
+                    return;
+                }
+
+                equipment.lockState = state;
+                guiLinker.setItemLockState(state);
+                updateButtons();
+                inventorySlotUpdate(false);
+            });
+        }
+
+        /// <summary>
+        /// Sells the bag's equipment for the gold the server gives (PublicResult.result) after a yes.
+        /// </summary>
+        public void gevSell()
+        {
+            InventoryItem item = _item;
+            Account account = Singleton<Account>.instance;
+            uint gold = account.inventory.getSellGoldAmount(((EquipmentItem)item).level, ((EquipmentItem)item).grade);
+            MonoSingleton<CommonMessageBox>.instance.showYesNo(string.Format(L10n.getText("txt_prefix_sell"), gold), L10n.getText("txt_ui_sell"), string.Empty, (MessageBoxAction action) =>
+            {
+                if (action != MessageBoxAction.Yes)
+                {
+                    return;
+                }
+
+                MonoSingleton<SessionManager>.instance.sellItem(account.id, item.itemId, (resultCode, value, retry) =>
+                {
+                    if (!SessionManager.isOK(resultCode))
+                    {
+                        MonoSingleton<SessionManager>.instance.requestErrorAction(resultCode, retry);
+                        return;
+                    }
+
+                    MonoSingleton<ContentManager>.instance.pushGameConfig(ConsumableItemType.Gold, (uint)value.result);
+                    account.inventory.removeItem(item.itemId);
+                    inventorySlotUpdate(false);
+                    updateGameInfo();
+                    gevClose();
+                });
+            });
+        }
+
         public void gevCompose()
         {
             Action<ItemId> action = _composeOption == ItemComposeOption.Registeration ? _composeRegistration : _composeRelease;
@@ -498,6 +557,8 @@ namespace Pelteto
                 bool worn = _avatar.getEquippedItemByItemId(equipment.itemId) != null;
                 guiLinker.equipText.text = L10n.getText(worn ? "txt_ui_unequip" : "txt_ui_equip");
             }
+            guiLinker.sellButton.SetActive(own && equipment != null && _source == TooltipSource.Inventory && equipment.lockState == EquipItemLock.None
+                && (_avatar == null || _avatar.getEquippedItemByItemId(equipment.itemId) == null));
             guiLinker.equippedItemLabel.gameObject.SetActive(_compareType == CompareType.Base);
             guiLinker.toggleRingButton.SetActive(_compareType == CompareType.Target && EquipSlot.isSlotRing(_equipSlot));
             guiLinker.ConsumableUseButton.SetActive(own && _source == TooltipSource.Inventory && _item is ConsumableItem);

@@ -18,6 +18,7 @@ namespace Pelteto
 
             gameInfoLobby.enableUIUpdate();
             gameInfoLobby.updateContent();
+            Singleton<Account>.instance.reqInventoryInfoEnterLobby(null);
 
             gameManager.lobbySceneReadied();
 

@@ -1162,6 +1162,20 @@ namespace Pelteto
             RequestPut (url, null, callback, true);
         }
 
+        public void lockItem( AccountId accountId, ItemId itemId, byte state, Action<RequestResultCode, PublicResult, Action> callback )
+        {
+            _formFields.Clear ();
+            _formFields.Add (new KeyValue ("state", state.ToString()));
+            string url = string.Format ("{0}/game/accounts/{1}/items/{2}/lock", Url.getGameServerUrl (), accountId, (ulong)itemId);
+            RequestPut (url, _formFields, callback, true);
+        }
+
+        public void sellItem( AccountId accountId, ItemId itemId, Action<RequestResultCode, PublicResult, Action> callback )
+        {
+            string url = string.Format ("{0}/game/accounts/{1}/items/{2}/sell", Url.getGameServerUrl (), accountId, (ulong)itemId);
+            RequestPut (url, null, callback, true);
+        }
+
         public void expandEquipmentInventory( AccountId accountId, Action<RequestResultCode, ExpandInventoryResult, Action> callback )
         {
             string url = string.Format ("{0}/game/accounts/{1}/inventory/expand", Url.getGameServerUrl (), accountId);

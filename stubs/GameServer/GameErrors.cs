@@ -29,5 +29,6 @@ namespace StandIns
         public const int CannotUse = (20 << 24) + 1203;       // not a consumable, or none left
         public const int FatigueFull = (20 << 24) + 1204;     // a candy while fatigue is at its maximum
         public const int ExpandMax = (20 << 24) + 1205;       // the bag is at count.max.equip.expand
+        public const int ItemLocked = (20 << 24) + 1206;      // a locked equipment cannot be sold
     }
 }

@@ -91,6 +91,8 @@ namespace StandIns
             ("DELETE", "/game/accounts/{account}/avatars/{avatar}/equipments/{item}", Unequip),
             ("PUT", "/game/accounts/{account}/items/{item}/use", UseItem),
             ("PUT", "/game/accounts/{account}/items/sell_by_grade", SellByGrade),
+            ("PUT", "/game/accounts/{account}/items/{item}/lock", LockItem),
+            ("PUT", "/game/accounts/{account}/items/{item}/sell", SellItem),
         };
 
         // A test's own call: the avatar's fatigue set, as if it had been spent in battles.
@@ -204,6 +206,34 @@ namespace StandIns
             if ((int)item["itemCount"] == 0)
                 a.Bag.Remove(item);
             return new { };
+        }
+
+        // An equipment, worn or in the bag, locked (state 1) or unlocked (0): a locked one is never sold.
+        static object LockItem(Call c)
+        {
+            AccountRecord a = c.Own();
+            ulong id = c.Number(c.Path["item"]);
+            JObject item = a.Bag.Concat(a.Avatars.SelectMany(v => v.Equipments)).FirstOrDefault(i => (ulong)i["uid"] == id) ?? throw new Refusal(404, GameErrors.ItemNotFound);
+            int lockState = (int)c.Number(c.Field("state"));
+            if (!ItemRules.IsEquipment((uint)item["itemCode"]) || lockState > 1)
+                throw new Refusal(400, GameErrors.BadRequest);
+            item["lockState"] = lockState;
+            return new { result = lockState };
+        }
+
+        // One bag equipment sold; PublicResult's result is the gold it gave.
+        static object SellItem(Call c)
+        {
+            AccountRecord a = c.Own();
+            JObject item = BagItem(a, c.Number(c.Path["item"]));
+            if (!ItemRules.IsEquipment((uint)item["itemCode"]))
+                throw new Refusal(400, GameErrors.BadRequest);
+            if ((int)item["lockState"] != 0)
+                throw new Refusal(400, GameErrors.ItemLocked);
+            uint gold = ItemRules.SellGold((int)item["level"], (byte)(int)item["rarity"]);
+            a.Bag.Remove(item);
+            a.Gold += gold;
+            return new { result = gold };
         }
 
         // SoldItemByGradeResult: every unlocked bag equipment of the grades and categories asked (EquipPart: weapons 1-3,

@@ -101,7 +101,7 @@ namespace UnityEngine
                 if (path.Length > 1 || FieldOf(c.GetType(), path[0]).FieldType == typeof(string) || int.TryParse(link[1], out _) || link[1].StartsWith("@")) { FillItems(c, path, link[1], name, load); continue; }
                 var f = FieldOf(c.GetType(), link[0]);
                 var target = load(link[1]);
-                f.SetValue(c, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType));
+                Relink(f, c, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType));
             }
             foreach (var g in Descendants(go, true).ToArray())
             {
@@ -110,6 +110,15 @@ namespace UnityEngine
             }
             go.activeSelfFlag = true;
             return go;
+        }
+
+        // A linked field no longer holds the fresh part that filling gave it: that part goes.
+        static void Relink(FieldInfo f, object owner, object value)
+        {
+            var old = f.GetValue(owner) switch { GameObject g => g, Component k => k.gameObject, _ => null };
+            var now = value switch { GameObject g => g, Component k => k.gameObject, _ => null };
+            if (old is not null && old != now && old.name == f.Name && old.transform.parent is not null) DestroyNow(old);
+            f.SetValue(owner, value);
         }
 
         // "a.b.name = text" sets a string field, "a.b.field = path" links a prefab, "a.b.field = @c.d" another part of the prefab; "a.b.list = n": the array field at the end of a path of serialized fields gets n child objects with its element component.
@@ -130,10 +139,10 @@ namespace UnityEngine
                 var names = count.Substring(1).Split('.');
                 object part = ((Component)start).gameObject.components.First(k => FieldOf(k.GetType(), names[0]) is not null);
                 foreach (var n in names) part = FieldOf(part.GetType(), n).GetValue(part);
-                f.SetValue(owner, part);
+                Relink(f, owner, part);
                 return;
             }
-            if (!f.FieldType.IsArray) { var linked = load(count); f.SetValue(owner, f.FieldType == typeof(GameObject) ? linked : linked?.GetComponent(f.FieldType)); return; }
+            if (!f.FieldType.IsArray) { var linked = load(count); Relink(f, owner, f.FieldType == typeof(GameObject) ? linked : linked?.GetComponent(f.FieldType)); return; }
             var type = f.FieldType.GetElementType() ?? throw new ArgumentException("prefab " + prefab + ": " + path[^1] + " is no array");
             var items = Array.CreateInstance(type, int.Parse(count));
             for (int i = 0; i < items.Length; i++)
