@@ -1176,6 +1176,12 @@ namespace Pelteto
             RequestPut (url, null, callback, true);
         }
 
+        public void enchantEquipment( AccountId accountId, ItemId itemId, Action<RequestResultCode, EnchantEquipmentResult, Action> callback )
+        {
+            string url = string.Format ("{0}/game/accounts/{1}/items/{2}/enchant", Url.getGameServerUrl (), accountId, (ulong)itemId);
+            RequestPut (url, null, callback, true);
+        }
+
         public void expandEquipmentInventory( AccountId accountId, Action<RequestResultCode, ExpandInventoryResult, Action> callback )
         {
             string url = string.Format ("{0}/game/accounts/{1}/inventory/expand", Url.getGameServerUrl (), accountId);

@@ -30,5 +30,7 @@ namespace StandIns
         public const int FatigueFull = (20 << 24) + 1204;     // a candy while fatigue is at its maximum
         public const int ExpandMax = (20 << 24) + 1205;       // the bag is at count.max.equip.expand
         public const int ItemLocked = (20 << 24) + 1206;      // a locked equipment cannot be sold
+        public const int EnchantMax = (20 << 24) + 1207;      // no enchant step past the last row of equip_enhance_table
+        public const int NotEnoughShards = (20 << 24) + 1208; // fewer shards of the item's part than the enchant asks
     }
 }

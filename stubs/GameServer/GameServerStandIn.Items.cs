@@ -50,6 +50,17 @@ namespace StandIns
         static readonly Lazy<Dictionary<uint, (byte main, byte sub)>> weapons = new Lazy<Dictionary<uint, (byte, byte)>>(() =>
             Rows("tables/player_table", "player_template").ToDictionary(r => (uint)r.Attribute("player_code"), r => ((byte)(int)r.Attribute("weapon_type"), (byte)(int)r.Attribute("subweapon_type"))));
 
+        public sealed record EnhanceRow(float Shard, float[] GoldByGrade)
+        {
+            public float Gold(int grade) => grade >= 1 && grade <= GoldByGrade.Length ? GoldByGrade[grade - 1] : 0;
+        }
+
+        static readonly Lazy<Dictionary<int, EnhanceRow>> enhances = new Lazy<Dictionary<int, EnhanceRow>>(() =>
+            Rows("tables/equip_enhance_table", "equip_enhance_template").ToDictionary(r => (int)r.Attribute("index"), r => new EnhanceRow((float)r.Attribute("shard_base"),
+                new[] { "normal", "masterpiece", "artifact", "legend", "mythic" }.Select(g => (float)r.Attribute("gold_base_" + g)).ToArray())));
+
+        public static EnhanceRow Enhance(int enchant) => enhances.Value.TryGetValue(enchant, out var row) ? row : null;
+
         public static bool IsEquipment(uint code) => code >> 24 == 2;
 
         public static EquipRow Equip(uint code) => equips.Value.TryGetValue(code, out var row) ? row : null;
@@ -93,6 +104,7 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/items/sell_by_grade", SellByGrade),
             ("PUT", "/game/accounts/{account}/items/{item}/lock", LockItem),
             ("PUT", "/game/accounts/{account}/items/{item}/sell", SellItem),
+            ("PUT", "/game/accounts/{account}/items/{item}/enchant", Enchant),
         };
 
         // A test's own call: the avatar's fatigue set, as if it had been spent in battles.
@@ -234,6 +246,32 @@ namespace StandIns
             a.Bag.Remove(item);
             a.Gold += gold;
             return new { result = gold };
+        }
+
+        // EnchantEquipmentResult: one enchant step of an equipment, worn or in the bag, paid as equip_enhance_table's row of its
+        // enchant asks (ItemEnhanceCostRate): shards of its part (weapon, armor or accessory) and gold by its grade, times its level.
+        static object Enchant(Call c)
+        {
+            AccountRecord a = c.Own();
+            ulong id = c.Number(c.Path["item"]);
+            JObject item = a.Bag.Concat(a.Avatars.SelectMany(v => v.Equipments)).FirstOrDefault(i => (ulong)i["uid"] == id) ?? throw new Refusal(404, GameErrors.ItemNotFound);
+            var row = ItemRules.Enhance((int)item["enchant"]);
+            if (!ItemRules.IsEquipment((uint)item["itemCode"]) || row == null || ItemRules.Enhance((int)item["enchant"] + 1) == null)
+                throw new Refusal(400, GameErrors.EnchantMax);
+            int level = (int)item["level"];
+            uint gold = (uint)Math.Round(row.Gold((int)item["rarity"]) * level), shards = (uint)Math.Round(row.Shard * level);
+            uint part = ((uint)item["itemCode"] >> 16) & 0xFF;
+            uint shardCode = c.State.Rules.Property(part <= 3 ? "code.weapon.shard" : part <= 7 ? "code.armor.shard" : "code.accessory.shard");
+            JObject shard = a.Bag.Find(i => (uint)i["itemCode"] == shardCode);
+            if (a.Gold < gold)
+                throw new Refusal(400, GameErrors.NotEnoughGold);
+            if (shards > 0 && (shard == null || (int)shard["itemCount"] < shards))
+                throw new Refusal(400, GameErrors.NotEnoughShards);
+            a.Gold -= gold;
+            if (shard != null)
+                shard["itemCount"] = (int)shard["itemCount"] - (int)shards;
+            item["enchant"] = (int)item["enchant"] + 1;
+            return new { uid = id, shardId = shard == null ? 0 : (ulong)shard["uid"], shard_cost = shards, gold_cost = gold };
         }
 
         // SoldItemByGradeResult: every unlocked bag equipment of the grades and categories asked (EquipPart: weapons 1-3,

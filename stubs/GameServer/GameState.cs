@@ -35,8 +35,9 @@ namespace StandIns
         public const uint StartGold = 100000, StartCash = 1000, StartSubCash = 1000, StartSlots = 2;
         // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), nothing equipped, no skills.
         public const ushort StartLevel = 1;
-        // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, and fatigue candies (code.fatigue).
-        public static readonly (uint code, int count)[] StartItems = { (33686704, 1), (33883312, 1), (33621169, 1), (151453697, 3) };
+        // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, fatigue candies (code.fatigue) and
+        // weapon shards (code.weapon.shard) for an enchant.
+        public static readonly (uint code, int count)[] StartItems = { (33686704, 1), (33883312, 1), (33621169, 1), (151453697, 3), (151060481, 10) };
         // Fatigue comes back one point every 10 minutes, as GameManager.updateFatigue counts it.
         static readonly TimeSpan FatigueStep = TimeSpan.FromMinutes(10);
         const int GuestPlatform = 1; // Rs2AppInfo.PlatformCode.Guest

@@ -75,5 +75,21 @@ namespace Pelteto.Tests
             screen = touch("gevOk", "DialogGameInfoLobby.gevUseCandy");
             Assert.Contains(string.Format(L10n.getText("txt_msg_cant_charge_fatigue_full"), L10n.getText("txt_ui_fatigue")), screen);
         }
+
+        [Fact]
+        public void an_enchant_takes_gold_and_shards_and_the_next_is_refused_without_enough_gold()
+        {
+            enterLobby();
+            touch(OpenBag, "GridItemClick.OnClick#1", "ItemTooltip.gevEnhance");
+            string screen = touch("ItemEnhance.gevEnhance");
+            Assert.Contains("enchantBefore: +1", screen);
+            Assert.Equal(98000u, Account.instance.gold);
+            Assert.Equal(9, Account.instance.inventory.getItemAmount(PropertyTable.weaponShardCode));
+
+            screen = touch("ItemEnhance.gevEnhance");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_msg_not_enough_gold"), screen);
+            Assert.Equal(98000u, Account.instance.gold);
+            Assert.Equal(1, ((EquipmentItem)Account.instance.inventory.getItemByCode((DataCode.Value)33686704)).enchant);
+        }
     }
 }
