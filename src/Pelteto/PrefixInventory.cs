@@ -11,7 +11,7 @@ namespace Pelteto
     {
         private List<PrefixData> _scrolls = new List<PrefixData>();
         private List<PrefixId> _newItemKeys = new List<PrefixId>();
-        private bool _isDirty;
+        private bool _isDirty = true;
 
         public bool isDirty
         {

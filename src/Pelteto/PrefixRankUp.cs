@@ -257,6 +257,7 @@ namespace Pelteto
 				_scrollList[loop].prefixItemSlot = item.GetComponent<PrefixItemSlot>();
 				_scrollList[loop].prefixItemSlot.updateData(_scrollList[loop].prefixData);
 				_scrollList[loop].prefixItemSlot.eventAttach += new PrefixItemSlot.CallbackDelegate(attachScroll);
+				_scrollList[loop].prefixItemSlot.eventSell += sellScroll;
 			}
 
 			gridController.reposition();

@@ -14,11 +14,21 @@ namespace StandIns
         // ItemInfo of each item in the bag (not worn): equipments one a row, consumables stacked by itemCount.
         public readonly List<JObject> Bag = new List<JObject>();
         public uint EquipExpandCount;
+        // PrefixScroll of each prefix scroll in the prefix bag.
+        public readonly List<JObject> Prefixes = new List<JObject>();
+        public uint PrefixExpandCount;
     }
 
     sealed partial class GameState
     {
         ulong lastItemId;
+
+        public JObject GivePrefix(AccountRecord account, uint code)
+        {
+            var scroll = new JObject { ["prefixId"] = ++lastItemId, ["itemCode"] = code, ["blessed"] = 0 };
+            account.Prefixes.Add(scroll);
+            return scroll;
+        }
 
         // A new item in the account's bag: equipment at level 1 of its table's grade, or the stack of a consumable grown.
         public JObject GiveItem(AccountRecord account, uint code, int count)
@@ -58,6 +68,11 @@ namespace StandIns
         static readonly Lazy<Dictionary<int, EnhanceRow>> enhances = new Lazy<Dictionary<int, EnhanceRow>>(() =>
             Rows("tables/equip_enhance_table", "equip_enhance_template").ToDictionary(r => (int)r.Attribute("index"), r => new EnhanceRow((float)r.Attribute("shard_base"),
                 new[] { "normal", "masterpiece", "artifact", "legend", "mythic" }.Select(g => (float)r.Attribute("gold_base_" + g)).ToArray())));
+
+        static readonly Lazy<Dictionary<uint, int>> prefixGrades = new Lazy<Dictionary<uint, int>>(() =>
+            Rows("tables/prefix_table", "prefix_template").ToDictionary(r => (uint)r.Attribute("prefix_code"), r => (int)r.Attribute("grade")));
+
+        public static int PrefixGrade(uint code) => prefixGrades.Value.TryGetValue(code, out int grade) ? grade : 0;
 
         public static EnhanceRow Enhance(int enchant) => enhances.Value.TryGetValue(enchant, out var row) ? row : null;
 
@@ -105,6 +120,9 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/items/{item}/lock", LockItem),
             ("PUT", "/game/accounts/{account}/items/{item}/sell", SellItem),
             ("PUT", "/game/accounts/{account}/items/{item}/enchant", Enchant),
+            ("GET", "/game/accounts/{account}/prefixes", c => new { list = c.Own().Prefixes }),
+            ("DELETE", "/game/accounts/{account}/prefixes/{prefix}", SellPrefix),
+            ("PUT", "/game/accounts/{account}/prefixes/expand", ExpandPrefixes),
         };
 
         // A test's own call: the avatar's fatigue set, as if it had been spent in battles.
@@ -272,6 +290,30 @@ namespace StandIns
                 shard["itemCount"] = (int)shard["itemCount"] - (int)shards;
             item["enchant"] = (int)item["enchant"] + 1;
             return new { uid = id, shardId = shard == null ? 0 : (ulong)shard["uid"], shard_cost = shards, gold_cost = gold };
+        }
+
+        // PrefixSellResult: a scroll of the prefix bag sold for its grade's price (cost.prefix_sell_<grade>, PrefixData.getPrefixPrice).
+        static object SellPrefix(Call c)
+        {
+            AccountRecord a = c.Own();
+            ulong id = c.Number(c.Path["prefix"]);
+            JObject scroll = a.Prefixes.Find(p => (ulong)p["prefixId"] == id) ?? throw new Refusal(404, GameErrors.ItemNotFound);
+            a.Prefixes.Remove(scroll);
+            a.Gold += c.State.Rules.Property("cost.prefix_sell_" + ItemRules.PrefixGrade((uint)scroll["itemCode"]));
+            return new { uid = id };
+        }
+
+        // ExpandInventoryResult: the prefix bag one step (amount.prefix.expand) larger, for cash as PrefixRankUp.gevBuyInvenSlot prices and caps it.
+        static object ExpandPrefixes(Call c)
+        {
+            AccountRecord a = c.Own();
+            GameRules rules = c.State.Rules;
+            if (a.PrefixExpandCount >= rules.Property("count.max.equip.expand"))
+                throw new Refusal(400, GameErrors.ExpandMax);
+            uint cost = rules.Property("cost.prefix.expand.ratio") * (a.PrefixExpandCount + 1);
+            GameState.Spend(ref a.Cash, cost, GameErrors.NotEnoughCash);
+            a.PrefixExpandCount++;
+            return new { cost };
         }
 
         // SoldItemByGradeResult: every unlocked bag equipment of the grades and categories asked (EquipPart: weapons 1-3,

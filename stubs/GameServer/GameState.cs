@@ -38,6 +38,8 @@ namespace StandIns
         // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, fatigue candies (code.fatigue) and
         // weapon shards (code.weapon.shard) for an enchant.
         public static readonly (uint code, int count)[] StartItems = { (33686704, 1), (33883312, 1), (33621169, 1), (151453697, 3), (151060481, 10) };
+        // Its prefix bag: two scrolls of grade 1 and one of grade 2 (prefix_table).
+        public static readonly uint[] StartPrefixes = { 167773360, 167773361, 167773362 };
         // Fatigue comes back one point every 10 minutes, as GameManager.updateFatigue counts it.
         static readonly TimeSpan FatigueStep = TimeSpan.FromMinutes(10);
         const int GuestPlatform = 1; // Rs2AppInfo.PlatformCode.Guest
@@ -69,6 +71,8 @@ namespace StandIns
             Accounts.Add(account);
             foreach (var (code, count) in StartItems)
                 GiveItem(account, code, count);
+            foreach (uint code in StartPrefixes)
+                GivePrefix(account, code);
             return (account, true);
         }
 

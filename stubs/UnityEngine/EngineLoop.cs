@@ -69,7 +69,7 @@ namespace UnityEngine
         }
 
         // A prefab asset from its placeholder text: one line a root component's class, "field = path" a field that holds
-        // another prefab, "field.field.list = n" an array of n parts, "field.field += Class" a component added to a part. It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
+        // another prefab, "field.field.list = n" an array of n parts, "field.field += Class" a component added to a part ("+= /Class" to a new child of it). It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
         {
             var go = NewRawObject(name);
@@ -92,7 +92,15 @@ namespace UnityEngine
                     object part = go;
                     foreach (var n in link[0].TrimEnd('+').Trim().Split('.'))
                         part = part is GameObject g ? g.components.Select(k => FieldOf(k.GetType(), n)?.GetValue(k)).First(v => v is not null) : FieldOf(part.GetType(), n).GetValue(part);
-                    var added = AddComponentRaw(part is GameObject pg ? pg : ((Component)part).gameObject, FindType(link[1]) ?? throw new ArgumentException("prefab " + name + ": no class " + link[1]));
+                    var holder = part is GameObject pg ? pg : ((Component)part).gameObject;
+                    if (link[1].StartsWith("/"))
+                    {
+                        // "a.b += /Class": a child object of that part with the component.
+                        var child = NewRawObject(link[1].Substring(1));
+                        child.transform.SetParent(holder.transform, false);
+                        holder = child;
+                    }
+                    var added = AddComponentRaw(holder, FindType(link[1].TrimStart('/')) ?? throw new ArgumentException("prefab " + name + ": no class " + link[1]));
                     FillSerialized(added, 1);
                     continue;
                 }
@@ -587,7 +595,14 @@ namespace UnityEngine
                     return true;
             }
             var type = value.GetType();
-            if (type.IsValueType) return true;
+            // A [Serializable] struct of the game is copied field by field, so its references point into the copy too.
+            if (type.IsValueType && (type.IsPrimitive || type.IsEnum || !type.IsSerializable || type.Assembly == typeof(object).Assembly || depth > 7)) return true;
+            if (type.IsValueType)
+            {
+                result = Activator.CreateInstance(type);
+                CopyFields(value, result, map, depth + 1);
+                return true;
+            }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var list = (IList)Activator.CreateInstance(type);
