@@ -5370,9 +5370,9 @@ namespace Pelteto
                 }
                 i++;
             }
-            // Uses _questManager directly, which stays null until questMgr has been read once.
-            this._questManager.updateCount(QuestTargetType.CatalogEquipCount, (uint)this._equipCatalogs.Count);
-            this._questManager.updateCount(QuestTargetType.CatalogSupporterCount, (uint)this._supporterCatalogs.Count);
+            // questMgr makes the quest manager on its first use.
+            this.questMgr.updateCount(QuestTargetType.CatalogEquipCount, (uint)this._equipCatalogs.Count);
+            this.questMgr.updateCount(QuestTargetType.CatalogSupporterCount, (uint)this._supporterCatalogs.Count);
         }
 
         public void reqCatalogData(Action callback)

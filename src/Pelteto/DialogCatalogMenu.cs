@@ -19,8 +19,11 @@ namespace Pelteto
 
 			base.uiUpdate();
 
-			equipNew.SetActive(hasEquipCatalogReward());
-			supporterNew.SetActive(hasSupporterCatalogReward());
+			Singleton<Account>.instance.reqCatalogData(() =>
+			{
+				equipNew.SetActive(hasEquipCatalogReward());
+				supporterNew.SetActive(hasSupporterCatalogReward());
+			});
 		}
 
 		public bool hasEquipCatalogReward()

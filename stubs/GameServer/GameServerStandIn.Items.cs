@@ -17,6 +17,8 @@ namespace StandIns
         // PrefixScroll of each prefix scroll in the prefix bag.
         public readonly List<JObject> Prefixes = new List<JObject>();
         public uint PrefixExpandCount;
+        // Every equipment the account has had, for the equipment catalog.
+        public readonly SortedSet<uint> Catalog = new SortedSet<uint>();
     }
 
     sealed partial class GameState
@@ -33,6 +35,8 @@ namespace StandIns
         // A new item in the account's bag: equipment at level 1 of its table's grade, or the stack of a consumable grown.
         public JObject GiveItem(AccountRecord account, uint code, int count)
         {
+            if (ItemRules.IsEquipment(code))
+                account.Catalog.Add(code);
             JObject stack = ItemRules.IsEquipment(code) ? null : account.Bag.Find(i => (uint)i["itemCode"] == code);
             if (stack != null)
             {
@@ -120,6 +124,7 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/items/{item}/lock", LockItem),
             ("PUT", "/game/accounts/{account}/items/{item}/sell", SellItem),
             ("PUT", "/game/accounts/{account}/items/{item}/enchant", Enchant),
+            ("GET", "/game/accounts/{account}/catalog", c => new { list = c.Own().Catalog.Select(code => new { dataCode = code, supporterId = 0, hasReward = 0 }).ToList() }),
             ("GET", "/game/accounts/{account}/prefixes", c => new { list = c.Own().Prefixes }),
             ("DELETE", "/game/accounts/{account}/prefixes/{prefix}", SellPrefix),
             ("PUT", "/game/accounts/{account}/prefixes/expand", ExpandPrefixes),

@@ -134,11 +134,24 @@ namespace UnityEngine
         {
             var host = ((Component)owner).transform;
             var start = owner;
+            var chain = new List<object> { owner };
             for (int i = 0; i < path.Length - 1; i++)
             {
                 owner = FieldOf(owner.GetType(), path[i])?.GetValue(owner) ?? throw new ArgumentException("prefab " + prefab + ": no field " + path[i]);
                 if (owner is Component oc) host = oc.transform;
+                chain.Add(owner);
             }
+            try { SetItems(owner, start, host, path, count, prefab, load); }
+            finally
+            {
+                // A struct on the way was changed as a boxed copy: it goes back into its holder.
+                for (int i = chain.Count - 1; i > 0; i--)
+                    if (chain[i].GetType().IsValueType) FieldOf(chain[i - 1].GetType(), path[i - 1]).SetValue(chain[i - 1], chain[i]);
+            }
+        }
+
+        static void SetItems(object owner, object start, Transform host, string[] path, string count, string prefab, Func<string, GameObject> load)
+        {
             var f = FieldOf(owner.GetType(), path[^1]) ?? throw new ArgumentException("prefab " + prefab + ": no field " + path[^1]);
             if (f.FieldType == typeof(string)) { f.SetValue(owner, count); return; }
             if (count.StartsWith("@"))

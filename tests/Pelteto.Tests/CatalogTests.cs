@@ -1,0 +1,23 @@
+using Xunit;
+
+namespace Pelteto.Tests
+{
+    // The catalog menu and its equipment catalog, as the README runs them.
+    public class CatalogTests : HostRun
+    {
+        [Fact]
+        public void the_equipment_catalog_lists_each_type_with_the_equipment_the_account_has_had()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openCatalogMenu");
+            Assert.Equal(3, Account.instance.equipCatalogs.Count);
+
+            string screen = touch("DialogCatalogMenu.gevWeaponCatalog");
+            Assert.Contains("name: " + L10n.getDataCodeName((DataCode.Value)33686704), screen);
+            screen = touch("GridItemClick.OnClick#2");
+            Assert.Contains("name: " + L10n.getDataCodeName((DataCode.Value)33621169), screen);
+            screen = touch("DialogEquipmentCatalog.gevArmorTab");
+            Assert.Contains("name: " + L10n.getDataCodeName((DataCode.Value)33883312), screen);
+        }
+    }
+}
