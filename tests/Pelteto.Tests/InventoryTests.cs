@@ -50,6 +50,18 @@ namespace Pelteto.Tests
         }
 
         [Fact]
+        public void auto_equip_puts_on_what_the_job_wears_and_leaves_the_bow()
+        {
+            enterLobby();
+            int before = battlePower();
+            string screen = touch(OpenBag, "InventoryController.gevAutoEquip");
+            Assert.Equal((DataCode.Value)33686704, Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon).itemCode);
+            Assert.Equal((DataCode.Value)33883312, Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.Armor).itemCode);
+            Assert.True(battlePower() > before);
+            Assert.Contains("itemsCount: 1/100", screen);
+        }
+
+        [Fact]
         public void a_weapon_of_another_job_is_refused_and_stays_in_the_bag()
         {
             enterLobby();
