@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using Pelteto.Protocol;
@@ -116,6 +117,11 @@ namespace Pelteto
 
 		public void showSellResult(PrefixSellResult result)
 		{
+			PrefixData sold = Array.Find(Account.instance.prefixInventory.getScrollsData(), data => data.itemId == (PrefixId)result.uid);
+			if (sold != null)
+			{
+				ContentManager.instance.pushGameConfig(ConsumableItemType.Gold, sold.getPrefixPrice);
+			}
 			Account.instance.prefixInventory.removeScroll((PrefixId)result.uid);
 			initInventory();
 		}

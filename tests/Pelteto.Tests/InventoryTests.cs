@@ -84,8 +84,11 @@ namespace Pelteto.Tests
             Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1202)), screen);
             Assert.NotNull(Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon));
 
+            string full = string.Format(L10n.getText("txt_msg_cant_charge_fatigue_full"), L10n.getText("txt_ui_fatigue"));
             screen = touch("gevOk", "DialogGameInfoLobby.gevUseCandy");
-            Assert.Contains(string.Format(L10n.getText("txt_msg_cant_charge_fatigue_full"), L10n.getText("txt_ui_fatigue")), screen);
+            Assert.Contains("messageLabel: " + full, screen);
+            screen = touch("gevOk", "DialogGameInfoLobby.gevBuyFatigue");
+            Assert.Contains("messageLabel: " + full, screen);
         }
 
         [Fact]

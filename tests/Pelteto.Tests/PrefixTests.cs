@@ -16,6 +16,7 @@ namespace Pelteto.Tests
             screen = touch("PrefixItemSlot.gevSellPrefix", "gevYes");
             Assert.Contains("itemCount: 2/100", screen);
             Assert.DoesNotContain(L10n.getDataCodeName((DataCode.Value)167773362), screen);
+            Assert.Equal(100300u, Account.instance.gold);
 
             screen = touch("PrefixRankUp.gevBuyInvenSlot", "gevPayment1");
             Assert.Contains("itemCount: 2/110", screen);
