@@ -57,6 +57,7 @@ namespace Pelteto
         private Action<string> _itemIconOnClose;
         private ClearResultMenu _clearResultMenu;
         private DialogItemboxGotcha _itemBoxGotcha;
+        private GameObject _mythOptionObject;
 
         void Awake()
         {
@@ -383,6 +384,21 @@ namespace Pelteto
                     gevClose();
                 });
             });
+        }
+
+        /// <summary>
+        /// Opens the myth option popup of a mythic equipment: its option's steps, a change to another option, and its info.
+        /// </summary>
+        public void gevMythOption()
+        {
+            EquipmentItem equipment = _item as EquipmentItem;
+            if (equipment == null || equipment.grade != ItemGrade.Value.Mythic || !_myInfo)
+            {
+                return;
+            }
+
+            DialogMythOptionPopup popup = GUIObject.activate<DialogMythOptionPopup>(ref _mythOptionObject, "DialogMythOptionPopup", transform.parent);
+            popup.openMythOptionPopup(equipment, this);
         }
 
         public void gevCompose()

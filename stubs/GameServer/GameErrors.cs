@@ -32,5 +32,8 @@ namespace StandIns
         public const int ItemLocked = (20 << 24) + 1206;      // a locked equipment cannot be sold
         public const int EnchantMax = (20 << 24) + 1207;      // no enchant step past the last row of equip_enhance_table
         public const int NotEnoughShards = (20 << 24) + 1208; // fewer shards of the item's part than the enchant asks
+        public const int NotMythic = (20 << 24) + 1209;       // no mythic equipment with a myth option
+        public const int NotEnoughMaterials = (20 << 24) + 1210; // fewer materials than the myth option asks
+        public const int MythMax = (20 << 24) + 1211;         // the myth option is at its group's top tier
     }
 }

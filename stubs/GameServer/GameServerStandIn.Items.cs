@@ -48,6 +48,9 @@ namespace StandIns
                 ["uid"] = ++lastItemId, ["itemCode"] = code, ["itemCount"] = count, ["level"] = 1, ["lockState"] = 0,
                 ["rarity"] = ItemRules.Equip(code)?.grade ?? 0, ["enchant"] = 0, ["slot"] = -1,
             };
+            // A mythic equipment comes with the first myth option of its category (optionCode4, EquipmentItem.options[3]).
+            if (ItemRules.Equip(code)?.grade == 5)
+                item["optionCode4"] = ItemRules.MythOptions(ItemRules.Equip(code).type).FirstOrDefault(o => o.Rate == 0)?.Code ?? 0;
             account.Bag.Add(item);
             return item;
         }
@@ -79,6 +82,31 @@ namespace StandIns
         public static int PrefixGrade(uint code) => prefixGrades.Value.TryGetValue(code, out int grade) ? grade : 0;
 
         public static EnhanceRow Enhance(int enchant) => enhances.Value.TryGetValue(enchant, out var row) ? row : null;
+
+        public sealed record MythRow(uint Code, uint Category, uint Group, uint Rate, uint Material1, int Amount1, uint Material2, int Amount2, uint Gold);
+
+        static readonly Lazy<List<MythRow>> myths = new Lazy<List<MythRow>>(() => Rows("tables/item_myth_option_table", "item_myth_option_template")
+            .Select(r => new MythRow((uint)r.Attribute("info_equip_option_code"), (uint)r.Attribute("equip_category"), (uint)r.Attribute("group_id"), (uint)r.Attribute("addition_rate"),
+                (uint)r.Attribute("addition_material1"), (int)r.Attribute("material_amount1"), (uint)r.Attribute("addition_material2"), (int)r.Attribute("material_amount2"), (uint)r.Attribute("gold_cost"))).ToList());
+        static readonly Lazy<Dictionary<uint, uint>> mythChances = new Lazy<Dictionary<uint, uint>>(() =>
+            Rows("tables/myth_option_enhance_table", "myth_option_enhance_template").ToDictionary(r => (uint)r.Attribute("info_id"), r => (uint)r.Attribute("info_enhance_rate")));
+
+        // The myth options of an equipment type's category (1 weapons, 2 gear, 3 accessories), in table order.
+        public static IEnumerable<MythRow> MythOptions(byte type) => myths.Value.Where(m => m.Category == (type <= 84 ? 1u : type <= 104 ? 2u : 3u));
+
+        public static MythRow Myth(uint code) => myths.Value.Find(m => m.Code == code);
+
+        // The tier after the option's own in its group (MythOptionTable.getNextTemplateGroup), none at the top.
+        public static MythRow NextMyth(uint code)
+        {
+            var row = Myth(code);
+            var group = row == null ? new List<MythRow>() : myths.Value.Where(m => m.Group == row.Group).ToList();
+            int at = group.IndexOf(row);
+            return at >= 0 && at + 1 < group.Count ? group[at + 1] : null;
+        }
+
+        // myth_option_enhance_table's chance, in percent, of a step up from the tier.
+        public static uint MythChance(uint rate) => mythChances.Value.TryGetValue(rate, out uint chance) ? chance : 0;
 
         public static bool IsEquipment(uint code) => code >> 24 == 2;
 
@@ -125,6 +153,8 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/items/{item}/sell", SellItem),
             ("PUT", "/game/accounts/{account}/items/{item}/enchant", Enchant),
             ("GET", "/game/accounts/{account}/catalog", c => new { list = c.Own().Catalog.Select(code => new { dataCode = code, supporterId = 0, hasReward = 0 }).ToList() }),
+            ("PUT", "/game/accounts/{account}/items/{item}/myth/option", MythChangeOption),
+            ("PUT", "/game/accounts/{account}/items/{item}/myth/amplification", MythAmplification),
             ("GET", "/game/accounts/{account}/prefixes", c => new { list = c.Own().Prefixes }),
             ("DELETE", "/game/accounts/{account}/prefixes/{prefix}", SellPrefix),
             ("PUT", "/game/accounts/{account}/prefixes/expand", ExpandPrefixes),
@@ -295,6 +325,74 @@ namespace StandIns
                 shard["itemCount"] = (int)shard["itemCount"] - (int)shards;
             item["enchant"] = (int)item["enchant"] + 1;
             return new { uid = id, shardId = shard == null ? 0 : (ulong)shard["uid"], shard_cost = shards, gold_cost = gold };
+        }
+
+        static readonly System.Random chance = new System.Random();
+
+        // A mythic equipment, worn or in the bag.
+        static JObject MythItem(AccountRecord a, ulong id)
+        {
+            JObject item = a.Bag.Concat(a.Avatars.SelectMany(v => v.Equipments)).FirstOrDefault(i => (ulong)i["uid"] == id) ?? throw new Refusal(404, GameErrors.ItemNotFound);
+            if (ItemRules.Equip((uint)item["itemCode"])?.grade != 5 || ItemRules.Myth((uint?)item["optionCode4"] ?? 0) == null)
+                throw new Refusal(400, GameErrors.NotMythic);
+            return item;
+        }
+
+        // Takes the myth row's two materials from the bag; the counts left are what the answer carries (DialogMythOptionPopup.decreaseMaterial).
+        static (int left1, int left2) TakeMaterials(AccountRecord a, ItemRules.MythRow row)
+        {
+            int Left(uint code) => (int?)a.Bag.Find(i => (uint)i["itemCode"] == code)?["itemCount"] ?? 0;
+            if (Left(row.Material1) < row.Amount1 || Left(row.Material2) < row.Amount2)
+                throw new Refusal(400, GameErrors.NotEnoughMaterials);
+            foreach (var (code, amount) in new[] { (row.Material1, row.Amount1), (row.Material2, row.Amount2) })
+            {
+                JObject stack = a.Bag.Find(i => (uint)i["itemCode"] == code);
+                if (stack != null)
+                    stack["itemCount"] = (int)stack["itemCount"] - amount;
+            }
+            return (Left(row.Material1), Left(row.Material2));
+        }
+
+        // MythChangeOptionResult: the item's myth option changed to the first tier of another group of its category, for
+        // cost.gear.transcend.option.change.cash and that option's materials; cash is what is left.
+        static object MythChangeOption(Call c)
+        {
+            AccountRecord a = c.Own();
+            JObject item = MythItem(a, c.Number(c.Path["item"]));
+            var want = ItemRules.Myth((uint)c.Number(c.Field("option_code")));
+            var now = ItemRules.Myth((uint)item["optionCode4"]);
+            byte type = ItemRules.Equip((uint)item["itemCode"]).type;
+            if (want == null || want.Rate != 0 || want.Group == now.Group || !ItemRules.MythOptions(type).Contains(want))
+                throw new Refusal(400, GameErrors.BadRequest);
+            uint cost = c.State.Rules.Property("cost.gear.transcend.option.change.cash");
+            if (a.Cash < cost)
+                throw new Refusal(400, GameErrors.NotEnoughCash);
+            var (left1, left2) = TakeMaterials(a, want);
+            a.Cash -= cost;
+            item["optionCode4"] = want.Code;
+            return new { option = want.Code, cash = a.Cash, materialCode1 = want.Material1, materialCount1 = left1, materialCode2 = want.Material2, materialCount2 = left2 };
+        }
+
+        // MythAmplificationResult: one try at the next tier of the item's myth option, for its gold and materials, with the
+        // chance of myth_option_enhance_table; result 1 when it rose. Gold is what is left.
+        static object MythAmplification(Call c)
+        {
+            AccountRecord a = c.Own();
+            JObject item = MythItem(a, c.Number(c.Path["item"]));
+            var now = ItemRules.Myth((uint)item["optionCode4"]);
+            var next = ItemRules.NextMyth(now.Code) ?? throw new Refusal(400, GameErrors.MythMax);
+            if (a.Gold < next.Gold)
+                throw new Refusal(400, GameErrors.NotEnoughGold);
+            var (left1, left2) = TakeMaterials(a, next);
+            a.Gold -= next.Gold;
+            bool rose = chance.Next(100) < ItemRules.MythChance(now.Rate);
+            if (rose)
+                item["optionCode4"] = next.Code;
+            return new
+            {
+                result = rose ? 1 : 0, option = (uint)item["optionCode4"], point = 0, gold = a.Gold, materialCode1 = next.Material1, materialCount1 = left1,
+                materialCode2 = next.Material2, materialCount2 = left2, blessCode = 0, blessCount = 0,
+            };
         }
 
         // PrefixSellResult: a scroll of the prefix bag sold for its grade's price (cost.prefix_sell_<grade>, PrefixData.getPrefixPrice).

@@ -35,9 +35,10 @@ namespace StandIns
         public const uint StartGold = 100000, StartCash = 1000, StartSubCash = 1000, StartSlots = 2;
         // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), nothing equipped, no skills.
         public const ushort StartLevel = 1;
-        // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, fatigue candies (code.fatigue) and
-        // weapon shards (code.weapon.shard) for an enchant.
-        public static readonly (uint code, int count)[] StartItems = { (33686704, 1), (33883312, 1), (33621169, 1), (151453697, 3), (151060481, 10) };
+        // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, a mythic plate with its myth option,
+        // fatigue candies (code.fatigue) and weapon, armor and accessory shards for an enchant and the myth option.
+        public static readonly (uint code, int count)[] StartItems =
+            { (33686704, 1), (33883312, 1), (33621169, 1), (33883313, 1), (151453697, 3), (151060481, 10), (151060482, 5), (151060483, 5) };
         // Its prefix bag: two scrolls of grade 1 and one of grade 2 (prefix_table).
         public static readonly uint[] StartPrefixes = { 167773360, 167773361, 167773362 };
         // Fatigue comes back one point every 10 minutes, as GameManager.updateFatigue counts it.

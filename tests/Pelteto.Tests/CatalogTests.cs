@@ -10,14 +10,14 @@ namespace Pelteto.Tests
         {
             enterLobby();
             touch("DialogMenuManager.openCatalogMenu");
-            Assert.Equal(3, Account.instance.equipCatalogs.Count);
+            Assert.Equal(4, Account.instance.equipCatalogs.Count);
 
             string screen = touch("DialogCatalogMenu.gevWeaponCatalog");
             Assert.Contains("name: " + L10n.getDataCodeName((DataCode.Value)33686704), screen);
             screen = touch("GridItemClick.OnClick#2");
             Assert.Contains("name: " + L10n.getDataCodeName((DataCode.Value)33621169), screen);
             screen = touch("DialogEquipmentCatalog.gevArmorTab");
-            Assert.Contains("name: " + L10n.getDataCodeName((DataCode.Value)33883312), screen);
+            Assert.Contains("name: " + L10n.getDataCodeName((DataCode.Value)33883313), screen);
         }
     }
 }

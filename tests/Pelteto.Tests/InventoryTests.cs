@@ -18,7 +18,7 @@ namespace Pelteto.Tests
             touch("UICharacterSelect.gevStart");
 
             string screen = touch(OpenBag);
-            Assert.Contains("itemsCount: 3/100", screen);
+            Assert.Contains("itemsCount: 4/100", screen);
             int before = battlePower();
             screen = touch("GridItemClick.OnClick#1");
             Assert.Contains("name: Steel Sword", screen);
@@ -31,17 +31,17 @@ namespace Pelteto.Tests
             Assert.NotNull(Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.Armor));
             screen = touch("gevRightHand", "ItemTooltip.gevEquip");
             Assert.Null(Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon));
-            Assert.Contains("itemsCount: 2/100", screen);
+            Assert.Contains("itemsCount: 3/100", screen);
 
             // A locked item is not sold; unlocked it is, for its gold.
             screen = touch("gevCategoryWeapon", "GridItemClick.OnClick#1", "ItemTooltip.gevLock", "ItemTooltip.gevSell", "gevYes");
             Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1206)), screen);
             screen = touch("gevOk", "ItemTooltip.gevLock", "ItemTooltip.gevSell", "gevYes");
             Assert.Equal(100012u, Account.instance.gold);
-            Assert.Contains("itemsCount: 1/100", screen);
+            Assert.Contains("itemsCount: 2/100", screen);
 
             screen = touch("gevBuyInvenSlot", "gevPayment1");
-            Assert.Contains("itemsCount: 1/110", screen);
+            Assert.Contains("itemsCount: 2/110", screen);
             Assert.Equal(990u, Account.instance.cash);
 
             screen = touch("DialogGameInfoLobby.gevUseCandy", "gevYes");
@@ -50,15 +50,15 @@ namespace Pelteto.Tests
         }
 
         [Fact]
-        public void auto_equip_puts_on_what_the_job_wears_and_leaves_the_bow()
+        public void auto_equip_puts_on_the_best_the_job_wears_and_leaves_the_bow()
         {
             enterLobby();
             int before = battlePower();
             string screen = touch(OpenBag, "InventoryController.gevAutoEquip");
             Assert.Equal((DataCode.Value)33686704, Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon).itemCode);
-            Assert.Equal((DataCode.Value)33883312, Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.Armor).itemCode);
+            Assert.Equal((DataCode.Value)33883313, Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.Armor).itemCode);
             Assert.True(battlePower() > before);
-            Assert.Contains("itemsCount: 1/100", screen);
+            Assert.Contains("itemsCount: 2/100", screen);
         }
 
         [Fact]
@@ -71,7 +71,7 @@ namespace Pelteto.Tests
             screen = touch("ItemTooltip.gevEquip");
             Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1201)), screen);
             Assert.Null(Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon));
-            Assert.Contains("itemsCount: 3/100", screen);
+            Assert.Contains("itemsCount: 4/100", screen);
         }
 
         [Fact]
