@@ -19,5 +19,14 @@ namespace Pelteto.Tests
             screen = touch("DialogEquipmentCatalog.gevArmorTab");
             Assert.Contains("name: " + L10n.getDataCodeName((DataCode.Value)33883313), screen);
         }
+
+        [Fact]
+        public void the_prefix_catalog_shows_each_prefix_once()
+        {
+            enterLobby();
+            string screen = touch("DialogMenuManager.openCatalogMenu", "DialogCatalogMenu.gevPrefixCatalog");
+            foreach (uint code in new uint[] { 167773360, 167773361, 167773362 })
+                Assert.Contains("prefixNameInCatalog: " + L10n.getDataCodeName((DataCode.Value)code) + "\n", screen + "\n");
+        }
     }
 }
