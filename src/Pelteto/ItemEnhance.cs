@@ -75,7 +75,7 @@ namespace Pelteto
                     return;
                 }
 
-                account.decreaseGold(value.gold_cost);
+                MonoSingleton<ContentManager>.instance.pushGameConfigToUse(ConsumableItemType.Value.Gold, value.gold_cost);
                 InventoryItem shard = account.inventory.getItemByItemId(value.shardId);
                 if (shard != null)
                 {
