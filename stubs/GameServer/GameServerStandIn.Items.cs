@@ -1,5 +1,5 @@
-// Stand-in for the game server: the account's bag (equipments and consumables), equipping on an avatar, use, sell,
-// bag expansion and enchant; answered from GameState in the protocol's JSON shape.
+// Stand-in for the game server: the account's bag (equipments and consumables), equipping on an avatar, use, lock, sell,
+// bag expansion, enchant, myth options, the prefix bag and the equipment catalog; answered from GameState in the protocol's JSON shape.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,7 +56,8 @@ namespace StandIns
         }
     }
 
-    // The rows of equip_table and player_table that the item rules read (the client's own tables).
+    // The rows of the client's own tables that the item rules read: equip_table, player_table, equip_enhance_table,
+    // prefix_table, item_myth_option_table and myth_option_enhance_table.
     static class ItemRules
     {
         public sealed record EquipRow(uint code, byte type, byte grade);
