@@ -18,6 +18,7 @@ namespace Pelteto
 
             gameInfoLobby.enableUIUpdate();
             gameInfoLobby.updateContent();
+            Singleton<Account>.instance.reqInventoryInfoEnterLobby(null);
 
             gameManager.lobbySceneReadied();
             // The account's supporters, parties and pets, for the square and their screens.

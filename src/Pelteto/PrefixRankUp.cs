@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using Pelteto.Protocol;
@@ -116,6 +117,11 @@ namespace Pelteto
 
 		public void showSellResult(PrefixSellResult result)
 		{
+			PrefixData sold = Array.Find(Account.instance.prefixInventory.getScrollsData(), data => data.itemId == (PrefixId)result.uid);
+			if (sold != null)
+			{
+				ContentManager.instance.pushGameConfig(ConsumableItemType.Gold, sold.getPrefixPrice);
+			}
 			Account.instance.prefixInventory.removeScroll((PrefixId)result.uid);
 			initInventory();
 		}
@@ -257,6 +263,7 @@ namespace Pelteto
 				_scrollList[loop].prefixItemSlot = item.GetComponent<PrefixItemSlot>();
 				_scrollList[loop].prefixItemSlot.updateData(_scrollList[loop].prefixData);
 				_scrollList[loop].prefixItemSlot.eventAttach += new PrefixItemSlot.CallbackDelegate(attachScroll);
+				_scrollList[loop].prefixItemSlot.eventSell += sellScroll;
 			}
 
 			gridController.reposition();

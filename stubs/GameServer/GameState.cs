@@ -41,10 +41,14 @@ namespace StandIns
         // skills of its job step (AvatarInfo.initSkills) and its job's skills (skill_group_table) at level 1, a few skill
         // points, no job quest cleared.
         public const ushort StartLevel = 1, StartSkillPoints = 10, StartTransSkillPoints = 10;
-        // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, and fatigue candies (code.fatigue).
-        public static readonly (uint code, int count)[] StartItems = { (33686704, 1), (33883312, 1), (33621169, 1), (151453697, 3) };
         // Welcome posts in the post box (item code, count): raid tickets and gold, for the post job.
         static readonly (uint itemCode, int count)[] StartPosts = { (151584769, 3), (151650305, 1000) };
+        // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, a mythic plate with its myth option,
+        // fatigue candies (code.fatigue) and weapon, armor and accessory shards for an enchant and the myth option.
+        public static readonly (uint code, int count)[] StartItems =
+            { (33686704, 1), (33883312, 1), (33621169, 1), (33883313, 1), (151453697, 3), (151060481, 10), (151060482, 5), (151060483, 5) };
+        // Its prefix bag: two scrolls of grade 1 and one of grade 2 (prefix_table).
+        public static readonly uint[] StartPrefixes = { 167773360, 167773361, 167773362 };
         // Fatigue comes back one point every 10 minutes, as GameManager.updateFatigue counts it.
         static readonly TimeSpan FatigueStep = TimeSpan.FromMinutes(10);
         const int GuestPlatform = 1; // Rs2AppInfo.PlatformCode.Guest
@@ -85,6 +89,8 @@ namespace StandIns
             foreach (var (itemCode, count) in StartPosts)
                 SendPost(account, itemCode, count);
             StartSocial(account);
+            foreach (uint code in StartPrefixes)
+                GivePrefix(account, code);
             return (account, true);
         }
 

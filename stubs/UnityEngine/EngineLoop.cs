@@ -93,14 +93,18 @@ namespace UnityEngine
                 var steps = Walk(go, link[0], name);
                 var (holder, f, _) = steps[^1];
                 var parent = steps.Select(st => st.holder).OfType<Component>().LastOrDefault()?.transform ?? go.transform;
-                f.SetValue(holder, PrefabValue(go, f, link[1], parent, load, name));
+                var value = PrefabValue(go, f, link[1], parent, load, name);
+                // A linked field no longer holds the fresh part that filling gave it: that part goes.
+                var before = f.GetValue(holder) switch { GameObject g => g, Component k => k.gameObject, _ => null };
+                if (before is not null && before != (value switch { GameObject g => g, Component k => k.gameObject, _ => null }) && before.name == f.Name && before.transform.parent is not null) DestroyNow(before);
+                f.SetValue(holder, value);
                 // A struct on the way is a copy: set it back up the path.
                 for (int i = steps.Count - 2; i >= 0; i--)
                     if (steps[i].field.FieldType.IsValueType) steps[i].field.SetValue(steps[i].holder, steps[i + 1].holder);
             }
             // "a.b += Class" after the parts are made: the part that path holds (each part of an array on the way) gets that component too.
             foreach (var link in links.Where(l => l[0].EndsWith("+")))
-                AddToPath(go, link[0].TrimEnd('+').Trim().Split('.'), 0, FindType(link[1]) ?? throw new ArgumentException("prefab " + name + ": no class " + link[1]), name);
+                AddToPath(go, link[0].TrimEnd('+').Trim().Split('.'), 0, FindType(link[1].TrimStart('/')) ?? throw new ArgumentException("prefab " + name + ": no class " + link[1]), link[1].StartsWith("/"), name);
             foreach (var g in Descendants(go, true).ToArray())
             {
                 objects.Remove(g);
@@ -128,19 +132,26 @@ namespace UnityEngine
             return steps;
         }
 
-        static void AddToPath(object holder, string[] path, int i, Type type, string prefab)
+        // "+= /Class": on a new child object of the part.
+        static void AddToPath(object holder, string[] path, int i, Type type, bool child, string prefab)
         {
-            if (holder is Array parts) { foreach (var part in parts) AddToPath(part, path, i, type, prefab); return; }
+            if (holder is Array parts) { foreach (var part in parts) AddToPath(part, path, i, type, child, prefab); return; }
             if (i == path.Length)
             {
                 var g = holder as GameObject ?? (holder as Component)?.gameObject ?? throw new ArgumentException("prefab " + prefab + ": not a part " + string.Join(".", path));
+                if (child)
+                {
+                    var c = NewRawObject(type.Name);
+                    c.transform.SetParent(g.transform, false);
+                    g = c;
+                }
                 if (g.GetComponent(type) is null) FillSerialized(AddComponentRaw(g, type), 1);
                 return;
             }
             if (holder is Component k && FieldOf(k.GetType(), path[i]) is null) holder = k.gameObject;
             if (holder is GameObject go) holder = go.components.FirstOrDefault(x => FieldOf(x.GetType(), path[i]) is not null);
             var f = (holder is null ? null : FieldOf(holder.GetType(), path[i])) ?? throw new ArgumentException("prefab " + prefab + ": no field " + string.Join(".", path));
-            AddToPath(f.GetValue(holder), path, i + 1, type, prefab);
+            AddToPath(f.GetValue(holder), path, i + 1, type, child, prefab);
         }
 
         static object PrefabValue(GameObject go, FieldInfo field, string text, Transform parent, Func<string, GameObject> load, string prefab)
