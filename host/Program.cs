@@ -56,13 +56,20 @@ namespace Host
             }
         }
 
-        // "screen", "input NAME TEXT", or a handler: "[Class.]method[#n] [arguments]" called on the n-th active component that has it.
+        // "screen", "input NAME TEXT", "wait SECONDS", or a handler: "[Class.]method[#n] [arguments]" called on the n-th active component that has it.
         public static string Run(string line)
         {
             var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (words[0] == "screen")
                 return string.Join("\n", Active<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.name + ": " + l.text)
                     .Concat(Active<Transform>().Where(t => t.parent != null && t.parent.parent == null && t.GetComponent<UIWidget>() == null).Select(t => "[" + t.name + "]")));
+            if (words[0] == "wait")
+            {
+                // The player watches: frames for that many seconds of game time (a battle plays on its own).
+                float end = Time.time + float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
+                while (Time.time < end) EngineLoop.RunFrame(Frame);
+                return "waited " + words[1] + " s";
+            }
             if (words[0] == "input")
             {
                 string value = words.Length > 2 ? words[2] : "";

@@ -68,7 +68,13 @@ namespace Host
                     EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));
                     break;
                 default:
-                    Debug.LogError("Host: no scene " + scene);
+                    // A stage: its managers, the player's spawn point, the HUD and the root that starts the battle;
+                    // the level config (waves, way points) is a placeholder loaded by LevelConfigManager.
+                    EngineLoop.CreateSceneObject("PlayManager", typeof(PlayManager));
+                    EngineLoop.CreateSceneObject("LevelConfigManager", typeof(LevelConfigManager), typeof(WayPointManager), typeof(WaveManager));
+                    EngineLoop.CreateSceneObject("PlayerSpawnPoints", go => new GameObject("PlayerSpawnPoint").AddComponent<PlayerSpawnPoint>().transform.SetParent(go.transform, false), typeof(PlayerSpawnPoints));
+                    EngineLoop.CreateSceneObject("Hud", typeof(HudController));
+                    EngineLoop.CreateSceneObject("PlayScene", typeof(PlaySceneController));
                     break;
             }
         }

@@ -13,6 +13,11 @@ namespace Pelteto
         Dictionary<DataCode.Value, float> _cooldownEndTimes = new Dictionary<DataCode.Value, float>();
         List<Buff> _tickingBuffs = new List<Buff>();
 
+        // Seconds between two plain attacks, and how far they reach beyond the character's stopping distance.
+        public float attackInterval = 1f;
+        public float attackReach = 1.5f;
+        float _nextAttackTime;
+
         public BuffController buffController { get; private set; }
         public SkillTemplate currentSkillTemplate { get; protected set; }
         public int currentSkillNumber { get; protected set; }
@@ -97,6 +102,21 @@ namespace Pelteto
             {
                 breakable.hitBy(_owner);
             }
+        }
+
+        /// <summary>
+        /// A plain attack with the character's physical attack point, at most once an interval.
+        /// </summary>
+        public void attack(BaseEntity target)
+        {
+            if (Time.time < _nextAttackTime)
+            {
+                return;
+            }
+            _nextAttackTime = Time.time + attackInterval;
+            currentTarget = target;
+            BaseCharacter character = _owner as BaseCharacter;
+            hit(target, character != null ? (int)character.avatarStats.physicalAp : 0, BuffActType.Value.ComboHit);
         }
 
         public bool shouldResetComboState()

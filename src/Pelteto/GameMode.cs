@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Pelteto.Protocol;
 using UnityEngine;
 
 namespace Pelteto
@@ -33,6 +34,174 @@ namespace Pelteto
                 return new GuildTotalWarGameMode(playManager);
             }
             return new GameMode(playManager);
+        }
+
+        float _startTime;
+        List<BaseEntity> _fighters = new List<BaseEntity>();
+
+        public int clearTime { get { return Mathf.CeilToInt(Time.time - _startTime); } }
+
+        public virtual void started()
+        {
+            _startTime = Time.time;
+        }
+
+        /// <summary>
+        /// Once a frame while playing: every living character fights its nearest foe; the local
+        /// player's death fails the stage; a completed wave launches the next, and the last one
+        /// completed clears the stage.
+        /// </summary>
+        public virtual void tick()
+        {
+            _fighters.AddRange(_playManager.entities.Values);
+            for (int i = 0; i < _fighters.Count; ++i)
+            {
+                var character = _fighters[i] as BaseCharacter;
+                if (character != null && character.isSpawned() && !character.isDead())
+                {
+                    fight(character);
+                }
+            }
+            _fighters.Clear();
+
+            var player = _playManager.localPlayer;
+            if (player != null && player.isDead())
+            {
+                _playManager.finish(false);
+                return;
+            }
+            if (!WaveManager.hasInstance())
+            {
+                return;
+            }
+            Wave wave = WaveManager.instance.currentWave;
+            if (wave == null || !wave.isCompleted)
+            {
+                return;
+            }
+            Wave next = wave.isLastWave ? null : nextWave();
+            if (next != null)
+            {
+                next.launch();
+            }
+            else
+            {
+                _playManager.finish(true);
+            }
+        }
+
+        // The first active wave of the level config not launched yet.
+        static Wave nextWave()
+        {
+            foreach (var wave in WaveManager.waves.Values)
+            {
+                if (!wave.isLaunched && wave.gameObject.activeInHierarchy)
+                {
+                    return wave;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The nearest living foe within the character's seek distance: a player seeks the whole
+        /// stage, and moves to it when auto moving; an npc seeks as far as its table says.
+        /// </summary>
+        void fight(BaseCharacter character)
+        {
+            var skill = character.cachedCharacterSkill;
+            var movement = character.cachedCharacterMovement;
+            if (skill == null)
+            {
+                return;
+            }
+            var npc = character as Npc;
+            float seek = npc != null ? npc.npcTemplate.entry.max_seek_distance : float.MaxValue;
+            BaseEntity target = null;
+            float nearest = seek;
+            foreach (var entity in _playManager.entities.Values)
+            {
+                if (!entity.isSpawned() || entity.isDead() || !character.isHostileTo(entity))
+                {
+                    continue;
+                }
+                float distance = (character.cachedTransform.position - entity.cachedTransform.position).magnitude;
+                if (distance <= nearest)
+                {
+                    nearest = distance;
+                    target = entity;
+                }
+            }
+            skill.syncSkillTarget(target);
+            if (target == null)
+            {
+                return;
+            }
+            float reach = skill.attackReach + (movement != null ? movement.stoppingDistance : 0f);
+            if (nearest <= reach)
+            {
+                skill.attack(target);
+            }
+            else if (movement != null && (npc != null || _playManager.isAutoMoving))
+            {
+                movement.follow(target.cachedTransform);
+            }
+        }
+
+        /// <summary>
+        /// The clear rank of the play time, by the stage's time limits.
+        /// </summary>
+        public static ClearRank getClearRank(SceneTemplate template, int seconds)
+        {
+            var entry = template.entry;
+            if (seconds <= entry.clear_time_rank_sss) return ClearRank.SSS;
+            if (seconds <= entry.clear_time_rank_ss) return ClearRank.SS;
+            if (seconds <= entry.clear_time_rank_s) return ClearRank.S;
+            if (seconds <= entry.clear_time_rank_a) return ClearRank.A;
+            if (seconds <= entry.clear_time_rank_b) return ClearRank.B;
+            return ClearRank.C;
+        }
+
+        /// <summary>
+        /// Sends the clear to the server; its reward goes into the account, and the result menu
+        /// shows it.
+        /// </summary>
+        public virtual void stageCleared()
+        {
+            var sceneManager = MonoSingleton<SceneManager>.instance;
+            DataCode.Value sceneCode = sceneManager.currentSceneCode;
+            int seconds = clearTime;
+            ClearRank rank = getClearRank(sceneManager.currentSceneTemplate, seconds);
+            var account = Account.instance;
+            var avatar = account.activeAvatar;
+            MonoSingleton<SessionManager>.instance.clearStage(account.id, avatar.id, sceneCode, rank, seconds, (requestResultCode, result, retryCallback) =>
+            {
+                if (!SessionManager.isOK(requestResultCode))
+                {
+                    SessionManager.instance.requestErrorAction(requestResultCode, retryCallback);
+                    return;
+                }
+                account.increaseGold(result.reward.gold);
+                avatar.syncPrevExp();
+                avatar.initExp(avatar.currentExperience + result.reward.total_exp);
+
+                GameObject prefab = MonoSingleton<ResourceManager>.instance.loadGuiPrefab("ClearResultMenu");
+                ClearResultMenu menu = Unity.instantiate(prefab, MonoSingleton<HudController>.instance.transform).GetComponent<ClearResultMenu>();
+                menu.storeLevel();
+                menu.updateRewardNormal(result.reward, SceneCode.getDifficulty(sceneCode), rank, seconds, false, sceneCode);
+                menu.play();
+            });
+        }
+
+        /// <summary>
+        /// The local player died: the stage is lost and the player goes back to the world map.
+        /// </summary>
+        public virtual void stageFailed()
+        {
+            MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_stage_failed"), (action) =>
+            {
+                _playManager.quit(SceneType.Lobby, SceneSubType.WorldMapMenu);
+            });
         }
 
         public int getCurrentRoundIndex()

@@ -78,12 +78,54 @@ namespace Pelteto
             isFinished = false;
             isPlaying = true;
             continuePlay();
+            currentGameMode.started();
+        }
+
+        /// <summary>
+        /// The stage's rules run once a frame while it is played.
+        /// </summary>
+        void Update()
+        {
+            if (isPlaying && !isFinished && !isPaused)
+            {
+                currentGameMode.tick();
+            }
+        }
+
+        /// <summary>
+        /// The game mode ended the stage: play stops and the mode shows its result.
+        /// </summary>
+        public void finish(bool isCleared)
+        {
+            isPlaying = false;
+            isFinished = true;
+            foreach (var entity in _entities.Values)
+            {
+                var character = entity as BaseCharacter;
+                if (character != null && character.cachedCharacterMovement != null)
+                {
+                    character.cachedCharacterMovement.stop();
+                }
+            }
+            if (isCleared)
+            {
+                currentGameMode.stageCleared();
+            }
+            else
+            {
+                currentGameMode.stageFailed();
+            }
         }
 
         Player spawnLocalPlayer()
         {
-            var player = new GameObject("LocalPlayer").AddComponent<Player>();
+            var player = MonoSingleton<ResourceManager>.instance.loadPlayer(avatar);
             player.initialize(EntityType.Value.Player, null);
+            player.setAvatar(avatar);
+            if (player.cachedCharacterEquipment != null)
+            {
+                player.cachedCharacterEquipment.equipWeapons(avatar);
+            }
 
             var spawnPoint = PlayerSpawnPoints.hasInstance() ? PlayerSpawnPoints.instance.defaultSpawnPoint : null;
             if (spawnPoint != null)

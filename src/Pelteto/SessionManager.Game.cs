@@ -997,6 +997,15 @@ namespace Pelteto
             RequestPost (url, _formFields, callback, true);
         }
 
+        public void clearStage( AccountId accountId, AvatarId avatarId, DataCode.Value sceneCode, ClearRank clearRank, int playTime, Action<RequestResultCode, StageClearResultEx, Action> callback )
+        {
+            _formFields.Clear ();
+            _formFields.Add (new KeyValue ("clear_rank", ((byte)clearRank).ToString()));
+            _formFields.Add (new KeyValue ("play_time", playTime.ToString()));
+            string url = string.Format ("{0}/game/accounts/{1}/avatars/{2}/stages/{3}/clear", Url.getGameServerUrl (), accountId, avatarId, (uint)sceneCode);
+            RequestPost (url, _formFields, callback, true);
+        }
+
         public void startTotalwar( AccountId accountId, AccountId targetId, Action<RequestResultCode, PublicResult, Action> callback )
         {
             string url = string.Format ("{0}/game/accounts/{1}/totalwar/{2}/start", Url.getGameServerUrl (), accountId, targetId);

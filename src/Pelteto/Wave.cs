@@ -57,8 +57,18 @@ namespace Pelteto
             _spawnPointIndex = 0;
             if (launchOnInitialize)
             {
-                launch();
+                StartCoroutine(launchWhenPooled());
             }
+        }
+
+        // The entity pools are filled over frames after the waves are initialized.
+        System.Collections.IEnumerator launchWhenPooled()
+        {
+            while (spawnInfos.Exists(info => ObjectPoolManager.getPool(info.asDataCode) == null))
+            {
+                yield return null;
+            }
+            launch();
         }
 
         /// <summary>
@@ -111,6 +121,7 @@ namespace Pelteto
             npc.setPosition(spawnPosition);
             npc.setRotation(spawnRotation);
             npc.spawned();
+            PlayManager.instance.addNamedEntity(npc);
             _spawnedEntities.Add(npc);
             return npc;
         }

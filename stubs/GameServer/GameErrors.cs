@@ -23,5 +23,8 @@ namespace StandIns
         public const int NotEnoughGold = (20 << 24) + 1005;
         public const int NotEnoughCash = (20 << 24) + 1005;
         public const int NotEnoughSubCash = (20 << 24) + 1005;
+        public const int StageNotFound = (20 << 24) + 1100;   // no scene_table row of that code
+        public const int StageNotStarted = (20 << 24) + 1101; // a clear of a stage the avatar is not playing
+        public const int NotEnoughFatigue = (20 << 24) + 1102;
     }
 }

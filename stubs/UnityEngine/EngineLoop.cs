@@ -69,7 +69,10 @@ namespace UnityEngine
         }
 
         // A prefab asset from its placeholder text: one line a root component's class, "field = path" a field that holds
-        // another prefab. It stays out of the scene (no lifecycle, not found) until Instantiate copies it.
+        // another prefab, "a.b = value" a field of a serialized class or a value (text, number, "x,y,z", "n" parts of an
+        // array or list, ".0." one of them), "tag = T" the root's tag, "Child/Grandchild: Class, Class" a child object and
+        // "Child/Grandchild.field = value" (or ".position = x,y,z") on it. It stays out of the scene (no lifecycle, not found)
+        // until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
         {
             var go = NewRawObject(name);
@@ -80,16 +83,37 @@ namespace UnityEngine
                 var line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
                 if (line.Contains('=')) { links.Add(line.Split('=', 2).Select(p => p.Trim()).ToArray()); continue; }
-                var type = FindType(line) ?? throw new ArgumentException("prefab " + name + ": no class " + line);
-                if (go.GetComponent(type) is null) AddComponentRaw(go, type);
+                var owner = go;
+                if (line.Contains(':'))
+                {
+                    var parts = line.Split(':', 2);
+                    owner = Child(go, parts[0].Trim());
+                    line = parts[1];
+                }
+                foreach (var cls in line.Split(',').Select(c => c.Trim()).Where(c => c.Length > 0))
+                {
+                    var type = FindType(cls) ?? throw new ArgumentException("prefab " + name + ": no class " + cls);
+                    if (owner.GetComponent(type) is null) AddComponentRaw(owner, type);
+                }
             }
-            foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
+            foreach (var g in Descendants(go, true).ToArray())
+                foreach (var c in g.components.ToArray()) FillSerialized(c, 0);
             foreach (var link in links)
             {
-                var c = go.components.FirstOrDefault(k => FieldOf(k.GetType(), link[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
-                var f = FieldOf(c.GetType(), link[0]);
-                var target = load(link[1]);
-                f.SetValue(c, f.FieldType == typeof(GameObject) ? target : (object)target?.GetComponent(f.FieldType));
+                if (link[0] == "tag") { go.tag = link[1]; continue; }
+                var owner = go;
+                var key = link[0];
+                int slash = key.LastIndexOf('/');
+                if (slash >= 0)
+                {
+                    int dot = key.IndexOf('.', slash);
+                    owner = Child(go, key.Substring(0, dot));
+                    key = key.Substring(dot + 1);
+                }
+                if (key == "position") { owner.transform.localPosition = (Vector3)Parse(link[1], typeof(Vector3)); continue; }
+                var path = key.Split('.');
+                var c = owner.components.FirstOrDefault(k => FieldOf(k.GetType(), path[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
+                SetPath(c, c, path, 0, link[1], load);
             }
             foreach (var g in Descendants(go, true).ToArray())
             {
@@ -111,6 +135,80 @@ namespace UnityEngine
                 f.SetValue(asset, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, pair[1]) : Convert.ChangeType(pair[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
             }
             return asset;
+        }
+
+        // The child at a path of names under the root, made when missing.
+        static GameObject Child(GameObject root, string path)
+        {
+            var at = root;
+            foreach (var part in path.Split('/'))
+            {
+                var found = at.transform.Find(part);
+                if (found is null)
+                {
+                    var child = NewRawObject(part);
+                    child.transform.SetParent(at.transform, false);
+                    found = child.transform;
+                }
+                at = found.gameObject;
+            }
+            return at;
+        }
+
+        static object Parse(string value, Type type)
+        {
+            if (type == typeof(Vector3)) { var v = value.Split(',').Select(p => float.Parse(p, System.Globalization.CultureInfo.InvariantCulture)).ToArray(); return new Vector3(v[0], v[1], v[2]); }
+            return type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        static void SetPath(Component root, object target, string[] path, int i, string value, Func<string, GameObject> load)
+        {
+            if (target is System.Collections.IList list && int.TryParse(path[i], out int at))
+            {
+                var item = list[at];
+                if (i < path.Length - 1) SetPath(root, item, path, i + 1, value, load);
+                list[at] = item;
+                return;
+            }
+            var f = FieldOf(target.GetType(), path[i]) ?? throw new ArgumentException("no field " + string.Join(".", path));
+            if (i < path.Length - 1)
+            {
+                var inner = f.GetValue(target);
+                SetPath(root, inner, path, i + 1, value, load);
+                f.SetValue(target, inner);
+                return;
+            }
+            var ft = f.FieldType;
+            bool isList = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
+            if (ft == typeof(string)) f.SetValue(target, value);
+            else if (ft == typeof(string[])) f.SetValue(target, value.Split(',').Select(v => v.Trim()).ToArray());
+            else if (ft.IsPrimitive || ft.IsEnum || ft == typeof(Vector3)) f.SetValue(target, Parse(value, ft));
+            else if ((ft.IsArray || isList) && int.TryParse(value, out int n))
+            {
+                // "parts = n": n child objects with the element's component, or n serialized parts filled as a field is.
+                var type = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                var items = Array.CreateInstance(type, n);
+                for (int k = 0; k < n; k++)
+                {
+                    if (!typeof(Object).IsAssignableFrom(type))
+                    {
+                        var part = Activator.CreateInstance(type, true);
+                        FillFields(part, root.transform, 1);
+                        items.SetValue(part, k);
+                        continue;
+                    }
+                    var child = NewRawObject(path[i] + (k + 1));
+                    child.transform.SetParent(root.transform, false);
+                    items.SetValue(type == typeof(GameObject) ? child : type == typeof(Transform) ? child.transform : (object)AddComponentRaw(child, type), k);
+                    if (type != typeof(GameObject) && type != typeof(Transform)) FillSerialized((Component)items.GetValue(k), 1);
+                }
+                f.SetValue(target, ft.IsArray ? items : Activator.CreateInstance(ft, items));
+            }
+            else
+            {
+                var linked = load(value);
+                f.SetValue(target, ft == typeof(GameObject) ? linked : (object)linked?.GetComponent(ft));
+            }
         }
 
         static FieldInfo FieldOf(Type type, string name)

@@ -1,0 +1,78 @@
+// Stand-in for the game server's battle: a stage's start and clear, and the avatar's cleared stages, from scene_table
+// and exp_table of the client's own tables.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using UnityEngine;
+
+namespace StandIns
+{
+    sealed partial class AvatarRecord
+    {
+        public uint PlayingScene;                                              // the stage started and not yet cleared, 0 for none
+        public readonly Dictionary<uint, byte> ClearedStages = new Dictionary<uint, byte>(); // scene code: best clear rank
+    }
+
+    public static partial class GameServerStandIn
+    {
+        static readonly (string method, string path, Func<Call, object> answer)[] battleRoutes =
+        {
+            ("POST", "/game/accounts/{account}/avatars/{avatar}/stages/{scene}/start", StartStage),
+            ("POST", "/game/accounts/{account}/avatars/{avatar}/stages/{scene}/clear", ClearStage),
+            ("GET", "/game/accounts/{account}/avatars/{avatar}/stages", c => new { list = c.Avatar().ClearedStages.Select(s => new { sceneCode = s.Key, clearRank = s.Value }).ToList() }),
+        };
+
+        static readonly Lazy<Dictionary<uint, XElement>> scenes = new Lazy<Dictionary<uint, XElement>>(() =>
+            Table("tables/scene_table", "scene_template").ToDictionary(row => (uint)row.Attribute("scene_code")));
+
+        static readonly Lazy<List<(int level, ulong minExp)>> levels = new Lazy<List<(int, ulong)>>(() =>
+            Table("tables/exp_table", "exp_template").Select(row => ((int)row.Attribute("level"), (ulong)row.Attribute("min_exp"))).OrderBy(l => l.Item1).ToList());
+
+        static IEnumerable<XElement> Table(string asset, string row)
+        {
+            string text = Resources.Load<TextAsset>(asset)?.text;
+            return text == null ? Enumerable.Empty<XElement>() : XDocument.Parse(text).Root.Elements(row);
+        }
+
+        static XElement Scene(Call c) =>
+            scenes.Value.TryGetValue((uint)c.Number(c.Path["scene"]), out XElement scene) ? scene : throw new Refusal(404, GameErrors.StageNotFound);
+
+        // StageStartResult: the stage's entry fatigue is spent; no pet in battle, no friend supporter used before.
+        static object StartStage(Call c)
+        {
+            AvatarRecord avatar = c.Avatar();
+            XElement scene = Scene(c);
+            c.State.RefillFatigue(avatar);
+            ushort cost = (ushort)(uint)scene.Attribute("enter_point");
+            if (avatar.Fatigue < cost)
+                throw new Refusal(400, GameErrors.NotEnoughFatigue);
+            avatar.Fatigue -= cost;
+            avatar.PlayingScene = (uint)scene.Attribute("scene_code");
+            return new { sceneCode = avatar.PlayingScene, pet = new object[0], lastUseTimeUTC = DateTime.MinValue };
+        }
+
+        // StageClearResultEx: the stage's exp and a gold amount between its bounds go to the avatar and the account; the
+        // best clear rank of the stage is kept.
+        static object ClearStage(Call c)
+        {
+            AvatarRecord avatar = c.Avatar();
+            XElement scene = Scene(c);
+            uint code = (uint)scene.Attribute("scene_code");
+            if (avatar.PlayingScene != code)
+                throw new Refusal(400, GameErrors.StageNotStarted);
+            byte rank = (byte)Math.Min(c.Number(c.Field("clear_rank")), 6);
+            avatar.PlayingScene = 0;
+            ulong exp = (ulong)scene.Attribute("clear_exp");
+            uint gold = (uint)System.Random.Shared.Next((int)scene.Attribute("clear_gold_min"), (int)scene.Attribute("clear_gold_max") + 1);
+            AccountRecord account = c.Session;
+            account.Gold += gold;
+            avatar.Experience += exp;
+            avatar.Level = (ushort)levels.Value.Where(l => l.minExp <= avatar.Experience).Select(l => l.level).DefaultIfEmpty(avatar.Level).Max();
+            avatar.ClearedStages[code] = avatar.ClearedStages.TryGetValue(code, out byte best) ? Math.Max(best, rank) : rank;
+            // The shipped stages have no reward item (attainable_reward_* 0): an item of code 0 shows none.
+            var reward = new { stage_exp = exp, combo_exp = 0, overkill_exp = 0, etc_exp = 0, add_exp = exp, total_exp = exp, gold, item = new { uid = 0, itemCode = 0u, itemCount = 0 }, level = avatar.Level, isRecycled = false, hiddenStage = 0 };
+            return new { reward, supporter = new object[0] };
+        }
+    }
+}
