@@ -14,7 +14,8 @@ namespace Pelteto
 		public DialogShop dialogShop;
 		public DialogSalesPopup dialogSalesPopup;
 		public DialogCostume dialogCostume;
-		private SceneSubType _nextMenu;
+		// Set in one scene (a stage's result) and read when the next one loads, so it outlives the scene's manager.
+		private static SceneSubType _nextMenu;
 		private SceneSubType _currentMenu;
 		private SceneSubType _prevMenu;
 		private GameObject _settingsObject;

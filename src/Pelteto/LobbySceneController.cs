@@ -24,7 +24,9 @@ namespace Pelteto
             DialogMenuManager menuManager = MonoSingleton<DialogMenuManager>.instance;
             if (menuManager.nextMenu != SceneSubType.None)
             {
-                menuManager.openDialogMenuInGameScene(menuManager.nextMenu);
+                SceneSubType nextMenu = menuManager.nextMenu;
+                menuManager.setNextMenu(SceneSubType.None);
+                menuManager.openDialogMenuInGameScene(nextMenu);
             }
         }
     }
