@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace StandIns
@@ -12,6 +13,19 @@ namespace StandIns
     {
         public uint PlayingScene;                                              // the stage started and not yet cleared, 0 for none
         public readonly Dictionary<uint, byte> ClearedStages = new Dictionary<uint, byte>(); // scene code: best clear rank
+    }
+
+    sealed partial class GameState
+    {
+        ulong lastWeaponId;
+
+        // ItemInfo of the main weapon in player_table for the player code, equipped in slot 0 (EquipSlot.MainWeapon).
+        JObject StartWeapon(uint playerCode)
+        {
+            XElement player = GameServerStandIn.Table("tables/player_table", "player_template").FirstOrDefault(row => (uint)row.Attribute("player_code") == playerCode);
+            uint code = player == null ? 0 : (uint)player.Attribute("main_weapon_code");
+            return JObject.FromObject(new { uid = ++lastWeaponId, itemCode = code, itemCount = 1, level = 1, slot = 0 });
+        }
     }
 
     public static partial class GameServerStandIn
@@ -29,7 +43,7 @@ namespace StandIns
         static readonly Lazy<List<(int level, ulong minExp)>> levels = new Lazy<List<(int, ulong)>>(() =>
             Table("tables/exp_table", "exp_template").Select(row => ((int)row.Attribute("level"), (ulong)row.Attribute("min_exp"))).OrderBy(l => l.Item1).ToList());
 
-        static IEnumerable<XElement> Table(string asset, string row)
+        internal static IEnumerable<XElement> Table(string asset, string row)
         {
             string text = Resources.Load<TextAsset>(asset)?.text;
             return text == null ? Enumerable.Empty<XElement>() : XDocument.Parse(text).Root.Elements(row);

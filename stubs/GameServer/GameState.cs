@@ -33,7 +33,7 @@ namespace StandIns
     {
         // What a new account starts with, for the start jobs (login, character select/create/delete/slots, lobby).
         public const uint StartGold = 100000, StartCash = 1000, StartSubCash = 1000, StartSlots = 2;
-        // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), nothing equipped, no skills.
+        // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), its job's main weapon, no skills.
         public const ushort StartLevel = 1;
         // Fatigue comes back one point every 10 minutes, as GameManager.updateFatigue counts it.
         static readonly TimeSpan FatigueStep = TimeSpan.FromMinutes(10);
@@ -85,6 +85,8 @@ namespace StandIns
                 Id = ++lastAvatarId, AccountId = account.Id, Name = name, PlayerCode = playerCode, Level = StartLevel,
                 Fatigue = (ushort)Rules.MaxFatigue(StartLevel), FatigueUpdateUTC = DateTime.UtcNow,
             };
+            // It holds its player template's main weapon (the battle jobs).
+            avatar.Equipments.Add(StartWeapon(playerCode));
             account.Avatars.Add(avatar);
             return avatar;
         }

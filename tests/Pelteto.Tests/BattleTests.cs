@@ -44,6 +44,7 @@ namespace Pelteto.Tests
             Player player = PlayManager.instance.localPlayer;
             Assert.Equal("Player_Swordsman(Clone)", player.name);
             Assert.Same(Account.instance.activeAvatar, player.avatar);
+            Assert.Equal("Weapon_1hswd_01(Clone)", player.GetComponentInChildren<WeaponItem>().name);
             Assert.True(PlayManager.instance.isFinished);
             Assert.Equal(2, WaveManager.waves.Values.Count(w => w.isCompleted));
             Assert.Contains("clearTime: 00:00:", screen);
