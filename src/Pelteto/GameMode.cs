@@ -188,7 +188,14 @@ namespace Pelteto
                 GameObject prefab = MonoSingleton<ResourceManager>.instance.loadGuiPrefab("ClearResultMenu");
                 ClearResultMenu menu = Unity.instantiate(prefab, MonoSingleton<HudController>.instance.transform).GetComponent<ClearResultMenu>();
                 menu.storeLevel();
-                menu.updateRewardNormal(result.reward, SceneCode.getDifficulty(sceneCode), rank, seconds, false, sceneCode);
+                if (sceneManager.currentStageType == StageType.Value.DailyDungeon)
+                {
+                    menu.updateRewardDailyDungeon(result.reward, sceneCode);
+                }
+                else
+                {
+                    menu.updateRewardNormal(result.reward, SceneCode.getDifficulty(sceneCode), rank, seconds, false, sceneCode);
+                }
                 menu.play();
             });
         }

@@ -26,5 +26,6 @@ namespace StandIns
         public const int StageNotFound = (20 << 24) + 1100;   // no scene_table row of that code
         public const int StageNotStarted = (20 << 24) + 1101; // a clear of a stage the avatar is not playing
         public const int NotEnoughFatigue = (20 << 24) + 1102;
+        public const int DailyDungeonClosed = (20 << 24) + 1103; // a daily dungeon not of today's element
     }
 }

@@ -34,6 +34,8 @@ namespace StandIns
         {
             ("POST", "/game/accounts/{account}/avatars/{avatar}/stages/{scene}/start", StartStage),
             ("POST", "/game/accounts/{account}/avatars/{avatar}/stages/{scene}/clear", ClearStage),
+            ("GET", "/daily_dungeons", DailyDungeons),
+            ("POST", "/game/accounts/{account}/avatars/{avatar}/daily_dungeons/{dungeon}/start", StartDailyDungeon),
             ("GET", "/game/accounts/{account}/avatars/{avatar}/stages", c => new { list = c.Avatar().ClearedStages.Select(s => new { sceneCode = s.Key, clearRank = s.Value }).ToList() }),
         };
 
@@ -47,6 +49,32 @@ namespace StandIns
         {
             string text = Resources.Load<TextAsset>(asset)?.text;
             return text == null ? Enumerable.Empty<XElement>() : XDocument.Parse(text).Root.Elements(row);
+        }
+
+        static readonly Lazy<XElement[]> dailyDungeons = new Lazy<XElement[]>(() => Table("tables/daily_dungeon_table", "daily_dungeon_template").ToArray());
+        static readonly DateTime dailyStartDay = new DateTime(2026, 1, 5); // a Monday: the element schedule starts there
+
+        // DailyDungeonCode's element of a daily dungeon code (bits 8 to 23).
+        static int DailyElement(XElement dungeon) => (int)(((uint)dungeon.Attribute("daily_dungeon_code") & 0xffff00) >> 8);
+
+        // DailyDungeonInitData: the elements that have dungeons take the days in turn from the start day.
+        static object DailyDungeons(Call c) => new { start_day = DateTime.UtcNow.Date, today = DateTime.UtcNow.Date, type = TodayElement() };
+
+        static int TodayElement()
+        {
+            int[] elements = dailyDungeons.Value.Select(DailyElement).Distinct().OrderBy(e => e).ToArray();
+            return elements.Length == 0 ? 0 : elements[(int)((DateTime.UtcNow.Date - dailyStartDay).TotalDays % elements.Length)];
+        }
+
+        // StageStartResult of a daily dungeon of today's element: its stage is started as a stage is.
+        static object StartDailyDungeon(Call c)
+        {
+            uint code = (uint)c.Number(c.Path["dungeon"]);
+            XElement dungeon = dailyDungeons.Value.FirstOrDefault(d => (uint)d.Attribute("daily_dungeon_code") == code) ?? throw new Refusal(404, GameErrors.StageNotFound);
+            if (DailyElement(dungeon) != TodayElement())
+                throw new Refusal(400, GameErrors.DailyDungeonClosed);
+            c.Path["scene"] = ((uint)dungeon.Attribute("scene_code")).ToString();
+            return StartStage(c);
         }
 
         static XElement Scene(Call c) =>

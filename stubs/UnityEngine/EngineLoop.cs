@@ -70,7 +70,7 @@ namespace UnityEngine
 
         // A prefab asset from its placeholder text: one line a root component's class, "field = path" a field that holds
         // another prefab, "a.b = value" a field of a serialized class or a value (text, number, "x,y,z", "n" parts of an
-        // array or list, ".0." one of them), "tag = T" the root's tag, "Child/Grandchild: Class, Class" a child object and
+        // array or list, ".0." one of them), "tag = T" the root's tag, "field = null" a part it lacks, "Child/Grandchild: Class, Class" a child object and
         // "Child/Grandchild.field = value" (or ".position = x,y,z") on it. It stays out of the scene (no lifecycle, not found)
         // until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
@@ -87,6 +87,8 @@ namespace UnityEngine
                 if (line.Contains(':'))
                 {
                     var parts = line.Split(':', 2);
+                    // "field.0.object: Class, Class": components of an object a field holds, added once the fields are filled.
+                    if (parts[0].Contains('.')) { links.Add(new[] { parts[0].Trim(), parts[1].Trim(), ":" }); continue; }
                     owner = Child(go, parts[0].Trim());
                     line = parts[1];
                 }
@@ -113,6 +115,13 @@ namespace UnityEngine
                 if (key == "position") { owner.transform.localPosition = (Vector3)Parse(link[1], typeof(Vector3)); continue; }
                 var path = key.Split('.');
                 var c = owner.components.FirstOrDefault(k => FieldOf(k.GetType(), path[0]) is not null) ?? throw new ArgumentException("prefab " + name + ": no field " + link[0]);
+                if (link.Length > 2)
+                {
+                    var held = GetPath(c, path, 0) as GameObject ?? throw new ArgumentException("prefab " + name + ": no object at " + link[0]);
+                    foreach (var cls in link[1].Split(',').Select(k => k.Trim()).Where(k => k.Length > 0))
+                        if (held.GetComponent(FindType(cls)) is null) FillSerialized(AddComponentRaw(held, FindType(cls)), 1);
+                    continue;
+                }
                 SetPath(c, c, path, 0, link[1], load);
             }
             foreach (var g in Descendants(go, true).ToArray())
@@ -161,6 +170,12 @@ namespace UnityEngine
             return type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
+        static object GetPath(object target, string[] path, int i)
+        {
+            object value = target is System.Collections.IList list && int.TryParse(path[i], out int at) ? list[at] : FieldOf(target.GetType(), path[i]).GetValue(target);
+            return i == path.Length - 1 ? value : GetPath(value, path, i + 1);
+        }
+
         static void SetPath(Component root, object target, string[] path, int i, string value, Func<string, GameObject> load)
         {
             if (target is System.Collections.IList list && int.TryParse(path[i], out int at))
@@ -180,7 +195,8 @@ namespace UnityEngine
             }
             var ft = f.FieldType;
             bool isList = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
-            if (ft == typeof(string)) f.SetValue(target, value);
+            if (value == "null" && !ft.IsValueType) f.SetValue(target, null);
+            else if (ft == typeof(string)) f.SetValue(target, value);
             else if (ft == typeof(string[])) f.SetValue(target, value.Split(',').Select(v => v.Trim()).ToArray());
             else if (ft.IsPrimitive || ft.IsEnum || ft == typeof(Vector3)) f.SetValue(target, Parse(value, ft));
             else if ((ft.IsArray || isList) && int.TryParse(value, out int n))

@@ -60,6 +60,19 @@ namespace Pelteto.Tests
         }
 
         [Fact]
+        public void todays_daily_dungeon_is_played_from_its_menu_and_its_gold_taken()
+        {
+            enterLobby();
+            string screen = touch("DialogMenuManager.openDailyDungeonsMenu", "DialogDailyDungeon.gevPressed", "UIButton.OnClick#3");
+            Assert.Contains("gainableGold: 300 ~ 500", screen);
+
+            screen = touch("StageInfoController.gevGameStart", "wait 30", "GuiAnimationEventHandler.gavEvent");
+            Assert.Equal(StageType.Value.DailyDungeon, MonoSingleton<SceneManager>.instance.currentStageType);
+            Assert.Contains("_dailyGoldLabel: " + (Account.instance.gold - 100000), screen);
+            Assert.InRange(Account.instance.gold, 100300u, 100500u);
+        }
+
+        [Fact]
         public void an_attack_buff_raises_the_damage_of_a_hit_by_its_value()
         {
             startFirstStage();
