@@ -169,6 +169,11 @@ namespace Pelteto
         public virtual void stageCleared()
         {
             var sceneManager = MonoSingleton<SceneManager>.instance;
+            if (sceneManager.currentStageType == StageType.Value.Tower)
+            {
+                towerCleared();
+                return;
+            }
             DataCode.Value sceneCode = sceneManager.currentSceneCode;
             int seconds = clearTime;
             ClearRank rank = getClearRank(sceneManager.currentSceneTemplate, seconds);
@@ -196,6 +201,27 @@ namespace Pelteto
                 {
                     menu.updateRewardNormal(result.reward, SceneCode.getDifficulty(sceneCode), rank, seconds, false, sceneCode);
                 }
+                menu.play();
+            });
+        }
+
+        /// <summary>
+        /// A tower floor: the server records it and the result menu shows the floor cleared.
+        /// </summary>
+        void towerCleared()
+        {
+            var account = Account.instance;
+            MonoSingleton<SessionManager>.instance.clearTower(account.id, account.activeAvatar.id, MonoSingleton<GameManager>.instance.currentTowerCode, clearTime, (requestResultCode, result, retryCallback) =>
+            {
+                if (!SessionManager.isOK(requestResultCode))
+                {
+                    SessionManager.instance.requestErrorAction(requestResultCode, retryCallback);
+                    return;
+                }
+                account.clearedTowersManager.addClearFloor(result.towerDataCode);
+                GameObject prefab = MonoSingleton<ResourceManager>.instance.loadGuiPrefab("ClearResultMenu");
+                ClearResultMenu menu = Unity.instantiate(prefab, MonoSingleton<HudController>.instance.transform).GetComponent<ClearResultMenu>();
+                menu.updateRewardTower(result);
                 menu.play();
             });
         }

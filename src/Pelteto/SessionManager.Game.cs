@@ -1006,6 +1006,14 @@ namespace Pelteto
             RequestPost (url, _formFields, callback, true);
         }
 
+        public void clearTower( AccountId accountId, AvatarId avatarId, DataCode.Value towerCode, int playTime, Action<RequestResultCode, TowerClearResult, Action> callback )
+        {
+            _formFields.Clear ();
+            _formFields.Add (new KeyValue ("play_time", playTime.ToString()));
+            string url = string.Format ("{0}/game/accounts/{1}/avatars/{2}/towers/{3}/clear", Url.getGameServerUrl (), accountId, avatarId, (uint)towerCode);
+            RequestPost (url, _formFields, callback, true);
+        }
+
         public void startTotalwar( AccountId accountId, AccountId targetId, Action<RequestResultCode, PublicResult, Action> callback )
         {
             string url = string.Format ("{0}/game/accounts/{1}/totalwar/{2}/start", Url.getGameServerUrl (), accountId, targetId);

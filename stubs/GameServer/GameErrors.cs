@@ -27,5 +27,7 @@ namespace StandIns
         public const int StageNotStarted = (20 << 24) + 1101; // a clear of a stage the avatar is not playing
         public const int NotEnoughFatigue = (20 << 24) + 1102;
         public const int DailyDungeonClosed = (20 << 24) + 1103; // a daily dungeon not of today's element
+        public const int TowerNotFound = (20 << 24) + 1104;
+        public const int TowerFloorClosed = (20 << 24) + 1105;  // past the next floor, or under its level limit
     }
 }

@@ -13,6 +13,8 @@ namespace StandIns
     {
         public uint PlayingScene;                                              // the stage started and not yet cleared, 0 for none
         public readonly Dictionary<uint, byte> ClearedStages = new Dictionary<uint, byte>(); // scene code: best clear rank
+        public uint PlayingTower;                                              // the tower floor started, 0 for none
+        public readonly byte[] TowerFloors = new byte[5];                      // the highest floor cleared of towers 1 to 5
     }
 
     sealed partial class GameState
@@ -36,6 +38,10 @@ namespace StandIns
             ("POST", "/game/accounts/{account}/avatars/{avatar}/stages/{scene}/clear", ClearStage),
             ("GET", "/daily_dungeons", DailyDungeons),
             ("POST", "/game/accounts/{account}/avatars/{avatar}/daily_dungeons/{dungeon}/start", StartDailyDungeon),
+            ("GET", "/game/accounts/{account}/avatars/{avatar}/towers", Towers),
+            ("POST", "/game/accounts/{account}/avatars/{avatar}/towers/{tower}/start", StartTower),
+            ("POST", "/game/accounts/{account}/avatars/{avatar}/towers/{tower}/clear", ClearTower),
+            ("PUT", "/game/accounts/{account}/towers/{id}/reset", ResetTower),
             ("GET", "/game/accounts/{account}/avatars/{avatar}/stages", c => new { list = c.Avatar().ClearedStages.Select(s => new { sceneCode = s.Key, clearRank = s.Value }).ToList() }),
         };
 
@@ -75,6 +81,77 @@ namespace StandIns
                 throw new Refusal(400, GameErrors.DailyDungeonClosed);
             c.Path["scene"] = ((uint)dungeon.Attribute("scene_code")).ToString();
             return StartStage(c);
+        }
+
+        static readonly Lazy<XElement[]> towers = new Lazy<XElement[]>(() => Table("tables/tower_table", "tower_template").ToArray());
+
+        // TowerCode: 52<<24 | tower<<8 | floor.
+        static (int tower, int floor) TowerFloor(uint code) => ((int)((code & 0xffff00) >> 8), (int)(code & 0xff));
+
+        static XElement Tower(Call c)
+        {
+            uint code = (uint)c.Number(c.Path["tower"]);
+            return towers.Value.FirstOrDefault(t => (uint)t.Attribute("tower_code") == code) ?? throw new Refusal(404, GameErrors.TowerNotFound);
+        }
+
+        // AvatarTowerClearList: the highest floor cleared of each tower.
+        static object Towers(Call c)
+        {
+            byte[] f = c.Avatar().TowerFloors;
+            return new { towerFloor1 = f[0], towerFloor2 = f[1], towerFloor3 = f[2], towerFloor4 = f[3], towerFloor5 = f[4], reset_tower_timeUTC = DateTime.UtcNow.Date.AddDays(1) };
+        }
+
+        // StartTowerResult: only the floor after the highest cleared one (or a cleared one again) opens, at its level limit;
+        // its fatigue is spent.
+        static object StartTower(Call c)
+        {
+            AvatarRecord avatar = c.Avatar();
+            XElement tower = Tower(c);
+            uint code = (uint)tower.Attribute("tower_code");
+            var (id, floor) = TowerFloor(code);
+            if (id < 1 || id > avatar.TowerFloors.Length || floor > avatar.TowerFloors[id - 1] + 1 || avatar.Level < (int)tower.Attribute("level_limit"))
+                throw new Refusal(400, GameErrors.TowerFloorClosed);
+            c.State.RefillFatigue(avatar);
+            ushort cost = (ushort)(uint)tower.Attribute("fatigue_cost");
+            if (avatar.Fatigue < cost)
+                throw new Refusal(400, GameErrors.NotEnoughFatigue);
+            avatar.Fatigue -= cost;
+            avatar.PlayingTower = code;
+            return new { keyInfo = new { redKey = 0, maxRedKey = 0, blueKey = 0, redKeyUpdateTimeUTC = DateTime.UtcNow }, pet = new object[0], lastUseTimeUTC = DateTime.MinValue };
+        }
+
+        // TowerClearResult: the floor is recorded and its reward, an amount between the table's bounds, is posted to the
+        // account (PostData).
+        static object ClearTower(Call c)
+        {
+            AvatarRecord avatar = c.Avatar();
+            XElement tower = Tower(c);
+            uint code = (uint)tower.Attribute("tower_code");
+            if (avatar.PlayingTower != code)
+                throw new Refusal(400, GameErrors.StageNotStarted);
+            avatar.PlayingTower = 0;
+            var (id, floor) = TowerFloor(code);
+            avatar.TowerFloors[id - 1] = (byte)Math.Max(avatar.TowerFloors[id - 1], floor);
+            List<JObject> posts = c.Session.Posts;
+            DateTime now = DateTime.UtcNow;
+            posts.Add(JObject.FromObject(new
+            {
+                id = posts.Select(p => (ulong)p["id"]).DefaultIfEmpty(0ul).Max() + 1, itemCode = (uint)tower.Attribute("reward_code"),
+                itemCount = System.Random.Shared.Next((int)tower.Attribute("reward_value_min"), (int)tower.Attribute("reward_value_max") + 1),
+                sendTime = now, expireTime = now.AddDays(7),
+            }));
+            return new { towerCode = code, sceneCode = (uint)tower.Attribute("scene_code") };
+        }
+
+        // The tower's floors are cleared again for every avatar of the account.
+        static object ResetTower(Call c)
+        {
+            int id = (int)c.Number(c.Path["id"]);
+            if (id < 1 || id > 5)
+                throw new Refusal(404, GameErrors.TowerNotFound);
+            foreach (AvatarRecord avatar in c.Own().Avatars)
+                avatar.TowerFloors[id - 1] = 0;
+            return new { result = 0 };
         }
 
         static XElement Scene(Call c) =>

@@ -73,6 +73,23 @@ namespace Pelteto.Tests
         }
 
         [Fact]
+        public void a_towers_first_floor_is_cleared_its_reward_posted_and_the_next_floor_opened()
+        {
+            enterLobby();
+            string screen = touch("DialogMenuManager.openFiveTowerMenu", "FiveTowerItem.gevEnterTower");
+            Assert.Contains("rewardAmount: 200~300", screen);
+
+            touch("DialogTowerMenu.gevEnter", "wait 30", "GuiAnimationEventHandler.gavEvent");
+            Assert.Equal(StageType.Value.Tower, MonoSingleton<SceneManager>.instance.currentStageType);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<ClearRankTower>());
+            TowerTemplate first = TowerTable.instance.getTemplate(TowerCode.makeTowerCode(1, 1));
+            Assert.Equal(1, Account.instance.clearedTowersManager.getMaxClearedFloor(first));
+
+            screen = touch("ClearResultMenu.gevLobby");
+            Assert.Contains("rewardAmount: 400~600", screen);
+        }
+
+        [Fact]
         public void an_attack_buff_raises_the_damage_of_a_hit_by_its_value()
         {
             startFirstStage();
