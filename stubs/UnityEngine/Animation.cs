@@ -53,7 +53,7 @@ namespace UnityEngine
     }
 
     // A clip's playback position follows the scaled clock from Play, unless set by hand.
-    public sealed class AnimationState
+    [Serializable] public sealed class AnimationState
     {
         float startTime, pinnedTime = -1f;
         internal bool playing;
@@ -75,7 +75,7 @@ namespace UnityEngine
 
     public sealed class Animation : Behaviour
     {
-        readonly List<AnimationState> states = new List<AnimationState>();
+        List<AnimationState> states = new List<AnimationState>(); // copied with the component, as Unity copies its clips
         AnimationClip defaultClip;
         // The clips an Animation plays are the ones added to it (a prefab's Animation lists them; its default clip is one of them).
         public AnimationClip clip { get => defaultClip; set { defaultClip = value; if (value is not null && this[value.name] is null) AddClip(value, value.name); } }

@@ -70,7 +70,7 @@ namespace UnityEngine
 
         // A prefab asset from its placeholder text: one line a root component's class, "field = path" a field that holds
         // another prefab, "a.b = value" a field of a serialized class or a value (text, number, "x,y,z", "n" parts of an
-        // array or list, ".0." one of them), "tag = T" the root's tag, "field = null" a part it lacks, "Child/Grandchild: Class, Class" a child object and
+        // array or list, ".0." one of them), "tag = T" the root's tag, "field = null" a part it lacks, "animation.clips = A, B" an Animation's clips, "Child/Grandchild: Class, Class" a child object and
         // "Child/Grandchild.field = value" (or ".position = x,y,z") on it. It stays out of the scene (no lifecycle, not found)
         // until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
@@ -183,6 +183,12 @@ namespace UnityEngine
                 var item = list[at];
                 if (i < path.Length - 1) SetPath(root, item, path, i + 1, value, load);
                 list[at] = item;
+                return;
+            }
+            if (target is Animation animation && path[i] == "clips")
+            {
+                // "animation.clips = A, B": the named clips it plays (no frames).
+                foreach (var clip in value.Split(',').Select(v => v.Trim())) animation.AddClip(new AnimationClip { name = clip }, clip);
                 return;
             }
             var f = FieldOf(target.GetType(), path[i]) ?? throw new ArgumentException("no field " + string.Join(".", path));

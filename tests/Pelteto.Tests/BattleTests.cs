@@ -90,6 +90,20 @@ namespace Pelteto.Tests
         }
 
         [Fact]
+        public void a_cleared_stage_is_fought_again_and_again_in_continuous_battle()
+        {
+            enterLobby();
+            string screen = touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevSweepNormal");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_msg_limit_condition_continuous_battle"), screen);
+
+            touch("gevOk", "StageInfoController.gevGameStart", "wait 30", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
+            touch("WorldMapStageButton.gevClicked", "StageInfoController.gevSweepNormal", "wait 30", "GuiAnimationEventHandler.gavEvent", "wait 30");
+            Assert.Equal(2, Account.instance.activeAvatar.continuousBattleCount);
+            Assert.Equal(SceneType.ScenarioStage, MonoSingleton<SceneManager>.instance.currentSceneType);
+            Assert.Equal(35, Account.instance.activeAvatar.fatigue);
+        }
+
+        [Fact]
         public void an_attack_buff_raises_the_damage_of_a_hit_by_its_value()
         {
             startFirstStage();
