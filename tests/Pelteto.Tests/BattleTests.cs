@@ -144,17 +144,21 @@ namespace Pelteto.Tests
         [Fact]
         public void the_players_death_fails_the_stage_with_no_reward_and_goes_back_to_the_world_map()
         {
-            startFirstStage();
-            PlayManager.instance.localPlayer.diedByAttack(npcs()[0]);
-            string screen = touch("wait 1");
+            // The second stage opens once the first is cleared; its goblins are too strong for a new hero.
+            enterLobby();
+            touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart", "wait 30",
+                "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
+            uint gold = Account.instance.gold;
+            string screen = touch("WorldMapStageButton.gevClicked#2", "StageInfoController.gevGameStart", "wait 40");
+            Assert.True(PlayManager.instance.localPlayer.isDead());
             Assert.Contains(L10n.getText("txt_msg_stage_failed"), screen);
             Assert.Null(UnityEngine.Object.FindObjectOfType<ClearResultMenu>());
 
             touch("gevOk");
             Assert.Equal(SceneType.Lobby, MonoSingleton<SceneManager>.instance.currentSceneType);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<DialogWorldMap>());
-            Assert.Equal(100000u, Account.instance.gold);
-            Assert.False(Account.instance.activeAvatar.isClearedStageBySceneCode(firstStage));
+            Assert.Equal(gold, Account.instance.gold);
+            Assert.False(Account.instance.activeAvatar.isClearedStageBySceneCode((DataCode.Value)838926610));
         }
     }
 }
