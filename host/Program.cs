@@ -59,7 +59,7 @@ namespace Host
             }
         }
 
-        // "screen", "input NAME TEXT", "wait SECONDS", or a handler: "[Class.]method[#n] [arguments]" called on the n-th active component that has it.
+        // "screen", "input NAME TEXT", "wait SECONDS" (game time), "sleep SECONDS" (wall clock), or a handler: "[Class.]method[#n] [arguments]" called on the n-th active component that has it.
         public static string Run(string line)
         {
             var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -67,7 +67,7 @@ namespace Host
                 return string.Join("\n", Active<UILabel>().Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.name + ": " + l.text)
                     .Concat(Active<Transform>().Where(t => t.parent != null && t.parent.parent == null && t.GetComponent<UIWidget>() == null).Select(t => "[" + t.name + "]")));
             // Time passing on the wall clock (a fish biting, a timer): frames for that many seconds.
-            if (words[0] == "wait")
+            if (words[0] == "sleep")
             {
                 var until = DateTime.UtcNow.AddSeconds(double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                 while (DateTime.UtcNow < until)
@@ -75,6 +75,13 @@ namespace Host
                     EngineLoop.RunFrame(Frame);
                     Thread.Sleep(10);
                 }
+                return "slept " + words[1] + " s";
+            }
+            if (words[0] == "wait")
+            {
+                // The player watches: frames for that many seconds of game time (a battle plays on its own).
+                float end = Time.time + float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
+                while (Time.time < end) EngineLoop.RunFrame(Frame);
                 return "waited " + words[1] + " s";
             }
             if (words[0] == "input")

@@ -84,5 +84,11 @@ namespace StandIns
         public const int NotMythic = (20 << 24) + 1209;       // no mythic equipment with a myth option
         public const int NotEnoughMaterials = (20 << 24) + 1210; // fewer materials than the myth option asks
         public const int MythMax = (20 << 24) + 1211;         // the myth option is at its group's top tier
+        public const int StageNotFound = (20 << 24) + 1100;   // no scene_table row of that code
+        public const int StageNotStarted = (20 << 24) + 1101; // a clear of a stage the avatar is not playing
+        public const int NotEnoughFatigue = (20 << 24) + 1102;
+        public const int DailyDungeonClosed = (20 << 24) + 1103; // a daily dungeon not of today's element
+        public const int TowerNotFound = (20 << 24) + 1104;
+        public const int TowerFloorClosed = (20 << 24) + 1105;  // past the next floor, or under its level limit
     }
 }

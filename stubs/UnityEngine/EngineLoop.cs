@@ -68,11 +68,15 @@ namespace UnityEngine
             return go;
         }
 
-        // A prefab asset from its placeholder text: one line a root component's class, then "path = value" lines. A path names
-        // a field of a root component and of what it holds ("a.b.c", "a[1].b" an array's element). The value: another prefab's
-        // path; for an array, "n" (n parts, child objects with its element type) or "n parts" (each in a page object of its
-        // own); a string's text, a number, an enum name; "@a.b" the part that path of this prefab holds. "a.b += Class" adds a
-        // component to the part that path holds. The prefab stays out of the scene (no lifecycle, not found) until Instantiate copies it.
+        // A prefab asset from its placeholder text (see README, "Placeholders"). Class lines: "Class, Class" on the root,
+        // "Child/Grandchild: Class" on a child object (made when missing), "a.b: Class" on the object a field holds. Then
+        // "path = value" lines set fields: "a.b.c" a field of what a field holds (a part's components reached through it),
+        // "a.1.b" or "a[1].b" an element, "Child/Grandchild.a" a field of a child's component, "Child.position = x,y,z",
+        // "tag = T". A value: another prefab's path; "n" parts of an array or list (child objects with its element type, or
+        // serialized values), "n parts" each in a page object of its own; text, a number, an enum name, "x,y,z", "A, B" for
+        // a string array; "null"; "@a.b" what that path of this prefab holds; "animation.clips = A, B" an Animation's clips.
+        // "a.b += Class" (or "+= /Class" on a new child) adds a component to the part a path holds, to each part of an array
+        // on the way. The prefab stays out of the scene (no lifecycle, not found) until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
         {
             var go = NewRawObject(name);
@@ -83,28 +87,40 @@ namespace UnityEngine
                 var line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;
                 if (line.Contains('=')) { links.Add(line.Split('=', 2).Select(p => p.Trim()).ToArray()); continue; }
-                var type = FindType(line) ?? throw new ArgumentException("prefab " + name + ": no class " + line);
-                if (go.GetComponent(type) is null) AddComponentRaw(go, type);
+                var owner = go;
+                if (line.Contains(':'))
+                {
+                    var parts = line.Split(':', 2);
+                    if (parts[0].Contains('.')) { links.Add(new[] { parts[0].Trim() + " +", parts[1].Trim() }); continue; }
+                    owner = Child(go, parts[0].Trim());
+                    line = parts[1];
+                }
+                foreach (var cls in line.Split(',').Select(c => c.Trim()).Where(c => c.Length > 0))
+                {
+                    var type = FindType(cls) ?? throw new ArgumentException("prefab " + name + ": no class " + cls);
+                    if (owner.GetComponent(type) is null) AddComponentRaw(owner, type);
+                }
             }
-            foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
-            foreach (var link in links)
+            foreach (var g in Descendants(go, true).ToArray())
+                foreach (var c in g.components.ToArray()) FillSerialized(c, 0);
+            foreach (var link in links.Where(l => !l[0].EndsWith("+")))
             {
-                if (link[0].EndsWith("+")) continue;
-                var steps = Walk(go, link[0], name);
-                var (holder, f, _) = steps[^1];
-                var parent = steps.Select(st => st.holder).OfType<Component>().LastOrDefault()?.transform ?? go.transform;
-                var value = PrefabValue(go, f, link[1], parent, load, name);
-                // A linked field no longer holds the fresh part that filling gave it: that part goes.
-                var before = f.GetValue(holder) switch { GameObject g => g, Component k => k.gameObject, _ => null };
-                if (before is not null && before != (value switch { GameObject g => g, Component k => k.gameObject, _ => null }) && before.name == f.Name && before.transform.parent is not null) DestroyNow(before);
-                f.SetValue(holder, value);
-                // A struct on the way is a copy: set it back up the path.
-                for (int i = steps.Count - 2; i >= 0; i--)
-                    if (steps[i].field.FieldType.IsValueType) steps[i].field.SetValue(steps[i].holder, steps[i + 1].holder);
+                if (link[0] == "tag") { go.tag = link[1]; continue; }
+                var owner = go;
+                var key = link[0];
+                int slash = key.LastIndexOf('/');
+                if (slash >= 0)
+                {
+                    int dot = key.IndexOf('.', slash);
+                    owner = Child(go, key.Substring(0, dot));
+                    key = key.Substring(dot + 1);
+                }
+                if (key == "position") { owner.transform.localPosition = (Vector3)Parse(link[1], typeof(Vector3)); continue; }
+                SetPath(go, owner, Steps(key), 0, link[1], owner.transform, load, name);
             }
-            // "a.b += Class" after the parts are made: the part that path holds (each part of an array on the way) gets that component too.
             foreach (var link in links.Where(l => l[0].EndsWith("+")))
-                AddToPath(go, link[0].TrimEnd('+').Trim().Split('.'), 0, FindType(link[1].TrimStart('/')) ?? throw new ArgumentException("prefab " + name + ": no class " + link[1]), link[1].StartsWith("/"), name);
+                foreach (var cls in link[1].Split(',').Select(c => c.Trim()).Where(c => c.Length > 0))
+                    AddToPath(go, Steps(link[0].TrimEnd('+').Trim()), 0, FindType(cls.TrimStart('/')) ?? throw new ArgumentException("prefab " + name + ": no class " + cls), cls.StartsWith("/"), name);
             foreach (var g in Descendants(go, true).ToArray())
             {
                 objects.Remove(g);
@@ -114,27 +130,87 @@ namespace UnityEngine
             return go;
         }
 
-        // The steps of a field path from the root: each holder, its field, and what the field holds ("a[1]": the array's element).
-        static List<(object holder, FieldInfo field, object value)> Walk(GameObject go, string path, string prefab)
+        static string[] Steps(string path) => path.Replace("[", ".").Replace("]", "").Split('.');
+
+        // The child at a path of names under the root, made when missing.
+        static GameObject Child(GameObject root, string path)
         {
-            var steps = new List<(object, FieldInfo, object)>();
-            object holder = go;
-            foreach (var step in path.Split('.'))
+            var at = root;
+            foreach (var part in path.Split('/'))
             {
-                var part = step.Split('[', ']');
-                if (holder is Component k && FieldOf(k.GetType(), part[0]) is null) holder = k.gameObject;
-                if (holder is GameObject g) holder = g.components.FirstOrDefault(x => FieldOf(x.GetType(), part[0]) is not null);
-                var f = (holder is null ? null : FieldOf(holder.GetType(), part[0])) ?? throw new ArgumentException("prefab " + prefab + ": no field " + path);
-                var value = f.GetValue(holder);
-                steps.Add((holder, f, value));
-                holder = part.Length > 1 ? ((Array)value).GetValue(int.Parse(part[1])) : value;
+                var found = at.transform.Find(part);
+                if (found is null)
+                {
+                    var child = NewRawObject(part);
+                    child.transform.SetParent(at.transform, false);
+                    found = child.transform;
+                }
+                at = found.gameObject;
             }
-            return steps;
+            return at;
         }
 
-        // "+= /Class": on a new child object of the part.
+        // Where the next step of a path is read: a list's element by number, else the component (of a part) that has the field.
+        static object Holder(object at, string step, string prefab)
+        {
+            if (at is System.Collections.IList && int.TryParse(step, out _)) return at;
+            if (at is Component k && FieldOf(k.GetType(), step) is null && !(k is Animation && step == "clips")) at = k.gameObject;
+            if (at is GameObject g) at = g.components.FirstOrDefault(x => FieldOf(x.GetType(), step) is not null || (x is Animation && step == "clips"));
+            return at ?? throw new ArgumentException("prefab " + prefab + ": no field " + step);
+        }
+
+        static object GetPath(object at, string[] path, string prefab)
+        {
+            foreach (var step in path)
+            {
+                at = Holder(at, step, prefab);
+                at = at is System.Collections.IList list && int.TryParse(step, out int i) ? list[i] : FieldOf(at.GetType(), step).GetValue(at);
+            }
+            return at;
+        }
+
+        static void SetPath(GameObject go, object target, string[] path, int i, string value, Transform parent, Func<string, GameObject> load, string prefab)
+        {
+            target = Holder(target, path[i], prefab);
+            if (target is Component tc) parent = tc.transform;
+            if (target is System.Collections.IList list && int.TryParse(path[i], out int at))
+            {
+                // A struct element is a copy: it goes back into its list.
+                var item = list[at];
+                if (i < path.Length - 1) SetPath(go, item, path, i + 1, value, parent, load, prefab);
+                list[at] = item;
+                return;
+            }
+            if (target is Animation animation && path[i] == "clips")
+            {
+                foreach (var clip in value.Split(',').Select(v => v.Trim())) animation.AddClip(new AnimationClip { name = clip }, clip);
+                return;
+            }
+            var f = FieldOf(target.GetType(), path[i]);
+            if (i < path.Length - 1)
+            {
+                // A struct on the way is a copy: it goes back into its holder.
+                var inner = f.GetValue(target);
+                SetPath(go, inner, path, i + 1, value, parent, load, prefab);
+                if (f.FieldType.IsValueType) f.SetValue(target, inner);
+                return;
+            }
+            var result = PrefabValue(go, f, value, parent, load, prefab);
+            // A linked field no longer holds the fresh part that filling gave it: that part goes.
+            var before = f.GetValue(target) switch { GameObject g => g, Component k => k.gameObject, _ => null };
+            if (before is not null && before != (result switch { GameObject g => g, Component k => k.gameObject, _ => null }) && before.name == f.Name && before.transform.parent is not null) DestroyNow(before);
+            f.SetValue(target, result);
+        }
+
+        static object Parse(string value, Type type)
+        {
+            if (type == typeof(Vector3)) { var v = value.Split(',').Select(p => float.Parse(p, System.Globalization.CultureInfo.InvariantCulture)).ToArray(); return new Vector3(v[0], v[1], v[2]); }
+            return type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         static void AddToPath(object holder, string[] path, int i, Type type, bool child, string prefab)
         {
+            if (i < path.Length && holder is System.Collections.IList list && int.TryParse(path[i], out int at)) { AddToPath(list[at], path, i + 1, type, child, prefab); return; }
             if (holder is Array parts) { foreach (var part in parts) AddToPath(part, path, i, type, child, prefab); return; }
             if (i == path.Length)
             {
@@ -148,20 +224,20 @@ namespace UnityEngine
                 if (g.GetComponent(type) is null) FillSerialized(AddComponentRaw(g, type), 1);
                 return;
             }
-            if (holder is Component k && FieldOf(k.GetType(), path[i]) is null) holder = k.gameObject;
-            if (holder is GameObject go) holder = go.components.FirstOrDefault(x => FieldOf(x.GetType(), path[i]) is not null);
-            var f = (holder is null ? null : FieldOf(holder.GetType(), path[i])) ?? throw new ArgumentException("prefab " + prefab + ": no field " + string.Join(".", path));
-            AddToPath(f.GetValue(holder), path, i + 1, type, child, prefab);
+            holder = Holder(holder, path[i], prefab);
+            AddToPath(FieldOf(holder.GetType(), path[i]).GetValue(holder), path, i + 1, type, child, prefab);
         }
 
         static object PrefabValue(GameObject go, FieldInfo field, string text, Transform parent, Func<string, GameObject> load, string prefab)
         {
             var type = field.FieldType;
-            if (text.StartsWith("@")) return Walk(go, text.Substring(1), prefab).Last().value;
-            if (type.IsArray && (int.TryParse(text, out _) || text.EndsWith(" parts")))
+            bool isList = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+            if (text == "null" && !type.IsValueType) return null;
+            if (text.StartsWith("@")) return GetPath(go, Steps(text.Substring(1)), prefab);
+            if ((type.IsArray || isList) && (int.TryParse(text, out _) || text.EndsWith(" parts")))
             {
                 bool pages = text.EndsWith(" parts");
-                var element = type.GetElementType();
+                var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                 var items = Array.CreateInstance(element, int.Parse(text.Split(' ')[0]));
                 for (int i = 0; i < items.Length; i++)
                 {
@@ -187,13 +263,14 @@ namespace UnityEngine
                     }
                     var part = NewRawObject((pages ? element.Name : field.Name) + (i + 1));
                     part.transform.SetParent(at, false);
-                    items.SetValue(element == typeof(GameObject) ? part : AddComponentRaw(part, element), i);
-                    foreach (var comp in part.components.ToArray()) FillSerialized(comp, 1);
+                    items.SetValue(element == typeof(GameObject) ? part : element == typeof(Transform) ? part.transform : (object)AddComponentRaw(part, element), i);
+                    if (element != typeof(GameObject) && element != typeof(Transform)) foreach (var comp in part.components.ToArray()) FillSerialized(comp, 1);
                 }
-                return items;
+                return type.IsArray ? items : Activator.CreateInstance(type, items);
             }
-            if (type.IsEnum) return Enum.Parse(type, text);
-            if (type.IsPrimitive || type == typeof(string)) return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+            if (type == typeof(string)) return text;
+            if (type == typeof(string[])) return text.Split(',').Select(v => v.Trim()).ToArray();
+            if (type.IsEnum || type.IsPrimitive || type == typeof(Vector3)) return Parse(text, type);
             var target = load(text);
             return type == typeof(GameObject) ? target : (object)target?.GetComponent(type);
         }

@@ -96,7 +96,7 @@ namespace Pelteto.Tests
             var whispers = new System.Collections.Generic.List<SimpleJson.JsonObject>();
             var wren = otherPlayerOnChat("Wren", whispers);
 
-            string screen = touch("input whisperInput Wren", "input chatInput are you there", "gevSend", "wait 2.5");
+            string screen = touch("input whisperInput Wren", "input chatInput are you there", "gevSend", "sleep 2.5");
             Assert.Equal("are you there", (string)whispers.Single()["content"]);
             Assert.DoesNotContain("cannot receive whispers", screen);
 
@@ -245,11 +245,11 @@ namespace Pelteto.Tests
             Assert.True(FishingController.instance.isFishing);
             Assert.Contains("fishingCount: 4/5", screen);
 
-            touch("wait 2.5");
+            touch("sleep 2.5");
             Assert.False(FishingController.instance.isFishing);
             Assert.Equal(1, Account.instance.getFishList().Single(f => f.type == 115).value);   // Perch
 
-            touch("FishingController.startFishing", "gevChance", "wait 2.5");
+            touch("FishingController.startFishing", "gevChance", "sleep 2.5");
             Assert.Equal(1, Account.instance.getFishList().Single(f => f.type == 117).value);   // Goldfin
         }
 
@@ -258,7 +258,7 @@ namespace Pelteto.Tests
         {
             lobby();
             for (int i = 0; i < 5; i++)
-                touch("FishingController.startFishing", "wait 2.2");
+                touch("FishingController.startFishing", "sleep 2.2");
             Assert.Equal(5, Account.instance.getFishList().Single(f => f.type == 115).value);
             Assert.Contains("No bait is left today.", touch("FishingController.startFishing"));
             Assert.False(FishingController.instance.isFishing);
