@@ -33,6 +33,7 @@ namespace Host
         {
             GameServerStandIn.Start(Url.getGameServerUrl());
             UpdateServerStandIn.Start(Url.getBaseUpdateUrl());
+            MatchServerStandIn.Start(Url.getMatchServerUrl());
             EngineLoop.SceneBuilder = Scenes.Build;
             UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
             Settle();
@@ -42,6 +43,7 @@ namespace Host
         {
             GameServerStandIn.Stop();
             UpdateServerStandIn.Stop();
+            MatchServerStandIn.Stop();
         }
 
         // Frames until no request is on its way and five seconds of game time have passed quietly (at most a minute).

@@ -88,7 +88,7 @@ namespace Host
                     break;
                 case "Lobby":
                 case "GuildHall":
-                    EngineLoop.CreateSceneObject("DialogMenuManager", typeof(DialogMenuManager));
+                    EngineLoop.CreateSceneObject("DialogMenuManager", typeof(UIRoot), typeof(DialogMenuManager));
                     var square = EngineLoop.CreateSceneObject("Square", go => Set(go.GetComponent<SquareManager>(), "_isGuildHall", scene == "GuildHall"), typeof(SquareManager)).GetComponent<SquareManager>();
                     if (scene == "Lobby") Square(square);
                     EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));

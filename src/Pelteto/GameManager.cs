@@ -1457,8 +1457,16 @@ namespace Pelteto
             _dummyNpc.enabled = false;
         }
 
+        // In the room: the match's stage is loaded (a PvP match names none: the arena of code.scene.pvp); the room then
+        // sends prepare and start.
         public virtual void multiPlayLoggedIn(uint gameRoomId)
         {
+            DataCode.Value sceneCode = MonoSingleton<MultiPlayManager>.instance.sceneCode;
+            if (!DataCode.isValid(sceneCode))
+            {
+                sceneCode = (DataCode.Value)PropertyTable.getUint32("code.scene.pvp");
+            }
+            MonoSingleton<SceneManager>.instance.loadPlayScene(sceneCode);
         }
 
         public List<BuffInfo> getBuffList()

@@ -20,8 +20,11 @@ namespace Pelteto
             gameInfoLobby.updateContent();
 
             gameManager.lobbySceneReadied();
-            // The account's supporters, parties and pets, for the square and their screens.
-            Singleton<Account>.instance.reqSupporters(false, () => Singleton<SupporterManager>.instance.reqGetPartyAll());
+            // The account's supporters, parties, representative supporter and pets, for the square and their screens.
+            Singleton<Account>.instance.reqSupporters(false, () => {
+                Singleton<SupporterManager>.instance.reqGetPartyAll();
+                Singleton<Account>.instance.getRepresentative(null);
+            });
             Singleton<Account>.instance.reqPetList();
 
             DialogMenuManager menuManager = MonoSingleton<DialogMenuManager>.instance;

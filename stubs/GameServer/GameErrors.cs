@@ -43,5 +43,9 @@ namespace StandIns
         public const int SupporterTwiceInParty = (20 << 24) + 1306;
         public const int PartyWithoutMain = (20 << 24) + 1307;    // a normal party's sub supporter without its main one
         public const int PetNotFound = (20 << 24) + 1308;
+        // Multiplayer (1600..1699); 1610 is the client's own "not connected to the match server".
+        public const int NoPvPTicket = (20 << 24) + 1600;         // a PvP match without a ticket left
+        public const int NoPvPReward = (20 << 24) + 1601;         // no ranking reward to receive
+        public const int NotInMatchQueue = (20 << 24) + 1602;     // a cancel or a room login without a match
     }
 }

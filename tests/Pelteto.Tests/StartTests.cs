@@ -18,6 +18,7 @@ namespace Pelteto.Tests
             Settings.disableAutoLogin();
             Environment.SetEnvironmentVariable("PELTETO_GAME_SERVER_URL", "http://127.0.0.1:" + freePort());
             Environment.SetEnvironmentVariable("PELTETO_UPDATE_SERVER_URL", "http://127.0.0.1:" + freePort());
+            Environment.SetEnvironmentVariable("PELTETO_MATCH_SERVER_URL", "ws://127.0.0.1:" + freePort());
             Program.Start();
         }
 
@@ -27,6 +28,7 @@ namespace Pelteto.Tests
             EngineLoop.Reset();
             Environment.SetEnvironmentVariable("PELTETO_GAME_SERVER_URL", null);
             Environment.SetEnvironmentVariable("PELTETO_UPDATE_SERVER_URL", null);
+            Environment.SetEnvironmentVariable("PELTETO_MATCH_SERVER_URL", null);
         }
 
         static int freePort()

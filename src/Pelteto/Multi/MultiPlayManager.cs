@@ -31,6 +31,7 @@ namespace Pelteto.Multi
         private float _windowStart;
 
         public bool isConnected { get; private set; }
+        public DataCode.Value sceneCode { get { return _sceneCode; } }
         public bool isHost { get; private set; }
         public bool isNetworkOverloaded { get { return _sentInLastWindow > OverloadMessagesPerSecond; } }
 

@@ -31,6 +31,7 @@ namespace BestHTTP.WebSocket
         public int PingFrequency { get; set; } = 1000;
         public bool IsOpen => socket != null && socket.State == WebSocketState.Open;
 
+        const int AnswerTime = 250; // ms
         readonly string origin;
         readonly string protocol;
         ClientWebSocket socket;
@@ -60,6 +61,8 @@ namespace BestHTTP.WebSocket
             // As with the plug-in, an http(s) address is taken as ws(s).
             var address = new UriBuilder(InternalRequest.Uri);
             address.Scheme = address.Scheme == "https" || address.Scheme == "wss" ? "wss" : "ws";
+            // The connect counts as a request on its way for the frame loop (EngineLoop.Pending) until it is open or failed.
+            Interlocked.Increment(ref UnityEngine.EngineLoop.pending);
             Task.Run(() => Run(ws, address.Uri, InternalRequest.ConnectTimeout));
         }
 
@@ -67,8 +70,12 @@ namespace BestHTTP.WebSocket
         {
             try
             {
-                using (var cts = new CancellationTokenSource(connectTimeout))
-                    await ws.ConnectAsync(address, cts.Token);
+                try
+                {
+                    using (var cts = new CancellationTokenSource(connectTimeout))
+                        await ws.ConnectAsync(address, cts.Token);
+                }
+                finally { HTTPUpdateDelegator.Post(() => Interlocked.Decrement(ref UnityEngine.EngineLoop.pending)); }
                 HTTPUpdateDelegator.Post(() => OnOpen?.Invoke(this));
                 var buffer = new byte[16 * 1024];
                 var message = new MemoryStream();
@@ -118,7 +125,13 @@ namespace BestHTTP.WebSocket
                 return;
             var ws = socket;
             var bytes = Encoding.UTF8.GetBytes(message);
-            Enqueue(() => ws.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, CancellationToken.None));
+            // A message sent counts as on its way until a moment after it left, the time for the server's answer to come back.
+            Interlocked.Increment(ref UnityEngine.EngineLoop.pending);
+            Enqueue(async () =>
+            {
+                try { await ws.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, CancellationToken.None); }
+                finally { _ = Task.Delay(AnswerTime).ContinueWith(_ => HTTPUpdateDelegator.Post(() => Interlocked.Decrement(ref UnityEngine.EngineLoop.pending))); }
+            });
         }
 
         public void Close()
