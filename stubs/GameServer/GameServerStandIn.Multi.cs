@@ -162,8 +162,8 @@ namespace StandIns
         // The server's rivals of the bronze league: a swordsman and an archer (player_table).
         public readonly List<PvPRival> PvPRivals = new List<PvPRival>
         {
-            new PvPRival { AccountId = 900001, AvatarId = 900001, Name = "Garrick", PlayerCode = 16842752, Level = 5, Score = 120 },
-            new PvPRival { AccountId = 900002, AvatarId = 900002, Name = "Selene", PlayerCode = 17104896, Level = 3, Score = 60 },
+            new PvPRival { AccountId = 900001, AvatarId = 900001, Name = "Brannoc", PlayerCode = 16842752, Level = 5, Score = 120 },
+            new PvPRival { AccountId = 900002, AvatarId = 900002, Name = "Ysolde", PlayerCode = 17104896, Level = 3, Score = 60 },
         };
 
         // PvPRank rows of a league (0: every league), by score: the players who fought and the rivals.

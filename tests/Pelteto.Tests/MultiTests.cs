@@ -1,0 +1,59 @@
+using System;
+using Pelteto.Protocol;
+using StandIns;
+using Xunit;
+
+namespace Pelteto.Tests
+{
+    // PvP from the lobby: the record and the league ranking from the game server, matching through the match server stand-in.
+    public class MultiTests : HostRun
+    {
+        static string openPvP()
+        {
+            touch("input langPopupList en", "gevLanguageChanged");
+            enterLobby();
+            return touch("DialogMenuManager.openPvPMenu", "HelpPage.gevClose");
+        }
+
+        [Fact]
+        public void pvp_shows_the_record_and_ranking_and_a_match_with_a_rival_opens_the_room_and_its_stage()
+        {
+            string screen = openPvP();
+            Assert.Contains("joinCount: 5/5", screen);
+            Assert.Contains("lblRank: Rank -", screen);
+
+            screen = touch("DialogPVP.gevTabRank");
+            Assert.Contains("name: Brannoc", screen);
+            Assert.Contains("point: 120 pts", screen);
+
+            // One supporter only: the player is asked, says yes, and the rival of the league nearest in score (Ysolde) is found.
+            screen = touch("DialogPVP.gevTabMatch", "DialogPVP.gevPlayMatch");
+            Assert.Contains("Not every supporter slot is filled", screen);
+            touch("gevYes");
+            Assert.True(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isConnected);
+            Assert.True(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isHost);
+            Assert.NotNull(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.getGameUserInfo((AvatarId)900002ul));
+            // The room loads the arena (the play scene itself is not built by the host yet).
+            Assert.Equal(StageType.Value.MultiPlayDual, MonoSingleton<SceneManager>.instance.currentStageType);
+        }
+
+        [Fact]
+        public void a_match_cancelled_while_no_rival_waits_leaves_the_queue_and_closes_the_box()
+        {
+            openPvP();
+            GameServerStandIn.PvPRivalsBusyForTest();
+            string screen = touch("DialogPVP.gevPlayMatch", "gevYes");
+            Assert.Contains("Looking for a rival...", screen);
+
+            screen = touch("PvPMatcher.closeClicked");
+            Assert.Contains("Stop looking for a rival?", screen);
+            screen = touch("gevYes");
+            Assert.DoesNotContain("Looking for a rival...", screen);
+            Assert.False(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isConnected);
+
+            // Cancelled again: the server no longer holds the player in its queue.
+            screen = touch("DialogPVP.gevCancelMatch");
+            Assert.Contains("You are not waiting for a match.", screen);
+        }
+    }
+}
