@@ -898,6 +898,11 @@ namespace Pelteto
 
                     MonoSingleton<PlayManager>.instance.startPlay(_teamType);
                 }
+                else
+                {
+                    // The room prepares the match once every player's stage is ready.
+                    MonoSingleton<MultiPlayManager>.instance.stageLoaded();
+                }
             });
         }
 

@@ -71,6 +71,11 @@ namespace Pelteto.Multi
             return info;
         }
 
+        public void stageLoaded()
+        {
+            send("{\"method\":\"loaded\"}");
+        }
+
         public void pvpFinished(PlayResult result)
         {
             send(string.Format("{{\"method\":\"pvp.finish\",\"result\":{0}}}", (int)result));
