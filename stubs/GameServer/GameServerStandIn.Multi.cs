@@ -19,7 +19,7 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/get_represent", Represent),
             ("PUT", "/game/accounts/{account}/set_represent", SetRepresent),
             // TutorialEndCategoryResult: a help page closed at a content's first visit (PvP's) is recorded as played.
-            ("PUT", "/game/accounts/{account}/tutorials/{category}/clear", c => new { result = (int)(c.Own().Tutorials |= 1L << (int)c.Number(c.Path["category"])) }),
+            ("PUT", "/game/accounts/{account}/tutorials/{category}/clear", ClearTutorial),
         };
 
         // PvPMyInfo: the record, its place among the players of its league, tickets refilled up to now.
@@ -47,6 +47,13 @@ namespace StandIns
             avatar.PvpRewardLeague = 0;
             account.Gold += gold;
             return new { league, leagueRank = 1u, itemList = new[] { new { itemId = 0ul, itemDataCode = GameState.GoldCode } } };
+        }
+
+        static object ClearTutorial(Call c)
+        {
+            int category = (int)c.Number(c.Path["category"]);
+            c.Own().Tutorials |= 1L << category;
+            return new { result = category };
         }
 
         // RepresentSupporterInfo of the target account: group index, grade and experience of the supporter.
