@@ -35,6 +35,7 @@ namespace Host
             UpdateServerStandIn.Start(Url.getBaseUpdateUrl());
             KeyValue chat = Url.getChatServerAddress();
             ChatServerStandIn.Start(chat.key, int.Parse(chat.value));
+            MatchServerStandIn.Start(Url.getMatchServerUrl());
             EngineLoop.SceneBuilder = Scenes.Build;
             UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
             Settle();
@@ -45,6 +46,7 @@ namespace Host
             GameServerStandIn.Stop();
             UpdateServerStandIn.Stop();
             ChatServerStandIn.Stop();
+            MatchServerStandIn.Stop();
         }
 
         // Frames until no request is on its way and five seconds of game time have passed quietly (at most a minute).

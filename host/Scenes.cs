@@ -115,7 +115,7 @@ namespace Host
                         var menus = go.GetComponent<DialogMenuManager>();
                         foreach (Component part in new Component[] { menus.dialogShop, menus.dialogSalesPopup, menus.dialogCostume, menus.settingsController })
                             UnityEngine.Object.DestroyImmediate(part.gameObject);
-                    }, typeof(DialogMenuManager));
+                    }, typeof(UIRoot), typeof(DialogMenuManager));
                     var square = EngineLoop.CreateSceneObject("Square", go => Set(go.GetComponent<SquareManager>(), "_isGuildHall", scene == "GuildHall"), typeof(SquareManager)).GetComponent<SquareManager>();
                     if (scene == "Lobby") Square(square);
                     Music(scene == "Lobby" ? "BGMs_Lobby_001" : "BGMs_GuildHall_001");

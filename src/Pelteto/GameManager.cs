@@ -904,6 +904,11 @@ namespace Pelteto
 
                     MonoSingleton<PlayManager>.instance.startPlay(_teamType);
                 }
+                else
+                {
+                    // The room prepares the match once every player's stage is ready.
+                    MonoSingleton<MultiPlayManager>.instance.stageLoaded();
+                }
             });
         }
 
@@ -1463,8 +1468,16 @@ namespace Pelteto
             _dummyNpc.enabled = false;
         }
 
+        // In the room: the match's stage is loaded (a PvP match names none: the arena of code.scene.pvp); the room then
+        // sends prepare and start.
         public virtual void multiPlayLoggedIn(uint gameRoomId)
         {
+            DataCode.Value sceneCode = MonoSingleton<MultiPlayManager>.instance.sceneCode;
+            if (!DataCode.isValid(sceneCode))
+            {
+                sceneCode = (DataCode.Value)PropertyTable.getUint32("code.scene.pvp");
+            }
+            MonoSingleton<SceneManager>.instance.loadPlayScene(sceneCode);
         }
 
         public List<BuffInfo> getBuffList()

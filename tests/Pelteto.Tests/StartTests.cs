@@ -19,6 +19,7 @@ namespace Pelteto.Tests
             Environment.SetEnvironmentVariable("PELTETO_GAME_SERVER_URL", "http://127.0.0.1:" + freePort());
             Environment.SetEnvironmentVariable("PELTETO_UPDATE_SERVER_URL", "http://127.0.0.1:" + freePort());
             Environment.SetEnvironmentVariable("PELTETO_CHAT_SERVER_PORT", freePort().ToString());
+            Environment.SetEnvironmentVariable("PELTETO_MATCH_SERVER_URL", "ws://127.0.0.1:" + freePort());
             Program.Start();
         }
 
@@ -29,6 +30,7 @@ namespace Pelteto.Tests
             Environment.SetEnvironmentVariable("PELTETO_GAME_SERVER_URL", null);
             Environment.SetEnvironmentVariable("PELTETO_UPDATE_SERVER_URL", null);
             Environment.SetEnvironmentVariable("PELTETO_CHAT_SERVER_PORT", null);
+            Environment.SetEnvironmentVariable("PELTETO_MATCH_SERVER_URL", null);
         }
 
         static int freePort()
