@@ -23,6 +23,9 @@ namespace Pelteto
             // The account's supporters, parties and pets, for the square and their screens.
             Singleton<Account>.instance.reqSupporters(false, () => Singleton<SupporterManager>.instance.reqGetPartyAll());
             Singleton<Account>.instance.reqPetList();
+            // The bag (the event shop's coins among it) and the open season events, for the event shop.
+            Singleton<Account>.instance.reqInventoryInfoEnterLobby(null);
+            Singleton<Account>.instance.reqSeasonEventShopInfo();
 
             DialogMenuManager menuManager = MonoSingleton<DialogMenuManager>.instance;
             if (menuManager.nextMenu != SceneSubType.None)

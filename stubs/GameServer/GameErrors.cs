@@ -56,5 +56,8 @@ namespace StandIns
         public const int RewardTaken = (20 << 24) + 1432;       // the reward has been taken already
         public const int AchievementUnknown = (20 << 24) + 1440; // no achievement has this code
         public const int AchievementNotDone = (20 << 24) + 1441; // the achievement's target is not reached yet
+        // Event, fish, sales and roulette shops (indexes 1450..1499).
+        public const int EventShopClosed = (20 << 24) + 1450;   // the item's event is not open now
+        public const int EventCoinsShort = (20 << 24) + 1451;   // fewer coins than the item's price
     }
 }

@@ -41,8 +41,9 @@ namespace StandIns
         // skills of its job step (AvatarInfo.initSkills) and its job's skills (skill_group_table) at level 1, a few skill
         // points, no job quest cleared.
         public const ushort StartLevel = 1, StartSkillPoints = 10, StartTransSkillPoints = 10;
-        // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, and fatigue candies (code.fatigue).
-        public static readonly (uint code, int count)[] StartItems = { (33686704, 1), (33883312, 1), (33621169, 1), (151453697, 3) };
+        // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, fatigue candies (code.fatigue) and
+        // festival coins for the event shop.
+        public static readonly (uint code, int count)[] StartItems = { (33686704, 1), (33883312, 1), (33621169, 1), (151453697, 3), (151324074, 20) };
         // Welcome posts in the post box (item code, count): raid tickets and gold, for the post job.
         static readonly (uint itemCode, int count)[] StartPosts = { (151584769, 3), (151650305, 1000) };
         // Fatigue comes back one point every 10 minutes, as GameManager.updateFatigue counts it.

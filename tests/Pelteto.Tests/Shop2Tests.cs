@@ -1,0 +1,35 @@
+using Xunit;
+
+namespace Pelteto.Tests
+{
+    // The other shops and the lobby's other menus, as the README runs them.
+    public class Shop2Tests : HostRun
+    {
+        const DataCode.Value FestivalCoin = (DataCode.Value)151324074;
+
+        static string lobby()
+        {
+            touch("input langPopupList en", "gevLanguageChanged");
+            return enterLobby();
+        }
+
+        [Fact]
+        public void the_event_shop_sells_for_the_events_coins_into_the_post_box()
+        {
+            lobby();
+            string screen = touch("DialogMenuManager.openEventShop", "EventShopListItem.gevClicked");
+            Assert.Contains("shopName: Harvest Festival", screen);
+            Assert.Contains("itemName: HP Potion", screen);
+            Assert.Contains("amountLabel: 20", screen);
+
+            screen = touch("EventShopItem.gevClicked", "gevPayment1");
+            Assert.Contains("messageLabel: Bought. The goods are in your post box.", screen);
+            Assert.Equal(10, Account.instance.inventory.getItemAmount(FestivalCoin));
+            Assert.Contains(Account.instance.posts, p => p.itemCode == (DataCode.Value)151126017 && p.itemCount == 5);
+
+            screen = touch("gevOk", "EventShopItem.gevClicked#2");
+            Assert.Contains("messageLabel: Not enough Festival Coin.", screen);
+            Assert.Equal(10, Account.instance.inventory.getItemAmount(FestivalCoin));
+        }
+    }
+}
