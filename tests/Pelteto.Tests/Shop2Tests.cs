@@ -31,5 +31,22 @@ namespace Pelteto.Tests
             Assert.Contains("messageLabel: Not enough Festival Coin.", screen);
             Assert.Equal(10, Account.instance.inventory.getItemAmount(FestivalCoin));
         }
+
+        [Fact]
+        public void the_raid_shop_prices_its_equipment_by_level_and_refuses_without_raid_coins()
+        {
+            lobby();
+            string screen = touch("DialogMenuManager.openRaidEquipmentShop");
+            Assert.Contains("typeLabel: Weapons", screen);
+            Assert.Contains("itemName: Raid Sword Lv1", screen);
+            Assert.Contains("itemCost: 100", screen);
+
+            screen = touch("DialogRaidShop.gevLevelUp", "EquipShopItemIcon.gevClicked", "gevPayment1");
+            Assert.Contains("itemCost: 150", screen);
+            Assert.Contains("messageLabel: You do not have enough raid coins.", screen);
+
+            screen = touch("gevOk", "EquipShopMenuIcon.OnClick#3");
+            Assert.Contains("itemName: Raid Armor Lv5", screen);
+        }
     }
 }
