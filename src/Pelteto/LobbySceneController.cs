@@ -23,10 +23,11 @@ namespace Pelteto
             // The account's supporters, parties and pets, for the square and their screens.
             Singleton<Account>.instance.reqSupporters(false, () => Singleton<SupporterManager>.instance.reqGetPartyAll());
             Singleton<Account>.instance.reqPetList();
-            // The bag (the event shop's coins among it), the shop's goods (the raid shop's among them) and the open season
-            // events, for the shops opened from the lobby.
+            // The bag (the event shop's coins among it), the shop's goods (the raid shop's among them), the fish bowl (the fish
+            // shop's money) and the open season events, for the shops opened from the lobby.
             Singleton<Account>.instance.reqInventoryInfoEnterLobby(null);
             Singleton<Account>.instance.reqGetShopItemsEnterLobby();
+            Singleton<Account>.instance.reqFishBowl(null);
             Singleton<Account>.instance.reqSeasonEventShopInfo();
 
             DialogMenuManager menuManager = MonoSingleton<DialogMenuManager>.instance;

@@ -59,5 +59,6 @@ namespace StandIns
         // Event, fish, sales and roulette shops (indexes 1450..1499).
         public const int EventShopClosed = (20 << 24) + 1450;   // the item's event is not open now
         public const int EventCoinsShort = (20 << 24) + 1451;   // fewer coins than the item's price
+        public const int FishShort = (20 << 24) + 1452;         // fewer fish of the kind than the item's price
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the game server's other shops: the season events whose shop is open, and buying in an event shop with
-// the event's coins (event_shop_table), the goods sent to the post box.
+// the event's coins (event_shop_table), the goods sent to the post box; the fish bowl, whose fish pay in the fish shop.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,8 +8,16 @@ using Newtonsoft.Json.Linq;
 
 namespace StandIns
 {
+    sealed partial class AccountRecord
+    {
+        public readonly Dictionary<int, int> FishBowl = new Dictionary<int, int>(); // fish caught, by kind (Fish.type, a payment method)
+    }
+
     sealed partial class GameState
     {
+        // What a new account's fish bowl holds (kind, count): silver carp, for the fish shop.
+        public static readonly (int kind, int count)[] StartFish = { (145, 3) };
+
         // The season events with a shop (SeasonEventCommonInfo): group code, open from a day ago for a week.
         public readonly List<(uint group, DateTime startUTC, DateTime endUTC)> SeasonEvents = new List<(uint, DateTime, DateTime)>
         {
@@ -36,7 +44,19 @@ namespace StandIns
         {
             ("GET", "/season_event/shop", c => new { list = c.State.SeasonEvents.Select(e => new { eventGroup = e.group, startDateUTC = e.startUTC, endDateUTC = e.endUTC }) }),
             ("POST", "/game/accounts/{account}/season_event/shop", BuyEventShopItem),
+            ("GET", "/game/accounts/{account}/fish_bowl", c => new { list = c.Own().FishBowl.Select(f => new { type = f.Key, value = f.Value }) }),
         };
+
+        // Payment methods 101..499 are kinds of fish, paid from the fish bowl; any other is not sold.
+        static void PayOther(AccountRecord a, int payment, uint cost)
+        {
+            if (payment < 101 || payment > 499)
+                throw new Refusal(400, GameErrors.ShopItemUnknown);
+            int held = a.FishBowl.TryGetValue(payment, out int n) ? n : 0;
+            if (held < cost)
+                throw new Refusal(409, GameErrors.FishShort);
+            a.FishBowl[payment] = held - (int)cost;
+        }
 
         // SeasonEventShopBuyResult: the item of an open event, paid with the coins in the bag; the goods go to the post box.
         static object BuyEventShopItem(Call c)

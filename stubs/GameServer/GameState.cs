@@ -85,6 +85,8 @@ namespace StandIns
                 GiveItem(account, code, count);
             foreach (var (itemCode, count) in StartPosts)
                 SendPost(account, itemCode, count);
+            foreach (var (kind, count) in StartFish)
+                account.FishBowl[kind] = count;
             return (account, true);
         }
 

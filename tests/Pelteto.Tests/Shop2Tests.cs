@@ -48,5 +48,25 @@ namespace Pelteto.Tests
             screen = touch("gevOk", "EquipShopMenuIcon.OnClick#3");
             Assert.Contains("itemName: Raid Armor Lv5", screen);
         }
+
+        [Fact]
+        public void the_fish_shop_sells_for_fish_from_the_bowl_and_the_server_refuses_too_few()
+        {
+            lobby();
+            string screen = touch("DialogMenuManager.openFishShop");
+            Assert.Contains("itemNameAndAmount: HP Potion x3", screen);
+            Assert.Contains("Silver Carp x 5", screen);
+
+            screen = touch("FishShopItem.gevClicked", "gevPayment1");
+            Assert.Contains("messageLabel: Purchase complete.", screen);
+            touch("gevOk");
+            Assert.Equal(3, Account.instance.inventory.getConsumeItemAmount((DataCode.Value)151126017));
+            Assert.True(Account.instance.hasEnougFish((PaymentMethod)145, 1));
+            Assert.False(Account.instance.hasEnougFish((PaymentMethod)145, 2));
+
+            screen = touch("FishShopItem.gevClicked#2", "gevPayment1");
+            Assert.Contains("messageLabel: You do not have enough fish.", screen);
+            Assert.Equal(100000u, Account.instance.gold);
+        }
     }
 }
