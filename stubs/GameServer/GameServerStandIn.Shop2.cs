@@ -47,6 +47,14 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/fish_bowl", c => new { list = c.Own().FishBowl.Select(f => new { type = f.Key, value = f.Value }) }),
         };
 
+        // A test's own call: another device's guest account with an avatar of that name and job, as its own login and create would
+        // make it; the avatar's id.
+        public static ulong NewPlayerForTest(string avatarName, uint playerCode)
+        {
+            lock (gate)
+                return state.NewAvatar(state.Login(1, "").account, avatarName, playerCode).Id;
+        }
+
         // Payment methods 101..499 are kinds of fish, paid from the fish bowl; any other is not sold.
         static void PayOther(AccountRecord a, int payment, uint cost)
         {

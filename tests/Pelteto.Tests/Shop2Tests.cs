@@ -68,5 +68,22 @@ namespace Pelteto.Tests
             Assert.Contains("messageLabel: You do not have enough fish.", screen);
             Assert.Equal(100000u, Account.instance.gold);
         }
+
+        [Fact]
+        public void another_players_avatar_shows_in_a_popup_and_its_details_in_the_user_info_menu()
+        {
+            lobby();
+            // Robin stands for another device's player in the square; a touch on it asks its info as the input manager does.
+            ulong robin = StandIns.GameServerStandIn.NewPlayerForTest("Robin", 17104896);
+            MonoSingleton<CommonOtherUserInfo>.instance.openUserInfoPopup((AvatarId)robin, "Robin");
+            string screen = touch("screen");
+            Assert.Contains("avatarName: Robin", screen);
+            Assert.Contains("levelAndJob: Lv1 Archer", screen);
+
+            screen = touch("CommonOtherUserInfo.gevShowDetail");
+            Assert.False(MonoSingleton<CommonOtherUserInfo>.instance.isOpen);
+            Assert.Contains("titleText: Robin", screen);
+            Assert.Contains("playerJobNameLabel: Archer", screen);
+        }
     }
 }
