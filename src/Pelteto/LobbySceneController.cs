@@ -27,6 +27,12 @@ namespace Pelteto
                 Singleton<Account>.instance.getRepresentative(null);
             });
             Singleton<Account>.instance.reqPetList();
+            // The bag (the event shop's coins among it), the shop's goods (the raid shop's among them), the fish bowl (the fish
+            // shop's money) and the open season events, for the shops opened from the lobby.
+            Singleton<Account>.instance.reqInventoryInfoEnterLobby(null);
+            Singleton<Account>.instance.reqGetShopItemsEnterLobby();
+            Singleton<Account>.instance.reqFishBowl(null);
+            Singleton<Account>.instance.reqSeasonEventShopInfo();
 
             DialogMenuManager menuManager = MonoSingleton<DialogMenuManager>.instance;
             if (menuManager.nextMenu != SceneSubType.None)

@@ -94,5 +94,9 @@ namespace StandIns
         public const int NoPvPTicket = (20 << 24) + 1600;         // a PvP match without a ticket left
         public const int NoPvPReward = (20 << 24) + 1601;         // no ranking reward to receive
         public const int NotInMatchQueue = (20 << 24) + 1602;     // a cancel or a room login without a match
+        // Event, fish, sales and roulette shops (indexes 1450..1499).
+        public const int EventShopClosed = (20 << 24) + 1450;   // the item's event is not open now
+        public const int EventCoinsShort = (20 << 24) + 1451;   // fewer coins than the item's price
+        public const int FishShort = (20 << 24) + 1452;         // fewer fish of the kind than the item's price
     }
 }
