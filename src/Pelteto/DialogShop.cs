@@ -160,7 +160,7 @@ namespace Pelteto
 			});
 		}
 
-		static void usePayment(PaymentMethod paymentMethod, uint cost)
+		static public void usePayment(PaymentMethod paymentMethod, uint cost)
 		{
 			switch (paymentMethod)
 			{

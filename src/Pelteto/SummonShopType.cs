@@ -3,5 +3,6 @@ namespace Pelteto
     public enum SummonShopType
     {
         Pet = 1,
+        Supporter = 2,
     }
 }

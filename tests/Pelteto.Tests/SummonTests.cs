@@ -1,0 +1,32 @@
+using Xunit;
+
+namespace Pelteto.Tests
+{
+    // Summons as the README runs them: supporter summons bought in gold or cash.
+    public class SummonTests : HostRun
+    {
+        static readonly DataCode.Value fenna = (DataCode.Value)((4 << 24) | (1350 << 8) | 1);
+
+        [Fact]
+        public void a_supporter_summon_paid_in_gold_calls_a_new_supporter_and_one_paid_in_cash_a_card_of_one_held()
+        {
+            enterLobby();
+            Account account = Account.instance;
+            string screen = touch("DialogMenuManager.openSummonShop Supporter", "ShopItemIcon.gevClicked", "gevPayment1");
+            Assert.Contains("nameLabel: " + L10n.getDataCodeSubDesc(fenna) + " " + L10n.getDataCodeName(fenna), screen);
+            Assert.Contains("supporterCardAmount: 0 / 10", screen);
+            Assert.NotNull(account.getSupporter(fenna));
+            Assert.Equal(80000u, account.gold);
+
+            // The clip's two events (the effect, then the result), the result closed, a second summon in cash: every
+            // supporter is held, so the one called gains a card.
+            touch("GuiAnimationEventHandler.gavEvent#2", "GuiAnimationEventHandler.gavEvent#2", "DialogSummonSupporter.gevClose",
+                "ShopItemIcon.gevClicked", "gevPayment2");
+            int cards = 0;
+            var held = account.supporters;
+            while (held.MoveNext()) cards += held.Current.Value.cardCount;
+            Assert.Equal(1, cards);
+            Assert.Equal(900u, account.cash);
+        }
+    }
+}
