@@ -75,7 +75,24 @@ namespace UnityEngine
 
     public sealed class Animation : Behaviour
     {
-        readonly List<AnimationState> states = new List<AnimationState>();
+        readonly List<AnimationState> statesAdded = new List<AnimationState>();
+        // The clips a prefab's Animation lists, as its placeholder names them ("a.animation.clips = Open Close"): one second each.
+        [SerializeField] string clips;
+        [NonSerialized] bool clipsListed;
+        List<AnimationState> states
+        {
+            get
+            {
+                if (!clipsListed)
+                {
+                    clipsListed = true;
+                    foreach (var name in (clips ?? "").Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
+                        if (!statesAdded.Any(s => s.name == name))
+                            statesAdded.Add(new AnimationState { clip = new AnimationClip { name = name, length = 1f }, name = name, wrapMode = wrapMode });
+                }
+                return statesAdded;
+            }
+        }
         AnimationClip defaultClip;
         // The clips an Animation plays are the ones added to it (a prefab's Animation lists them; its default clip is one of them).
         public AnimationClip clip { get => defaultClip; set { defaultClip = value; if (value is not null && this[value.name] is null) AddClip(value, value.name); } }
