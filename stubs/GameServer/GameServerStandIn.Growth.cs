@@ -85,7 +85,7 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/supporters", c => new { list = c.Own().Supporters }),
             ("GET", "/game/accounts/{account}/parties", Parties),
             ("PUT", "/game/accounts/{account}/parties/{type}", SetParty),
-            ("GET", "/game/accounts/{account}/pets", c => new { pet_list = c.Own().Pets, skills = new List<JObject>() }),
+            ("GET", "/game/accounts/{account}/pets", c => new { pet_list = c.Own().Pets, skills = c.Own().PetSkills }),
             ("PUT", "/game/accounts/{account}/pets/{pet}/lock", LockPet),
             ("POST", "/game/accounts/{account}/error_log", c => { c.Own().ErrorLog.Add((c.Field("category"), c.Field("content"))); return new { result = 0 }; }),
         };

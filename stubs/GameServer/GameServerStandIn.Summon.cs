@@ -1,5 +1,6 @@
 // Stand-in for the game server, summons: a supporter summon bought in gold or cash, the supporter it calls added to the
-// account (a new one while the account lacks one, else a card of one it holds).
+// account (a new one while the account lacks one, else a card of one it holds); pet mixing (a pet's passive skills
+// combined with a material pet's, for gold).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,8 +8,20 @@ using Newtonsoft.Json.Linq;
 
 namespace StandIns
 {
+    sealed partial class AccountRecord
+    {
+        public readonly List<JObject> PetSkills = new List<JObject>(); // PetPassiveSkill of every pet
+    }
+
     sealed partial class GameRules
     {
+        // pet_skill_combine_table: the gold a mix costs, by options kept (locked) and pet grade.
+        readonly Lazy<Dictionary<(uint locked, int grade), uint>> combineCosts = new Lazy<Dictionary<(uint, int), uint>>(() =>
+            Rows("tables/pet_skill_combine_table", "pet_skill_combine_template")
+                .ToDictionary(r => ((uint)r.Attribute("locked_count"), (int)r.Attribute("pet_grade")), r => (uint?)r.Attribute("gold_cost") ?? 0));
+
+        public uint CombineCost(uint locked, int grade) => combineCosts.Value.TryGetValue((locked, grade), out uint cost) ? cost : 0;
+
         // npc_table's supporters (npc_type 2): what a supporter summon calls.
         readonly Lazy<List<uint>> summonable = new Lazy<List<uint>>(() => Rows("tables/npc_table", "npc_template")
             .Where(r => (int)r.Attribute("npc_type") == 2).Select(r => (uint)r.Attribute("npc_code")).ToList());
@@ -24,7 +37,35 @@ namespace StandIns
         static readonly (string method, string path, Func<Call, object> answer)[] summonRoutes =
         {
             ("POST", "/game/accounts/{account}/shop/coupons", BuySummon),
+            ("PUT", "/game/accounts/{account}/pets/{pet}/combine_skill", CombinePetSkills),
         };
+
+        // CombineSkillPetResult: the base pet keeps the one or two options locked (original, appended) and takes the material's
+        // other options in the free slots; the material, a pet of the same grade neither locked nor in a slot, is used up; the
+        // gold balance after the table's cost.
+        static object CombinePetSkills(Call c)
+        {
+            AccountRecord a = c.Own();
+            JObject pet = Pet(c);
+            ulong petId = (ulong)pet["petId"], materialId = c.Number(c.Field("material_pet_id"));
+            JObject material = a.Pets.Find(p => (ulong)p["petId"] == materialId && materialId != petId) ?? throw new Refusal(404, GameErrors.PetNotFound);
+            if ((int)pet["lockState"] != 0 || (int)material["lockState"] != 0 || (int)material["slot"] != -1)
+                throw new Refusal(400, GameErrors.PetMaterialKept);
+            if ((int)material["grade"] != (int)pet["grade"])
+                throw new Refusal(400, GameErrors.PetGradeDiffers);
+            uint[] kept = new[] { (uint)c.Number(c.Field("original_skill")), (uint)c.Number(c.Field("appended_skill")) }.Where(k => k != 0).ToArray();
+            List<JObject> own = a.PetSkills.Where(s => (ulong)s["petId"] == petId).ToList();
+            if (kept.Any(k => !own.Any(s => (uint)s["skillCode"] == k)))
+                throw new Refusal(400, GameErrors.BadRequest);
+            GameState.Spend(ref a.Gold, c.State.Rules.CombineCost((uint)kept.Length, (int)pet["grade"]), GameErrors.NotEnoughGold);
+
+            var skills = kept.Concat(a.PetSkills.Where(s => (ulong)s["petId"] == materialId).Select(s => (uint)s["skillCode"]).Where(k => !kept.Contains(k)))
+                .Take(5).Select((code, slot) => JObject.FromObject(new { petId, slot, skillCode = code })).ToList();
+            a.PetSkills.RemoveAll(s => (ulong)s["petId"] == petId || (ulong)s["petId"] == materialId);
+            a.PetSkills.AddRange(skills);
+            a.Pets.Remove(material);
+            return new { gold = (long)a.Gold, skills };
+        }
 
         // ShopItemResult: a supporter summon of the shop paid in its first or second payment at the table's price; the item
         // is the supporter called.

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Pelteto.Tests
 {
-    // Summons as the README runs them: supporter summons bought in gold or cash.
+    // Summons and pet growth as the README runs them: supporter summons bought in gold or cash, pets mixed.
     public class SummonTests : HostRun
     {
         static readonly DataCode.Value fenna = (DataCode.Value)((4 << 24) | (1350 << 8) | 1);
@@ -27,6 +27,24 @@ namespace Pelteto.Tests
             while (held.MoveNext()) cards += held.Current.Value.cardCount;
             Assert.Equal(1, cards);
             Assert.Equal(900u, account.cash);
+        }
+
+        [Fact]
+        public void a_pet_mixed_with_a_material_pet_of_its_grade_uses_it_up_for_gold()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openPetManagement", "PetCardGridItem.gevCardPressed", "PetToolTip.gevGotoGrowth", "HelpPage.gevClose");
+            string screen = touch("DialogPetGrowth.gevTabMixing", "HelpPage.gevClose");
+            Assert.Contains("petAmount: 2", screen);
+
+            // The list's pet as material (its tooltip's registration, then the material slot's select), mixed: the growth
+            // clip runs its second, then the result.
+            screen = touch("PetCardGridItem.gevCardPressed#6", "PetToolTip.gevRegistration", "PetCardGridItem.gevSelect#2");
+            Assert.Contains("price: 1,000", screen);
+            screen = touch("UIPetMixing.gevMix");
+            Assert.Contains("petAmount: 1", screen);
+            Assert.Equal(1, Account.instance.petInventory.petCount);
+            Assert.Equal(99000u, Account.instance.gold);
         }
     }
 }
