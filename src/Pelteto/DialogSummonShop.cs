@@ -102,7 +102,7 @@ namespace Pelteto
 			base.uiUpdate();
 
 			DateTime utcNow = TimeManager.serverTimeUTC;
-			List<ShopItemInfo> items = Singleton<Account>.instance.shopItemList[ShopCategory.Pet];
+			List<ShopItemInfo> items = Singleton<Account>.instance.petItemList;
 			for (int i = 0; i < summonPet.petItems.Length; i++)
 			{
 				bool used = i < items.Count;

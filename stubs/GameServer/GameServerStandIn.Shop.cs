@@ -395,6 +395,8 @@ namespace StandIns
                 a.Cash += count;
             else if (code == rules.Property("code.subcash"))
                 a.SubCash += count;
+            else if (code >> 24 == GameState.PetCodeType)
+                return state.GivePet(a, code);
             else
             {
                 var stack = a.Stacks.TryGetValue(code, out var s) ? s : (state.NextStackId(), 0);

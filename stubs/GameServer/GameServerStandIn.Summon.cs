@@ -13,6 +13,20 @@ namespace StandIns
         public readonly List<JObject> PetSkills = new List<JObject>(); // PetPassiveSkill of every pet
     }
 
+    sealed partial class GameState
+    {
+        public const uint PetCodeType = 22; // pet_table's codes: 22<<24 | group<<8 | grade
+
+        // A pet bought (a pet summon of the shop): a new pet of the code's group and grade, in no slot; its ItemInfo.
+        public object GivePet(AccountRecord a, uint code)
+        {
+            ulong petId = ++a.LastPetId;
+            a.Pets.Add(JObject.FromObject(new { petId, petCode = (code >> 8) & 0xffff, grade = (int)(code & 0xff), lockState = 0, partyNo = -1,
+                slot = -1, activeSkill = 0, skillLevel = 1, activePoint = 100, lastUseAPTime = DateTime.UtcNow }));
+            return new { uid = petId, itemCode = code, itemCount = 1 };
+        }
+    }
+
     sealed partial class GameRules
     {
         // pet_skill_combine_table: the gold a mix costs, by options kept (locked) and pet grade.

@@ -87,9 +87,15 @@ namespace UnityEngine
                 if (go.GetComponent(type) is null) AddComponentRaw(go, type);
             }
             foreach (var c in go.components.ToArray()) FillSerialized(c, 0);
+            // In the file's order: "a.b += Class" gives the part that path holds (each part of an array on the way) that
+            // component too, so later lines can reach into it.
             foreach (var link in links)
             {
-                if (link[0].EndsWith("+")) continue;
+                if (link[0].EndsWith("+"))
+                {
+                    AddToPath(go, link[0].TrimEnd('+').Trim().Split('.'), 0, FindType(link[1]) ?? throw new ArgumentException("prefab " + name + ": no class " + link[1]), name);
+                    continue;
+                }
                 var steps = Walk(go, link[0], name);
                 var (holder, f, _) = steps[^1];
                 var parent = steps.Select(st => st.holder).OfType<Component>().LastOrDefault()?.transform ?? go.transform;
@@ -98,9 +104,6 @@ namespace UnityEngine
                 for (int i = steps.Count - 2; i >= 0; i--)
                     if (steps[i].field.FieldType.IsValueType) steps[i].field.SetValue(steps[i].holder, steps[i + 1].holder);
             }
-            // "a.b += Class" after the parts are made: the part that path holds (each part of an array on the way) gets that component too.
-            foreach (var link in links.Where(l => l[0].EndsWith("+")))
-                AddToPath(go, link[0].TrimEnd('+').Trim().Split('.'), 0, FindType(link[1]) ?? throw new ArgumentException("prefab " + name + ": no class " + link[1]), name);
             foreach (var g in Descendants(go, true).ToArray())
             {
                 objects.Remove(g);

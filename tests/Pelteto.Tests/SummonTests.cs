@@ -30,6 +30,16 @@ namespace Pelteto.Tests
         }
 
         [Fact]
+        public void a_pet_summon_paid_in_cash_brings_a_new_pet_and_reveals_it()
+        {
+            enterLobby();
+            string screen = touch("DialogMenuManager.openSummonShop Pet", "ShopPetItem.gevClicked", "gevPayment1");
+            Assert.Contains("petName: " + L10n.getDataCodeName((DataCode.Value)((4 << 24) | (1302 << 8) | 1)), screen);
+            Assert.Equal(3, Account.instance.petInventory.petCount);
+            Assert.Equal(700u, Account.instance.cash);
+        }
+
+        [Fact]
         public void a_pet_mixed_with_a_material_pet_of_its_grade_uses_it_up_for_gold()
         {
             enterLobby();
