@@ -56,5 +56,19 @@ namespace Pelteto.Tests
             Assert.Equal(1, Account.instance.petInventory.petCount);
             Assert.Equal(99000u, Account.instance.gold);
         }
+
+        [Fact]
+        public void the_main_pet_is_not_used_up_as_material()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openPetManagement", "PetCardGridItem.gevCardPressed#2", "PetToolTip.gevGotoGrowth", "HelpPage.gevClose",
+                "DialogPetGrowth.gevTabMixing", "HelpPage.gevClose");
+
+            // The main pet, listed, put in the material slot with its select button hidden, pressed all the same.
+            string screen = touch("PetCardGridItem.gevCardPressed#6", "PetToolTip.gevRegistration", "PetCardGridItem.gevSelect#2", "UIPetMixing.gevMix");
+            Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1350)), screen);
+            Assert.Equal(2, Account.instance.petInventory.petCount);
+            Assert.Equal(100000u, Account.instance.gold);
+        }
     }
 }
