@@ -103,8 +103,15 @@ namespace UnityEngine
             }
             foreach (var g in Descendants(go, true).ToArray())
                 foreach (var c in g.components.ToArray()) FillSerialized(c, 0);
-            foreach (var link in links.Where(l => !l[0].EndsWith("+")))
+            // In the file's order, so that later lines reach into a component a "+=" line gave.
+            foreach (var link in links)
             {
+                if (link[0].EndsWith("+"))
+                {
+                    foreach (var cls in link[1].Split(',').Select(c => c.Trim()).Where(c => c.Length > 0))
+                        AddToPath(go, Steps(link[0].TrimEnd('+').Trim()), 0, FindType(cls.TrimStart('/')) ?? throw new ArgumentException("prefab " + name + ": no class " + cls), cls.StartsWith("/"), name);
+                    continue;
+                }
                 if (link[0] == "tag") { go.tag = link[1]; continue; }
                 var owner = go;
                 var key = link[0];
@@ -118,9 +125,6 @@ namespace UnityEngine
                 if (key == "position") { owner.transform.localPosition = (Vector3)Parse(link[1], typeof(Vector3)); continue; }
                 SetPath(go, owner, Steps(key), 0, link[1], owner.transform, load, name);
             }
-            foreach (var link in links.Where(l => l[0].EndsWith("+")))
-                foreach (var cls in link[1].Split(',').Select(c => c.Trim()).Where(c => c.Length > 0))
-                    AddToPath(go, Steps(link[0].TrimEnd('+').Trim()), 0, FindType(cls.TrimStart('/')) ?? throw new ArgumentException("prefab " + name + ": no class " + cls), cls.StartsWith("/"), name);
             foreach (var g in Descendants(go, true).ToArray())
             {
                 objects.Remove(g);
@@ -183,7 +187,7 @@ namespace UnityEngine
             }
             if (target is Animation animation && path[i] == "clips")
             {
-                foreach (var clip in value.Split(',').Select(v => v.Trim())) animation.AddClip(new AnimationClip { name = clip }, clip);
+                foreach (var clip in value.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries)) animation.AddClip(new AnimationClip { name = clip, length = 1f }, clip);
                 return;
             }
             var f = FieldOf(target.GetType(), path[i]);
