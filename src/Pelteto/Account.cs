@@ -5252,6 +5252,7 @@ namespace Pelteto
 
         public void saveClearStageSceneCode(DataCode.Value sceneCode)
         {
+            this.updateClearedRegion(sceneCode);
             AccountSettingManager instance = Singleton<AccountSettingManager>.instance;
             // The stored largest cleared code only moves forward.
             if (SceneCode.isScenarioMission(sceneCode) && !this.isCleardStage(sceneCode))

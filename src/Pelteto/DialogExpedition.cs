@@ -26,7 +26,8 @@ namespace Pelteto
 		{
 			base.onActivateDialogMenu();
 			base.init(L10n.getText("txt_ui_title_expedition"), gameObject);
-			updateContents();
+			// Opened after a register too, whose starts are on the server only: the list is asked for again.
+			Singleton<Account>.instance.reqExpeditionInfo(updateContents);
 		}
 
 		public override void backFromOtherDialogMenu()
@@ -58,7 +59,8 @@ namespace Pelteto
 				GameObject row = guiLinker.gridCtrl.addItem(false);
 				setLabel(row, "Name", L10n.getDataCodeName(expedition.expeditionDataCode));
 				Avatar avatar = account.findAvatarFromID(expedition.avatarId);
-				setLabel(row, "Avatar", null == avatar ? string.Empty : avatar.name);
+				Supporter supporter = account.getSupporter(expedition.npcDataCode);
+				setLabel(row, "Avatar", null != avatar ? avatar.name : null != supporter ? supporter.name : string.Empty);
 
 				TimeSpan rest = expedition.endTimeUTC - TimeManager.serverTimeUTC;
 				setLabel(row, "Time", 0 >= rest.TotalSeconds ? L10n.getText("txt_ui_complete")

@@ -101,5 +101,10 @@ namespace StandIns
         public const int EventShopClosed = (20 << 24) + 1450;   // the item's event is not open now
         public const int EventCoinsShort = (20 << 24) + 1451;   // fewer coins than the item's price
         public const int FishShort = (20 << 24) + 1452;         // fewer fish of the kind than the item's price
+        // Expeditions, guild hall and shop, relationships (indexes 1550..1599).
+        public const int ExpeditionNotFound = (20 << 24) + 1550;  // no such region in expedition_table
+        public const int ExpeditionLocked = (20 << 24) + 1551;    // the region's stage 7 not cleared yet
+        public const int ExpeditionBusy = (20 << 24) + 1552;      // the avatar or supporter is already out
+        public const int ExpeditionFull = (20 << 24) + 1553;      // ten already out
     }
 }

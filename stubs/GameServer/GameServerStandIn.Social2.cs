@@ -1,0 +1,79 @@
+// Stand-in for the game server's side contents: expeditions (the account's list, an avatar or a supporter sent to a
+// region of expedition_table once its stage 7 is cleared), answered from GameState in the protocol's JSON.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace StandIns
+{
+    // An expedition: who went (an avatar, or a supporter's npc code with avatar 0), where, and when it ends.
+    sealed class ExpeditionRecord
+    {
+        public int Key;
+        public uint Code, NpcCode;
+        public ulong AvatarId;
+        public DateTime Start, End;
+    }
+
+    sealed partial class AccountRecord
+    {
+        public readonly List<ExpeditionRecord> Expeditions = new List<ExpeditionRecord>();
+    }
+
+    sealed partial class GameState
+    {
+        public int LastExpeditionKey;
+    }
+
+    public static partial class GameServerStandIn
+    {
+        const int MaxExpeditions = 10;
+
+        static readonly (string method, string path, Func<Call, object> answer)[] social2Routes =
+        {
+            ("GET", "/game/accounts/{account}/expeditions", c => new { expeditions = c.Own().Expeditions.Select(ExpeditionInfo).ToList() }),
+            ("POST", "/game/accounts/{account}/expeditions/{code}/avatars/{member}", c => StartExpedition(c, false)),
+            ("POST", "/game/accounts/{account}/expeditions/{code}/supporters/{member}", c => StartExpedition(c, true)),
+        };
+
+        static readonly Lazy<XElement[]> expeditions = new Lazy<XElement[]>(() => Table("tables/expedition_table", "expedition_template").ToArray());
+
+        static object ExpeditionInfo(ExpeditionRecord e) =>
+            new { expeditionCode = e.Code, expeditionKey = e.Key, avatarId = e.AvatarId, npcCode = e.NpcCode, startTime = e.Start, endTime = e.End };
+
+        // ExpeditionStartInfo: the member out until the region's time has passed. A region opens when an avatar of the account
+        // cleared its stage 7 (any difficulty) or one of a later region, as Account.updateClearedRegion counts.
+        static object StartExpedition(Call c, bool supporter)
+        {
+            AccountRecord account = c.Own();
+            uint code = (uint)c.Number(c.Path["code"]);
+            XElement region = expeditions.Value.FirstOrDefault(r => (uint)r.Attribute("expedition_code") == code)
+                ?? throw new Refusal(404, GameErrors.ExpeditionNotFound);
+            int wanted = (int)(code & 0xffffff);
+            int cleared = account.Avatars.SelectMany(a => a.ClearedStages.Keys).Where(s => (s & 0x0f) >= 7)
+                .Select(s => (int)((s >> 16) & 0xff) * 256 + (int)((s >> 8) & 0xff)).DefaultIfEmpty(0).Max();
+            if (wanted > cleared)
+                throw new Refusal(400, GameErrors.ExpeditionLocked);
+            ulong member = c.Number(c.Path["member"]);
+            if (supporter ? !account.Supporters.Any(s => (uint)s["npcCode"] == member) : !account.Avatars.Any(a => a.Id == member))
+                throw new Refusal(404, supporter ? GameErrors.SupporterNotOwned : GameErrors.AvatarNotFound);
+            // A supporter counts by its npc group (the code less its grade step), as the client blocks it.
+            if (account.Expeditions.Any(e => supporter ? e.NpcCode >> 8 == member >> 8 : e.AvatarId == member))
+                throw new Refusal(400, GameErrors.ExpeditionBusy);
+            if (account.Expeditions.Count >= MaxExpeditions)
+                throw new Refusal(400, GameErrors.ExpeditionFull);
+            DateTime now = DateTime.UtcNow;
+            var expedition = new ExpeditionRecord { Key = ++c.State.LastExpeditionKey, Code = code, AvatarId = supporter ? 0 : member, NpcCode = supporter ? (uint)member : 0, Start = now, End = now.AddSeconds((uint)region.Attribute("time")) };
+            account.Expeditions.Add(expedition);
+            return new { expedition = ExpeditionInfo(expedition) };
+        }
+
+        // A test's own call: a stage the avatar cleared (its best rank), as a played clear would record it.
+        public static void ClearStageForTest(string avatarName, uint sceneCode)
+        {
+            lock (gate)
+                state.Accounts.SelectMany(a => a.Avatars).First(v => v.Name == avatarName).ClearedStages[sceneCode] = 1;
+        }
+    }
+}
