@@ -44,6 +44,20 @@ namespace Host
         static void Music(string playlist) =>
             EngineLoop.CreateSceneObject("PlaylistController", go => go.GetComponent<PlaylistController>().startPlaylistName = playlist, typeof(PlaylistController));
 
+        // The guild hall: the state marks' sprites (by GuildHallIconState), the level-up popup (its level and state) closed, the guild shop closed
+        // with its slot prefab.
+        static void GuildHall(GuildHallItemController hall)
+        {
+            Set(hall, "stateSpriteNames", new[] { "icon_guildhall_ready", "icon_guildhall_levelup", "icon_guildhall_complete" });
+            var popup = (GameObject)Get(hall, "levelUpPopup");
+            foreach (string part in new[] { "levelUpPopupLevel", "levelUpPopupState" })
+                ((Component)Get(hall, part)).transform.SetParent(popup.transform, false);
+            popup.SetActive(false);
+            var shop = (Component)Get(hall, "guildShop");
+            Prefab(Get(shop, "gridCtrlr"), "item", "guis/GuildShopItem");
+            shop.gameObject.SetActive(false);
+        }
+
         // The lobby square: the world map board with its icon, the quest NPC with its icon, two campfire slots with their triggers, the buff icons.
         static void Square(SquareManager square)
         {
@@ -118,6 +132,7 @@ namespace Host
                     }, typeof(UIRoot), typeof(DialogMenuManager));
                     var square = EngineLoop.CreateSceneObject("Square", go => Set(go.GetComponent<SquareManager>(), "_isGuildHall", scene == "GuildHall"), typeof(SquareManager)).GetComponent<SquareManager>();
                     if (scene == "Lobby") Square(square);
+                    else GuildHall(square.guildHallItemController);
                     Music(scene == "Lobby" ? "BGMs_Lobby_001" : "BGMs_GuildHall_001");
                     EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));
                     EngineLoop.CreateSceneObject("DialogEventManager", typeof(DialogEventManager));

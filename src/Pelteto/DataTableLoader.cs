@@ -68,6 +68,7 @@ namespace Pelteto
 			add<myth_option_enhance_table>("myth_option_enhance_table", delegate(myth_option_enhance_table t) { new MythOptionEnhanceTable(t); }, MythOptionEnhanceTable.reset);
 			add<item_myth_option_table>("item_myth_option_table", delegate(item_myth_option_table t) { new MythOptionTable(t); }, MythOptionTable.reset);
 			add<npc_table>("npc_table", delegate(npc_table t) { new NpcTable(t); }, NpcTable.reset);
+			add<relationship_table>("relationship_table", delegate(relationship_table t) { new RelationshipTable(t); }, RelationshipTable.reset);
 			add<package_table>("package_table", delegate(package_table t) { new PackageTable(t); }, PackageTable.reset);
 			add<passive_skill_table>("passive_skill_table", delegate(passive_skill_table t) { new PassiveSkillTable(t); }, PassiveSkillTable.reset);
 			add<pet_table>("pet_table", delegate(pet_table t) { new PetTable(t); }, PetTable.reset);

@@ -40,6 +40,15 @@ namespace Pelteto
 			guiLinker.managingPopup.gameObject.SetActive(true);
 		}
 
+		/// <summary>
+		/// Goes to the guild's hall; its square takes the lobby type and the guild channel from there.
+		/// </summary>
+		public void gevGuildHall()
+		{
+			closeDialogMenu();
+			MonoSingleton<SceneManager>.instance.ChangeScene(SceneType.GuildHall);
+		}
+
 		public void gevGuildTotalWar()
 		{
 			MonoSingleton<DialogMenuManager>.instance.openGuildTotalWarLobby();

@@ -20,6 +20,8 @@ namespace Pelteto
             base.onActivateDialogMenu();
 
             base.init(L10n.getText("txt_ui_relationship_title"), gameObject);
+            // The activated ones from the server, then each one of the table with whether it can be activated.
+            Singleton<Account>.instance.reqGetRelationshipList(updateContents);
         }
 
         public void updateContents()

@@ -27,6 +27,7 @@ namespace Pelteto
         [SerializeField] private UISprite levelUpPopupState;
         [SerializeField] private GameObject campfireEffect;
         [SerializeField] private UILabel campfireHostLabel;
+        [SerializeField] private DialogGuildShop guildShop;
 
         private GuildHallItemType _popupItemType = GuildHallItemType.Invalid;
 
@@ -92,6 +93,30 @@ namespace Pelteto
             bool burning = fireInfo != null && fireInfo.endTime > TimeManager.serverTime;
             campfireEffect.SetActive(burning);
             campfireHostLabel.text = burning ? fireInfo.nickname : string.Empty;
+        }
+
+        /// <summary>
+        /// A hall object touched: its level-up popup, with its level and upgrade state.
+        /// </summary>
+        public void gevLevelUpPopup(GuildHallItemType type)
+        {
+            _popupItemType = type;
+            levelUpPopup.SetActive(true);
+            refreshGuildHallLevelUpPopup(guildInfo.guildObjectInfo[type]);
+        }
+
+        public void gevCloseLevelUpPopup()
+        {
+            levelUpPopup.SetActive(false);
+        }
+
+        /// <summary>
+        /// The shop stand touched: the guild shop opens over the hall.
+        /// </summary>
+        public void gevGuildShop()
+        {
+            guildShop.gameObject.SetActive(true);
+            guildShop.openGuildShopPopup();
         }
 
         public void exitGuildHall()

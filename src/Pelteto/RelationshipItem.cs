@@ -10,6 +10,8 @@ namespace Pelteto
     public class RelationshipItem : MonoBehaviour
     {
         [SerializeField] private GameObject activatableMark;
+        [SerializeField] private UILabel nameLabel;
+        [SerializeField] private UILabel stateLabel;
 
         private RelationshipInfo _info;
         private Action _refreshList;
@@ -18,6 +20,8 @@ namespace Pelteto
         {
             _info = info;
             activatableMark.SetActive(info.isActivatable);
+            nameLabel.text = L10n.getDataCodeName(info.relationshipCode);
+            stateLabel.text = L10n.getText(info.isActivated ? "txt_ui_relationship_activated" : info.isActivatable ? "txt_ui_relationship_activatable" : "txt_ui_relationship_deactivated");
         }
 
         /// <summary>
@@ -26,6 +30,24 @@ namespace Pelteto
         public void setRefreshList(Action refreshList)
         {
             _refreshList = refreshList;
+        }
+
+        /// <summary>
+        /// The activate button: the server turns the relationship on, and the list is rebuilt with it active.
+        /// </summary>
+        public void gevActivate()
+        {
+            Account account = Singleton<Account>.instance;
+            SessionManager.instance.activateRelationship(account.id, _info.relationshipCode, (result, value, retryCallback) =>
+            {
+                if (!SessionManager.isOK(result))
+                {
+                    SessionManager.instance.requestErrorAction(result, retryCallback);
+                    return;
+                }
+                _info.isActivated = true;
+                _refreshList();
+            });
         }
     }
 }

@@ -35,14 +35,22 @@ namespace Pelteto
         }
 
         /// <summary>
-        /// With no table of members on the client, a relationship counts as activatable once the
-        /// server reports it active.
+        /// Every relationship of the table is listed; one is activatable once the account holds a
+        /// supporter of each of its members' npc groups.
         /// </summary>
         public void checkAllRelationshipActivatable()
         {
-            foreach (RelationshipInfo info in _relationships.Values)
+            List<Supporter> supporters = Singleton<Account>.instance.supporterValues;
+            foreach (RelationshipTemplate template in BaseDataTable<RelationshipTable, RelationshipTemplate, DataCode.Value>.instance.templates)
             {
-                info.isActivatable = info.isActivated;
+                RelationshipInfo info;
+                if (!_relationships.TryGetValue(template.relationshipCode, out info))
+                {
+                    info = new RelationshipInfo();
+                    info.relationshipCode = template.relationshipCode;
+                    _relationships.Add(info.relationshipCode, info);
+                }
+                info.isActivatable = template.npcGroups.TrueForAll(group => supporters.Exists(s => (uint)NpcCode.getNpcGroupCode(s.dataCode) == group));
             }
         }
     }

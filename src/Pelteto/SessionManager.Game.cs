@@ -18,6 +18,12 @@ namespace Pelteto
             RequestPut (url, null, callback, true);
         }
 
+        public void activateRelationship( AccountId accountId, DataCode.Value relationshipCode, Action<RequestResultCode, Relationship, Action> callback )
+        {
+            string url = string.Format ("{0}/game/accounts/{1}/relationships/{2}", Url.getGameServerUrl (), accountId, (uint)relationshipCode);
+            RequestPut (url, null, callback, true);
+        }
+
         public void applyGuild( AccountId accountId, int guildId, Action<RequestResultCode, ApplyResult, Action> callback )
         {
             string url = string.Format ("{0}/game/accounts/{1}/guilds/{2}/apply", Url.getGameServerUrl (), accountId, guildId);

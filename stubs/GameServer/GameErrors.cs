@@ -106,5 +106,11 @@ namespace StandIns
         public const int ExpeditionLocked = (20 << 24) + 1551;    // the region's stage 7 not cleared yet
         public const int ExpeditionBusy = (20 << 24) + 1552;      // the avatar or supporter is already out
         public const int ExpeditionFull = (20 << 24) + 1553;      // ten already out
+        public const int GuildShopItemNotFound = (20 << 24) + 1554; // no such row in guild_shop_table
+        public const int GuildCoinShort = (20 << 24) + 1555;        // fewer guild coins than the price
+        public const int GuildShopSoldOut = (20 << 24) + 1556;      // the item's stock of the day bought
+        public const int RelationshipNotFound = (20 << 24) + 1557;  // no such row in relationship_table
+        public const int RelationshipMembersMissing = (20 << 24) + 1558; // a member's npc group not among the supporters
+        public const int RelationshipActive = (20 << 24) + 1559;    // already activated
     }
 }

@@ -250,13 +250,13 @@ namespace StandIns
             return new { guildId = g.Id, info, memberList = members, history = new object[0], attendance = new object[0] };
         }
 
-        // GetObjectAllResult: the guild hall at level 1.
+        // GetObjectAllResult: each object of guildhall_table (the hall, its shop) at level 1.
         static object GuildObjects(Call c)
         {
             GuildRecord g = Guild(c);
             if (!g.Members.Contains(c.Own().Id))
                 throw new Refusal(403, GameErrors.NotInGuild);
-            return new { list = new[] { new { objectId = 1, lv = 1 } } };
+            return new { list = Table("tables/guildhall_table", "guildhall_template").Select(r => (int)r.Attribute("object_type")).Distinct().Select(type => new { objectId = type, lv = 1 }).ToList() };
         }
 
         static object SearchGuild(Call c)

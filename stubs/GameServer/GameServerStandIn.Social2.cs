@@ -1,5 +1,6 @@
 // Stand-in for the game server's side contents: expeditions (the account's list, an avatar or a supporter sent to a
-// region of expedition_table once its stage 7 is cleared), answered from GameState in the protocol's JSON.
+// region of expedition_table once its stage 7 is cleared), the guild shop (guild_shop_table, paid in guild coins), the
+// supporters' relationships (relationship_table: activated once a supporter of each member's group is held), answered from GameState in the protocol's JSON.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +20,9 @@ namespace StandIns
     sealed partial class AccountRecord
     {
         public readonly List<ExpeditionRecord> Expeditions = new List<ExpeditionRecord>();
+        public readonly HashSet<uint> Relationships = new HashSet<uint>(); // activated relationship codes
+        public uint GuildCoin; // earned in guild contents; a new account has none
+        public readonly Dictionary<uint, (DateTime day, int count)> GuildShopBuys = new Dictionary<uint, (DateTime, int)>();
     }
 
     sealed partial class GameState
@@ -35,6 +39,9 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/expeditions", c => new { expeditions = c.Own().Expeditions.Select(ExpeditionInfo).ToList() }),
             ("POST", "/game/accounts/{account}/expeditions/{code}/avatars/{member}", c => StartExpedition(c, false)),
             ("POST", "/game/accounts/{account}/expeditions/{code}/supporters/{member}", c => StartExpedition(c, true)),
+            ("POST", "/game/accounts/{account}/guilds/{guild}/shop", BuyGuildShopItem),
+            ("GET", "/game/accounts/{account}/relationships", c => new { list = c.Own().Relationships.Select(code => new { relationshipCode = code }).ToList() }),
+            ("PUT", "/game/accounts/{account}/relationships/{code}", ActivateRelationship),
         };
 
         static readonly Lazy<XElement[]> expeditions = new Lazy<XElement[]>(() => Table("tables/expedition_table", "expedition_template").ToArray());
@@ -67,6 +74,44 @@ namespace StandIns
             var expedition = new ExpeditionRecord { Key = ++c.State.LastExpeditionKey, Code = code, AvatarId = supporter ? 0 : member, NpcCode = supporter ? (uint)member : 0, Start = now, End = now.AddSeconds((uint)region.Attribute("time")) };
             account.Expeditions.Add(expedition);
             return new { expedition = ExpeditionInfo(expedition) };
+        }
+
+        // GuildShopBuyResult: the item bought with guild coins, within its stock of the day; the goods go to the post box.
+        static object BuyGuildShopItem(Call c)
+        {
+            AccountRecord account = c.Own();
+            if (!Guild(c).Members.Contains(account.Id))
+                throw new Refusal(403, GameErrors.NotInGuild);
+            uint code = (uint)c.Number(c.Field("guild_shop_code"));
+            XElement row = Table("tables/guild_shop_table", "guild_shop_template").FirstOrDefault(r => (uint)r.Attribute("guild_shopitem_code") == code)
+                ?? throw new Refusal(404, GameErrors.GuildShopItemNotFound);
+            uint price = (uint)row.Attribute("shopitem_price");
+            int bought = account.GuildShopBuys.TryGetValue(code, out var b) && b.day == DateTime.UtcNow.Date ? b.count : 0;
+            if (bought >= (int)(uint)row.Attribute("shopitem_sell_count"))
+                throw new Refusal(400, GameErrors.GuildShopSoldOut);
+            if (account.GuildCoin < price)
+                throw new Refusal(400, GameErrors.GuildCoinShort);
+            account.GuildCoin -= price;
+            account.GuildShopBuys[code] = (DateTime.UtcNow.Date, bought + 1);
+            uint itemCode = (uint)row.Attribute("shopitem_target_index");
+            int itemCount = (int)(uint)row.Attribute("shopitem_amount");
+            c.State.SendPost(account, itemCode, itemCount);
+            return new { guildCoin = (int)account.GuildCoin, itemCode, itemCount, buycount = bought + 1 };
+        }
+
+        // Relationship: activated when the account holds a supporter of each member's npc group.
+        static object ActivateRelationship(Call c)
+        {
+            AccountRecord account = c.Own();
+            uint code = (uint)c.Number(c.Path["code"]);
+            XElement row = Table("tables/relationship_table", "relationship_template").FirstOrDefault(r => (uint)r.Attribute("relationship_code") == code)
+                ?? throw new Refusal(404, GameErrors.RelationshipNotFound);
+            var groups = Enumerable.Range(1, (int)row.Attribute("npc_count")).Select(i => (uint)row.Attribute("npc_group_" + i));
+            if (!groups.All(g => account.Supporters.Any(s => ((uint)s["npcCode"] >> 8 & 0xffff) == g)))
+                throw new Refusal(400, GameErrors.RelationshipMembersMissing);
+            if (!account.Relationships.Add(code))
+                throw new Refusal(400, GameErrors.RelationshipActive);
+            return new { relationshipCode = code };
         }
 
         // A test's own call: a stage the avatar cleared (its best rank), as a played clear would record it.

@@ -52,5 +52,63 @@ namespace Pelteto.Tests
             touch("gevOk");
             Assert.Empty(Account.instance.expeditions);
         }
+
+        // Rowan's guild Embers joined from the founding screen; its main screen open.
+        static readonly string[] joinEmbers = { "DialogMenuManager.openGuildEstablish false", "gevSearch", "input inputName Embers", "gevSearchGuild", "gevJoinGuild" };
+
+        [Fact]
+        public void guild_hall_entered_from_the_guild_main_screen_with_its_level_up_popup()
+        {
+            lobby();
+            touch(joinEmbers);
+            string screen = touch("DialogGuildMain.gevGuildHall");
+            Assert.Equal(SceneType.GuildHall, MonoSingleton<SceneManager>.instance.currentSceneType);
+            Assert.True(Account.instance.isInGuildHall);
+            Assert.DoesNotContain("levelUpPopupLevel", screen);
+
+            screen = touch("GuildHallItemController.gevLevelUpPopup GuildHall");
+            Assert.Contains("levelUpPopupLevel: Lv.1", screen);
+            screen = touch("GuildHallItemController.gevCloseLevelUpPopup");
+            Assert.DoesNotContain("levelUpPopupLevel", screen);
+        }
+
+        [Fact]
+        public void guild_shop_lists_its_goods_and_refuses_a_buy_without_guild_coins()
+        {
+            lobby();
+            touch(joinEmbers);
+            string screen = touch("DialogGuildMain.gevGuildHall", "GuildHallItemController.gevGuildShop");
+            Assert.Contains("titlebar: Lv1 Guild Shop", screen);
+            Assert.Contains("itemAmount: x5\nitemSellCount: 3 left\npriceLabel: 30", screen);
+            Assert.Contains("itemAmount: x5\nitemSellCount: 2 left\npriceLabel: 50", screen);
+
+            screen = touch("GuildShopItem.gevClicked", "gevPayment1");
+            Assert.Contains("messageLabel: Not enough guild coins.", screen);
+            Assert.Contains("itemSellCount: 3 left", screen);
+        }
+
+        [Fact]
+        public void fish_bowl_list_shows_each_kind_held_best_grade_first()
+        {
+            lobby();
+            string screen = touch("FishingController.startFishing", "sleep 3", "DialogMenuManager.openFishingNetPopup");
+            Assert.Contains("itemGrade: [1D88DB]Masterpiece Fish[-]\nitemNameAndAmount: Silver Carp x 3\nitemGrade: [FFFFFF]Normal Fish[-]\nitemNameAndAmount: Perch x 1", screen);
+        }
+
+        [Fact]
+        public void relationship_of_held_supporters_activated_and_one_with_a_member_missing_refused()
+        {
+            lobby();
+            string screen = touch("DialogMenuManager.openRelationshipMenu");
+            Assert.Contains("nameLabel: Old Comrades\nstateLabel: Ready\nnameLabel: Sharp Eyes\nstateLabel: Locked", screen);
+
+            screen = touch("RelationshipItem.gevActivate");
+            Assert.Contains("nameLabel: Old Comrades\nstateLabel: Active", screen);
+            Assert.True(Account.instance.relationshipMgr.relationships[(DataCode.Value)1550].isActivated);
+
+            screen = touch("RelationshipItem.gevActivate#2");
+            Assert.Contains("messageLabel: You need every member of this bond first.", screen);
+            Assert.False(Account.instance.relationshipMgr.relationships[(DataCode.Value)1551].isActivated);
+        }
     }
 }
