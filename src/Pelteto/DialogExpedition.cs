@@ -16,6 +16,7 @@ namespace Pelteto
 		{
 			public GridController gridCtrl;
 			public UIScrollView scrollView;
+			public DialogExpeditionReward reward;
 		}
 
 		public GUIExpedition guiLinker;
@@ -42,6 +43,26 @@ namespace Pelteto
 			{
 				eventClicked();
 			}
+		}
+
+		/// <summary>
+		/// A row's receive button: the expedition at that row, once its time is over, is cleared on the
+		/// server; its reward is shown and the list asked for again.
+		/// </summary>
+		public void gevReceive(int index)
+		{
+			Account account = Singleton<Account>.instance;
+			MonoSingleton<SessionManager>.instance.clearExpedition(account.id, account.expeditions[index].expeditionKey, (result, value, retryCallback) =>
+			{
+				if (!SessionManager.isOK(result))
+				{
+					MonoSingleton<SessionManager>.instance.requestErrorAction(result, retryCallback);
+					return;
+				}
+				account.increaseGold(value.gold);
+				guiLinker.reward.show(value);
+				account.reqExpeditionInfo(updateContents);
+			});
 		}
 
 		/// <summary>

@@ -340,6 +340,12 @@ namespace Pelteto
             RequestGet (url, callback, true);
         }
 
+        public void clearExpedition( AccountId accountId, int expeditionKey, Action<RequestResultCode, ExpeditionClearInfo, Action> callback )
+        {
+            string url = string.Format ("{0}/game/accounts/{1}/expeditions/{2}/clear", Url.getGameServerUrl (), accountId, expeditionKey);
+            RequestPut (url, null, callback, true);
+        }
+
         public void getExpeditions( AccountId accountId, Action<RequestResultCode, ExpeditionList, Action> callback )
         {
             string url = string.Format ("{0}/game/accounts/{1}/expeditions", Url.getGameServerUrl (), accountId);

@@ -112,5 +112,7 @@ namespace StandIns
         public const int RelationshipNotFound = (20 << 24) + 1557;  // no such row in relationship_table
         public const int RelationshipMembersMissing = (20 << 24) + 1558; // a member's npc group not among the supporters
         public const int RelationshipActive = (20 << 24) + 1559;    // already activated
+        public const int ExpeditionNotDone = (20 << 24) + 1560;     // an expedition cleared before its time is over
+        public const int NoSuchExpedition = (20 << 24) + 1561;      // no running expedition of that key
     }
 }

@@ -39,6 +39,7 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/expeditions", c => new { expeditions = c.Own().Expeditions.Select(ExpeditionInfo).ToList() }),
             ("POST", "/game/accounts/{account}/expeditions/{code}/avatars/{member}", c => StartExpedition(c, false)),
             ("POST", "/game/accounts/{account}/expeditions/{code}/supporters/{member}", c => StartExpedition(c, true)),
+            ("PUT", "/game/accounts/{account}/expeditions/{key}/clear", ClearExpedition),
             ("POST", "/game/accounts/{account}/guilds/{guild}/shop", BuyGuildShopItem),
             ("GET", "/game/accounts/{account}/relationships", c => new { list = c.Own().Relationships.Select(code => new { relationshipCode = code }).ToList() }),
             ("PUT", "/game/accounts/{account}/relationships/{code}", ActivateRelationship),
@@ -74,6 +75,42 @@ namespace StandIns
             var expedition = new ExpeditionRecord { Key = ++c.State.LastExpeditionKey, Code = code, AvatarId = supporter ? 0 : member, NpcCode = supporter ? (uint)member : 0, Start = now, End = now.AddSeconds((uint)region.Attribute("time")) };
             account.Expeditions.Add(expedition);
             return new { expedition = ExpeditionInfo(expedition) };
+        }
+
+        // ExpeditionClearInfo: an expedition over its time comes back with its region's exp (the member's new total) and gold.
+        static object ClearExpedition(Call c)
+        {
+            AccountRecord account = c.Own();
+            ExpeditionRecord e = account.Expeditions.Find(x => x.Key == (int)Math.Min(c.Number(c.Path["key"]), int.MaxValue))
+                ?? throw new Refusal(404, GameErrors.NoSuchExpedition);
+            if (e.End > DateTime.UtcNow)
+                throw new Refusal(400, GameErrors.ExpeditionNotDone);
+            XElement region = expeditions.Value.First(r => (uint)r.Attribute("expedition_code") == e.Code);
+            uint exp = (uint)region.Attribute("clear_exp"), gold = (uint)region.Attribute("clear_gold");
+            ulong total;
+            if (e.AvatarId != 0)
+            {
+                AvatarRecord avatar = account.Avatars.First(a => a.Id == e.AvatarId);
+                total = avatar.Experience += exp;
+            }
+            else
+            {
+                var supporter = account.Supporters.First(s => (uint)s["npcCode"] == e.NpcCode);
+                total = (ulong)supporter["experience"] + exp;
+                supporter["experience"] = total;
+            }
+            account.Gold += gold;
+            account.Expeditions.Remove(e);
+            return new { success = 1, expeditionCode = e.Code, expeditionKey = e.Key, avatarId = e.AvatarId, npcCode = e.NpcCode, exp = total, gold,
+                item = new { uid = 0, itemCode = 0u, itemCount = 0 } };
+        }
+
+        // A test's own call: every expedition of the account of that avatar over its time now.
+        public static void FinishExpeditionsForTest(string avatarName)
+        {
+            lock (gate)
+                foreach (ExpeditionRecord e in state.Accounts.First(a => a.Avatars.Any(v => v.Name == avatarName)).Expeditions)
+                    e.End = DateTime.UtcNow;
         }
 
         // GuildShopBuyResult: the item bought with guild coins, within its stock of the day; the goods go to the post box.

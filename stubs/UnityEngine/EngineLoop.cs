@@ -238,6 +238,15 @@ namespace UnityEngine
             bool isList = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
             if (text == "null" && !type.IsValueType) return null;
             if (text.StartsWith("@")) return GetPath(go, Steps(text.Substring(1)), prefab);
+            // "+Class": a new child part with that component, for a field of an abstract type that filling leaves empty.
+            if (text.StartsWith("+"))
+            {
+                var part = NewRawObject(field.Name);
+                part.transform.SetParent(parent, false);
+                var made = AddComponentRaw(part, FindType(text.Substring(1)) ?? throw new ArgumentException("prefab " + prefab + ": no class " + text));
+                FillSerialized(made, 1);
+                return made;
+            }
             if ((type.IsArray || isList) && (int.TryParse(text, out _) || text.EndsWith(" parts")))
             {
                 bool pages = text.EndsWith(" parts");

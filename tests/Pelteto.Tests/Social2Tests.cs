@@ -37,6 +37,16 @@ namespace Pelteto.Tests
             Assert.Contains("Name: Mossy Woods\nAvatar: Garrick\nTime: 00:29:", screen);
             Assert.Equal(2, Account.instance.expeditions.Count);
             Assert.Single(Account.instance.expeditions, e => e.avatarId == 0 && e.npcCode != 0);
+
+            // Half an hour later: Hero's expedition comes back with the region's exp and gold.
+            GameServerStandIn.FinishExpeditionsForTest("Hero");
+            uint gold = Account.instance.gold;
+            screen = touch("DialogExpedition.gevReceive 1");
+            Assert.Contains("title: Expedition complete", screen);
+            Assert.Contains("exp: 100\ngold: 500", screen);
+            Assert.Equal(gold + 500, Account.instance.gold);
+            Assert.Equal(100ul, Account.instance.activeAvatar.currentExperience);
+            Assert.Single(Account.instance.expeditions);
         }
 
         [Fact]
