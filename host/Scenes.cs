@@ -140,7 +140,18 @@ namespace Host
                     // the level config (waves, way points) is a placeholder loaded by LevelConfigManager.
                     EngineLoop.CreateSceneObject("PlayManager", typeof(PlayManager));
                     EngineLoop.CreateSceneObject("LevelConfigManager", typeof(LevelConfigManager), typeof(WayPointManager), typeof(WaveManager));
-                    EngineLoop.CreateSceneObject("PlayerSpawnPoints", go => new GameObject("PlayerSpawnPoint").AddComponent<PlayerSpawnPoint>().transform.SetParent(go.transform, false), typeof(PlayerSpawnPoints));
+                    EngineLoop.CreateSceneObject("PlayerSpawnPoints", go =>
+                    {
+                        new GameObject("PlayerSpawnPoint").AddComponent<PlayerSpawnPoint>().transform.SetParent(go.transform, false);
+                        // The arena: the rival's spawn point across from the player's.
+                        if (scene == "Stage_PvP_Arena")
+                        {
+                            var rival = new GameObject("RivalSpawnPoint");
+                            rival.AddComponent<PlayerSpawnPoint>();
+                            rival.transform.SetParent(go.transform, false);
+                            rival.transform.position = new Vector3(0f, 0f, 2f);
+                        }
+                    }, typeof(PlayerSpawnPoints));
                     EngineLoop.CreateSceneObject("Hud", typeof(HudController));
                     EngineLoop.CreateSceneObject("PlayScene", typeof(PlaySceneController));
                     break;

@@ -113,7 +113,7 @@ namespace Pelteto
             {
                 return base.shouldControl();
             }
-            return cachedCharacterNetwork == null || cachedCharacterNetwork.hasAuthority;
+            return cachedCharacterNetwork == null || !cachedCharacterNetwork.isConnected || cachedCharacterNetwork.hasAuthority;
         }
 
         public override bool shouldSynchronize()

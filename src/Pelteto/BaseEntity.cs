@@ -34,6 +34,8 @@ namespace Pelteto
         public bool isPet { get { return entityType == EntityType.Value.Pet; } }
         public bool isSummonee { get { return EntityType.isSummonee(entityType); } }
         public bool isBreakable { get { return entityType == EntityType.Value.BreakableEntity; } }
+        // A player of the other side in a match (PvP).
+        public bool isOpponent { get; set; }
 
         /// <summary>
         /// On the players' side: players and supporters, and whatever they summoned.
@@ -46,7 +48,7 @@ namespace Pelteto
                 {
                     return summoner.isAlly;
                 }
-                return isPlayer || isSupporter;
+                return (isPlayer || isSupporter) && !isOpponent;
             }
         }
 

@@ -21,7 +21,7 @@ namespace Pelteto
 
         static public GameMode create(StageType.Value stageType, PlayManager playManager)
         {
-            if (StageType.isDual(stageType))
+            if (StageType.isDuals(stageType))
             {
                 return new DualGameMode(playManager);
             }

@@ -240,6 +240,8 @@ namespace StandIns
                         GameServerStandIn.PvPFinished(link.Session, link.Avatar, (string)room.Rival["nickname"], (int)json["result"]);
                     lock (gate)
                         rooms.Remove(room.Id);
+                    // The result recorded: the player may leave the room.
+                    await link.Send("pvp.finish", (int)json["result"]);
                     break;
                 case "ping":
                     break;

@@ -33,8 +33,24 @@ namespace Pelteto.Tests
             Assert.True(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isConnected);
             Assert.True(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isHost);
             Assert.NotNull(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.getGameUserInfo((AvatarId)900002ul));
-            // The room loads the arena (the play scene itself is not built by the host yet).
+            // The room loads the arena.
             Assert.Equal(StageType.Value.MultiPlayDual, MonoSingleton<SceneManager>.instance.currentStageType);
+        }
+
+        [Fact]
+        public void a_pvp_match_is_fought_in_the_arena_and_its_win_recorded()
+        {
+            openPvP();
+            touch("DialogPVP.gevPlayMatch", "gevYes");
+            // The two players fight over the frames; the rival's death wins the match, reported to the room.
+            string screen = touch("wait 60");
+            Assert.Contains("You won the match against Ysolde! Score: 20 pts", screen);
+            Assert.False(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isConnected);
+
+            screen = touch("gevOk");
+            Assert.Contains("winCount: 1", screen);
+            Assert.Contains("battlePoint: 20", screen);
+            Assert.Contains("joinCount: 4/5", screen);
         }
 
         [Fact]

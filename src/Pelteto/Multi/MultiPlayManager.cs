@@ -29,6 +29,7 @@ namespace Pelteto.Multi
         private int _sentInWindow;
         private int _sentInLastWindow;
         private float _windowStart;
+        private Action<PlayResult> _onPvPRecorded;
 
         public bool isConnected { get; private set; }
         public DataCode.Value sceneCode { get { return _sceneCode; } }
@@ -71,15 +72,38 @@ namespace Pelteto.Multi
             return info;
         }
 
+        // The other player of a one-on-one match.
+        public MultiPlayUserInfo opponentUserInfo
+        {
+            get
+            {
+                foreach (var pair in _gameUsers)
+                {
+                    if (pair.Key != Account.instance.activeAvatar.id)
+                    {
+                        return pair.Value;
+                    }
+                }
+                return null;
+            }
+        }
+
         public void stageLoaded()
         {
             send("{\"method\":\"loaded\"}");
         }
 
-        public void pvpFinished(PlayResult result)
+        /// <summary>
+        /// Reports the match's result; with onRecorded, the link stays until the room answers that it is recorded.
+        /// </summary>
+        public void pvpFinished(PlayResult result, Action<PlayResult> onRecorded = null)
         {
+            _onPvPRecorded = onRecorded;
             send(string.Format("{{\"method\":\"pvp.finish\",\"result\":{0}}}", (int)result));
-            disconnect();
+            if (onRecorded == null)
+            {
+                disconnect();
+            }
         }
 
         /// <summary>
@@ -151,10 +175,27 @@ namespace Pelteto.Multi
             case "start":
                 _callback.multiPlayStarted();
                 break;
+            case "pvp.finish":
+                disconnect();
+                Action<PlayResult> recorded = _onPvPRecorded;
+                _onPvPRecorded = null;
+                if (recorded != null)
+                {
+                    recorded((PlayResult)int.Parse(msg.value));
+                }
+                break;
             case "ping":
                 send(string.Format("{{\"method\":\"ping\",\"value\":{0}}}", msg.value));
                 break;
             }
+        }
+
+        /// <summary>
+        /// A character this client runs for the room (a PvP rival of the game server) is synchronized as a bot.
+        /// </summary>
+        public void botSpawned(BaseCharacter character)
+        {
+            character.cachedCharacterNetwork.spawned(isHost, isHost, _gameSyncRpcController, true);
         }
 
         void playerSpawned(Player player)
