@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Pelteto.Protocol;
 using UnityEngine;
 
 namespace Pelteto
@@ -15,11 +17,14 @@ namespace Pelteto
 			public UILabel raidName;
 			public GameObject startMatchingButton;
 			public GameObject cancelMatchingButton;
+			// The party's names: the player first, then the members.
+			public UILabel[] memberNames;
 		}
 
 		public GUIRaidLobby guiLinker;
 
 		private IMultiPlayRaidManagerCallback _raidCallback;
+		private List<MultiPlayUserInfo> _members = new List<MultiPlayUserInfo>();
 
 		public void open(IMultiPlayRaidManagerCallback raidCallback)
 		{
@@ -27,7 +32,31 @@ namespace Pelteto
 			base.init(L10n.getText("txt_ui_raid"), gameObject);
 			guiLinker.raidName.text = L10n.getDataCodeName(raidCallback.getRaidCode());
 			showMatching(false);
+			updateMembers(new List<MultiPlayUserInfo>());
 			raidCallback.lobbyDialogOpened(this);
+		}
+
+		/// <summary>
+		/// The party as the raid manager holds it; an empty slot shows nothing.
+		/// </summary>
+		public void updateMembers(List<MultiPlayUserInfo> members)
+		{
+			_members = members;
+			guiLinker.memberNames[0].text = Account.instance.activeAvatar.name;
+			for (int i = 1; i < guiLinker.memberNames.Length; ++i)
+			{
+				guiLinker.memberNames[i].text = i <= members.Count ? members[i - 1].nickname : string.Empty;
+			}
+		}
+
+		// A member's kick button, by its slot (1 for the first member).
+		public void gevKick(int slot)
+		{
+			if (slot < 1 || slot > _members.Count)
+			{
+				return;
+			}
+			_raidCallback.kickMember((AvatarId)_members[slot - 1].avatarInfo.avatarId);
 		}
 
 		public override void closeDialogMenu()
@@ -53,7 +82,7 @@ namespace Pelteto
 			_raidCallback.cancelMatching();
 		}
 
-		private void showMatching(bool isMatching)
+		public void showMatching(bool isMatching)
 		{
 			guiLinker.startMatchingButton.SetActive(!isMatching);
 			guiLinker.cancelMatchingButton.SetActive(isMatching);

@@ -70,6 +70,9 @@ namespace Pelteto
 
             MatchingManager.onRaidLobbyJoined -= memberJoined;
             MatchingManager.onRaidLobbyJoined += memberJoined;
+            MatchingManager.onRaidLobbyKicked = memberKicked;
+            MatchingManager.onRoomInfo = raidStarted;
+            MatchingManager.onError = matchingRefused;
             MatchingManager matching = MonoSingleton<MatchingManager>.instance;
             if (matching.isConnected())
             {
@@ -87,6 +90,37 @@ namespace Pelteto
         {
             _members[(AvatarId)info.avatarInfo.avatarId] = info;
             _invitedAccounts.Remove(info.accountId);
+            updateLobby();
+        }
+
+        void memberKicked(RaidKickMember info)
+        {
+            _members.Remove(info.avatarId);
+            updateLobby();
+        }
+
+        void updateLobby()
+        {
+            if (_lobby != null)
+            {
+                _lobby.updateMembers(new List<MultiPlayUserInfo>(_members.Values));
+            }
+        }
+
+        // The party starts: the game room of the raid's first scene.
+        void raidStarted(MultiPlayRoomInfo room)
+        {
+            RaidTemplate raid = RaidTable.instance.getTemplate(_raidCode);
+            MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.login(room.address, room.port, room.roomId, room.secret, StageType.Value.MultiPlayRaid, raid.sceneCodeList[0]);
+        }
+
+        void matchingRefused(ErrorResult error)
+        {
+            if (_lobby != null)
+            {
+                _lobby.showMatching(false);
+            }
+            MatchingManager.showMatchingErrorMessage(error.asErrorDataCode);
         }
 
         //------------------------ IMultiPlayRaidManagerCallback ------------------------
@@ -95,9 +129,18 @@ namespace Pelteto
             _lobby = lobby;
         }
 
+        /// <summary>
+        /// The lobby closed by the player: the party is left (the match server closes a lobby its master leaves).
+        /// </summary>
         public void lobbyDialogClosed()
         {
             _lobby = null;
+            if (isConnected && !isPlaying())
+            {
+                cancelMatching();
+                _raidCode = DataCode.Value.Invalid;
+                _members.Clear();
+            }
         }
 
         public void startMatching()
@@ -116,6 +159,7 @@ namespace Pelteto
         {
             MonoSingleton<MatchingManager>.instance.kickSyncRaid(memberAvatarId);
             _members.Remove(memberAvatarId);
+            updateLobby();
         }
 
         public void invitePlayer(AccountId accountId)

@@ -97,6 +97,8 @@ namespace StandIns
         public const int NoPvPTicket = (20 << 24) + 1600;         // a PvP match without a ticket left
         public const int NoPvPReward = (20 << 24) + 1601;         // no ranking reward to receive
         public const int NotInMatchQueue = (20 << 24) + 1602;     // a cancel or a room login without a match
+        public const int RaidPartyNotFull = (20 << 24) + 1650;    // a raid started before its party is full
+        public const int NotRaidLobbyMaster = (20 << 24) + 1651;  // a raid lobby's start or kick by a player who did not make it
         // Event, fish, sales and roulette shops (indexes 1450..1499).
         public const int EventShopClosed = (20 << 24) + 1450;   // the item's event is not open now
         public const int EventCoinsShort = (20 << 24) + 1451;   // fewer coins than the item's price

@@ -15,7 +15,7 @@ using Newtonsoft.Json.Linq;
 
 namespace StandIns
 {
-    public static class MatchServerStandIn
+    public static partial class MatchServerStandIn
     {
         // One player's link: its session (the WebSocket origin), account and avatar.
         sealed class Link
@@ -45,6 +45,7 @@ namespace StandIns
             public List<(string session, ulong avatar)> Players = new List<(string, ulong)>();
             public List<Link> Links = new List<Link>();
             public JObject Rival;
+            public List<JObject> Raiders = new List<JObject>(); // a raid party's members the game server gave
         }
 
         static readonly object gate = new object();
@@ -80,6 +81,7 @@ namespace StandIns
                 listener = null;
                 queue.Clear();
                 rooms.Clear();
+                lobbies.Clear();
             }
         }
 
@@ -132,6 +134,7 @@ namespace StandIns
             catch (WebSocketException) { }
             lock (gate)
                 queue.Remove(link);
+            CloseLobby(link);
         }
 
         // MatchingManager's messages.
@@ -160,6 +163,12 @@ namespace StandIns
                     }
                     else
                         await Pair(new[] { link }, pair.Value.opponent);
+                    break;
+                case "raid.lobby.make":
+                case "raid.kick":
+                case "raid.match.request":
+                case "raid.match.cancel":
+                    await Raid(link, json);
                     break;
                 case "pvp.match.cancel":
                     bool waited;
@@ -222,6 +231,8 @@ namespace StandIns
                     }
                     if (room.Rival != null)
                         await link.Send("user.info", room.Rival);
+                    foreach (var raider in room.Raiders)
+                        await link.Send("user.info", raider);
                     break;
                 case "loaded":
                     link.Loaded = true;

@@ -71,5 +71,46 @@ namespace Pelteto.Tests
             screen = touch("DialogPVP.gevCancelMatch");
             Assert.Contains("You are not waiting for a match.", screen);
         }
+
+        static string openRaidLobby()
+        {
+            touch("input langPopupList en", "gevLanguageChanged");
+            enterLobby();
+            touch("DialogMenuManager.openRaid", "HelpPage.gevClose");
+            return touch("DialogMultiPlayRaid.gevEnter");
+        }
+
+        [Fact]
+        public void a_raid_lobby_is_filled_by_waiting_raiders_withdrawn_and_started_with_a_full_party()
+        {
+            // The raiders the game server keeps waiting join the lobby the player makes.
+            string screen = openRaidLobby();
+            Assert.Contains("memberNames1: Hero", screen);
+            Assert.Contains("memberNames4: Tamsin", screen);
+
+            // Withdrawn: the lobby closes and its raiders wait again, joining the next lobby.
+            screen = touch("DialogGameInfoUI.gevClose");
+            Assert.DoesNotContain("memberNames1", screen);
+            screen = touch("DialogMultiPlayRaid.gevEnter");
+            Assert.Contains("memberNames2: Corwin", screen);
+
+            // Started with the party full: the room of the raid's scene.
+            touch("DialogMultiPlayRaidLobby.gevStartMatching");
+            Assert.Equal(StageType.Value.MultiPlayRaid, MonoSingleton<SceneManager>.instance.currentStageType);
+            Assert.True(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isHost);
+        }
+
+        [Fact]
+        public void a_raid_party_that_is_not_full_does_not_start()
+        {
+            openRaidLobby();
+            string screen = touch("DialogMultiPlayRaidLobby.gevKick 2");
+            Assert.Contains("memberNames3: Tamsin", screen);
+            Assert.DoesNotContain("Elspeth", screen);
+
+            screen = touch("DialogMultiPlayRaidLobby.gevStartMatching");
+            Assert.Contains("The party is not full yet.", screen);
+            Assert.NotEqual(StageType.Value.MultiPlayRaid, MonoSingleton<SceneManager>.instance.currentStageType);
+        }
     }
 }

@@ -1,0 +1,69 @@
+// Stand-in for the game server's multiplayer raid: the avatar's raid score and rank, and the raiders the server keeps waiting for a
+// party, given to the match server (MatchServerStandIn) when a raid lobby is made.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace StandIns
+{
+    public static partial class GameServerStandIn
+    {
+        static readonly (string method, string path, Func<Call, object> answer)[] multi2Routes =
+        {
+            // RaidScoreInfo: the account's raid score this week, its place among the accounts that raided.
+            ("GET", "/game/accounts/{account}/raid", c => RaidInfo(c.State, c.Own())),
+        };
+
+        static object RaidInfo(GameState state, AccountRecord account)
+        {
+            var scores = state.Accounts.Where(a => a.RaidScore > 0).OrderByDescending(a => a.RaidScore).ToList();
+            int rank = scores.IndexOf(account) + 1;
+            return new { score = account.RaidScore, rank = (long)rank, rankRatio = rank == 0 ? 0f : 100f * rank / scores.Count, isReward = false,
+                total = (long)scores.Count, totalPage = (long)Math.Max(1, (scores.Count + 9) / 10) };
+        }
+
+        // For the match server: the raiders waiting for a party (at most count), each taken from the waiting list, as
+        // MultiPlayUserInfo; none for an unknown session.
+        public static List<JObject> RaidRaiders(string session, int count)
+        {
+            lock (gate)
+            {
+                if (state?.SessionAccount(session) == null)
+                    return new List<JObject>();
+                var raiders = state.Raiders.Where(r => !r.Busy).Take(count).ToList();
+                raiders.ForEach(r => r.Busy = true);
+                return raiders.Select(r => r.UserInfo()).ToList();
+            }
+        }
+
+        // A raider kicked or its lobby closed: it waits for a party again.
+        public static void RaidRaiderFree(ulong avatarId)
+        {
+            lock (gate)
+            {
+                var raider = state?.Raiders.Find(r => r.AvatarId == avatarId);
+                if (raider != null)
+                    raider.Busy = false;
+            }
+        }
+    }
+
+    sealed partial class AccountRecord
+    {
+        public int RaidScore; // the week's raid score
+    }
+
+    sealed partial class GameState
+    {
+        // A raid party's size.
+        public const int RaidPartySize = 4;
+        // The raiders waiting for a party: a swordsman, an archer and a magician (player_table), with the player a full party.
+        public readonly List<PvPRival> Raiders = new List<PvPRival>
+        {
+            new PvPRival { AccountId = 900011, AvatarId = 900011, Name = "Corwin", PlayerCode = 16842752, Level = 4 },
+            new PvPRival { AccountId = 900012, AvatarId = 900012, Name = "Elspeth", PlayerCode = 17104896, Level = 3 },
+            new PvPRival { AccountId = 900013, AvatarId = 900013, Name = "Tamsin", PlayerCode = 16973824, Level = 5 },
+        };
+    }
+}
