@@ -98,6 +98,8 @@ namespace Pelteto.Tests
             touch("DialogMultiPlayRaidLobby.gevStartMatching");
             Assert.Equal(StageType.Value.MultiPlayRaid, MonoSingleton<SceneManager>.instance.currentStageType);
             Assert.True(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isHost);
+            // The room's prepare and start: the party's raid is played.
+            Assert.True(PlayManager.instance.isPlaying);
         }
 
         [Fact]
