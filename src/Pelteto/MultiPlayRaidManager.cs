@@ -16,6 +16,7 @@ namespace Pelteto
         private DialogMultiPlayRaidLobby _lobby;
         private Dictionary<AvatarId, MultiPlayUserInfo> _members = new Dictionary<AvatarId, MultiPlayUserInfo>();
         private HashSet<AccountId> _invitedAccounts = new HashSet<AccountId>();
+        private MultiPlayRaidPartyMatcher _matcher;
 
         public bool isConnected
         {
@@ -110,12 +111,14 @@ namespace Pelteto
         // The party starts: the game room of the raid's first scene.
         void raidStarted(MultiPlayRoomInfo room)
         {
+            closeMatcher();
             RaidTemplate raid = RaidTable.instance.getTemplate(_raidCode);
             MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.login(room.address, room.port, room.roomId, room.secret, StageType.Value.MultiPlayRaid, raid.sceneCodeList[0]);
         }
 
         void matchingRefused(ErrorResult error)
         {
+            closeMatcher();
             if (_lobby != null)
             {
                 _lobby.showMatching(false);
@@ -143,10 +146,34 @@ namespace Pelteto
             }
         }
 
+        /// <summary>
+        /// Party matching: the matcher box waits while the match server fills the party and starts the raid.
+        /// </summary>
         public void startMatching()
         {
+            _matcher = MultiPlayRaidPartyMatcher.show(NGUITools.FindInParents<UIRoot>(_lobby.gameObject));
+            _matcher.eventCancelClicked += matcherClosed;
             Account account = Account.instance;
             MonoSingleton<MatchingManager>.instance.requestSyncRaidMatch(account.id, account.activeAvatar.id);
+        }
+
+        // The box closed by the player or its time out: the lobby is back to its start button.
+        void matcherClosed(bool isTimeout)
+        {
+            _matcher = null;
+            if (_lobby != null)
+            {
+                _lobby.showMatching(false);
+            }
+        }
+
+        void closeMatcher()
+        {
+            if (_matcher != null)
+            {
+                _matcher.close(false);
+                _matcher = null;
+            }
         }
 
         public void cancelMatching()

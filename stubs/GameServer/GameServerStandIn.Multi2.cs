@@ -23,15 +23,15 @@ namespace StandIns
                 total = (long)scores.Count, totalPage = (long)Math.Max(1, (scores.Count + 9) / 10) };
         }
 
-        // For the match server: the raiders waiting for a party (at most count), each taken from the waiting list, as
-        // MultiPlayUserInfo; none for an unknown session.
-        public static List<JObject> RaidRaiders(string session, int count)
+        // For the match server: the raiders waiting for a party (at most count, none of those left out), each taken from the
+        // waiting list, as MultiPlayUserInfo; none for an unknown session.
+        public static List<JObject> RaidRaiders(string session, int count, ICollection<ulong> leftOut)
         {
             lock (gate)
             {
                 if (state?.SessionAccount(session) == null)
                     return new List<JObject>();
-                var raiders = state.Raiders.Where(r => !r.Busy).Take(count).ToList();
+                var raiders = state.Raiders.Where(r => !r.Busy && !leftOut.Contains(r.AvatarId)).Take(count).ToList();
                 raiders.ForEach(r => r.Busy = true);
                 return raiders.Select(r => r.UserInfo()).ToList();
             }

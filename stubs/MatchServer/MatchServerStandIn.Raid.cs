@@ -1,6 +1,7 @@
 // Stand-in for the match server's multiplayer raid lobbies (MatchingManager's raid messages): a lobby made by a player is
-// joined at once by the raiders the game server stand-in keeps waiting; its master kicks one, withdraws (the lobby closed,
-// its raiders free again), or starts the raid once the party is full: a game room for the party and the raid's scene.
+// joined at once by the raiders the game server stand-in keeps waiting; its master kicks one (not matched to it again),
+// withdraws (the lobby closed, its raiders free again), or starts the raid: party matching fills the empty places with the
+// raiders waiting then, and a full party gets a game room for the raid's scene.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +18,7 @@ namespace StandIns
             public uint RaidCode;
             public ulong Key;
             public List<JObject> Members = new List<JObject>();
+            public HashSet<ulong> Kicked = new HashSet<ulong>(); // raiders the master sent away, not matched again
         }
 
         static readonly Dictionary<Link, Lobby> lobbies = new Dictionary<Link, Lobby>();
@@ -34,7 +36,7 @@ namespace StandIns
                     link.Account = (ulong)json["accountId"];
                     link.Avatar = (ulong)json["avatarId"];
                     lobby = new Lobby { RaidCode = (uint)json["raidCode"] };
-                    lobby.Members.AddRange(GameServerStandIn.RaidRaiders(link.Session, GameState.RaidPartySize - 1));
+                    lobby.Members.AddRange(GameServerStandIn.RaidRaiders(link.Session, GameState.RaidPartySize - 1, lobby.Kicked));
                     lock (gate)
                     {
                         lobby.Key = ++lastLobbyKey;
@@ -48,11 +50,17 @@ namespace StandIns
                     if (lobby == null) { await link.Send("error", new { errorCode = GameErrors.NotRaidLobbyMaster }); break; }
                     ulong kicked = (ulong)json["avatarId"];
                     lobby.Members.RemoveAll(m => (ulong)m["avatarInfo"]["avatarId"] == kicked);
+                    lobby.Kicked.Add(kicked);
                     GameServerStandIn.RaidRaiderFree(kicked);
                     await link.Send("raid.kick", new { avatarId = kicked });
                     break;
                 case "raid.match.request":
                     if (lobby == null) { await link.Send("error", new { errorCode = GameErrors.NotRaidLobbyMaster }); break; }
+                    // Party matching: the raiders waiting now fill the empty places; a party still not full is refused.
+                    var joined = GameServerStandIn.RaidRaiders(link.Session, GameState.RaidPartySize - 1 - lobby.Members.Count, lobby.Kicked);
+                    lobby.Members.AddRange(joined);
+                    foreach (var member in joined)
+                        await link.Send("raid.user.info", member);
                     if (lobby.Members.Count + 1 < GameState.RaidPartySize) { await link.Send("error", new { errorCode = GameErrors.RaidPartyNotFull }); break; }
                     // The party starts: a game room for it, the lobby gone.
                     var room = new Room { Secret = (uint)random.Next(1, int.MaxValue) };
