@@ -13,7 +13,38 @@ namespace StandIns
         {
             // RaidScoreInfo: the account's raid score this week, its place among the accounts that raided.
             ("GET", "/game/accounts/{account}/raid", c => RaidInfo(c.State, c.Own())),
+            // TotalwarInfoResult: the account's three total war teams (result 0 while none is saved).
+            ("GET", "/game/accounts/{account}/totalwar/team", c => TotalWarTeams(c.Own())),
+            // TotalwarInfoList: the ten challenger places, the server's players first, bots (null) after them.
+            ("GET", "/game/accounts/{account}/totalwar/targets", c => new { totalwarList = TotalWarTargets(c.State, c.Own()) }),
+            // TotalwarInfo of a challenger: its three teams.
+            ("GET", "/game/accounts/{account}/totalwar/enemies/{target}", TotalWarEnemy),
         };
+
+        // A rival's teams: three teams of three supporters of the rival's level (the server's two supporter kinds).
+        static object TotalWarEnemy(Call c)
+        {
+            c.Own();
+            ulong target = c.Number(c.Path["target"]);
+            PvPRival rival = c.State.PvPRivals.Find(r => r.AccountId == target) ?? throw new Refusal(404, GameErrors.BadRequest);
+            var teams = Enumerable.Range(0, 3).Select(t => new
+            {
+                teamInfo = Enumerable.Range(0, 3).Select(i => new { supporterId = 1300 + (t + i) % 2, grade = 1, lv = (int)rival.Level, skillLevel = (short)1 }),
+            });
+            return new { accountId = rival.AccountId, supporters = teams, equip = new object[0] };
+        }
+
+        static object TotalWarTeams(AccountRecord account) => new
+        {
+            result = account.TotalWarTeams == null ? 0 : 1,
+            info = new { accountId = account.Id, supporters = account.TotalWarTeams ?? new List<JObject>(), equip = new object[0] },
+        };
+
+        static List<object> TotalWarTargets(GameState state, AccountRecord account)
+        {
+            var players = state.PvPRivals.Select(r => (object)new { accountId = (int)r.AccountId, nickname = r.Name }).ToList();
+            return players.Concat(Enumerable.Repeat<object>(null, GameState.TotalWarTargetCount - players.Count)).ToList();
+        }
 
         static object RaidInfo(GameState state, AccountRecord account)
         {
@@ -52,12 +83,15 @@ namespace StandIns
     sealed partial class AccountRecord
     {
         public int RaidScore; // the week's raid score
+        public List<JObject> TotalWarTeams; // TotalwarTeamInfo of the three teams, once saved
     }
 
     sealed partial class GameState
     {
         // A raid party's size.
         public const int RaidPartySize = 4;
+        // The total war lobby's challenger places.
+        public const int TotalWarTargetCount = 10;
         // The raiders waiting for a party: a swordsman, an archer and a magician (player_table), with the player a full party.
         public readonly List<PvPRival> Raiders = new List<PvPRival>
         {

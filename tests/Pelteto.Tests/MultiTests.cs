@@ -114,5 +114,38 @@ namespace Pelteto.Tests
             Assert.Contains("The party is not full yet.", screen);
             Assert.NotEqual(StageType.Value.MultiPlayRaid, MonoSingleton<SceneManager>.instance.currentStageType);
         }
+
+        static string openTotalWar()
+        {
+            touch("input langPopupList en", "gevLanguageChanged");
+            enterLobby();
+            return touch("DialogMenuManager.openTotalWarLobby", "HelpPage.gevClose");
+        }
+
+        [Fact]
+        public void the_total_war_lobby_lists_ten_challengers_and_shows_a_challengers_teams()
+        {
+            // The game server's players first, then the bots of each place's difficulty.
+            string screen = openTotalWar();
+            Assert.Contains("name: Brannoc", screen);
+            Assert.Contains("name: Bandit Troop 10", screen);
+            Assert.Contains("_teamName: Third Team", screen);
+
+            screen = touch("TotalWarChallengerIcon.gevOpenChallengerPopup");
+            Assert.Contains("_challengerName: Brannoc", screen);
+            Assert.Contains("levelLabel: Lv5", screen);
+        }
+
+        [Fact]
+        public void a_total_war_with_a_team_that_is_not_full_sends_the_player_to_the_party_editor()
+        {
+            openTotalWar();
+            string screen = touch("TotalWarChallengerIcon.gevOpenChallengerPopup", "TotalWarChallengerPopup.gevGoTotalWar");
+            Assert.Contains("Every team needs three supporters before the war.", screen);
+            screen = touch("gevOk");
+            Assert.Contains("_teamNameLabel: First Team", screen);
+            Assert.Contains("hasCardCount: Supporters : 2", screen);
+            Assert.NotEqual(StageType.Value.TotalWar, MonoSingleton<SceneManager>.instance.currentStageType);
+        }
     }
 }
