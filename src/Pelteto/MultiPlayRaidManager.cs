@@ -16,6 +16,7 @@ namespace Pelteto
         private DialogMultiPlayRaidLobby _lobby;
         private Dictionary<AvatarId, MultiPlayUserInfo> _members = new Dictionary<AvatarId, MultiPlayUserInfo>();
         private HashSet<AccountId> _invitedAccounts = new HashSet<AccountId>();
+        private MultiPlayRaidPartyMatcher _matcher;
 
         public bool isConnected
         {
@@ -70,6 +71,9 @@ namespace Pelteto
 
             MatchingManager.onRaidLobbyJoined -= memberJoined;
             MatchingManager.onRaidLobbyJoined += memberJoined;
+            MatchingManager.onRaidLobbyKicked = memberKicked;
+            MatchingManager.onRoomInfo = raidStarted;
+            MatchingManager.onError = matchingRefused;
             MatchingManager matching = MonoSingleton<MatchingManager>.instance;
             if (matching.isConnected())
             {
@@ -87,6 +91,39 @@ namespace Pelteto
         {
             _members[(AvatarId)info.avatarInfo.avatarId] = info;
             _invitedAccounts.Remove(info.accountId);
+            updateLobby();
+        }
+
+        void memberKicked(RaidKickMember info)
+        {
+            _members.Remove(info.avatarId);
+            updateLobby();
+        }
+
+        void updateLobby()
+        {
+            if (_lobby != null)
+            {
+                _lobby.updateMembers(new List<MultiPlayUserInfo>(_members.Values));
+            }
+        }
+
+        // The party starts: the game room of the raid's first scene.
+        void raidStarted(MultiPlayRoomInfo room)
+        {
+            closeMatcher();
+            RaidTemplate raid = RaidTable.instance.getTemplate(_raidCode);
+            MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.login(room.address, room.port, room.roomId, room.secret, StageType.Value.MultiPlayRaid, raid.sceneCodeList[0]);
+        }
+
+        void matchingRefused(ErrorResult error)
+        {
+            closeMatcher();
+            if (_lobby != null)
+            {
+                _lobby.showMatching(false);
+            }
+            MatchingManager.showMatchingErrorMessage(error.asErrorDataCode);
         }
 
         //------------------------ IMultiPlayRaidManagerCallback ------------------------
@@ -95,15 +132,48 @@ namespace Pelteto
             _lobby = lobby;
         }
 
+        /// <summary>
+        /// The lobby closed by the player: the party is left (the match server closes a lobby its master leaves).
+        /// </summary>
         public void lobbyDialogClosed()
         {
             _lobby = null;
+            if (isConnected && !isPlaying())
+            {
+                cancelMatching();
+                _raidCode = DataCode.Value.Invalid;
+                _members.Clear();
+            }
         }
 
+        /// <summary>
+        /// Party matching: the matcher box waits while the match server fills the party and starts the raid.
+        /// </summary>
         public void startMatching()
         {
+            _matcher = MultiPlayRaidPartyMatcher.show(NGUITools.FindInParents<UIRoot>(_lobby.gameObject));
+            _matcher.eventCancelClicked += matcherClosed;
             Account account = Account.instance;
             MonoSingleton<MatchingManager>.instance.requestSyncRaidMatch(account.id, account.activeAvatar.id);
+        }
+
+        // The box closed by the player or its time out: the lobby is back to its start button.
+        void matcherClosed(bool isTimeout)
+        {
+            _matcher = null;
+            if (_lobby != null)
+            {
+                _lobby.showMatching(false);
+            }
+        }
+
+        void closeMatcher()
+        {
+            if (_matcher != null)
+            {
+                _matcher.close(false);
+                _matcher = null;
+            }
         }
 
         public void cancelMatching()
@@ -116,6 +186,7 @@ namespace Pelteto
         {
             MonoSingleton<MatchingManager>.instance.kickSyncRaid(memberAvatarId);
             _members.Remove(memberAvatarId);
+            updateLobby();
         }
 
         public void invitePlayer(AccountId accountId)

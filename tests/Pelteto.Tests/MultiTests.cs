@@ -33,8 +33,24 @@ namespace Pelteto.Tests
             Assert.True(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isConnected);
             Assert.True(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isHost);
             Assert.NotNull(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.getGameUserInfo((AvatarId)900002ul));
-            // The room loads the arena (the play scene itself is not built by the host yet).
+            // The room loads the arena.
             Assert.Equal(StageType.Value.MultiPlayDual, MonoSingleton<SceneManager>.instance.currentStageType);
+        }
+
+        [Fact]
+        public void a_pvp_match_is_fought_in_the_arena_and_its_win_recorded()
+        {
+            openPvP();
+            touch("DialogPVP.gevPlayMatch", "gevYes");
+            // The two players fight over the frames; the rival's death wins the match, reported to the room.
+            string screen = touch("wait 60");
+            Assert.Contains("You won the match against Ysolde! Score: 20 pts", screen);
+            Assert.False(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isConnected);
+
+            screen = touch("gevOk");
+            Assert.Contains("winCount: 1", screen);
+            Assert.Contains("battlePoint: 20", screen);
+            Assert.Contains("joinCount: 4/5", screen);
         }
 
         [Fact]
@@ -54,6 +70,82 @@ namespace Pelteto.Tests
             // Cancelled again: the server no longer holds the player in its queue.
             screen = touch("DialogPVP.gevCancelMatch");
             Assert.Contains("You are not waiting for a match.", screen);
+        }
+
+        static string openRaidLobby()
+        {
+            touch("input langPopupList en", "gevLanguageChanged");
+            enterLobby();
+            touch("DialogMenuManager.openRaid", "HelpPage.gevClose");
+            return touch("DialogMultiPlayRaid.gevEnter");
+        }
+
+        [Fact]
+        public void a_raid_lobby_is_filled_by_waiting_raiders_withdrawn_and_started_with_a_full_party()
+        {
+            // The raiders the game server keeps waiting join the lobby the player makes.
+            string screen = openRaidLobby();
+            Assert.Contains("memberNames1: Hero", screen);
+            Assert.Contains("memberNames4: Tamsin", screen);
+
+            // Withdrawn: the lobby closes and its raiders wait again, joining the next lobby.
+            screen = touch("DialogGameInfoUI.gevClose");
+            Assert.DoesNotContain("memberNames1", screen);
+            screen = touch("DialogMultiPlayRaid.gevEnter");
+            Assert.Contains("memberNames2: Corwin", screen);
+
+            // Started with the party full: the room of the raid's scene.
+            touch("DialogMultiPlayRaidLobby.gevStartMatching");
+            Assert.Equal(StageType.Value.MultiPlayRaid, MonoSingleton<SceneManager>.instance.currentStageType);
+            Assert.True(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isHost);
+            // The room's prepare and start: the party's raid is played.
+            Assert.True(PlayManager.instance.isPlaying);
+        }
+
+        [Fact]
+        public void a_raid_party_that_is_not_full_does_not_start()
+        {
+            openRaidLobby();
+            string screen = touch("DialogMultiPlayRaidLobby.gevKick 2");
+            Assert.Contains("memberNames3: Tamsin", screen);
+            Assert.DoesNotContain("Elspeth", screen);
+
+            screen = touch("DialogMultiPlayRaidLobby.gevStartMatching");
+            Assert.Contains("The party is not full yet.", screen);
+            Assert.NotEqual(StageType.Value.MultiPlayRaid, MonoSingleton<SceneManager>.instance.currentStageType);
+        }
+
+        static string openTotalWar()
+        {
+            touch("input langPopupList en", "gevLanguageChanged");
+            enterLobby();
+            return touch("DialogMenuManager.openTotalWarLobby", "HelpPage.gevClose");
+        }
+
+        [Fact]
+        public void the_total_war_lobby_lists_ten_challengers_and_shows_a_challengers_teams()
+        {
+            // The game server's players first, then the bots of each place's difficulty.
+            string screen = openTotalWar();
+            Assert.Contains("name: Brannoc", screen);
+            Assert.Contains("name: Bandit Troop 10", screen);
+            Assert.Contains("_teamName: Third Team", screen);
+
+            screen = touch("TotalWarChallengerIcon.gevOpenChallengerPopup");
+            Assert.Contains("_challengerName: Brannoc", screen);
+            Assert.Contains("levelLabel: Lv5", screen);
+        }
+
+        [Fact]
+        public void a_total_war_with_a_team_that_is_not_full_sends_the_player_to_the_party_editor()
+        {
+            openTotalWar();
+            string screen = touch("TotalWarChallengerIcon.gevOpenChallengerPopup", "TotalWarChallengerPopup.gevGoTotalWar");
+            Assert.Contains("Every team needs three supporters before the war.", screen);
+            screen = touch("gevOk");
+            Assert.Contains("_teamNameLabel: First Team", screen);
+            Assert.Contains("hasCardCount: Supporters : 2", screen);
+            Assert.NotEqual(StageType.Value.TotalWar, MonoSingleton<SceneManager>.instance.currentStageType);
         }
     }
 }
