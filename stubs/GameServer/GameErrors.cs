@@ -101,5 +101,7 @@ namespace StandIns
         public const int EventShopClosed = (20 << 24) + 1450;   // the item's event is not open now
         public const int EventCoinsShort = (20 << 24) + 1451;   // fewer coins than the item's price
         public const int FishShort = (20 << 24) + 1452;         // fewer fish of the kind than the item's price
+        // Compose, prefix attach, costumes (indexes 1250..1299).
+        public const int NotComposable = (20 << 24) + 1250;     // compose materials not two unlocked bag equipments of one grade and category at the top enchant
     }
 }

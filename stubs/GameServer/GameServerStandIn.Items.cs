@@ -113,6 +113,8 @@ namespace StandIns
 
         public static EquipRow Equip(uint code) => equips.Value.TryGetValue(code, out var row) ? row : null;
 
+        public static IEnumerable<EquipRow> Equips => equips.Value.Values;
+
         // As EquipSlot.getEquipSlot: weapons by hand, gear and accessories by their type; rings may take either ring slot.
         public static int[] Slots(byte type) => type switch
         {
@@ -133,7 +135,7 @@ namespace StandIns
         public static uint SellGold(int level, byte grade) =>
             (uint)Math.Round(10f * level * grade switch { 1 => 1f, 2 => 1.2f, 3 => 1.5f, 4 => 3f, 5 => 6f, _ => 0f });
 
-        static IEnumerable<XElement> Rows(string asset, string row)
+        internal static IEnumerable<XElement> Rows(string asset, string row)
         {
             string text = Resources.Load<TextAsset>(asset)?.text;
             return text == null ? Enumerable.Empty<XElement>() : XDocument.Parse(text).Root.Elements(row);

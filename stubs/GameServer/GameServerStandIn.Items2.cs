@@ -1,0 +1,67 @@
+// Stand-in for the game server: equipment compose (two pieces at the top enchant into one of the next grade); answered
+// from GameState in the protocol's JSON shape.
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace StandIns
+{
+    public static partial class GameServerStandIn
+    {
+        static readonly (string method, string path, Func<Call, object> answer)[] items2Routes =
+        {
+            ("POST", "/game/accounts/{account}/items/compose", ComposeEquipment),
+        };
+
+        // A test's own call: an equipment put in the avatar's bag at an enchant, as if enhanced over many days.
+        public static void GiveItemForTest(string avatarName, uint code, int enchant)
+        {
+            lock (gate)
+                state.GiveItem(state.Accounts.First(x => x.Avatars.Any(v => v.Name == avatarName)), code, 1)["enchant"] = enchant;
+        }
+
+        // The compose popup's tabs: main weapons, sub weapons, gear, accessories.
+        static int ComposeCategory(byte type) => type <= 75 ? 0 : type <= 84 ? 1 : type <= 104 ? 2 : 3;
+
+        // equipshop_price_table's row of a level: the compose price (gold) or shards (shard) of a target grade.
+        static uint ComposeCost(int level, int targetGrade, string kind) =>
+            (uint?)ItemRules.Rows("tables/equipshop_price_table", "equipshop_price_template").FirstOrDefault(r => (int)r.Attribute("level") == level)
+                ?.Attribute(kind + "_" + (targetGrade switch { 2 => "master", 3 => "relic", _ => "legend" }) + "_compose") ?? 0;
+
+        // ComposeEquipmentResult: two unlocked bag equipments of one grade (below legend) and one category, both at the top enchant
+        // (the last row of equip_enhance_table), become one equipment of the next grade and that category, at the lower level;
+        // gold (the price at the lower level) and each piece's shards of its part are taken. cost is the gold left, shard1 and
+        // shard2 the shard stacks after.
+        static object ComposeEquipment(Call c)
+        {
+            AccountRecord a = c.Own();
+            JObject first = BagItem(a, c.Number(c.Field("item_id1"))), second = BagItem(a, c.Number(c.Field("item_id2")));
+            var row1 = ItemRules.Equip((uint)first["itemCode"]);
+            var row2 = ItemRules.Equip((uint)second["itemCode"]);
+            int top = Enumerable.Range(0, 100).Last(i => i == 0 || ItemRules.Enhance(i) != null);
+            if (first == second || row1 == null || row2 == null || row1.grade != row2.grade || row1.grade >= 4 || ComposeCategory(row1.type) != ComposeCategory(row2.type)
+                || new[] { first, second }.Any(i => (int)i["lockState"] != 0 || (int)i["enchant"] < top))
+                throw new Refusal(400, GameErrors.NotComposable);
+            int grade = row1.grade + 1, category = ComposeCategory(row1.type);
+            var results = ItemRules.Equips.Where(r => r.grade == grade && ComposeCategory(r.type) == category).ToList();
+            if (results.Count == 0)
+                throw new Refusal(400, GameErrors.NotComposable);
+            int level = Math.Min((int)first["level"], (int)second["level"]);
+            uint gold = ComposeCost(level, grade, "price");
+            uint shardCode = c.State.Rules.Property(category <= 1 ? "code.weapon.shard" : category == 2 ? "code.armor.shard" : "code.accessory.shard");
+            int shards = (int)(ComposeCost((int)first["level"], grade, "shard") + ComposeCost((int)second["level"], grade, "shard"));
+            JObject stack = a.Bag.Find(i => (uint)i["itemCode"] == shardCode) ?? new JObject { ["uid"] = 0, ["itemCode"] = shardCode, ["itemCount"] = 0 };
+            if (a.Gold < gold)
+                throw new Refusal(400, GameErrors.NotEnoughGold);
+            if ((int)stack["itemCount"] < shards)
+                throw new Refusal(400, GameErrors.NotEnoughShards);
+            a.Gold -= gold;
+            stack["itemCount"] = (int)stack["itemCount"] - shards;
+            a.Bag.Remove(first);
+            a.Bag.Remove(second);
+            JObject reward = c.State.GiveItem(a, results[chance.Next(results.Count)].code, 1);
+            reward["level"] = level;
+            return new { shard1 = stack, shard2 = stack, reward, cost = a.Gold };
+        }
+    }
+}

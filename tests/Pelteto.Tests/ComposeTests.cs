@@ -1,0 +1,47 @@
+using System.Linq;
+using StandIns;
+using Xunit;
+
+namespace Pelteto.Tests
+{
+    // Equipment compose from the compose screen (DialogCompose, UIComposeEquipmentPopup), as the README runs it.
+    public class ComposeTests : HostRun
+    {
+        const string OpenMasterpiece = "DialogMenuManager.openCompose\nDialogCompose.gevEquipmentTab\nUIComposeEquipment.gevComposeMasterpiece";
+
+        static string lobbyWith(params (uint code, int enchant)[] items)
+        {
+            touch("input langPopupList en", "gevLanguageChanged", "gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
+            foreach (var (code, enchant) in items)
+                GameServerStandIn.GiveItemForTest("Hero", code, enchant);
+            return touch("UICharacterSelect.gevStart");
+        }
+
+        [Fact]
+        public void a_piece_below_the_top_enchant_is_refused_as_material()
+        {
+            lobbyWith();
+            string screen = touch((OpenMasterpiece + "\nGridItemClick.OnClick#1").Split('\n'));
+            Assert.Contains("name: Hunting Bow", screen);
+            screen = touch("ItemTooltip.gevCompose");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_msg_cannot_compose_equipment_by_enchant"), screen);
+            Assert.Contains("costInComposeBtn: 0", screen);
+        }
+
+        [Fact]
+        public void two_bows_at_the_top_enchant_become_a_masterpiece_weapon()
+        {
+            lobbyWith((33621169, 3), (33621169, 3));
+            string screen = touch(OpenMasterpiece.Split('\n'));
+            Assert.Contains("title: [1D88DB]Masterpiece[-] Equipment Compose", screen);
+            touch("GridItemClick.OnClick#1", "ItemTooltip.gevCompose", "UIComposeEquipmentPopup.gevPressedFirstItemSlot",
+                "GridItemClick.OnClick#1", "ItemTooltip.gevCompose", "UIComposeEquipmentPopup.gevPressedSecondItemSlot");
+            screen = touch("UIComposeEquipmentPopup.gevComposeEquipment");
+            Assert.Contains("name: Steel Sword", screen);
+            Assert.Equal(95000u, Account.instance.gold);
+            Assert.Equal(0, Account.instance.inventory.getItemAmount(PropertyTable.weaponShardCode));
+            Assert.Equal(1, Account.instance.inventory.getItems().Count(i => i.itemCode == (DataCode.Value)33621169));
+            Assert.Equal(2, Account.instance.inventory.getItems().Count(i => i.itemCode == (DataCode.Value)33686704));
+        }
+    }
+}
