@@ -1,4 +1,5 @@
-// Stand-in for the game server: equipment compose (two pieces at the top enchant into one of the next grade); answered
+// Stand-in for the game server: equipment compose (two pieces at the top enchant into one of the next grade), equipment
+// selection boxes bought in a shop (the piece and level picked); answered
 // from GameState in the protocol's JSON shape.
 using System;
 using System.Linq;
@@ -11,6 +12,7 @@ namespace StandIns
         static readonly (string method, string path, Func<Call, object> answer)[] items2Routes =
         {
             ("POST", "/game/accounts/{account}/items/compose", ComposeEquipment),
+            ("POST", "/game/accounts/{account}/avatars/{avatar}/shop/selection_equipments", BuySelectionEquipment),
         };
 
         // A test's own call: an equipment put in the avatar's bag at an enchant, as if enhanced over many days.
@@ -62,6 +64,32 @@ namespace StandIns
             JObject reward = c.State.GiveItem(a, results[chance.Next(results.Count)].code, 1);
             reward["level"] = level;
             return new { shard1 = stack, shard2 = stack, reward, cost = a.Gold };
+        }
+
+        // ShopItemResult: a shop's equipment selection box (its target a consumable whose effect codes are the equip_selection_table
+        // group and the level range), paid as the shop item asks; the piece of that group and equipment type is given at the level picked.
+        static object BuySelectionEquipment(Call c)
+        {
+            AccountRecord a = c.Own();
+            c.Avatar();
+            ShopRow row = c.State.Rules.ShopItem((uint)c.Number(c.Field("item_code")));
+            int payment = (int)c.Number(c.Field("payment_type"));
+            var box = row == null ? null : ItemRules.Rows("tables/consumable_item_table", "consumable_item_template").FirstOrDefault(r => (uint)r.Attribute("consumable_item_code") == row.Target);
+            if (box == null || payment != row.Payment || (string)box.Attribute("effect_code_1") != c.Field("group_code"))
+                throw new Refusal(400, GameErrors.ShopItemUnknown);
+            if (c.Number(c.Field("cost")) != row.Cost)
+                throw new Refusal(400, GameErrors.ShopPriceChanged);
+            int level = (int)c.Number(c.Field("level"));
+            var piece = ItemRules.Rows("tables/equip_selection_table", "equip_selection_template")
+                .FirstOrDefault(r => (string)r.Attribute("group_id") == c.Field("group_code") && (string)r.Attribute("equip_type") == c.Field("type"));
+            if (piece == null || level < (int)box.Attribute("effect_code_2") || level > (int)box.Attribute("effect_code_3"))
+                throw new Refusal(400, GameErrors.BadRequest);
+            if (a.Bag.Count(i => ItemRules.IsEquipment((uint)i["itemCode"])) >= BagSize(c.State, a))
+                throw new Refusal(400, GameErrors.InventoryFull);
+            Pay(a, payment, row.Cost);
+            JObject item = c.State.GiveItem(a, (uint)piece.Attribute("reward_id"), 1);
+            item["level"] = level;
+            return new { item };
         }
     }
 }

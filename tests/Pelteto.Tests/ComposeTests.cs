@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Pelteto.Tests
 {
-    // Equipment compose from the compose screen (DialogCompose, UIComposeEquipmentPopup), as the README runs it.
+    // Equipment compose from the compose screen (DialogCompose, UIComposeEquipmentPopup) and equipment selection boxes, as the README runs them.
     public class ComposeTests : HostRun
     {
         const string OpenMasterpiece = "DialogMenuManager.openCompose\nDialogCompose.gevEquipmentTab\nUIComposeEquipment.gevComposeMasterpiece";
@@ -42,6 +42,32 @@ namespace Pelteto.Tests
             Assert.Equal(0, Account.instance.inventory.getItemAmount(PropertyTable.weaponShardCode));
             Assert.Equal(1, Account.instance.inventory.getItems().Count(i => i.itemCode == (DataCode.Value)33621169));
             Assert.Equal(2, Account.instance.inventory.getItems().Count(i => i.itemCode == (DataCode.Value)33686704));
+        }
+
+        // The fish shop's equipment selection box (EquipSelectionPopup): the armor tab, a level step up, the plain armor picked.
+        [Fact]
+        public void a_selection_box_gives_the_piece_and_level_picked()
+        {
+            lobbyWith();
+            string screen = touch("DialogMenuManager.openFishShop", "FishShopItem.gevClicked#3");
+            Assert.Contains("title: Lv.1 Training Sword", screen);
+            screen = touch("EquipSelectionPopup.gevGearType", "EquipSelectionPopup.gevPlus", "EquipSelectionPopup.eventSlider", "EquipSelectionItem.gevClicked");
+            Assert.Contains("title: Lv.5 Plain Armor", screen);
+            screen = touch("EquipSelectionPopup.gevSummonButton");
+            Assert.Contains("itemDesc: Plain Armor", screen);
+            Assert.Equal(5, ((EquipmentItem)Account.instance.inventory.getItemByCode((DataCode.Value)33882113)).level);
+            Assert.True(Account.instance.hasEnougFish((PaymentMethod)145, 2));
+            Assert.False(Account.instance.hasEnougFish((PaymentMethod)145, 3));
+        }
+
+        [Fact]
+        public void a_selection_box_waits_for_room_in_the_bag()
+        {
+            touch("input langPopupList en", "gevLanguageChanged", "gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
+            GameServerStandIn.FillBagForTest("Hero", 33883312);
+            string screen = touch("UICharacterSelect.gevStart", "DialogMenuManager.openFishShop", "FishShopItem.gevClicked#3");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_msg_not_enough_inventory"), screen);
+            Assert.DoesNotContain("Training Sword", screen);
         }
     }
 }
