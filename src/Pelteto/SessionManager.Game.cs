@@ -1234,6 +1234,15 @@ namespace Pelteto
             RequestPut (url, null, callback, true);
         }
 
+        public void attachPrefix( AccountId accountId, ItemId itemId, PrefixId prefixId, int slot, Action<RequestResultCode, ItemInfo, Action> callback )
+        {
+            _formFields.Clear ();
+            _formFields.Add (new KeyValue ("prefix_id", ((ulong)prefixId).ToString ()));
+            _formFields.Add (new KeyValue ("slot", slot.ToString ()));
+            string url = string.Format ("{0}/game/accounts/{1}/items/{2}/prefixes", Url.getGameServerUrl (), accountId, itemId);
+            RequestPut (url, _formFields, callback, true);
+        }
+
         public void confirmPrefix( AccountId accountId, PrefixId prefixId, Action<RequestResultCode, PublicResult, Action> callback )
         {
             string url = string.Format ("{0}/game/accounts/{1}/prefixes/{2}/confirm", Url.getGameServerUrl (), accountId, (ulong)prefixId);

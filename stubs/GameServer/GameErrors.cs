@@ -103,5 +103,6 @@ namespace StandIns
         public const int FishShort = (20 << 24) + 1452;         // fewer fish of the kind than the item's price
         // Compose, prefix attach, costumes (indexes 1250..1299).
         public const int NotComposable = (20 << 24) + 1250;     // compose materials not two unlocked bag equipments of one grade and category at the top enchant
+        public const int PrefixSlotFilled = (20 << 24) + 1251;  // the item's prefix slot holds a prefix already, or there is no such slot
     }
 }

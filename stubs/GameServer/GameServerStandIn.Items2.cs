@@ -1,5 +1,5 @@
 // Stand-in for the game server: equipment compose (two pieces at the top enchant into one of the next grade), equipment
-// selection boxes bought in a shop (the piece and level picked); answered
+// selection boxes bought in a shop (the piece and level picked), a prefix scroll attached to an equipment; answered
 // from GameState in the protocol's JSON shape.
 using System;
 using System.Linq;
@@ -13,6 +13,7 @@ namespace StandIns
         {
             ("POST", "/game/accounts/{account}/items/compose", ComposeEquipment),
             ("POST", "/game/accounts/{account}/avatars/{avatar}/shop/selection_equipments", BuySelectionEquipment),
+            ("PUT", "/game/accounts/{account}/items/{item}/prefixes", AttachPrefix),
         };
 
         // A test's own call: an equipment put in the avatar's bag at an enchant, as if enhanced over many days.
@@ -90,6 +91,23 @@ namespace StandIns
             JObject item = c.State.GiveItem(a, (uint)piece.Attribute("reward_id"), 1);
             item["level"] = level;
             return new { item };
+        }
+
+        // ItemInfo: a scroll of the prefix bag attached to an empty prefix slot (0 or 1) of an equipment, worn or in the bag;
+        // the scroll is used up.
+        static object AttachPrefix(Call c)
+        {
+            AccountRecord a = c.Own();
+            ulong id = c.Number(c.Path["item"]), prefixId = c.Number(c.Field("prefix_id"));
+            JObject item = a.Bag.Concat(a.Avatars.SelectMany(v => v.Equipments)).FirstOrDefault(i => (ulong)i["uid"] == id) ?? throw new Refusal(404, GameErrors.ItemNotFound);
+            JObject scroll = a.Prefixes.Find(p => (ulong)p["prefixId"] == prefixId) ?? throw new Refusal(404, GameErrors.ItemNotFound);
+            int slot = (int)c.Number(c.Field("slot"));
+            if (!ItemRules.IsEquipment((uint)item["itemCode"]) || slot > 1 || ((uint?)item["prefixCode" + (slot + 1)] ?? 0) != 0)
+                throw new Refusal(400, GameErrors.PrefixSlotFilled);
+            a.Prefixes.Remove(scroll);
+            item["prefixCode" + (slot + 1)] = scroll["itemCode"];
+            item["blessed" + (slot + 1)] = scroll["blessed"];
+            return item;
         }
     }
 }

@@ -22,5 +22,22 @@ namespace Pelteto.Tests
             Assert.Contains("itemCount: 2/110", screen);
             Assert.Equal(990u, Account.instance.cash);
         }
+
+        // Attach: a scroll picked on the prefix tab, the worn sword touched, the scroll attached to its first slot.
+        [Fact]
+        public void a_scroll_attaches_to_the_worn_swords_empty_slot()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openInventory 16842752 NormalParty1 BagTab", "GridItemClick.OnClick#1", "ItemTooltip.gevEquip", "DialogEquipment.gevPrefixTab");
+            string screen = touch("PrefixItemSlot.gevAttachPrefix", "gevRightHand");
+            Assert.Contains("itemName: " + L10n.getDataCodeName((DataCode.Value)33686704), screen);
+            Assert.Contains("prefixName: " + L10n.getDataCodeName((DataCode.Value)167773362) + "\n", screen + "\n");
+
+            screen = touch("PrefixController.gevAttach");
+            Assert.Contains("itemCount: 2/100", screen);
+            var sword = (EquipmentItem)Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon);
+            Assert.Equal(167773362u, sword.prefixSlot.prefix[0].prefixCode);
+            Assert.False(sword.prefixSlot.isPrefixSlotIsFilled(1));
+        }
     }
 }
