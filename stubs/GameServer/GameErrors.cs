@@ -104,5 +104,6 @@ namespace StandIns
         // Compose, prefix attach, costumes (indexes 1250..1299).
         public const int NotComposable = (20 << 24) + 1250;     // compose materials not two unlocked bag equipments of one grade and category at the top enchant
         public const int PrefixSlotFilled = (20 << 24) + 1251;  // the item's prefix slot holds a prefix already, or there is no such slot
+        public const int PrefixNotRankable = (20 << 24) + 1252; // fewer than two scrolls of the prefix bag, of one grade below legend
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the game server: equipment compose (two pieces at the top enchant into one of the next grade), equipment
-// selection boxes bought in a shop (the piece and level picked), a prefix scroll attached to an equipment; answered
+// selection boxes bought in a shop (the piece and level picked), a prefix scroll attached to an equipment, prefix scrolls ranked up
+// into one of the next grade (rerolled, then confirmed); answered
 // from GameState in the protocol's JSON shape.
 using System;
 using System.Linq;
@@ -7,6 +8,17 @@ using Newtonsoft.Json.Linq;
 
 namespace StandIns
 {
+    sealed partial class AccountRecord
+    {
+        // The scroll a rank-up made, rerolled until it is confirmed into the prefix bag (PrefixScroll).
+        public JObject PromotedPrefix;
+    }
+
+    sealed partial class GameState
+    {
+        public ulong NewItemId() => ++lastItemId;
+    }
+
     public static partial class GameServerStandIn
     {
         static readonly (string method, string path, Func<Call, object> answer)[] items2Routes =
@@ -14,6 +26,9 @@ namespace StandIns
             ("POST", "/game/accounts/{account}/items/compose", ComposeEquipment),
             ("POST", "/game/accounts/{account}/avatars/{avatar}/shop/selection_equipments", BuySelectionEquipment),
             ("PUT", "/game/accounts/{account}/items/{item}/prefixes", AttachPrefix),
+            ("PUT", "/game/accounts/{account}/prefixes/rankup", RankUpPrefixes),
+            ("PUT", "/game/accounts/{account}/prefixes/{prefix}/reroll", RerollPrefix),
+            ("PUT", "/game/accounts/{account}/prefixes/{prefix}/confirm", ConfirmPrefix),
         };
 
         // A test's own call: an equipment put in the avatar's bag at an enchant, as if enhanced over many days.
@@ -108,6 +123,61 @@ namespace StandIns
             item["prefixCode" + (slot + 1)] = scroll["itemCode"];
             item["blessed" + (slot + 1)] = scroll["blessed"];
             return item;
+        }
+
+        // Gold of a rank-up from a grade, as PrefixRankUpCostRate.getCost: 5000 x the grade's rate x 5.
+        static uint PrefixRankUpGold(int grade) => (uint)(5000 * 5 * (grade switch { 1 => 0.5, 2 => 2, 3 => 8, 4 => 20, _ => 0 }));
+
+        // A prefix of prefix_table's grade, another than the one it has when there is another.
+        static uint RandomPrefix(int grade, uint other)
+        {
+            var codes = ItemRules.Rows("tables/prefix_table", "prefix_template").Where(r => (int)r.Attribute("grade") == grade).Select(r => (uint)r.Attribute("prefix_code")).ToList();
+            if (codes.Count > 1)
+                codes.Remove(other);
+            return codes.Count == 0 ? 0 : codes[chance.Next(codes.Count)];
+        }
+
+        // PrefixRankupResult: two or more scrolls of the prefix bag of one grade (below legend), as the rank-up field sends them,
+        // become one scroll of the next grade for its gold; the new scroll waits for the player's reroll or confirm.
+        static object RankUpPrefixes(Call c)
+        {
+            AccountRecord a = c.Own();
+            int grade = (int)c.Number(c.Field("grade"));
+            var ids = (c.Fields.GetValues("prefixes[]") ?? new string[0]).Select(c.Number).Distinct().ToList();
+            var scrolls = ids.Select(id => a.Prefixes.Find(p => (ulong)p["prefixId"] == id) ?? throw new Refusal(404, GameErrors.ItemNotFound)).ToList();
+            uint code = RandomPrefix(grade + 1, 0);
+            if (scrolls.Count < 2 || grade >= 4 || code == 0 || scrolls.Any(p => ItemRules.PrefixGrade((uint)p["itemCode"]) != grade))
+                throw new Refusal(400, GameErrors.PrefixNotRankable);
+            GameState.Spend(ref a.Gold, PrefixRankUpGold(grade), GameErrors.NotEnoughGold);
+            a.Prefixes.RemoveAll(scrolls.Contains);
+            a.PromotedPrefix = new JObject { ["prefixId"] = c.State.NewItemId(), ["itemCode"] = code, ["blessed"] = 0 };
+            return new { prefix = a.PromotedPrefix };
+        }
+
+        static JObject PromotedPrefix(Call c)
+        {
+            AccountRecord a = c.Own();
+            return a.PromotedPrefix != null && (ulong)a.PromotedPrefix["prefixId"] == c.Number(c.Path["prefix"]) ? a.PromotedPrefix : throw new Refusal(404, GameErrors.ItemNotFound);
+        }
+
+        // PrefixRerollResult: the waiting scroll turned into another prefix of its grade, for cost.prefix_reroll_<grade> in cash.
+        static object RerollPrefix(Call c)
+        {
+            JObject scroll = PromotedPrefix(c);
+            AccountRecord a = c.Session;
+            int grade = ItemRules.PrefixGrade((uint)scroll["itemCode"]);
+            GameState.Spend(ref a.Cash, c.State.Rules.Property("cost.prefix_reroll_" + grade), GameErrors.NotEnoughCash);
+            scroll["itemCode"] = RandomPrefix(grade, (uint)scroll["itemCode"]);
+            return new { prefix = scroll };
+        }
+
+        // PublicResult: the waiting scroll put in the prefix bag.
+        static object ConfirmPrefix(Call c)
+        {
+            JObject scroll = PromotedPrefix(c);
+            c.Session.Prefixes.Add(scroll);
+            c.Session.PromotedPrefix = null;
+            return new { result = 0 };
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Pelteto.Tests
@@ -38,6 +39,24 @@ namespace Pelteto.Tests
             var sword = (EquipmentItem)Account.instance.activeAvatar.getEquippedItem(EquipSlot.Value.MainWeapon);
             Assert.Equal(167773362u, sword.prefixSlot.prefix[0].prefixCode);
             Assert.False(sword.prefixSlot.isPrefixSlotIsFilled(1));
+        }
+
+        // Rank up: the two grade 1 scrolls in the rank-up field become one of grade 2 (the clip's event), rerolled into the other
+        // grade 2 prefix for cash, then kept.
+        [Fact]
+        public void two_scrolls_rank_up_into_one_rerolled_and_kept()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openInventory 16842752 NormalParty1 PrefixTab", "PrefixRankUp.gevOpenRankUp", "GridItemClick.OnClick#2", "GridItemClick.OnClick#3");
+            string screen = touch("PrefixRankUpField.gevRankUpPrefix", "GuiAnimationEventHandler.gavEvent");
+            Assert.Contains("rankUpCostLabel: " + L10n.toIntString(12500), screen);
+            Assert.Equal(1, Account.instance.prefixInventory.getScrollCount());
+
+            screen = touch("PrefixResult.gevReroll", "gevPayment1", "PrefixResult.gevConfirm", "gevYes");
+            Assert.Contains("itemCount: 2/100", screen);
+            var codes = Account.instance.prefixInventory.getScrollsData().Select(p => (uint)p.prefixCode).OrderBy(c => c).ToArray();
+            Assert.Equal(2, codes.Length);
+            Assert.All(codes, c => Assert.Equal(2, PrefixCode.getIndex((DataCode.Value)c)));
         }
     }
 }
