@@ -1,8 +1,9 @@
 // Stand-in for the game server: equipment compose (two pieces at the top enchant into one of the next grade), equipment
 // selection boxes bought in a shop (the piece and level picked), a prefix scroll attached to an equipment, prefix scrolls ranked up
-// into one of the next grade (rerolled, then confirmed); answered
+// into one of the next grade (rerolled, then confirmed), the account's costumes; answered
 // from GameState in the protocol's JSON shape.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -12,11 +13,20 @@ namespace StandIns
     {
         // The scroll a rank-up made, rerolled until it is confirmed into the prefix bag (PrefixScroll).
         public JObject PromotedPrefix;
+        // ItemInfo of each costume the account owns (costume_table), one a costume group.
+        public readonly List<JObject> Costumes = new List<JObject>();
     }
 
     sealed partial class GameState
     {
         public ulong NewItemId() => ++lastItemId;
+
+        public JObject GiveCostume(AccountRecord account, uint code)
+        {
+            var costume = new JObject { ["uid"] = NewItemId(), ["itemCode"] = code, ["itemCount"] = 1, ["level"] = 1, ["slot"] = -1 };
+            account.Costumes.Add(costume);
+            return costume;
+        }
     }
 
     public static partial class GameServerStandIn
@@ -29,6 +39,7 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/prefixes/rankup", RankUpPrefixes),
             ("PUT", "/game/accounts/{account}/prefixes/{prefix}/reroll", RerollPrefix),
             ("PUT", "/game/accounts/{account}/prefixes/{prefix}/confirm", ConfirmPrefix),
+            ("GET", "/game/accounts/{account}/costumes", c => new { list = c.Own().Costumes }),
         };
 
         // A test's own call: an equipment put in the avatar's bag at an enchant, as if enhanced over many days.

@@ -50,6 +50,8 @@ namespace StandIns
             { (33686704, 1), (33883312, 1), (33621169, 1), (33883313, 1), (151453697, 3), (151060481, 10), (151060482, 5), (151060483, 5), (151324074, 20) };
         // Its prefix bag: two scrolls of grade 1 and one of grade 2 (prefix_table).
         public static readonly uint[] StartPrefixes = { 167773360, 167773361, 167773362 };
+        // Its costumes: a swordsman's and an archer's festival garb (costume_table).
+        public static readonly uint[] StartCostumes = { 419750401, 419750657 };
         // Fatigue comes back one point every 10 minutes, as GameManager.updateFatigue counts it.
         static readonly TimeSpan FatigueStep = TimeSpan.FromMinutes(10);
         const int GuestPlatform = 1; // Rs2AppInfo.PlatformCode.Guest
@@ -94,6 +96,8 @@ namespace StandIns
                 GivePrefix(account, code);
             foreach (var (kind, count) in StartFish)
                 account.FishBowl[kind] = count;
+            foreach (uint code in StartCostumes)
+                GiveCostume(account, code);
             return (account, true);
         }
 
