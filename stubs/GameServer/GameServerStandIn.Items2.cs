@@ -1,6 +1,7 @@
 // Stand-in for the game server: equipment compose (two pieces at the top enchant into one of the next grade), equipment
 // selection boxes bought in a shop (the piece and level picked), a prefix scroll attached to an equipment, prefix scrolls ranked up
-// into one of the next grade (rerolled, then confirmed), the account's costumes; answered
+// into one of the next grade (rerolled, then confirmed), the account's costumes, supporter cards put into a grade's compose
+// stack; answered
 // from GameState in the protocol's JSON shape.
 using System;
 using System.Collections.Generic;
@@ -15,6 +16,8 @@ namespace StandIns
         public JObject PromotedPrefix;
         // ItemInfo of each costume the account owns (costume_table), one a costume group.
         public readonly List<JObject> Costumes = new List<JObject>();
+        // The supporter compose stack of each grade (cards put in so far).
+        public readonly Dictionary<int, int> ComposeStacks = new Dictionary<int, int>();
     }
 
     sealed partial class GameState
@@ -40,13 +43,18 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/prefixes/{prefix}/reroll", RerollPrefix),
             ("PUT", "/game/accounts/{account}/prefixes/{prefix}/confirm", ConfirmPrefix),
             ("GET", "/game/accounts/{account}/costumes", c => new { list = c.Own().Costumes }),
+            ("POST", "/game/accounts/{account}/supporters/compose", ComposeSupporters),
         };
 
-        // A test's own call: an equipment put in the avatar's bag at an enchant, as if enhanced over many days.
-        public static void GiveItemForTest(string avatarName, uint code, int enchant)
+        // A test's own call: an equipment put in the avatar's bag at an enchant, as if enhanced over many days, or a consumable's count.
+        public static void GiveItemForTest(string avatarName, uint code, int enchant, int count = 1)
         {
             lock (gate)
-                state.GiveItem(state.Accounts.First(x => x.Avatars.Any(v => v.Name == avatarName)), code, 1)["enchant"] = enchant;
+            {
+                JObject item = state.GiveItem(state.Accounts.First(x => x.Avatars.Any(v => v.Name == avatarName)), code, count);
+                if (ItemRules.IsEquipment(code))
+                    item["enchant"] = enchant;
+            }
         }
 
         // The compose popup's tabs: main weapons, sub weapons, gear, accessories.
@@ -189,6 +197,47 @@ namespace StandIns
             c.Session.Prefixes.Add(scroll);
             c.Session.PromotedPrefix = null;
             return new { result = 0 };
+        }
+
+        // A test's own call: spare cards of one of the account's supporters (its group in npc_table), as summons would give them.
+        public static void GiveSupporterCardsForTest(string avatarName, int group, int count)
+        {
+            lock (gate)
+            {
+                JObject supporter = state.Accounts.First(x => x.Avatars.Any(v => v.Name == avatarName)).Supporters.First(s => ((uint)s["npcCode"] >> 8 & 0xFFFF) == group);
+                supporter["cardCount"] = (int)supporter["cardCount"] + count;
+            }
+        }
+
+        // ComposeResult: spare cards of the account's supporters put into a grade's compose stack (up to the grade's need_supporter_card of
+        // supporter_compose_table, its rows from Normal up), each card for the row's gold and need_attribute essences of the
+        // supporter's element (consumables 9<<24 | 5<<16 | element). gold is what is left, point the stack.
+        static object ComposeSupporters(Call c)
+        {
+            AccountRecord a = c.Own();
+            int grade = (int)c.Number(c.Field("grade"));
+            var row = ItemRules.Rows("tables/supporter_compose_table", "supporter_compose_template").ElementAtOrDefault(grade - 1) ?? throw new Refusal(400, GameErrors.BadRequest);
+            var groups = (c.Fields.GetValues("supporters[]") ?? new string[0]).Select(c.Number).ToList();
+            var amounts = (c.Fields.GetValues("amounts[]") ?? new string[0]).Select(c.Number).ToList();
+            if (groups.Count == 0 || groups.Count != amounts.Count)
+                throw new Refusal(400, GameErrors.BadRequest);
+            var picked = groups.Select((g, i) => (supporter: a.Supporters.Find(s => ((uint)s["npcCode"] >> 8 & 0xFFFF) == g) ?? throw new Refusal(404, GameErrors.BadRequest), amount: (int)amounts[i])).ToList();
+            int stack = a.ComposeStacks.TryGetValue(grade, out int held) ? held : 0, cards = picked.Sum(p => p.amount);
+            if (picked.Any(p => p.amount <= 0 || (int)p.supporter["cardCount"] < p.amount) || stack + cards > (int)row.Attribute("need_supporter_card"))
+                throw new Refusal(400, GameErrors.NotComposable);
+            uint gold = (uint)(cards * (int)row.Attribute("price_for_one_card"));
+            var npcs = ItemRules.Rows("tables/npc_table", "npc_template").ToDictionary(r => (uint)r.Attribute("npc_code"), r => (int?)r.Attribute("monster_element_type") ?? 0);
+            var essences = picked.GroupBy(p => 151322624u + (uint)npcs.GetValueOrDefault((uint)p.supporter["npcCode"])).Select(e => (code: e.Key, need: e.Sum(p => p.amount) * (int)row.Attribute("need_attribute"))).ToList();
+            JObject Stack(uint code) => a.Bag.Find(i => (uint)i["itemCode"] == code);
+            if (essences.Any(e => ((int?)Stack(e.code)?["itemCount"] ?? 0) < e.need))
+                throw new Refusal(400, GameErrors.NotEnoughMaterials);
+            GameState.Spend(ref a.Gold, gold, GameErrors.NotEnoughGold);
+            foreach (var (code, need) in essences)
+                Stack(code)["itemCount"] = (int)Stack(code)["itemCount"] - need;
+            foreach (var (supporter, amount) in picked)
+                supporter["cardCount"] = (int)supporter["cardCount"] - amount;
+            a.ComposeStacks[grade] = stack + cards;
+            return new { gold = a.Gold, point = stack + cards, compose_event = 0 };
         }
     }
 }
