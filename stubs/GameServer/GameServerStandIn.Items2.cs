@@ -1,8 +1,7 @@
 // Stand-in for the game server: equipment compose (two pieces at the top enchant into one of the next grade), equipment
 // selection boxes bought in a shop (the piece and level picked), a prefix scroll attached to an equipment, prefix scrolls ranked up
 // into one of the next grade (rerolled, then confirmed), the account's costumes, supporter cards put into a grade's compose
-// stack; answered
-// from GameState in the protocol's JSON shape.
+// stack; answered from GameState in the protocol's JSON shape.
 using System;
 using System.Collections.Generic;
 using System.Linq;
