@@ -44,6 +44,20 @@ namespace Host
         static void Music(string playlist) =>
             EngineLoop.CreateSceneObject("PlaylistController", go => go.GetComponent<PlaylistController>().startPlaylistName = playlist, typeof(PlaylistController));
 
+        // The chat window, closed, with its controller inside.
+        static void Chat() =>
+            EngineLoop.CreateSceneObject("ChatDialogManager", go =>
+            {
+                var manager = go.GetComponent<ChatDialogManager>();
+                var window = (GameObject)Get(manager, "chatDialog");
+                var controller = (ChatDialogController)Get(manager, "_chatDlgCtrl");
+                controller.transform.SetParent(window.transform, false);
+                ((UIInput)Get(controller, "chatInput")).characterLimit = 60;
+                Set(controller, "balloonPrefab", Resources.Load<GameObject>("guis/ChatMessageBalloon"));
+                Set(controller, "systemMessagePrefab", Resources.Load<GameObject>("guis/ChatSystemMessage"));
+                window.SetActive(false);
+            }, typeof(ChatDialogManager));
+
         // The lobby square: the world map board with its icon, the quest NPC with its icon, two campfire slots with their triggers, the buff icons.
         static void Square(SquareManager square)
         {
@@ -122,26 +136,17 @@ namespace Host
                     EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));
                     EngineLoop.CreateSceneObject("DialogEventManager", typeof(DialogEventManager));
                     EngineLoop.CreateSceneObject("FishingSpot", typeof(FishingController));
-                    // The chat window, closed, with its controller inside.
-                    EngineLoop.CreateSceneObject("ChatDialogManager", go =>
-                    {
-                        var manager = go.GetComponent<ChatDialogManager>();
-                        var window = (GameObject)Get(manager, "chatDialog");
-                        var controller = (ChatDialogController)Get(manager, "_chatDlgCtrl");
-                        controller.transform.SetParent(window.transform, false);
-                        ((UIInput)Get(controller, "chatInput")).characterLimit = 60;
-                        Set(controller, "balloonPrefab", Resources.Load<GameObject>("guis/ChatMessageBalloon"));
-                        Set(controller, "systemMessagePrefab", Resources.Load<GameObject>("guis/ChatSystemMessage"));
-                        window.SetActive(false);
-                    }, typeof(ChatDialogManager));
+                    Chat();
                     break;
                 default:
-                    // A stage: its managers, the player's spawn point, the HUD and the root that starts the battle;
-                    // the level config (waves, way points) is a placeholder loaded by LevelConfigManager.
+                    // A stage: its managers, the player's spawn point, the HUD with the chat window, its music and the root
+                    // that starts the battle; the level config (waves, way points) is a placeholder loaded by LevelConfigManager.
                     EngineLoop.CreateSceneObject("PlayManager", typeof(PlayManager));
                     EngineLoop.CreateSceneObject("LevelConfigManager", typeof(LevelConfigManager), typeof(WayPointManager), typeof(WaveManager));
                     EngineLoop.CreateSceneObject("PlayerSpawnPoints", go => new GameObject("PlayerSpawnPoint").AddComponent<PlayerSpawnPoint>().transform.SetParent(go.transform, false), typeof(PlayerSpawnPoints));
                     EngineLoop.CreateSceneObject("Hud", typeof(HudController));
+                    Chat();
+                    Music("BGM_Field_01");
                     EngineLoop.CreateSceneObject("PlayScene", typeof(PlaySceneController));
                     break;
             }

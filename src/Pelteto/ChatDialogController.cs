@@ -89,6 +89,12 @@ namespace Pelteto
         {
             string text = chatInput.value;
             chatInput.value = string.Empty;
+            // A chat command opens the damage meter instead of being sent.
+            if (text == Common.openDamageMeter)
+            {
+                MonoSingleton<CommonDamageMeter>.instance.toggleDamageMeter();
+                return;
+            }
             if (!string.IsNullOrEmpty(whisperInput.value))
             {
                 ChatManager.instance.sendWhisperMessage(text, whisperInput.value);

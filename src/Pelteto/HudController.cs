@@ -78,6 +78,11 @@ namespace Pelteto
             PlayManager.instance.quit(SceneType.CharacterSelect, SceneSubType.None);
         }
 
+        public void gevOpenChatDialog()
+        {
+            ChatManager.instance.toggleChatDialog();
+        }
+
         public void updateChatNewFlag()
         {
             if (chatNewFlag != null)

@@ -38,6 +38,8 @@ namespace Pelteto
             this.avatar = avatar;
             this.isMaster = isMaster;
             currentGameMode = GameMode.create(MonoSingleton<SceneManager>.instance.currentStageType, this);
+            // Each battle's damage meter counts from zero.
+            Singleton<DamageMeterManager>.destroy();
             isInitialized = true;
         }
 

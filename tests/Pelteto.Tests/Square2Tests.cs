@@ -1,0 +1,38 @@
+using System.Linq;
+using DarkTonic.MasterAudio;
+using UnityEngine;
+using Xunit;
+
+namespace Pelteto.Tests
+{
+    // A stage's music and damage meter, the square's critters, the lobby's sales popup, notices and notifications, through the host.
+    public class Square2Tests : HostRun
+    {
+        [Fact]
+        public void a_stage_plays_its_music_and_the_chat_command_opens_the_damage_meter_filled_from_the_battle()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart", "wait 10");
+            Assert.Equal("BGM_Field_01", Object.FindObjectOfType<PlaylistController>().PlaylistName);
+            Assert.True(PlayManager.instance.isFinished);
+
+            string screen = touch("HudController.gevOpenChatDialog", "input chatInput /dmeter", "gevSend");
+            Assert.False(ChatManager.instance.wasChatWindowOpened);
+            Assert.True(MonoSingleton<CommonDamageMeter>.instance.wasDamageMeterOpened);
+            DamageMeterManager meter = Singleton<DamageMeterManager>.instance;
+            Assert.True(meter.totoaDealAlly > 0 && meter.totalDealEnemy > 0);
+            Assert.Contains("_totalDamageLeftSideLabel: " + L10n.toIntString(meter.totoaDealAlly), screen);
+            Assert.Contains("_nameLabel: 1. Hero", screen);
+            Assert.Contains("_totalDamageLabel: " + L10n.toIntString(meter.totoaDealAlly) + " (100%)", screen);
+            Assert.Contains("_nameLabel: 1. " + meter.getDealMeterEnemy()[0].Value.name, screen);
+
+            // The allies' side: what the hero took.
+            screen = touch("DialogDamageMeter.gevSelectAllyStatus");
+            Assert.Contains("_totalDamageLeftSideLabel: " + L10n.toIntString(meter.totalAllyDealtDamage), screen);
+            Assert.Equal(meter.totalDealEnemy, meter.totalAllyDealtDamage);
+
+            touch("HudController.gevOpenChatDialog", "input chatInput /dmeter", "gevSend");
+            Assert.DoesNotContain("_nameLabel", touch());
+        }
+    }
+}
