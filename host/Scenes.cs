@@ -58,7 +58,7 @@ namespace Host
                 window.SetActive(false);
             }, typeof(ChatDialogManager));
 
-        // The lobby square: the world map board with its icon, the quest NPC with its icon, two campfire slots with their triggers, the buff icons.
+        // The lobby square: the world map board with its icon, the quest NPC with its icon, two campfire slots with their triggers, the buff icons, a critter.
         static void Square(SquareManager square)
         {
             var board = EngineLoop.CreateSceneObject("WorldMapBoard", typeof(SquareMenuObject)).GetComponent<SquareMenuObject>();
@@ -85,6 +85,13 @@ namespace Host
 
             var buffs = EngineLoop.CreateSceneObject("BuffIconList", typeof(BuffIconListInLobby)).GetComponent<BuffIconListInLobby>();
             Prefab(buffs, "iconPrefab", "guis/BuffIconLobby");
+
+            // A rabbit critter near the spawn point, with its one skin.
+            var critter = EngineLoop.CreateSceneObject("Critter", typeof(CritterController)).GetComponent<CritterController>();
+            critter.transform.position = new Vector3(3f, 0f, 3f);
+            Set(critter, "prefabName", "c_Rabbit");
+            Set(critter, "useInLobby", true);
+            Set(critter, "critterTextures", new Texture[] { new Texture2D(1, 1) { name = "rabbit_brown" } });
         }
 
         // The root objects and their components, scene by scene; a play scene is any other name (a stage's asset name).

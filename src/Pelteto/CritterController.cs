@@ -72,9 +72,6 @@ namespace Pelteto {
 			_critterTransform			= gameObject.transform;
 			_critterTransform.localScale = Vector.one3 * critterScale;
 
-			// Kept hidden until activateCritter, which starts movement and animation first.
-			_critterTransform.gameObject.SetActive( false );
-
 			_critterAnimation = _critterTransform.GetComponent<Animation>();
 			// Random clip switching needs both "idle" and "move"; without them the prefab's own
 			// clip keeps playing.
@@ -84,6 +81,9 @@ namespace Pelteto {
 			Renderer        renderer    = _critterTransform.GetComponentInChildren<Renderer>();
 			// critterTextureIndex must be a valid index into critterTextures.
 			renderer.material.mainTexture = critterTextures[critterTextureIndex];
+
+			// Kept hidden until activateCritter, which starts movement and animation first.
+			_critterTransform.gameObject.SetActive( false );
 		}
 
 		private void activateCritter() {

@@ -34,5 +34,19 @@ namespace Pelteto.Tests
             touch("HudController.gevOpenChatDialog", "input chatInput /dmeter", "gevSend");
             Assert.DoesNotContain("_nameLabel", touch());
         }
+    
+
+        [Fact]
+        public void a_critter_near_the_player_shows_in_the_square_with_its_skin_and_wanders()
+        {
+            enterLobby();
+            Transform rabbit = Object.FindObjectOfType<CritterController>().transform.Find("c_Rabbit(Clone)");
+            Assert.True(rabbit.gameObject.activeInHierarchy);
+            Assert.Equal("rabbit_brown", rabbit.GetComponentInChildren<Renderer>().material.mainTexture.name);
+
+            Vector3 start = rabbit.position;
+            for (int frame = 0; frame < 30 * 30 && rabbit.position == start; frame++) EngineLoop.RunFrame(1f / 30f);
+            Assert.NotEqual(start, rabbit.position);
+        }
     }
 }
