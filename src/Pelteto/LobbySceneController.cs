@@ -27,10 +27,9 @@ namespace Pelteto
                 Singleton<Account>.instance.getRepresentative(null);
             });
             Singleton<Account>.instance.reqPetList();
-            // The bag (the event shop's coins among it), the shop's goods (the raid shop's among them), the fish bowl (the fish
-            // shop's money) and the open season events, for the shops opened from the lobby.
+            // The bag (the event shop's coins among it), the shop's goods (the raid shop's among them, asked below), the fish bowl
+            // (the fish shop's money) and the open season events, for the shops opened from the lobby.
             Singleton<Account>.instance.reqInventoryInfoEnterLobby(null);
-            Singleton<Account>.instance.reqGetShopItemsEnterLobby();
             Singleton<Account>.instance.reqFishBowl(null);
             Singleton<Account>.instance.reqSeasonEventShopInfo();
 
@@ -41,6 +40,14 @@ namespace Pelteto
                 menuManager.setNextMenu(SceneSubType.None);
                 menuManager.openDialogMenuInGameScene(nextMenu);
             }
+            // With the shop's goods known (at once when they are fresh), the day's sales popups open over the lobby,
+            // once the tutorials allow them.
+            Singleton<Account>.instance.reqGetShopItemsEnterLobby(() => {
+                if (Singleton<Account>.instance.shouldOpenSalesPopup())
+                {
+                    menuManager.openSalesPopupMenu();
+                }
+            });
         }
     }
 }

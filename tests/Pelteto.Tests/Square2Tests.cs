@@ -48,5 +48,30 @@ namespace Pelteto.Tests
             for (int frame = 0; frame < 30 * 30 && rabbit.position == start; frame++) EngineLoop.RunFrame(1f / 30f);
             Assert.NotEqual(start, rabbit.position);
         }
+    
+
+        [Fact]
+        public void the_lobby_opens_the_days_sales_popup_once_the_tutorial_allows_it_and_a_closed_one_stays_closed_for_the_day()
+        {
+            const DataCode.Value potionChest = (DataCode.Value)1174406870;
+            touch("gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
+            // A new player sees none: the second stage tutorial is not played yet.
+            string screen = touch("UICharacterSelect.gevStart");
+            Assert.DoesNotContain(L10n.getDataCodeName(potionChest), screen);
+
+            touch("DialogGameInfoLobby.gevChangePlayAvatar");
+            Singleton<Account>.instance.completeTutorial(Protocol.TutorialCategory.stageEnter_2);
+            screen = touch("UICharacterSelect.gevStart");
+            Assert.Equal(SceneSubType.SalesPopupMenu, MonoSingleton<DialogMenuManager>.instance.currnetMenu);
+            Assert.Contains("itemName: " + L10n.getDataCodeName(potionChest), screen);
+            Assert.Contains("itemDesc: " + L10n.getDataCodeDesc(potionChest), screen);
+
+            // Closed, it is seen for the day: the lobby opens it no more.
+            screen = touch("DialogSalesPopup.gevClose");
+            Assert.DoesNotContain("itemName:", screen);
+            touch("DialogGameInfoLobby.gevChangePlayAvatar");
+            Assert.DoesNotContain("itemName:", touch("UICharacterSelect.gevStart"));
+            Assert.False(Singleton<Account>.instance.shouldOpenSalesPopup());
+        }
     }
 }
