@@ -1,6 +1,6 @@
 // Stand-in for the Ultimate Mobile plug-in (UM_* types, UltimateMobileSettings) and its bundled iOS Native
 // GameCenterManager: leaderboards are registered, no player is signed in, local notifications are kept
-// in a list.
+// in a list and printed as they are scheduled and cancelled.
 using System;
 using System.Collections.Generic;
 
@@ -49,13 +49,20 @@ public class UM_NotificationController
     readonly Dictionary<int, (string title, string message, DateTime fireTime)> scheduled = new();
     int lastId;
 
+    // What is scheduled, by id: nothing is shown, the device would show it at its time.
+    public IReadOnlyDictionary<int, (string title, string message, DateTime fireTime)> Scheduled => scheduled;
+
     public int ScheduleLocalNotification(string title, string message, int seconds)
     {
         scheduled[++lastId] = (title, message, DateTime.UtcNow.AddSeconds(seconds));
+        UnityEngine.Debug.Log("Notification " + lastId + " scheduled in " + seconds + " s: " + title + ": " + message);
         return lastId;
     }
 
-    public void CancelLocalNotification(int id) => scheduled.Remove(id);
+    public void CancelLocalNotification(int id)
+    {
+        if (scheduled.Remove(id)) UnityEngine.Debug.Log("Notification " + id + " cancelled");
+    }
 }
 
 public static class GameCenterManager

@@ -73,5 +73,35 @@ namespace Pelteto.Tests
             Assert.DoesNotContain("itemName:", touch("UICharacterSelect.gevStart"));
             Assert.False(Singleton<Account>.instance.shouldOpenSalesPopup());
         }
+    
+
+        [Fact]
+        public void spending_stamina_again_schedules_the_full_stamina_reminder_and_the_settings_switch_cancels_it()
+        {
+            var notifications = UM_NotificationController.Instance.Scheduled;
+            enterLobby();
+            // From full stamina the countdown starts after the reminder is asked for: none yet (its time is unknown).
+            touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart", "wait 10", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
+            int before = notifications.Count;
+            touch("WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart");
+            Avatar avatar = Account.instance.activeAvatar;
+            int missing = (int)avatar.getMaxFatigueLimit() - avatar.fatigue;
+            // Ten minutes a point; none falls in the quiet hours (21:00 to 8:00).
+            System.DateTime full = TimeManager.serverTime.AddMinutes(10 * missing);
+            if (full.Hour >= 21 || full.Hour < 8)
+            {
+                Assert.Equal(before, notifications.Count);
+                return;
+            }
+            var reminder = notifications.Values.Last();
+            Assert.Equal(before + 1, notifications.Count);
+            Assert.Equal(L10n.getText("txt_msg_fullfatigue"), reminder.message);
+            Assert.InRange(reminder.fireTime, System.DateTime.UtcNow.AddMinutes(10 * missing - 1), System.DateTime.UtcNow.AddMinutes(10 * missing));
+
+            touch("wait 10", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby", "DialogGameInfoLobby.gevOpenSettingsPopup", "SettingsController.gevPush Fatigue");
+            Assert.False(MonoSingleton<NotificationService>.instance.getSettingNotification(NotificationType.Fatigue));
+            Assert.Equal(before, notifications.Count);
+            MonoSingleton<NotificationService>.instance.setSettingNotification(NotificationType.Fatigue, true);
+        }
     }
 }
