@@ -34,7 +34,6 @@ namespace Pelteto.Tests
             touch("HudController.gevOpenChatDialog", "input chatInput /dmeter", "gevSend");
             Assert.DoesNotContain("_nameLabel", touch());
         }
-    
 
         [Fact]
         public void a_critter_near_the_player_shows_in_the_square_with_its_skin_and_wanders()
@@ -48,12 +47,21 @@ namespace Pelteto.Tests
             for (int frame = 0; frame < 30 * 30 && rabbit.position == start; frame++) EngineLoop.RunFrame(1f / 30f);
             Assert.NotEqual(start, rabbit.position);
         }
-    
+
+        const DataCode.Value potionChest = (DataCode.Value)1174406870;
+
+        // A player who has played the second stage tutorial (after stage 2-6), and has not seen today's offer on this device.
+        static void veteranAtCharacterSelect()
+        {
+            PlayerPrefs.DeleteKey("Settings.salesPopupSeen." + (uint)potionChest);
+            touch("gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
+            Singleton<Account>.instance.completeTutorial(Protocol.TutorialCategory.stageEnter_2);
+        }
 
         [Fact]
         public void the_lobby_opens_the_days_sales_popup_once_the_tutorial_allows_it_and_a_closed_one_stays_closed_for_the_day()
         {
-            const DataCode.Value potionChest = (DataCode.Value)1174406870;
+            PlayerPrefs.DeleteKey("Settings.salesPopupSeen." + (uint)potionChest);
             touch("gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
             // A new player sees none: the second stage tutorial is not played yet.
             string screen = touch("UICharacterSelect.gevStart");
@@ -73,13 +81,28 @@ namespace Pelteto.Tests
             Assert.DoesNotContain("itemName:", touch("UICharacterSelect.gevStart"));
             Assert.False(Singleton<Account>.instance.shouldOpenSalesPopup());
         }
-    
+
+        [Fact]
+        public void the_sales_popups_offer_is_bought_in_the_shops_package_tab()
+        {
+            veteranAtCharacterSelect();
+            touch("UICharacterSelect.gevStart");
+            string screen = touch("DialogSalesPopup.gevBuy");
+            Assert.Equal(SceneSubType.ShopMenu, MonoSingleton<DialogMenuManager>.instance.currnetMenu);
+            Assert.Contains("itemCost: 300", screen);
+
+            screen = touch("ShopItemIcon.gevClicked", "gevPayment1");
+            Assert.Equal(700u, Account.instance.cash);
+            Assert.Contains("messageLabel: " + L10n.getText("txt_msg_shop_purchase_succeed"), screen);
+        }
 
         [Fact]
         public void spending_stamina_again_schedules_the_full_stamina_reminder_and_the_settings_switch_cancels_it()
         {
             var notifications = UM_NotificationController.Instance.Scheduled;
             enterLobby();
+            // The reminder switched on (the settings keep the switch on this device).
+            MonoSingleton<NotificationService>.instance.setSettingNotification(NotificationType.Fatigue, true);
             // From full stamina the countdown starts after the reminder is asked for: none yet (its time is unknown).
             touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart", "wait 10", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
             int before = notifications.Count;
