@@ -58,7 +58,21 @@ namespace Host
             shop.gameObject.SetActive(false);
         }
 
-        // The lobby square: the world map board with its icon, the quest NPC with its icon, two campfire slots with their triggers, the buff icons.
+        // The chat window, closed, with its controller inside.
+        static void Chat() =>
+            EngineLoop.CreateSceneObject("ChatDialogManager", go =>
+            {
+                var manager = go.GetComponent<ChatDialogManager>();
+                var window = (GameObject)Get(manager, "chatDialog");
+                var controller = (ChatDialogController)Get(manager, "_chatDlgCtrl");
+                controller.transform.SetParent(window.transform, false);
+                ((UIInput)Get(controller, "chatInput")).characterLimit = 60;
+                Set(controller, "balloonPrefab", Resources.Load<GameObject>("guis/ChatMessageBalloon"));
+                Set(controller, "systemMessagePrefab", Resources.Load<GameObject>("guis/ChatSystemMessage"));
+                window.SetActive(false);
+            }, typeof(ChatDialogManager));
+
+        // The lobby square: the world map board with its icon, the quest NPC with its icon, two campfire slots with their triggers, the buff icons, a critter.
         static void Square(SquareManager square)
         {
             var board = EngineLoop.CreateSceneObject("WorldMapBoard", typeof(SquareMenuObject)).GetComponent<SquareMenuObject>();
@@ -85,6 +99,13 @@ namespace Host
 
             var buffs = EngineLoop.CreateSceneObject("BuffIconList", typeof(BuffIconListInLobby)).GetComponent<BuffIconListInLobby>();
             Prefab(buffs, "iconPrefab", "guis/BuffIconLobby");
+
+            // A rabbit critter near the spawn point, with its one skin.
+            var critter = EngineLoop.CreateSceneObject("Critter", typeof(CritterController)).GetComponent<CritterController>();
+            critter.transform.position = new Vector3(3f, 0f, 3f);
+            Set(critter, "prefabName", "c_Rabbit");
+            Set(critter, "useInLobby", true);
+            Set(critter, "critterTextures", new Texture[] { new Texture2D(1, 1) { name = "rabbit_brown" } });
         }
 
         // The root objects and their components, scene by scene; a play scene is any other name (a stage's asset name).
@@ -137,22 +158,11 @@ namespace Host
                     EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));
                     EngineLoop.CreateSceneObject("DialogEventManager", typeof(DialogEventManager));
                     EngineLoop.CreateSceneObject("FishingSpot", typeof(FishingController));
-                    // The chat window, closed, with its controller inside.
-                    EngineLoop.CreateSceneObject("ChatDialogManager", go =>
-                    {
-                        var manager = go.GetComponent<ChatDialogManager>();
-                        var window = (GameObject)Get(manager, "chatDialog");
-                        var controller = (ChatDialogController)Get(manager, "_chatDlgCtrl");
-                        controller.transform.SetParent(window.transform, false);
-                        ((UIInput)Get(controller, "chatInput")).characterLimit = 60;
-                        Set(controller, "balloonPrefab", Resources.Load<GameObject>("guis/ChatMessageBalloon"));
-                        Set(controller, "systemMessagePrefab", Resources.Load<GameObject>("guis/ChatSystemMessage"));
-                        window.SetActive(false);
-                    }, typeof(ChatDialogManager));
+                    Chat();
                     break;
                 default:
-                    // A stage: its managers, the player's spawn point, the HUD and the root that starts the battle;
-                    // the level config (waves, way points) is a placeholder loaded by LevelConfigManager.
+                    // A stage: its managers, the player's spawn point, the HUD with the chat window, its music and the root
+                    // that starts the battle; the level config (waves, way points) is a placeholder loaded by LevelConfigManager.
                     EngineLoop.CreateSceneObject("PlayManager", typeof(PlayManager));
                     EngineLoop.CreateSceneObject("LevelConfigManager", typeof(LevelConfigManager), typeof(WayPointManager), typeof(WaveManager));
                     EngineLoop.CreateSceneObject("PlayerSpawnPoints", go =>
@@ -168,6 +178,8 @@ namespace Host
                         }
                     }, typeof(PlayerSpawnPoints));
                     EngineLoop.CreateSceneObject("Hud", typeof(HudController));
+                    Chat();
+                    Music("BGM_Field_01");
                     EngineLoop.CreateSceneObject("PlayScene", typeof(PlaySceneController));
                     break;
             }

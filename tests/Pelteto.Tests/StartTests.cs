@@ -13,9 +13,13 @@ namespace Pelteto.Tests
     {
         public HostRun()
         {
+            // A new device: nothing kept from another test (settings, prefs, the account's singletons).
             EngineLoop.Reset();
             Account.destroy();
-            Settings.disableAutoLogin();
+            AccountSettingManager.destroy();
+            SupporterManager.destroy();
+            PlayerPrefs.DeleteAll();
+            Settings.destroy();
             Environment.SetEnvironmentVariable("PELTETO_GAME_SERVER_URL", "http://127.0.0.1:" + freePort());
             Environment.SetEnvironmentVariable("PELTETO_UPDATE_SERVER_URL", "http://127.0.0.1:" + freePort());
             Environment.SetEnvironmentVariable("PELTETO_CHAT_SERVER_PORT", freePort().ToString());
