@@ -73,6 +73,20 @@ namespace Host
             Prefab(buffs, "iconPrefab", "guis/BuffIconLobby");
         }
 
+        // The tutorial stage's controller (its overlays' prefabs, a trigger at the first wave's end) and its closing cutscene.
+        static void Tutorial()
+        {
+            EngineLoop.CreateSceneObject("TutorialController", go =>
+            {
+                var controller = go.GetComponent<TutorialController>();
+                foreach (string part in new[] { "Dim", "Arrow", "Input", "Popup", "Guide", "SkipBtn", "Message" })
+                    Set(controller, "prefabName" + part, part == "SkipBtn" ? "TutorialSkip" : "Tutorial" + part);
+                Items(controller, "populationTriggers", 1);
+                Set(((TutorialTriggerByMonsterPopulation[])Get(controller, "populationTriggers"))[0], "groupIndex", 1);
+            }, typeof(TutorialController));
+            EngineLoop.CreateSceneObject("CinemaManager", go => ((CinemaDirector.Cutscene)Get(go.GetComponent<CinemaManager>(), "cutScene")).Duration = 3f, typeof(CinemaManager));
+        }
+
         // The root objects and their components, scene by scene; a play scene is any other name (a stage's asset name).
         public static void Build(string scene)
         {
@@ -142,6 +156,7 @@ namespace Host
                     EngineLoop.CreateSceneObject("LevelConfigManager", typeof(LevelConfigManager), typeof(WayPointManager), typeof(WaveManager));
                     EngineLoop.CreateSceneObject("PlayerSpawnPoints", go => new GameObject("PlayerSpawnPoint").AddComponent<PlayerSpawnPoint>().transform.SetParent(go.transform, false), typeof(PlayerSpawnPoints));
                     EngineLoop.CreateSceneObject("Hud", typeof(HudController));
+                    if (scene == "Stage_Tutorial") Tutorial();
                     EngineLoop.CreateSceneObject("PlayScene", typeof(PlaySceneController));
                     break;
             }

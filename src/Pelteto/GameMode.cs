@@ -44,6 +44,14 @@ namespace Pelteto
         public virtual void started()
         {
             _startTime = Time.time;
+            // The tutorial stage lends the tutorial's party and steps through its tutorial from the start.
+            if (MonoSingleton<SceneManager>.instance.isTutorial)
+            {
+                var tutorial = MonoSingleton<TutorialManager>.instance;
+                tutorial.setTemporaryPartyForBasicTutorial(true, (TutorialManager.BasicTutorialSupporterType)PropertyTable.getUint32("type.tutorial.supporters"));
+                tutorial.initializeForStage();
+                tutorial.playStarted();
+            }
         }
 
         /// <summary>
@@ -169,6 +177,11 @@ namespace Pelteto
         public virtual void stageCleared()
         {
             var sceneManager = MonoSingleton<SceneManager>.instance;
+            if (sceneManager.isTutorial)
+            {
+                MonoSingleton<TutorialManager>.instance.playFinished();
+                return;
+            }
             if (sceneManager.currentStageType == StageType.Value.Tower)
             {
                 towerCleared();

@@ -24,6 +24,7 @@ namespace Pelteto
         [SerializeField] GameObject chatNewFlag;
         [SerializeField] UISprite petCooldown;
         [SerializeField] GameObject tutorialRewardPanel;
+        [SerializeField] UILabel tutorialRewardGold;
 
         Action _tutorialRewardClosed;
 
@@ -131,6 +132,15 @@ namespace Pelteto
         public void updateTutorialReward(StageClearResult result, Action onClosed)
         {
             _tutorialRewardClosed = onClosed;
+            // The server's reward of the first tutorial goes into the account and shows on the panel.
+            if (result != null)
+            {
+                Account.instance.increaseGold(result.gold);
+                if (tutorialRewardGold != null)
+                {
+                    tutorialRewardGold.text = result.gold.ToString("N0");
+                }
+            }
             if (tutorialRewardPanel != null)
             {
                 tutorialRewardPanel.SetActive(true);

@@ -93,6 +93,7 @@ namespace StandIns
         public const int DailyDungeonClosed = (20 << 24) + 1103; // a daily dungeon not of today's element
         public const int TowerNotFound = (20 << 24) + 1104;
         public const int TowerFloorClosed = (20 << 24) + 1105;  // past the next floor, or under its level limit
+        public const int TutorialPlayed = (20 << 24) + 1150;   // the first tutorial ended once already
         // Multiplayer (1600..1699); 1610 is the client's own "not connected to the match server".
         public const int NoPvPTicket = (20 << 24) + 1600;         // a PvP match without a ticket left
         public const int NoPvPReward = (20 << 24) + 1601;         // no ranking reward to receive
