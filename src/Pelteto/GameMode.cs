@@ -212,7 +212,13 @@ namespace Pelteto
                 }
                 else
                 {
-                    menu.updateRewardNormal(result.reward, SceneCode.getDifficulty(sceneCode), rank, seconds, false, sceneCode);
+                    // A hidden stage the clear opened joins the avatar's list, and the result offers it.
+                    bool openedHiddenStage = avatar.checkAndAddHiddenStage(result.reward, sceneCode);
+                    if (sceneManager.currentStageType == StageType.Value.ExpeditionBattle)
+                    {
+                        avatar.removeWonHiddenStage(sceneCode);
+                    }
+                    menu.updateRewardNormal(result.reward, SceneCode.getDifficulty(sceneCode), rank, seconds, openedHiddenStage, sceneCode);
                 }
                 menu.play();
             });

@@ -94,6 +94,7 @@ namespace StandIns
         public const int TowerNotFound = (20 << 24) + 1104;
         public const int TowerFloorClosed = (20 << 24) + 1105;  // past the next floor, or under its level limit
         public const int TutorialPlayed = (20 << 24) + 1150;   // the first tutorial ended once already
+        public const int HiddenStageClosed = (20 << 24) + 1151; // a hidden stage not open (never, closed or won)
         // Multiplayer (1600..1699); 1610 is the client's own "not connected to the match server".
         public const int NoPvPTicket = (20 << 24) + 1600;         // a PvP match without a ticket left
         public const int NoPvPReward = (20 << 24) + 1601;         // no ranking reward to receive

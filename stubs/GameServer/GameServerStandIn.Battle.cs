@@ -176,8 +176,9 @@ namespace StandIns
             avatar.Experience += exp;
             avatar.Level = (ushort)levels.Value.Where(l => l.minExp <= avatar.Experience).Select(l => l.level).DefaultIfEmpty(avatar.Level).Max();
             avatar.ClearedStages[code] = avatar.ClearedStages.TryGetValue(code, out byte best) ? Math.Max(best, rank) : rank;
+            var hidden = HiddenStageOnClear(avatar, scene);
             // The shipped stages have no reward item (attainable_reward_* 0): an item of code 0 shows none.
-            var reward = new { stage_exp = exp, combo_exp = 0, overkill_exp = 0, etc_exp = 0, add_exp = exp, total_exp = exp, gold, item = new { uid = 0, itemCode = 0u, itemCount = 0 }, level = avatar.Level, isRecycled = false, hiddenStage = 0 };
+            var reward = new { stage_exp = exp, combo_exp = 0, overkill_exp = 0, etc_exp = 0, add_exp = exp, total_exp = exp, gold, item = new { uid = 0, itemCode = 0u, itemCount = 0 }, level = avatar.Level, isRecycled = false, hiddenStage = hidden.type, hiddenStageExpireTimeUTC = hidden.expire };
             return new { reward, supporter = new object[0] };
         }
     }

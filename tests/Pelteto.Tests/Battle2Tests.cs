@@ -52,5 +52,34 @@ namespace Pelteto.Tests
             Assert.Equal(100000u, Account.instance.gold);
             Assert.Equal(supporters, Account.instance.copySupporters().Values.ToList());
         }
+
+        [Fact]
+        public void a_clear_opens_a_hidden_stage_the_world_map_lists_it_and_it_is_entered_and_won_once()
+        {
+            const DataCode.Value hidden = (DataCode.Value)838926618;
+            enterLobby();
+            string screen = touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart", "wait 30", "GuiAnimationEventHandler.gavEvent");
+            Assert.True(Account.instance.activeAvatar.hasActiveHiddenStage);
+            Assert.Contains("message: " + L10n.getDataCodeDesc(TutorialCode.makeTutorialCode(1, (byte)TutorialCategory.hiddenStageAndParty, 0)), screen);
+
+            screen = touch("wait 5", "ClearResultMenu.gevLobby", "DialogWorldMap.gevShowHiddenStageList");
+            Assert.True(Account.instance.isPlayedTutorial(TutorialCategory.hiddenStageAndParty));
+            Assert.Contains("HiddenStageListItem(Clone): " + L10n.getDataCodeName(hidden), screen);
+            int row = UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Cast<UIButton>().ToList().FindIndex(b => b.name == "HiddenStageListItem(Clone)") + 1;
+            Assert.Equal(3, row);
+
+            screen = touch("UIButton.OnClick#" + row);
+            Assert.Contains("title: " + L10n.getDataCodeName(HiddenStageTable.instance.getTemplateBySceneCode(hidden).hiddenStageCode), screen);
+            Assert.Contains("enterFatigueCostLabel: 5", screen);
+
+            touch("DialogExpeditionBattleInfo.gevStart", "gevYes", "wait 30");
+            Assert.Equal(hidden, MonoSingleton<SceneManager>.instance.currentSceneCode);
+            Assert.Equal(40, Account.instance.activeAvatar.fatigue);
+            touch("GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
+            Assert.False(Account.instance.activeAvatar.hasActiveHiddenStage);
+
+            // Won, it is closed: the server refuses it again.
+            Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1151)), touch("GameManager.reqStartHiddenStage"));
+        }
     }
 }
