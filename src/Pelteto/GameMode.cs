@@ -129,7 +129,8 @@ namespace Pelteto
             float nearest = seek;
             foreach (var entity in _playManager.entities.Values)
             {
-                if (!entity.isSpawned() || entity.isDead() || !character.isHostileTo(entity))
+                // A pet's collider is off once spawned: nothing hits it.
+                if (!entity.isSpawned() || entity.isDead() || entity.isPet || !character.isHostileTo(entity))
                 {
                     continue;
                 }

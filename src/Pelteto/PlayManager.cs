@@ -136,7 +136,50 @@ namespace Pelteto
             localPlayer = player;
             addNamedEntity(player);
             player.spawned();
+            spawnSupporters(player);
+            spawnPet(player);
             return player;
+        }
+
+        /// <summary>
+        /// The selected normal party's main and sub supporters fight beside the player, from their npc
+        /// models.
+        /// </summary>
+        void spawnSupporters(Player player)
+        {
+            SupporterManager supporterManager = Singleton<SupporterManager>.instance;
+            Supporter[] members = { supporterManager.mainSupporter, supporterManager.subSupporter };
+            for (int i = 0; i < members.Length; i++)
+            {
+                if (members[i] == null)
+                {
+                    continue;
+                }
+                Npc npc = Instantiate(MonoSingleton<ResourceManager>.instance.loadNpcPrefab(members[i].dataCode)).GetComponent<Npc>();
+                npc.initialize(members[i].dataCode, members[i].currentLevel, EntityType.Value.Supporter, player);
+                npc.setPosition(player.cachedTransform.position);
+                addNamedEntity(npc);
+                npc.spawned();
+                player.supporterFormation.add(npc);
+            }
+        }
+
+        /// <summary>
+        /// The account's main pet follows the player into battle, from its own model.
+        /// </summary>
+        void spawnPet(Player player)
+        {
+            PetData petData = Account.instance.mainPet;
+            if (petData == null)
+            {
+                return;
+            }
+            PetEntity pet = Instantiate(MonoSingleton<ResourceManager>.instance.loadNpcPrefab(petData.getNpcCode())).GetComponent<PetEntity>();
+            pet.initialize(petData, player);
+            pet.setPosition(player.cachedTransform.position);
+            addNamedEntity(pet);
+            pet.spawned();
+            pet.cachedCharacterMovement.follow(player.cachedTransform);
         }
 
         public void pausePlay()

@@ -81,5 +81,20 @@ namespace Pelteto.Tests
             // Won, it is closed: the server refuses it again.
             Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1151)), touch("GameManager.reqStartHiddenStage"));
         }
+
+        [Fact]
+        public void the_partys_main_supporter_and_the_main_pet_fight_beside_the_player()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart");
+            Player player = PlayManager.instance.localPlayer;
+            Npc supporter = PlayManager.instance.entities.Values.OfType<Npc>().Single(n => n.isSupporter);
+            Assert.Equal(Singleton<SupporterManager>.instance.mainSupporter.dataCode, supporter.npcTemplate.npcCode);
+            Assert.True(supporter.isAlly);
+            Assert.Contains(supporter, PlayManager.instance.entities.Values.Where(e => e.isHostileTo(PlayManager.instance.entities.Values.OfType<Npc>().First(n => !n.isAlly))));
+            PetEntity pet = PlayManager.instance.entities.Values.OfType<PetEntity>().Single();
+            Assert.Same(Account.instance.mainPet, pet.petData);
+            Assert.False(pet.isHostileTo(player));
+        }
     }
 }

@@ -30,7 +30,7 @@ namespace Pelteto.Tests
             Assert.True(done());
         }
 
-        static Npc[] npcs() => PlayManager.instance.entities.Values.OfType<Npc>().Where(n => n.isSpawned() && !n.isDead()).ToArray();
+        static Npc[] npcs() => PlayManager.instance.entities.Values.OfType<Npc>().Where(n => !n.isAlly && n.isSpawned() && !n.isDead()).ToArray();
 
         [Fact]
         public void a_stage_from_the_world_map_is_fought_wave_by_wave_cleared_and_rewarded_back_to_the_lobby()
