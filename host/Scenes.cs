@@ -152,6 +152,8 @@ namespace Host
                 default:
                     // A stage: its managers, the player's spawn point, the HUD and the root that starts the battle;
                     // the level config (waves, way points) is a placeholder loaded by LevelConfigManager.
+                    // The job preview's gymnasium holds its level config in the scene.
+                    if (scene == "gymnasium_1") UnityEngine.Object.Instantiate(Resources.Load<GameObject>("level_configs/LevelConfig_Gymnasium"));
                     EngineLoop.CreateSceneObject("PlayManager", typeof(PlayManager));
                     EngineLoop.CreateSceneObject("LevelConfigManager", typeof(LevelConfigManager), typeof(WayPointManager), typeof(WaveManager));
                     EngineLoop.CreateSceneObject("PlayerSpawnPoints", go => new GameObject("PlayerSpawnPoint").AddComponent<PlayerSpawnPoint>().transform.SetParent(go.transform, false), typeof(PlayerSpawnPoints));

@@ -183,6 +183,11 @@ namespace Pelteto
                 MonoSingleton<TutorialManager>.instance.playFinished();
                 return;
             }
+            // The job preview's practice ends with nothing to report; the player leaves by the HUD.
+            if (sceneManager.isJobPreview)
+            {
+                return;
+            }
             if (sceneManager.currentStageType == StageType.Value.Tower)
             {
                 towerCleared();

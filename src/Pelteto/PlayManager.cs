@@ -136,8 +136,12 @@ namespace Pelteto
             localPlayer = player;
             addNamedEntity(player);
             player.spawned();
-            spawnSupporters(player);
-            spawnPet(player);
+            // The job preview plays the previewed job alone.
+            if (!MonoSingleton<SceneManager>.instance.isJobPreview)
+            {
+                spawnSupporters(player);
+                spawnPet(player);
+            }
             return player;
         }
 

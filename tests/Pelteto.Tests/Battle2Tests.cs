@@ -96,5 +96,23 @@ namespace Pelteto.Tests
             Assert.Same(Account.instance.mainPet, pet.petData);
             Assert.False(pet.isHostileTo(player));
         }
+
+        [Fact]
+        public void the_job_preview_plays_the_chosen_job_alone_in_the_gymnasium_and_goes_back_to_character_creation()
+        {
+            touch("gevGuestLogin", "gevNextScene", "gevArcher", "gevPreview", "wait 20");
+            Assert.Equal(SceneType.gymnasium_1, MonoSingleton<SceneManager>.instance.currentSceneType);
+            Assert.True(MonoSingleton<SceneManager>.instance.isJobPreview);
+            Player player = PlayManager.instance.localPlayer;
+            Assert.Equal("Player_Archer(Clone)", player.name);
+            Assert.Equal(JobType.Value.Archer, player.avatar.jobType);
+            Assert.DoesNotContain(PlayManager.instance.entities.Values, e => e.isSupporter || e.isPet);
+            Assert.True(PlayManager.instance.isFinished);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<ClearResultMenu>());
+
+            touch("HudController.gevQuitToJobChange");
+            Assert.Equal(SceneType.CharacterCreate, MonoSingleton<SceneManager>.instance.currentSceneType);
+            Assert.Empty(Account.instance.avatars);
+        }
     }
 }
