@@ -28,7 +28,9 @@ namespace Pelteto.Tests
             Assert.Equal(3, MonoSingleton<TutorialController>.instance.currStepIndex);
             Assert.Contains("message: " + L10n.getDataCodeDesc(TutorialCode.makeTutorialCode(1, 0, 3)), screen);
 
-            touch("TutorialDim.OnClick", "HudController.gevCloseTutorialReward");
+            screen = touch("TutorialDim.OnClick");
+            Assert.Contains("tutorialRewardGold: 500", screen);
+            touch("HudController.gevCloseTutorialReward");
             Assert.Equal(SceneType.Lobby, MonoSingleton<SceneManager>.instance.currentSceneType);
             Assert.True(Account.instance.isPlayedTutorial(TutorialCategory.Basic));
             Assert.Equal(100500u, Account.instance.gold);
@@ -91,7 +93,9 @@ namespace Pelteto.Tests
             Npc supporter = PlayManager.instance.entities.Values.OfType<Npc>().Single(n => n.isSupporter);
             Assert.Equal(Singleton<SupporterManager>.instance.mainSupporter.dataCode, supporter.npcTemplate.npcCode);
             Assert.True(supporter.isAlly);
-            Assert.Contains(supporter, PlayManager.instance.entities.Values.Where(e => e.isHostileTo(PlayManager.instance.entities.Values.OfType<Npc>().First(n => !n.isAlly))));
+            // It went for the goblins (their wave ahead at z 6) and took one as its target.
+            Assert.True(supporter.cachedTransform.position.z > 1f);
+            Assert.False(supporter.cachedCharacterSkill.currentTarget.isAlly);
             PetEntity pet = PlayManager.instance.entities.Values.OfType<PetEntity>().Single();
             Assert.Same(Account.instance.mainPet, pet.petData);
             Assert.False(pet.isHostileTo(player));
