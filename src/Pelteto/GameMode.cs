@@ -44,11 +44,10 @@ namespace Pelteto
         public virtual void started()
         {
             _startTime = Time.time;
-            // The tutorial stage lends the tutorial's party and steps through its tutorial from the start.
+            // The tutorial stage steps through its tutorial from the start.
             if (MonoSingleton<SceneManager>.instance.isTutorial)
             {
                 var tutorial = MonoSingleton<TutorialManager>.instance;
-                tutorial.setTemporaryPartyForBasicTutorial(true, (TutorialManager.BasicTutorialSupporterType)PropertyTable.getUint32("type.tutorial.supporters"));
                 tutorial.initializeForStage();
                 tutorial.playStarted();
             }

@@ -71,6 +71,11 @@ namespace Pelteto
         public void startPlay(TeamType teamType)
         {
             this.teamType = teamType;
+            // The tutorial stage is fought with the tutorial's party, lent before the player comes in.
+            if (MonoSingleton<SceneManager>.instance.isTutorial)
+            {
+                MonoSingleton<TutorialManager>.instance.setTemporaryPartyForBasicTutorial(true, (TutorialManager.BasicTutorialSupporterType)PropertyTable.getUint32("type.tutorial.supporters"));
+            }
             if (localPlayer == null)
             {
                 spawnLocalPlayer();

@@ -21,6 +21,8 @@ namespace Pelteto.Tests
             Assert.Equal(SceneType.Tutorial, MonoSingleton<SceneManager>.instance.currentSceneType);
             Assert.Contains("message: " + L10n.getDataCodeDesc(TutorialCode.makeTutorialCode(1, 0, 0)), screen);
             Assert.True(MonoSingleton<TutorialManager>.instance.isPlaying(TutorialCategory.Basic));
+            // The tutorial's party, lent: both supporters fight in it.
+            Assert.Equal(2, PlayManager.instance.entities.Values.Count(e => e.isSupporter));
 
             // A touch starts the first wave; its end (the trigger) the second; the stage's clear the last step.
             screen = touch("TutorialDim.OnClick", "wait 20");
