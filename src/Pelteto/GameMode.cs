@@ -255,6 +255,11 @@ namespace Pelteto
         /// </summary>
         public virtual void stageFailed()
         {
+            // A tutorial stage lost gives the lent party back before the player leaves.
+            if (MonoSingleton<SceneManager>.instance.isTutorial)
+            {
+                MonoSingleton<TutorialManager>.instance.setTemporaryPartyForBasicTutorial(false);
+            }
             MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_stage_failed"), (action) =>
             {
                 _playManager.quit(SceneType.Lobby, SceneSubType.WorldMapMenu);
