@@ -108,6 +108,20 @@ namespace Host
             Set(critter, "critterTextures", new Texture[] { new Texture2D(1, 1) { name = "rabbit_brown" } });
         }
 
+        // The tutorial stage's controller (its overlays' prefabs, a trigger at the first wave's end) and its closing cutscene.
+        static void Tutorial()
+        {
+            EngineLoop.CreateSceneObject("TutorialController", go =>
+            {
+                var controller = go.GetComponent<TutorialController>();
+                foreach (string part in new[] { "Dim", "Arrow", "Input", "Popup", "Guide", "SkipBtn", "Message" })
+                    Set(controller, "prefabName" + part, part == "SkipBtn" ? "TutorialSkip" : "Tutorial" + part);
+                Items(controller, "populationTriggers", 1);
+                Set(((TutorialTriggerByMonsterPopulation[])Get(controller, "populationTriggers"))[0], "groupIndex", 1);
+            }, typeof(TutorialController));
+            EngineLoop.CreateSceneObject("CinemaManager", go => ((CinemaDirector.Cutscene)Get(go.GetComponent<CinemaManager>(), "cutScene")).Duration = 3f, typeof(CinemaManager));
+        }
+
         // The root objects and their components, scene by scene; a play scene is any other name (a stage's asset name).
         public static void Build(string scene)
         {
@@ -163,6 +177,8 @@ namespace Host
                 default:
                     // A stage: its managers, the player's spawn point, the HUD with the chat window, its music and the root
                     // that starts the battle; the level config (waves, way points) is a placeholder loaded by LevelConfigManager.
+                    // The job preview's gymnasium holds its level config in the scene.
+                    if (scene == "gymnasium_1") UnityEngine.Object.Instantiate(Resources.Load<GameObject>("level_configs/LevelConfig_Gymnasium"));
                     EngineLoop.CreateSceneObject("PlayManager", typeof(PlayManager));
                     EngineLoop.CreateSceneObject("LevelConfigManager", typeof(LevelConfigManager), typeof(WayPointManager), typeof(WaveManager));
                     EngineLoop.CreateSceneObject("PlayerSpawnPoints", go =>
@@ -180,6 +196,7 @@ namespace Host
                     EngineLoop.CreateSceneObject("Hud", typeof(HudController));
                     Chat();
                     Music("BGM_Field_01");
+                    if (scene == "Stage_Tutorial") Tutorial();
                     EngineLoop.CreateSceneObject("PlayScene", typeof(PlaySceneController));
                     break;
             }

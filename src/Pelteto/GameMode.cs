@@ -44,6 +44,13 @@ namespace Pelteto
         public virtual void started()
         {
             _startTime = Time.time;
+            // The tutorial stage steps through its tutorial from the start.
+            if (MonoSingleton<SceneManager>.instance.isTutorial)
+            {
+                var tutorial = MonoSingleton<TutorialManager>.instance;
+                tutorial.initializeForStage();
+                tutorial.playStarted();
+            }
         }
 
         /// <summary>
@@ -121,7 +128,8 @@ namespace Pelteto
             float nearest = seek;
             foreach (var entity in _playManager.entities.Values)
             {
-                if (!entity.isSpawned() || entity.isDead() || !character.isHostileTo(entity))
+                // A pet's collider is off once spawned: nothing hits it.
+                if (!entity.isSpawned() || entity.isDead() || entity.isPet || !character.isHostileTo(entity))
                 {
                     continue;
                 }
@@ -169,6 +177,16 @@ namespace Pelteto
         public virtual void stageCleared()
         {
             var sceneManager = MonoSingleton<SceneManager>.instance;
+            if (sceneManager.isTutorial)
+            {
+                MonoSingleton<TutorialManager>.instance.playFinished();
+                return;
+            }
+            // The job preview's practice ends with nothing to report; the player leaves by the HUD.
+            if (sceneManager.isJobPreview)
+            {
+                return;
+            }
             if (sceneManager.currentStageType == StageType.Value.Tower)
             {
                 towerCleared();
@@ -199,7 +217,13 @@ namespace Pelteto
                 }
                 else
                 {
-                    menu.updateRewardNormal(result.reward, SceneCode.getDifficulty(sceneCode), rank, seconds, false, sceneCode);
+                    // A hidden stage the clear opened joins the avatar's list, and the result offers it.
+                    bool openedHiddenStage = avatar.checkAndAddHiddenStage(result.reward, sceneCode);
+                    if (sceneManager.currentStageType == StageType.Value.ExpeditionBattle)
+                    {
+                        avatar.removeWonHiddenStage(sceneCode);
+                    }
+                    menu.updateRewardNormal(result.reward, SceneCode.getDifficulty(sceneCode), rank, seconds, openedHiddenStage, sceneCode);
                 }
                 menu.play();
             });
@@ -231,6 +255,11 @@ namespace Pelteto
         /// </summary>
         public virtual void stageFailed()
         {
+            // A tutorial stage lost gives the lent party back before the player leaves.
+            if (MonoSingleton<SceneManager>.instance.isTutorial)
+            {
+                MonoSingleton<TutorialManager>.instance.setTemporaryPartyForBasicTutorial(false);
+            }
             MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_stage_failed"), (action) =>
             {
                 _playManager.quit(SceneType.Lobby, SceneSubType.WorldMapMenu);

@@ -22,8 +22,8 @@ namespace Pelteto.Tests
             DamageMeterManager meter = Singleton<DamageMeterManager>.instance;
             Assert.True(meter.totoaDealAlly > 0 && meter.totalDealEnemy > 0);
             Assert.Contains("_totalDamageLeftSideLabel: " + L10n.toIntString(meter.totoaDealAlly), screen);
-            Assert.Contains("_nameLabel: 1. Hero", screen);
-            Assert.Contains("_totalDamageLabel: " + L10n.toIntString(meter.totoaDealAlly) + " (100%)", screen);
+            // The hero and the party's supporter share the allies' damage, the first of them ranked first.
+            Assert.Contains("_nameLabel: 1. " + meter.getDealMeterAlly()[0].Value.name, screen);
             Assert.Contains("_nameLabel: 1. " + meter.getDealMeterEnemy()[0].Value.name, screen);
 
             // The allies' side: what the hero took.
