@@ -101,5 +101,9 @@ namespace StandIns
         public const int EventShopClosed = (20 << 24) + 1450;   // the item's event is not open now
         public const int EventCoinsShort = (20 << 24) + 1451;   // fewer coins than the item's price
         public const int FishShort = (20 << 24) + 1452;         // fewer fish of the kind than the item's price
+        // Supporter growth (1370..1399).
+        public const int SupporterAtTop = (20 << 24) + 1370;      // no next step in the supporter's group
+        public const int NotEnoughCards = (20 << 24) + 1371;      // fewer cards than the supporter's step asks
+        public const int SupporterNotEvolved = (20 << 24) + 1372; // a grade reset of a supporter at its group's first step
     }
 }

@@ -1,0 +1,55 @@
+using Xunit;
+
+namespace Pelteto.Tests
+{
+    // Supporter growth as the README runs it: a supporter's grade raised with its cards, and reset with its cards back.
+    public class SupporterGrowthTests : HostRun
+    {
+        static readonly DataCode.Value guard = (DataCode.Value)((4 << 24) | (1300 << 8) | 1);
+
+        static DataCode.Value step(int n) => (DataCode.Value)((int)guard - 1 + n);
+
+        [Fact]
+        public void a_supporter_is_raised_a_grade_for_the_cards_of_its_step_and_shown_before_and_after()
+        {
+            enterLobby();
+            string screen = touch("DialogMenuManager.openSupporterInfo 67441665 InfoTab", "SupporterEvolView.gevEvolveSupporter");
+            Assert.Contains(L10n.getText("txt_msg_do_gradeup"), screen);
+
+            screen = touch("gevYes");
+            Assert.Contains("menuTitle: " + L10n.getText("txt_ui_succeed_evolute"), screen);
+            Assert.Contains("resultMessage: " + string.Format(L10n.getText("txt_msg_succeed_evolute"), 2), screen);
+            Assert.NotNull(Account.instance.getSupporter(step(2)));
+            Assert.Equal(step(2), Singleton<SupporterManager>.instance.mainSupporter.dataCode);
+
+            // The next step asks 10 cards; the guard has none.
+            screen = touch("DialogSupporterEvolutionResult.gevClose", "SupporterEvolView.gevEvolveSupporter");
+            Assert.Contains("supporterCardAmount: 0 / 10", screen);
+            Assert.Contains("messageLabel: " + string.Format(L10n.getText("txt_msg_cant_evolute_cardcount_2"), "[FFFFFF]" + L10n.getDataCodeName(guard) + "[-]", 10), screen);
+        }
+
+        [Fact]
+        public void a_grade_reset_brings_the_supporter_back_to_its_first_step_with_the_cards_of_its_steps()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openSupporterInfo 67441665 InfoTab", "SupporterEvolView.gevEvolveSupporter", "gevYes", "DialogSupporterEvolutionResult.gevClose");
+            StandIns.GameServerStandIn.GiveSupporterCardsForTest("Hero", (uint)step(2), 10);
+            Account.instance.getSupporter(step(2)).increaseCardCount(10);
+            touch("SupporterEvolView.gevEvolveSupporter", "gevYes", "DialogSupporterEvolutionResult.gevClose");
+            Supporter supporter = Account.instance.getSupporter(step(3));
+            Assert.Equal(step(3), supporter.dataCode);
+            Assert.Equal(0, supporter.cardCount);
+
+            string screen = touch("SupporterEvolView.gevRevertEvolvedCards");
+            Assert.Contains(L10n.getText("txt_supporter_evolve_revert_cards"), screen);
+            screen = touch("gevPayment1");
+            Assert.Equal(guard, Account.instance.getSupporter(guard).dataCode);
+            Assert.Contains("supporterCardAmount: 10 / 0", screen);
+            Assert.Equal(100000u, Account.instance.gold);
+
+            // At its first step there is nothing to reset.
+            screen = touch("SupporterEvolView.gevRevertEvolvedCards");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_warning_supporter_not_evolved"), screen);
+        }
+    }
+}
