@@ -14,9 +14,22 @@ namespace Pelteto
 
         private Action _closeAction;
 
+        /// <summary>
+        /// The first time, asks the server for the representative supporters of the account's friends; then lists them
+        /// (those taken into a stage keep their rest).
+        /// </summary>
         public void open()
         {
             gameObject.SetActive(true);
+            Account account = Singleton<Account>.instance;
+            if (account.friendSupporterList == null)
+                account.getFriendSupporterList(new List<AccountId>(account.friends.Keys), fill);
+            else
+                fill();
+        }
+
+        void fill()
+        {
             gridCtrlr.removeAllItem();
 
             List<FriendSupporterData> friendSupporters = Singleton<Account>.instance.friendSupporterList;

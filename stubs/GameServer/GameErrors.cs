@@ -105,5 +105,7 @@ namespace StandIns
         public const int SupporterAtTop = (20 << 24) + 1370;      // no next step in the supporter's group
         public const int NotEnoughCards = (20 << 24) + 1371;      // fewer cards than the supporter's step asks
         public const int SupporterNotEvolved = (20 << 24) + 1372; // a grade reset of a supporter at its group's first step
+        public const int NotFriendSupporter = (20 << 24) + 1373;  // a friend supporter not a friend's representative
+        public const int FriendSupporterResting = (20 << 24) + 1374; // a friend supporter taken within the day
     }
 }

@@ -144,7 +144,7 @@ namespace StandIns
         static XElement Scene(Call c) =>
             scenes.Value.TryGetValue((uint)c.Number(c.Path["scene"]), out XElement scene) ? scene : throw new Refusal(404, GameErrors.StageNotFound);
 
-        // StageStartResult: the stage's entry fatigue is spent; no pet in battle, no friend supporter used before.
+        // StageStartResult: the stage's entry fatigue is spent; no pet in battle; a friend supporter taken, when it was.
         static object StartStage(Call c)
         {
             AvatarRecord avatar = c.Avatar();
@@ -153,9 +153,10 @@ namespace StandIns
             ushort cost = (ushort)(uint)scene.Attribute("enter_point");
             if (avatar.Fatigue < cost)
                 throw new Refusal(400, GameErrors.NotEnoughFatigue);
+            DateTime friendUsed = UseFriendSupporter(c);
             avatar.Fatigue -= cost;
             avatar.PlayingScene = (uint)scene.Attribute("scene_code");
-            return new { sceneCode = avatar.PlayingScene, pet = new object[0], lastUseTimeUTC = DateTime.MinValue };
+            return new { sceneCode = avatar.PlayingScene, pet = new object[0], lastUseTimeUTC = friendUsed };
         }
 
         // StageClearResultEx: the stage's exp and a gold amount between its bounds go to the avatar and the account; the

@@ -1,5 +1,6 @@
 // Stand-in for the game server, supporter growth: a supporter's grade raised with its cards (an evolution, every fifth
-// step, also for gold), and reset to its group's first grade with its cards back.
+// step, also for gold), and reset to its group's first grade with its cards back; the friends' representative supporters
+// that can join a stage.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,12 +35,41 @@ namespace StandIns
         };
     }
 
+    sealed partial class AccountRecord
+    {
+        public readonly Dictionary<ulong, DateTime> FriendSupportersUsed = new Dictionary<ulong, DateTime>(); // by friend, when last taken into a stage
+    }
+
+    sealed partial class GameState
+    {
+        // The other players' supporters, their representatives: Mira's healer at its first step, Rowan's guard at its second,
+        // with the battle power their clients would report.
+        static readonly (string name, uint npcCode, int power)[] OtherSupporters = { ("Mira", (4u << 24) | (1301 << 8) | 1, 120), ("Rowan", (4u << 24) | (1300 << 8) | 2, 95) };
+
+        public void StartOtherSupporters()
+        {
+            foreach (var (name, npcCode, power) in OtherSupporters)
+            {
+                AccountRecord other = Accounts.Find(a => a.UserId == "player:" + name);
+                if (other == null || other.Supporters.Count > 0)
+                    continue;
+                other.Supporters.Add(JObject.FromObject(new { npcCode, level = 1, experience = 0, skillLevel = 1, equipments = new object[0], cardCount = 0, state = 0 }));
+                other.Represent = npcCode;
+                other.RepresentPower = power;
+            }
+        }
+    }
+
     public static partial class GameServerStandIn
     {
         static readonly (string method, string path, Func<Call, object> answer)[] growth2Routes =
         {
             ("PUT", "/game/accounts/{account}/supporters/{code}/upgrade", UpgradeSupporter),
             ("PUT", "/game/accounts/{account}/supporters/{code}/grade/initialize", ResetSupporterGrade),
+            ("GET", "/game/accounts/{account}/get_represent_list", RepresentList),
+            // Another account's supporter with its equipment (a friend supporter taken into a stage).
+            ("GET", "/game/accounts/{account}/supporters/{code}/equipments", c => c.State.Account(c.Number(c.Path["account"]))?.Supporters
+                .Find(s => (ulong)s["npcCode"] == c.Number(c.Path["code"])) ?? throw new Refusal(404, GameErrors.SupporterNotOwned)),
         };
 
         static JObject Supporter(Call c) =>
@@ -89,6 +119,39 @@ namespace StandIns
                 for (int i = 0; i < party.Length; i++)
                     if (party[i] == code) party[i] = below[0];
             return new { card = cards, cost };
+        }
+
+        // RepresentSupporterList: the representative supporter of each friend asked for (friend_list[]) that is a friend of the
+        // account and holds one.
+        static object RepresentList(Call c)
+        {
+            AccountRecord me = c.Own();
+            var ids = (c.Fields.GetValues("friend_list[]") ?? new string[0]).Select(c.Number).Where(me.Friends.ContainsKey);
+            return new
+            {
+                list = ids.Select(c.State.Account).Where(a => a != null && a.Supporters.Count > 0).Select(a =>
+                {
+                    JObject supporter = a.Supporters.Find(s => (uint)s["npcCode"] == a.Represent) ?? a.Supporters[0];
+                    return new { accountId = a.Id, representSupporterId = (uint)supporter["npcCode"], representExperience = (ulong)supporter["experience"],
+                        representBattlePower = a.RepresentPower, skillLv = (int)supporter["skillLevel"] };
+                }).ToList(),
+            };
+        }
+
+        // A stage started with a friend's supporter (friend_id, friend_supporter_code): a friend's representative, which then
+        // rests a day; the time it was taken, or MinValue when none was.
+        static DateTime UseFriendSupporter(Call c)
+        {
+            ulong friendId = c.Number(c.Fields["friend_id"] ?? "0");
+            if (friendId == 0)
+                return DateTime.MinValue;
+            AccountRecord me = c.Session, friend = c.State.Account(friendId);
+            if (!me.Friends.ContainsKey(friendId) || friend == null || friend.Represent != c.Number(c.Field("friend_supporter_code")))
+                throw new Refusal(400, GameErrors.NotFriendSupporter);
+            DateTime now = DateTime.UtcNow;
+            if (me.FriendSupportersUsed.TryGetValue(friendId, out DateTime used) && now - used < TimeSpan.FromDays(1))
+                throw new Refusal(400, GameErrors.FriendSupporterResting);
+            return me.FriendSupportersUsed[friendId] = now;
         }
 
         // A test's own call: cards of a held supporter, as summons would bring them.

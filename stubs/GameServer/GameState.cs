@@ -90,6 +90,7 @@ namespace StandIns
             foreach (var (itemCode, count) in StartPosts)
                 SendPost(account, itemCode, count);
             StartSocial(account);
+            StartOtherSupporters();
             foreach (uint code in StartPrefixes)
                 GivePrefix(account, code);
             foreach (var (kind, count) in StartFish)

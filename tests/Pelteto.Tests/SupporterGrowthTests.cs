@@ -2,10 +2,13 @@ using Xunit;
 
 namespace Pelteto.Tests
 {
-    // Supporter growth as the README runs it: a supporter's grade raised with its cards, and reset with its cards back.
+    // Supporter growth as the README runs it: a supporter's grade raised with its cards, and reset with its cards back; a
+    // friend's supporter taken into a stage.
     public class SupporterGrowthTests : HostRun
     {
         static readonly DataCode.Value guard = (DataCode.Value)((4 << 24) | (1300 << 8) | 1);
+
+        static readonly DataCode.Value healer = (DataCode.Value)((4 << 24) | (1301 << 8) | 1);
 
         static DataCode.Value step(int n) => (DataCode.Value)((int)guard - 1 + n);
 
@@ -50,6 +53,27 @@ namespace Pelteto.Tests
             // At its first step there is nothing to reset.
             screen = touch("SupporterEvolView.gevRevertEvolvedCards");
             Assert.Contains("messageLabel: " + L10n.getText("txt_warning_supporter_not_evolved"), screen);
+        }
+
+        [Fact]
+        public void a_friends_supporter_is_chosen_on_the_stage_info_taken_into_the_stage_and_then_rests()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openFriends", "gevTabAcceepFriends", "DialogFriendsItem.gevAcceptFriend#2", "gevYes");
+            string screen = touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "AddFriendSupporterButton.gevClicked");
+            Assert.Contains("Name: " + L10n.getDataCodeName(healer), screen);
+
+            // Mira's healer, the only friend's supporter: its row's button.
+            screen = touch("UIButton.OnClick#11");
+            Assert.Contains("supporterName: " + L10n.getDataCodeName(healer), screen);
+            Assert.Contains("battlePower: 120", screen);
+            Assert.True(Account.instance.canUseFriendSupporter());
+
+            touch("StageInfoController.gevGameStart", "wait 30", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
+            touch("WorldMapStageButton.gevClicked", "AddFriendSupporterButton.gevClicked");
+            Assert.True(Account.instance.friendSupporterList[0].hasCoolTime);
+            Assert.False(Account.instance.hasFriendSupporterData());
+            Assert.False(UnityEngine.Object.FindObjectOfType<FriendSupporterPopup>().GetComponentInChildren<UIButton>().isEnabled);
         }
     }
 }
