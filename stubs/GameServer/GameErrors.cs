@@ -107,5 +107,7 @@ namespace StandIns
         public const int SupporterNotEvolved = (20 << 24) + 1372; // a grade reset of a supporter at its group's first step
         public const int NotFriendSupporter = (20 << 24) + 1373;  // a friend supporter not a friend's representative
         public const int FriendSupporterResting = (20 << 24) + 1374; // a friend supporter taken within the day
+        public const int PetAtTopGrade = (20 << 24) + 1375;       // no next grade of the pet's group
+        public const int NotEnoughLightStones = (20 << 24) + 1376; // fewer light stones than the pet's evolution asks
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the game server, supporter growth: a supporter's grade raised with its cards (an evolution, every fifth
 // step, also for gold), and reset to its group's first grade with its cards back; the friends' representative supporters
-// that can join a stage.
+// that can join a stage; a pet evolved to its next grade.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +19,11 @@ namespace StandIns
         public uint CardsToRaise(uint code) => supporterSteps.Value.TryGetValue(code, out uint cards) ? cards : 0;
 
         // The steps of a supporter's group, lowest first.
+        // pet_table's codes.
+        readonly Lazy<HashSet<uint>> pets = new Lazy<HashSet<uint>>(() => new HashSet<uint>(Rows("tables/pet_table", "pet_template").Select(r => (uint)r.Attribute("pet_code"))));
+
+        public bool IsPet(uint code) => pets.Value.Contains(code);
+
         public IEnumerable<uint> GroupSteps(uint code) => supporterSteps.Value.Keys.Where(k => k >> 8 == code >> 8).OrderBy(k => k);
 
         // As NpcCode.getNpcGrade: five steps a grade (1 Normal .. 5 Mythic).
@@ -67,6 +72,7 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/supporters/{code}/upgrade", UpgradeSupporter),
             ("PUT", "/game/accounts/{account}/supporters/{code}/grade/initialize", ResetSupporterGrade),
             ("GET", "/game/accounts/{account}/get_represent_list", RepresentList),
+            ("PUT", "/game/accounts/{account}/pets/{pet}/evolution", EvolvePet),
             // Another account's supporter with its equipment (a friend supporter taken into a stage).
             ("GET", "/game/accounts/{account}/supporters/{code}/equipments", c => c.State.Account(c.Number(c.Path["account"]))?.Supporters
                 .Find(s => (ulong)s["npcCode"] == c.Number(c.Path["code"])) ?? throw new Refusal(404, GameErrors.SupporterNotOwned)),
@@ -152,6 +158,34 @@ namespace StandIns
             if (me.FriendSupportersUsed.TryGetValue(friendId, out DateTime used) && now - used < TimeSpan.FromDays(1))
                 throw new Refusal(400, GameErrors.FriendSupporterResting);
             return me.FriendSupportersUsed[friendId] = now;
+        }
+
+        // EvolutionPetResult: an unlocked pet of the grade sent to the next grade of its group in pet_table (light stones as
+        // count.pet.evolution.lightstone.<grade> asks, none when the table names none); it inherits no new option here.
+        static object EvolvePet(Call c)
+        {
+            AccountRecord a = c.Own();
+            JObject pet = Pet(c);
+            int grade = (int)pet["grade"];
+            if (c.Number(c.Field("grade")) != (ulong)grade)
+                throw new Refusal(400, GameErrors.BadRequest);
+            if ((int)pet["lockState"] != 0)
+                throw new Refusal(400, GameErrors.PetMaterialKept);
+            uint next = GameState.PetCodeType << 24 | (uint)pet["petCode"] << 8 | (uint)(grade + 1);
+            if (grade >= 5 || !c.State.Rules.IsPet(next))
+                throw new Refusal(400, GameErrors.PetAtTopGrade);
+            uint stones = c.State.Rules.Property("count.pet.evolution.lightstone." + grade);
+            if (stones > 0)
+            {
+                JObject stack = a.Bag.Find(i => (uint)i["itemCode"] == c.State.Rules.Property("code.lightstone"));
+                if (stack == null || (int)stack["itemCount"] < stones)
+                    throw new Refusal(400, GameErrors.NotEnoughLightStones);
+                stack["itemCount"] = (int)stack["itemCount"] - (int)stones;
+                if ((int)stack["itemCount"] == 0)
+                    a.Bag.Remove(stack);
+            }
+            pet["grade"] = grade + 1;
+            return new { skillCode = 0, brightener = 0 };
         }
 
         // A test's own call: cards of a held supporter, as summons would bring them.
