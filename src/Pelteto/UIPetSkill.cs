@@ -57,7 +57,7 @@ namespace Pelteto
             _basePet = petData;
             guiLink.basePetIcon.setPetData(petData, isEquiped);
             guiLink.baseReleaseButton.SetActive(true);
-            guiLink.skillName.text = DataCode.isValid(petData.activeSkill) ? L10n.getDataCodeName(petData.activeSkill) : string.Empty;
+            guiLink.skillName.text = DataCode.isValid(petData.activeSkill) ? L10n.getDataCodeName((DataCode.Value)(int)petData.petTemplate.activeSkillGroup) : string.Empty;
             guiLink.skillLevel.text = "Lv" + petData.skillLevel;
         }
 

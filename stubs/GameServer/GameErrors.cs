@@ -109,5 +109,6 @@ namespace StandIns
         public const int FriendSupporterResting = (20 << 24) + 1374; // a friend supporter taken within the day
         public const int PetAtTopGrade = (20 << 24) + 1375;       // no next grade of the pet's group
         public const int NotEnoughLightStones = (20 << 24) + 1376; // fewer light stones than the pet's evolution asks
+        public const int PetSkillTop = (20 << 24) + 1377;         // a pet's active skill already at level 20
     }
 }

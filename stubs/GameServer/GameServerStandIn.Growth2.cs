@@ -1,6 +1,6 @@
 // Stand-in for the game server, supporter growth: a supporter's grade raised with its cards (an evolution, every fifth
 // step, also for gold), and reset to its group's first grade with its cards back; the friends' representative supporters
-// that can join a stage; a pet evolved to its next grade.
+// that can join a stage; a pet evolved to its next grade, a pet's active skill raised with a material pet.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,6 +73,7 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/supporters/{code}/grade/initialize", ResetSupporterGrade),
             ("GET", "/game/accounts/{account}/get_represent_list", RepresentList),
             ("PUT", "/game/accounts/{account}/pets/{pet}/evolution", EvolvePet),
+            ("PUT", "/game/accounts/{account}/pets/{pet}/skill_level", RaisePetSkill),
             // Another account's supporter with its equipment (a friend supporter taken into a stage).
             ("GET", "/game/accounts/{account}/supporters/{code}/equipments", c => c.State.Account(c.Number(c.Path["account"]))?.Supporters
                 .Find(s => (ulong)s["npcCode"] == c.Number(c.Path["code"])) ?? throw new Refusal(404, GameErrors.SupporterNotOwned)),
@@ -186,6 +187,29 @@ namespace StandIns
             }
             pet["grade"] = grade + 1;
             return new { skillCode = 0, brightener = 0 };
+        }
+
+        // PublicResult: the base pet's active skill one level up (result 1) for a material pet of its own group, whose skill it
+        // shares; a material of another group is spent for nothing (result 0). The material is neither the base, locked, nor
+        // in a slot; the skill tops at level 20.
+        static object RaisePetSkill(Call c)
+        {
+            AccountRecord a = c.Own();
+            JObject pet = Pet(c);
+            ulong petId = (ulong)pet["petId"], materialId = c.Number(c.Field("material_pet_id"));
+            JObject material = a.Pets.Find(p => (ulong)p["petId"] == materialId && materialId != petId) ?? throw new Refusal(404, GameErrors.PetNotFound);
+            if (c.Number(c.Field("skill_level")) != (ulong)(int)pet["skillLevel"] || c.Number(c.Field("material_grade")) != (ulong)(int)material["grade"])
+                throw new Refusal(400, GameErrors.BadRequest);
+            if ((int)pet["skillLevel"] >= 20)
+                throw new Refusal(400, GameErrors.PetSkillTop);
+            if ((int)material["lockState"] != 0 || (int)material["slot"] != -1)
+                throw new Refusal(400, GameErrors.PetMaterialKept);
+            bool raised = (uint)material["petCode"] == (uint)pet["petCode"];
+            if (raised)
+                pet["skillLevel"] = (int)pet["skillLevel"] + 1;
+            a.PetSkills.RemoveAll(s => (ulong)s["petId"] == materialId);
+            a.Pets.Remove(material);
+            return new { result = raised ? 1 : 0 };
         }
 
         // A test's own call: cards of a held supporter, as summons would bring them.
