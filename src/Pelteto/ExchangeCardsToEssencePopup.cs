@@ -34,6 +34,28 @@ namespace Pelteto
             essenceCount.text = L10n.toIntString(Account.instance.inventory.getConsumeItemAmount(essenceCode));
         }
 
+        /// <summary>
+        /// Every spare card of the supporter exchanged for the essence of its element.
+        /// </summary>
+        public void gevExchange()
+        {
+            MonoSingleton<SessionManager>.instance.exchangeCardsToEssence(Account.instance.id, (uint)_supporter.dataCode, _supporter.cardCount,
+                (RequestResultCode result, Protocol.SupporterEssenceResult value, System.Action retryCallback) =>
+                {
+                    if (SessionManager.isOK(result))
+                    {
+                        _supporter.decreaseCardCount(value.consumption);
+                        Account.instance.inventory.createItem(value.item, true);
+                        setTargetAvatar(_supporter.dataCode);
+                        _dialogEquipment.reloadAvatar(_supporter.dataCode);
+                    }
+                    else
+                    {
+                        MonoSingleton<SessionManager>.instance.requestErrorAction(result, retryCallback, null);
+                    }
+                });
+        }
+
         public void gevClose()
         {
             gameObject.SetActive(false);

@@ -252,6 +252,14 @@ namespace Pelteto
             RequestPut (url, _formFields, callback, true);
         }
 
+        public void exchangeCardsToEssence( AccountId accountId, uint supporterCode, int cardCount, Action<RequestResultCode, SupporterEssenceResult, Action> callback )
+        {
+            _formFields.Clear ();
+            _formFields.Add (new KeyValue ("card_count", cardCount.ToString()));
+            string url = string.Format ("{0}/game/accounts/{1}/supporters/{2}/essence", Url.getGameServerUrl (), accountId, supporterCode);
+            RequestPut (url, _formFields, callback, true);
+        }
+
         public void farewell( AccountId accountId, PetId petId, byte grade, Action<RequestResultCode, ItemInfo, Action> callback )
         {
             _formFields.Clear ();

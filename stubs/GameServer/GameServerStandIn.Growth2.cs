@@ -1,5 +1,5 @@
 // Stand-in for the game server, supporter growth: a supporter's grade raised with its cards (an evolution, every fifth
-// step, also for gold), and reset to its group's first grade with its cards back; the friends' representative supporters
+// step, also for gold), and reset to its group's first grade with its cards back; its cards exchanged for essence; the friends' representative supporters
 // that can join a stage; a pet evolved to its next grade, a pet's active skill raised with a material pet.
 using System;
 using System.Collections.Generic;
@@ -13,6 +13,12 @@ namespace StandIns
         // npc_table's supporters: the cards (supporter_up) each grade step asks to go up, by npc code (group << 8 | step).
         readonly Lazy<Dictionary<uint, uint>> supporterSteps = new Lazy<Dictionary<uint, uint>>(() => Rows("tables/npc_table", "npc_template")
             .Where(r => (int)r.Attribute("npc_type") == 2).ToDictionary(r => (uint)r.Attribute("npc_code"), r => (uint?)r.Attribute("supporter_up") ?? 0));
+
+        // npc_table's element of a supporter (monster_element_type).
+        readonly Lazy<Dictionary<uint, uint>> supporterElements = new Lazy<Dictionary<uint, uint>>(() => Rows("tables/npc_table", "npc_template")
+            .Where(r => (int)r.Attribute("npc_type") == 2).ToDictionary(r => (uint)r.Attribute("npc_code"), r => (uint?)r.Attribute("monster_element_type") ?? 0));
+
+        public uint SupporterElement(uint code) => supporterElements.Value.TryGetValue(code, out uint element) ? element : 0;
 
         public bool IsSupporterStep(uint code) => supporterSteps.Value.ContainsKey(code);
 
@@ -71,6 +77,7 @@ namespace StandIns
         {
             ("PUT", "/game/accounts/{account}/supporters/{code}/upgrade", UpgradeSupporter),
             ("PUT", "/game/accounts/{account}/supporters/{code}/grade/initialize", ResetSupporterGrade),
+            ("PUT", "/game/accounts/{account}/supporters/{code}/essence", ExchangeEssence),
             ("GET", "/game/accounts/{account}/get_represent_list", RepresentList),
             ("PUT", "/game/accounts/{account}/pets/{pet}/evolution", EvolvePet),
             ("PUT", "/game/accounts/{account}/pets/{pet}/skill_level", RaisePetSkill),
@@ -126,6 +133,24 @@ namespace StandIns
                 for (int i = 0; i < party.Length; i++)
                     if (party[i] == code) party[i] = below[0];
             return new { card = cards, cost };
+        }
+
+        // SupporterEssenceResult: cards of a held supporter (card_count, 1 up to all) exchanged for the essence of its element
+        // (consumable type 5, its element the index), count.supporter.card.essence.amount.<grade> a card; the essence stack got.
+        static object ExchangeEssence(Call c)
+        {
+            AccountRecord a = c.Own();
+            JObject supporter = Supporter(c);
+            uint code = (uint)supporter["npcCode"];
+            int cards = (int)c.Number(c.Field("card_count"));
+            if (cards <= 0 || cards > (int)supporter["cardCount"])
+                throw new Refusal(400, GameErrors.NotEnoughCards);
+            string[] grades = { "normal", "masterpiece", "artifact", "legend", "mythic" };
+            uint perCard = c.State.Rules.Property("count.supporter.card.essence.amount." + grades[Math.Min(GameRules.Grade(code), 5) - 1]);
+            uint essence = 9u << 24 | 5u << 16 | c.State.Rules.SupporterElement(code);
+            supporter["cardCount"] = (int)supporter["cardCount"] - cards;
+            JObject stack = c.State.GiveItem(a, essence, (int)(cards * perCard));
+            return new { consumption = cards, item = new { uid = stack["uid"], itemCode = essence, itemCount = cards * perCard } };
         }
 
         // RepresentSupporterList: the representative supporter of each friend asked for (friend_list[]) that is a friend of the

@@ -2,8 +2,8 @@ using Xunit;
 
 namespace Pelteto.Tests
 {
-    // Supporter growth as the README runs it: a supporter's grade raised with its cards, and reset with its cards back; a
-    // friend's supporter taken into a stage.
+    // Supporter growth as the README runs it: a supporter's grade raised with its cards, and reset with its cards back; its
+    // cards exchanged for essence; a friend's supporter taken into a stage.
     public class SupporterGrowthTests : HostRun
     {
         static readonly DataCode.Value guard = (DataCode.Value)((4 << 24) | (1300 << 8) | 1);
@@ -53,6 +53,27 @@ namespace Pelteto.Tests
             // At its first step there is nothing to reset.
             screen = touch("SupporterEvolView.gevRevertEvolvedCards");
             Assert.Contains("messageLabel: " + L10n.getText("txt_warning_supporter_not_evolved"), screen);
+        }
+
+        [Fact]
+        public void a_supporters_spare_cards_are_exchanged_for_the_essence_of_its_element()
+        {
+            enterLobby();
+            string screen = touch("DialogMenuManager.openSupporterInfo 67441665 InfoTab", "SupporterEvolView.gevExchangeToEssence");
+            Assert.Contains("messageLabel: " + string.Format(L10n.getText("txt_warning_essence_not_enough_cards"), "[FFFFFF]" + L10n.getDataCodeName(guard) + "[-]"), screen);
+
+            StandIns.GameServerStandIn.GiveSupporterCardsForTest("Hero", (uint)guard, 3);
+            Account.instance.getSupporter(guard).increaseCardCount(3);
+            screen = touch("gevOk", "SupporterEvolView.gevExchangeToEssence");
+            Assert.Contains("cardCount: 3", screen);
+            DataCode.Value essence = (DataCode.Value)((9 << 24) | (5 << 16));
+            Assert.Contains("essenceName: " + L10n.getDataCodeName(essence), screen);
+
+            // Five essence a card of the first grade; the supporter panel reloaded, its popups hidden.
+            screen = touch("ExchangeCardsToEssencePopup.gevExchange");
+            Assert.DoesNotContain("essenceCount:", screen);
+            Assert.Equal(15, Account.instance.inventory.getConsumeItemAmount(essence));
+            Assert.Equal(0, Account.instance.getSupporter(guard).cardCount);
         }
 
         [Fact]
