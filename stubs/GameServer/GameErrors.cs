@@ -110,5 +110,7 @@ namespace StandIns
         public const int PetAtTopGrade = (20 << 24) + 1375;       // no next grade of the pet's group
         public const int NotEnoughLightStones = (20 << 24) + 1376; // fewer light stones than the pet's evolution asks
         public const int PetSkillTop = (20 << 24) + 1377;         // a pet's active skill already at level 20
+        public const int SupporterSkillTop = (20 << 24) + 1378;   // a supporter skill level past supporter_skill_table
+        public const int NotEnoughEssence = (20 << 24) + 1379;    // less essence of the supporter's element than the levels ask
     }
 }

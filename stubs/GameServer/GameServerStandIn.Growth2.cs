@@ -1,5 +1,5 @@
 // Stand-in for the game server, supporter growth: a supporter's grade raised with its cards (an evolution, every fifth
-// step, also for gold), and reset to its group's first grade with its cards back; its cards exchanged for essence; the friends' representative supporters
+// step, also for gold), and reset to its group's first grade with its cards back; its cards exchanged for essence, its active skill raised with essence; the friends' representative supporters
 // that can join a stage; a pet evolved to its next grade, a pet's active skill raised with a material pet.
 using System;
 using System.Collections.Generic;
@@ -13,6 +13,12 @@ namespace StandIns
         // npc_table's supporters: the cards (supporter_up) each grade step asks to go up, by npc code (group << 8 | step).
         readonly Lazy<Dictionary<uint, uint>> supporterSteps = new Lazy<Dictionary<uint, uint>>(() => Rows("tables/npc_table", "npc_template")
             .Where(r => (int)r.Attribute("npc_type") == 2).ToDictionary(r => (uint)r.Attribute("npc_code"), r => (uint?)r.Attribute("supporter_up") ?? 0));
+
+        // supporter_skill_table: the essence each level of a supporter's active skill asks.
+        readonly Lazy<Dictionary<int, int>> supporterSkillEssence = new Lazy<Dictionary<int, int>>(() => Rows("tables/supporter_skill_table", "supporter_skill_template")
+            .ToDictionary(r => (int)r.Attribute("level"), r => (int?)r.Attribute("need_essence") ?? 0));
+
+        public Dictionary<int, int> SupporterSkillEssence => supporterSkillEssence.Value;
 
         // npc_table's element of a supporter (monster_element_type).
         readonly Lazy<Dictionary<uint, uint>> supporterElements = new Lazy<Dictionary<uint, uint>>(() => Rows("tables/npc_table", "npc_template")
@@ -78,6 +84,7 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/supporters/{code}/upgrade", UpgradeSupporter),
             ("PUT", "/game/accounts/{account}/supporters/{code}/grade/initialize", ResetSupporterGrade),
             ("PUT", "/game/accounts/{account}/supporters/{code}/essence", ExchangeEssence),
+            ("PUT", "/game/accounts/{account}/supporters/{code}/skill_level", RaiseSupporterSkill),
             ("GET", "/game/accounts/{account}/get_represent_list", RepresentList),
             ("PUT", "/game/accounts/{account}/pets/{pet}/evolution", EvolvePet),
             ("PUT", "/game/accounts/{account}/pets/{pet}/skill_level", RaisePetSkill),
@@ -151,6 +158,29 @@ namespace StandIns
             supporter["cardCount"] = (int)supporter["cardCount"] - cards;
             JObject stack = c.State.GiveItem(a, essence, (int)(cards * perCard));
             return new { consumption = cards, item = new { uid = stack["uid"], itemCode = essence, itemCount = cards * perCard } };
+        }
+
+        // SupporterSkillLevelupResult: the supporter's active skill from its level (from_level) up to to_level, within
+        // supporter_skill_table, for the essence of its element the levels ask (need_essence).
+        static object RaiseSupporterSkill(Call c)
+        {
+            AccountRecord a = c.Own();
+            JObject supporter = Supporter(c);
+            int from = (int)c.Number(c.Field("from_level")), to = (int)c.Number(c.Field("to_level"));
+            if (from != (int)supporter["skillLevel"] || to <= from)
+                throw new Refusal(400, GameErrors.BadRequest);
+            if (!c.State.Rules.SupporterSkillEssence.ContainsKey(to))
+                throw new Refusal(400, GameErrors.SupporterSkillTop);
+            int cost = Enumerable.Range(from + 1, to - from).Sum(l => c.State.Rules.SupporterSkillEssence[l]);
+            uint essence = 9u << 24 | 5u << 16 | c.State.Rules.SupporterElement((uint)supporter["npcCode"]);
+            JObject stack = a.Bag.Find(i => (uint)i["itemCode"] == essence);
+            if (stack == null || (int)stack["itemCount"] < cost)
+                throw new Refusal(400, GameErrors.NotEnoughEssence);
+            stack["itemCount"] = (int)stack["itemCount"] - cost;
+            if ((int)stack["itemCount"] == 0)
+                a.Bag.Remove(stack);
+            supporter["skillLevel"] = to;
+            return new { level = to, consumptionCount = cost };
         }
 
         // RepresentSupporterList: the representative supporter of each friend asked for (friend_list[]) that is a friend of the

@@ -3,7 +3,7 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // Supporter growth as the README runs it: a supporter's grade raised with its cards, and reset with its cards back; its
-    // cards exchanged for essence; a friend's supporter taken into a stage.
+    // cards exchanged for essence and its skill raised with it; a friend's supporter taken into a stage.
     public class SupporterGrowthTests : HostRun
     {
         static readonly DataCode.Value guard = (DataCode.Value)((4 << 24) | (1300 << 8) | 1);
@@ -74,6 +74,26 @@ namespace Pelteto.Tests
             Assert.DoesNotContain("essenceCount:", screen);
             Assert.Equal(15, Account.instance.inventory.getConsumeItemAmount(essence));
             Assert.Equal(0, Account.instance.getSupporter(guard).cardCount);
+        }
+
+        [Fact]
+        public void a_supporters_active_skill_is_raised_with_essence_and_refused_without_enough()
+        {
+            enterLobby();
+            StandIns.GameServerStandIn.GiveSupporterCardsForTest("Hero", (uint)guard, 3);
+            Account.instance.getSupporter(guard).increaseCardCount(3);
+            touch("DialogMenuManager.openSupporterInfo 67441665 InfoTab", "SupporterEvolView.gevExchangeToEssence", "ExchangeCardsToEssencePopup.gevExchange");
+
+            // 15 essence: level 2 asks 10, level 3 another 20.
+            string screen = touch("SupporterEvolView.gevShowSkillLevelUpUI", "SupporterSkillLevelUpPopup.gevAddition", "SupporterSkillLevelUpPopup.gevAddition");
+            Assert.Contains("targetUseCounts: Lv3", screen);
+            screen = touch("SupporterSkillLevelUpPopup.gevApplyLevelUp");
+            Assert.Contains("messageLabel: " + string.Format(L10n.getText("txt_warning_essence_not_enough_type"), L10n.getDataCodeName((DataCode.Value)((9 << 24) | (5 << 16))), ContentHelper.Etc.getElementName(ElementType.neutral, true)), screen);
+
+            screen = touch("gevOk", "SupporterSkillLevelUpPopup.gevSubtraction", "SupporterSkillLevelUpPopup.gevApplyLevelUp", "gevPayment1");
+            Assert.Equal(2, Account.instance.getSupporter(guard).activeSkill.level);
+            Assert.Equal(5, Account.instance.inventory.getConsumeItemAmount((DataCode.Value)((9 << 24) | (5 << 16))));
+            Assert.Contains("level: [FFFFFF]2[-]", screen);
         }
 
         [Fact]
