@@ -122,5 +122,16 @@ namespace StandIns
         public const int NotComposable = (20 << 24) + 1250;     // compose materials not two unlocked bag equipments of one grade and category at the top enchant
         public const int PrefixSlotFilled = (20 << 24) + 1251;  // the item's prefix slot holds a prefix already, or there is no such slot
         public const int PrefixNotRankable = (20 << 24) + 1252; // fewer than two scrolls of the prefix bag, of one grade below legend
+        // Supporter growth (1370..1399).
+        public const int SupporterAtTop = (20 << 24) + 1370;      // no next step in the supporter's group
+        public const int NotEnoughCards = (20 << 24) + 1371;      // fewer cards than the supporter's step asks
+        public const int SupporterNotEvolved = (20 << 24) + 1372; // a grade reset of a supporter at its group's first step
+        public const int NotFriendSupporter = (20 << 24) + 1373;  // a friend supporter not a friend's representative
+        public const int FriendSupporterResting = (20 << 24) + 1374; // a friend supporter taken within the day
+        public const int PetAtTopGrade = (20 << 24) + 1375;       // no next grade of the pet's group
+        public const int NotEnoughLightStones = (20 << 24) + 1376; // fewer light stones than the pet's evolution asks
+        public const int PetSkillTop = (20 << 24) + 1377;         // a pet's active skill already at level 20
+        public const int SupporterSkillTop = (20 << 24) + 1378;   // a supporter skill level past supporter_skill_table
+        public const int NotEnoughEssence = (20 << 24) + 1379;    // less essence of the supporter's element than the levels ask
     }
 }
