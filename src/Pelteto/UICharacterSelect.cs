@@ -46,6 +46,7 @@ namespace Pelteto
                 account.setCash(result.cash);
                 account.setSubCash(result.subCash);
                 account._slotCount = result.slotCount;
+                account.setTutorial(result.tutorial);
                 account.reset();
                 for (int i = 0; i < result.avatars.Count; i++)
                 {
@@ -116,6 +117,9 @@ namespace Pelteto
                 }
 
                 avatar.updateInfo(result);
+                // The stages the avatar cleared and the world rewards it took, for the world map and expeditions.
+                avatar.reqClearStateList();
+                avatar.reqWorldClearRewardedList();
                 MonoSingleton<SceneManager>.instance.ChangeScene(SceneType.Lobby, SceneSubType.None, null, true);
             });
         }

@@ -133,5 +133,9 @@ namespace StandIns
         public const int PetSkillTop = (20 << 24) + 1377;         // a pet's active skill already at level 20
         public const int SupporterSkillTop = (20 << 24) + 1378;   // a supporter skill level past supporter_skill_table
         public const int NotEnoughEssence = (20 << 24) + 1379;    // less essence of the supporter's element than the levels ask
+        // World clear rewards (1180..1189).
+        public const int WorldRewardNotFound = (20 << 24) + 1180;   // no such world_reward_table step
+        public const int WorldRewardTaken = (20 << 24) + 1181;      // a step taken already, or one before it not taken yet
+        public const int WorldRewardNotReached = (20 << 24) + 1182; // fewer VeryHard clears (of rank SSS) in the nation than the step's target
     }
 }

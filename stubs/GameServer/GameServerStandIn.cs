@@ -198,14 +198,14 @@ namespace StandIns
             };
         }
 
-        // The account's currencies, open slots and avatars (AvatarInfo each).
+        // The account's currencies, open slots, avatars (AvatarInfo each) and the tutorials it played.
         static object AccountInfo(Call c)
         {
             AccountRecord a = c.Own();
             return new
             {
                 accountId = a.Id, nickname = a.Nickname, gold = a.Gold, cash = a.Cash, subCash = a.SubCash, slotCount = a.SlotCount,
-                selectedAvatarId = a.SelectedAvatarId, avatars = a.Avatars.Select(v => AvatarInfo(c.State, v)).ToList(),
+                selectedAvatarId = a.SelectedAvatarId, avatars = a.Avatars.Select(v => AvatarInfo(c.State, v)).ToList(), tutorial = a.Tutorials,
             };
         }
 

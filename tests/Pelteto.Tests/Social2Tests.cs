@@ -20,11 +20,10 @@ namespace Pelteto.Tests
         [Fact]
         public void expedition_a_supporter_and_the_avatar_sent_to_a_region_whose_last_stage_is_cleared()
         {
-            lobby();
+            touch("input langPopupList en", "gevLanguageChanged", "gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
+            // The stage cleared on the server (as another device's play records it): the avatar's select asks for its cleared stages.
             GameServerStandIn.ClearStageForTest("Hero", firstRegionLastStage);
-            // No screen asks for the avatar's cleared stages from the server yet: the test asks, as the game's own request.
-            Account.instance.activeAvatar.reqClearStateList();
-            Host.Program.Settle();
+            touch("UICharacterSelect.gevStart");
             Assert.Equal(257, Account.instance.clearedRegion);
 
             string screen = touch("DialogMenuManager.openExpedition", "ExpeditionSelectCardGridItem.gevClicked#1", "DialogExpeditionRegister.gevAvatarTab",

@@ -50,26 +50,30 @@ namespace Pelteto.Tests
 
         const DataCode.Value potionChest = (DataCode.Value)1174406870;
 
-        // A player who has played the second stage tutorial (after stage 2-6), and has not seen today's offer on this device.
+        // A player who has played the second stage tutorial (after stage 2-6; the game server's record, which the account
+        // brings), and has not seen today's offer on this device.
         static void veteranAtCharacterSelect()
         {
             PlayerPrefs.DeleteKey("Settings.salesPopupSeen." + (uint)potionChest);
-            touch("gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
-            Singleton<Account>.instance.completeTutorial(Protocol.TutorialCategory.stageEnter_2);
+            touch("gevGuestLogin");
+            StandIns.GameServerStandIn.PlayTutorialForTest((int)Protocol.TutorialCategory.stageEnter_2);
+            touch("gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
+        }
+
+        [Fact]
+        public void a_new_player_gets_no_sales_popup_before_the_second_stage_tutorial()
+        {
+            PlayerPrefs.DeleteKey("Settings.salesPopupSeen." + (uint)potionChest);
+            string screen = enterLobby();
+            Assert.False(Singleton<Account>.instance.isPlayedTutorial(Protocol.TutorialCategory.stageEnter_2));
+            Assert.DoesNotContain(L10n.getDataCodeName(potionChest), screen);
         }
 
         [Fact]
         public void the_lobby_opens_the_days_sales_popup_once_the_tutorial_allows_it_and_a_closed_one_stays_closed_for_the_day()
         {
-            PlayerPrefs.DeleteKey("Settings.salesPopupSeen." + (uint)potionChest);
-            touch("gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
-            // A new player sees none: the second stage tutorial is not played yet.
+            veteranAtCharacterSelect();
             string screen = touch("UICharacterSelect.gevStart");
-            Assert.DoesNotContain(L10n.getDataCodeName(potionChest), screen);
-
-            touch("DialogGameInfoLobby.gevChangePlayAvatar");
-            Singleton<Account>.instance.completeTutorial(Protocol.TutorialCategory.stageEnter_2);
-            screen = touch("UICharacterSelect.gevStart");
             Assert.Equal(SceneSubType.SalesPopupMenu, MonoSingleton<DialogMenuManager>.instance.currnetMenu);
             Assert.Contains("itemName: " + L10n.getDataCodeName(potionChest), screen);
             Assert.Contains("itemDesc: " + L10n.getDataCodeDesc(potionChest), screen);

@@ -1,0 +1,49 @@
+using System.Linq;
+using StandIns;
+using Xunit;
+
+namespace Pelteto.Tests
+{
+    // The world map's clear rewards, from the avatar's cleared stages on the game server, through the host.
+    public class Battle3Tests : HostRun
+    {
+        // Regions 1 and 2 of the first nation, stages 1 to 7, at VeryHard: the fourteen clears the first triple star step asks.
+        static readonly uint[] veryHardClears = Enumerable.Range(1, 2).SelectMany(r => Enumerable.Range(1, 7).Select(s => 0x32010030u | (uint)r << 8 | (uint)s)).ToArray();
+
+        static void heroAtCharacterSelect()
+        {
+            touch("input langPopupList en", "gevLanguageChanged", "gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
+        }
+
+        [Fact]
+        public void the_world_clear_reward_is_received_for_the_nations_very_hard_clears_once()
+        {
+            heroAtCharacterSelect();
+            foreach (uint code in veryHardClears)
+                GameServerStandIn.ClearStageForTest("Hero", code);
+            touch("UICharacterSelect.gevStart");
+            string screen = touch("DialogMenuManager.openWorldMap Mission", "DialogWorldMap.gevToggleRewardInfo");
+            Assert.Contains("starCountLabel: 14 / 14", screen);
+
+            screen = touch("DialogWorldMap.gevReceiveTripleStarReward");
+            Assert.Contains("The reward has been sent to your post box.", screen);
+            screen = touch("gevOk");
+            Assert.Contains("starCountLabel: Complete", screen);
+
+            // Back at the avatar's select, the steps taken come from the server: the step stays complete.
+            touch("DialogGameInfoUI.gevClose", "gevChangePlayAvatar", "UICharacterSelect.gevStart");
+            Assert.Contains("starCountLabel: Complete", touch("DialogMenuManager.openWorldMap Mission", "DialogWorldMap.gevToggleRewardInfo"));
+        }
+
+        [Fact]
+        public void a_world_clear_reward_not_reached_is_refused()
+        {
+            heroAtCharacterSelect();
+            touch("UICharacterSelect.gevStart");
+            string screen = touch("DialogMenuManager.openWorldMap Mission", "DialogWorldMap.gevToggleRewardInfo");
+            Assert.Contains("starCountLabel: 0 / 14", screen);
+            screen = touch("DialogWorldMap.gevReceiveTripleStarReward");
+            Assert.Contains("Clear more Very Hard stages in this kingdom to receive that reward.", screen);
+        }
+    }
+}
