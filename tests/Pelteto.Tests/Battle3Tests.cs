@@ -45,5 +45,21 @@ namespace Pelteto.Tests
             screen = touch("DialogWorldMap.gevReceiveTripleStarReward");
             Assert.Contains("Clear more Very Hard stages in this kingdom to receive that reward.", screen);
         }
+
+        [Fact]
+        public void the_first_tutorial_skipped_is_kept_by_the_game_server_and_brought_back_with_the_account()
+        {
+            heroAtCharacterSelect();
+            Assert.False(Account.instance.isPlayedTutorial(Protocol.TutorialCategory.Basic));
+            touch("UICharacterSelect.gevStart", "DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked#8", "gevYes", "TutorialSkip.OnClick", "gevYes");
+
+            // The game started again on this device (nothing kept in memory): the account brings the tutorial's record.
+            touch("DialogGameInfoLobby.gevOpenSettingsPopup", "SettingsController.gevLogout", "gevYes");
+            Account.destroy();
+            touch("gevGuestLogin", "gevNextScene");
+            Assert.True(Account.instance.isPlayedTutorial(Protocol.TutorialCategory.Basic));
+            string screen = touch("UICharacterSelect.gevStart", "DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked#8", "gevYes", "TutorialSkip.OnClick");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_msg_skip_played_basic_tutorial"), screen);
+        }
     }
 }
