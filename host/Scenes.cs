@@ -192,6 +192,15 @@ namespace Host
                             rival.transform.SetParent(go.transform, false);
                             rival.transform.position = new Vector3(0f, 0f, 2f);
                         }
+                        // The raid hall: a spawn point for each of the party's other raiders beside the player's.
+                        if (scene == "Stage_Raid_GoblinKing")
+                            foreach (var x in new[] { -1.5f, 1.5f, 3f })
+                            {
+                                var raider = new GameObject("RaiderSpawnPoint");
+                                raider.AddComponent<PlayerSpawnPoint>();
+                                raider.transform.SetParent(go.transform, false);
+                                raider.transform.position = new Vector3(x, 0f, 0f);
+                            }
                     }, typeof(PlayerSpawnPoints));
                     EngineLoop.CreateSceneObject("Hud", typeof(HudController));
                     Chat();

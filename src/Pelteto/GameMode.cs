@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Pelteto.Multi;
 using Pelteto.Protocol;
 using UnityEngine;
 
@@ -50,6 +51,32 @@ namespace Pelteto
                 var tutorial = MonoSingleton<TutorialManager>.instance;
                 tutorial.initializeForStage();
                 tutorial.playStarted();
+            }
+            if (_playManager.isMultiPlaying && MonoSingleton<SceneManager>.instance.isMultiPlayRaid)
+            {
+                spawnRaidParty();
+            }
+        }
+
+        /// <summary>
+        /// A multiplayer raid: the party's other raiders stand on the hall's other spawn points beside the local player,
+        /// run by the host as bots.
+        /// </summary>
+        void spawnRaidParty()
+        {
+            var multiPlay = MonoSingleton<MultiPlayManager>.instance;
+            var points = PlayerSpawnPoints.instance.GetComponentsInChildren<PlayerSpawnPoint>();
+            int index = 0;
+            foreach (var userInfo in multiPlay.otherUserInfos)
+            {
+                var avatar = new Avatar(userInfo);
+                var raider = MonoSingleton<ResourceManager>.instance.loadPlayer(avatar);
+                raider.initialize(EntityType.Value.Player, null);
+                raider.setAvatar(avatar);
+                raider.setPosition(points[++index % points.Length].getSpawnPosition());
+                _playManager.addNamedEntity(raider);
+                raider.spawned();
+                multiPlay.botSpawned(raider);
             }
         }
 
@@ -192,6 +219,11 @@ namespace Pelteto
                 towerCleared();
                 return;
             }
+            if (sceneManager.isMultiPlayRaid)
+            {
+                raidCleared();
+                return;
+            }
             DataCode.Value sceneCode = sceneManager.currentSceneCode;
             int seconds = clearTime;
             ClearRank rank = getClearRank(sceneManager.currentSceneTemplate, seconds);
@@ -246,6 +278,25 @@ namespace Pelteto
                 GameObject prefab = MonoSingleton<ResourceManager>.instance.loadGuiPrefab("ClearResultMenu");
                 ClearResultMenu menu = Unity.instantiate(prefab, MonoSingleton<HudController>.instance.transform).GetComponent<ClearResultMenu>();
                 menu.updateRewardTower(result);
+                menu.play();
+            });
+        }
+
+        /// <summary>
+        /// A multiplayer raid won: the room gives the player's share, and the result menu shows it.
+        /// </summary>
+        void raidCleared()
+        {
+            MonoSingleton<MultiPlayManager>.instance.raidFinished(reward =>
+            {
+                var avatar = Account.instance.activeAvatar;
+                Account.instance.increaseRaidCoin(reward.coin);
+                avatar.syncPrevExp();
+                avatar.initExp(avatar.currentExperience + reward.addExp);
+                GameObject prefab = MonoSingleton<ResourceManager>.instance.loadGuiPrefab("ClearResultMenu");
+                ClearResultMenu menu = Unity.instantiate(prefab, MonoSingleton<HudController>.instance.transform).GetComponent<ClearResultMenu>();
+                menu.storeLevel();
+                menu.updateRewardMultiPlayRaid(reward);
                 menu.play();
             });
         }

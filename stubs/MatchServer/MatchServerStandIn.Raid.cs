@@ -23,6 +23,24 @@ namespace StandIns
 
         static readonly Dictionary<Link, Lobby> lobbies = new Dictionary<Link, Lobby>();
         static ulong lastLobbyKey;
+        static readonly Dictionary<uint, uint> roomRaids = new Dictionary<uint, uint>(); // a raid room's raid code
+
+        // The raid party won: each player's share from the game server, the room closed.
+        static async Task RaidFinish(Link link, Room room)
+        {
+            uint raidCode;
+            lock (gate)
+                roomRaids.TryGetValue(room.Id, out raidCode);
+            var reward = GameServerStandIn.RaidFinished(link.Session, link.Avatar, raidCode);
+            if (reward == null) { await link.Send("error", new { errorCode = GameErrors.NotInMatchQueue }); return; }
+            lock (gate)
+            {
+                rooms.Remove(room.Id);
+                roomRaids.Remove(room.Id);
+            }
+            Console.WriteLine("MatchServerStandIn: raid room " + room.Id + " won, avatar " + link.Avatar + " given " + reward.ToString(Newtonsoft.Json.Formatting.None));
+            await link.Send("raid.finish", reward);
+        }
 
         static async Task Raid(Link link, JObject json)
         {
@@ -70,6 +88,7 @@ namespace StandIns
                         lobbies.Remove(link);
                         room.Id = ++lastRoomId;
                         rooms[room.Id] = room;
+                        roomRaids[room.Id] = lobby.RaidCode;
                         room.Players.Add((link.Session, link.Avatar));
                     }
                     Console.WriteLine("MatchServerStandIn: room " + room.Id + " for the raid party of avatar " + link.Avatar);

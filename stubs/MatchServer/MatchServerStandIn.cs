@@ -82,6 +82,7 @@ namespace StandIns
                 queue.Clear();
                 rooms.Clear();
                 lobbies.Clear();
+                roomRaids.Clear();
             }
         }
 
@@ -253,6 +254,9 @@ namespace StandIns
                         rooms.Remove(room.Id);
                     // The result recorded: the player may leave the room.
                     await link.Send("pvp.finish", (int)json["result"]);
+                    break;
+                case "raid.finish":
+                    await RaidFinish(link, room);
                     break;
                 case "ping":
                     break;

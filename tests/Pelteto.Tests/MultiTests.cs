@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Pelteto.Protocol;
 using StandIns;
 using Xunit;
@@ -100,6 +101,28 @@ namespace Pelteto.Tests
             Assert.True(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isHost);
             // The room's prepare and start: the party's raid is played.
             Assert.True(PlayManager.instance.isPlaying);
+        }
+
+        [Fact]
+        public void a_raid_party_fights_the_goblin_king_and_its_win_gives_the_reward_and_a_rank()
+        {
+            openRaidLobby();
+            touch("DialogMultiPlayRaidLobby.gevStartMatching");
+            // The party of four in the hall: the three raiders run by the host as bots beside the player, the boss ahead.
+            Assert.Equal(4, PlayManager.instance.entities.Values.Count(e => e is Player));
+
+            // The party fights the goblin king over the frames; its fall is reported to the room, which gives the share.
+            string screen = touch("wait 90", "ClearRankReport.showRaidExpGain");
+            Assert.Contains("expLabel: 60", screen);
+            Assert.Contains("raidPoint: Raid score:100", screen);
+
+            // Back to the raid screen with the score and rank; the ranking lists the account.
+            screen = touch("GuiAnimationEventHandler.gavEvent", "wait 5");
+            Assert.Contains("raidScore: 100", screen);
+            Assert.Contains("raidRank: Rank 1(100.00%)", screen);
+            screen = touch("DialogMultiPlayRaid.gevRaidRank");
+            Assert.Contains("nicknameLabel: Hero", screen);
+            Assert.Contains("battleCountLabel: 1", screen);
         }
 
         [Fact]

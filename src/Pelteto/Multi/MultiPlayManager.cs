@@ -30,6 +30,7 @@ namespace Pelteto.Multi
         private int _sentInLastWindow;
         private float _windowStart;
         private Action<PlayResult> _onPvPRecorded;
+        private Action<RaidReward.PersonalReward> _onRaidRewarded;
 
         public bool isConnected { get; private set; }
         public DataCode.Value sceneCode { get { return _sceneCode; } }
@@ -88,6 +89,23 @@ namespace Pelteto.Multi
             }
         }
 
+        // The room's other players (a raid party's members).
+        public List<MultiPlayUserInfo> otherUserInfos
+        {
+            get
+            {
+                List<MultiPlayUserInfo> others = new List<MultiPlayUserInfo>();
+                foreach (var pair in _gameUsers)
+                {
+                    if (pair.Key != Account.instance.activeAvatar.id)
+                    {
+                        others.Add(pair.Value);
+                    }
+                }
+                return others;
+            }
+        }
+
         public void stageLoaded()
         {
             send("{\"method\":\"loaded\"}");
@@ -104,6 +122,15 @@ namespace Pelteto.Multi
             {
                 disconnect();
             }
+        }
+
+        /// <summary>
+        /// Reports the raid party's win; the room answers with the player's reward and the link closes.
+        /// </summary>
+        public void raidFinished(Action<RaidReward.PersonalReward> onRewarded)
+        {
+            _onRaidRewarded = onRewarded;
+            send("{\"method\":\"raid.finish\"}");
         }
 
         /// <summary>
@@ -182,6 +209,15 @@ namespace Pelteto.Multi
                 if (recorded != null)
                 {
                     recorded((PlayResult)int.Parse(msg.value));
+                }
+                break;
+            case "raid.finish":
+                disconnect();
+                Action<RaidReward.PersonalReward> rewarded = _onRaidRewarded;
+                _onRaidRewarded = null;
+                if (rewarded != null)
+                {
+                    rewarded(JsonUtil.fromJson<RaidReward.PersonalReward>(msg.value));
                 }
                 break;
             case "ping":
