@@ -99,6 +99,10 @@ namespace Pelteto
             {
                 ChatManager.instance.sendWhisperMessage(text, whisperInput.value);
             }
+            else if (MonoSingleton<MultiPlayRaidManager>.instance.isConnected)
+            {
+                ChatManager.instance.sendPartyChatMessage(text);
+            }
             else
             {
                 ChatManager.instance.sendChatMessage(text);

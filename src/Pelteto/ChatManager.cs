@@ -353,6 +353,25 @@ public class ChatManager : MonoSingleton<ChatManager>, IChatSessionCallback
         }
     }
 
+    /// <summary>
+    /// A raid party's chat goes through the match server to the lobby; the outgoing record is added at once.
+    /// </summary>
+    public void sendPartyChatMessage(string msg)
+    {
+        if (string.IsNullOrEmpty(msg)) {
+            return;
+        }
+
+        MonoSingleton<MatchingManager>.instance.chatSyncRaid(msg);
+
+        var account = Singleton<Account>.instance;
+        var newChatRecord = new ChatRecord(ChatMessageType.Party, msg, account.id);
+        newChatRecord.fromAccountNickname = account.activeAvatar.name;
+        newChatRecord.fromAvatarId = account.activeAvatar.id;
+        newChatRecord.fromAvatarCode = account.activeAvatar.dataCode;
+        addChatRecord(newChatRecord);
+    }
+
     public void sendCampfireMessage(int campfireSlot, bool big)
     {
         if (isConnected) {

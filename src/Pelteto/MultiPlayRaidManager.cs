@@ -72,6 +72,7 @@ namespace Pelteto
             MatchingManager.onRaidLobbyJoined -= memberJoined;
             MatchingManager.onRaidLobbyJoined += memberJoined;
             MatchingManager.onRaidLobbyKicked = memberKicked;
+            MatchingManager.onRaidLobbyChat = memberChatted;
             MatchingManager.onRoomInfo = raidStarted;
             MatchingManager.onError = matchingRefused;
             MatchingManager matching = MonoSingleton<MatchingManager>.instance;
@@ -98,6 +99,11 @@ namespace Pelteto
         {
             _members.Remove(info.avatarId);
             updateLobby();
+        }
+
+        void memberChatted(RaidLobbyChat info)
+        {
+            MonoSingleton<ChatManager>.instance.partyChatted(info.avatarId, info.msg);
         }
 
         void updateLobby()

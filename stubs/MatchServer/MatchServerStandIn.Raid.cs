@@ -95,6 +95,12 @@ namespace StandIns
                     await link.Send("raid.match.start", new { raidCode = lobby.RaidCode, lobbyKey = lobby.Key });
                     await link.Send("room.info", new { errorCode = 0, address = host, port = (ushort)port, roomId = room.Id, secret = room.Secret, pets = new object[0] });
                     break;
+                case "raid.lobby.chat":
+                    // A party message goes to the lobby's players (the game server's raiders have no link: the master alone).
+                    if (lobby == null) { await link.Send("error", new { errorCode = GameErrors.NotRaidLobbyMaster }); break; }
+                    Console.WriteLine("MatchServerStandIn: raid lobby " + lobby.Key + " chat of avatar " + link.Avatar + ": " + json["msg"]);
+                    await link.Send("raid.lobby.chat", new { avatarId = (ulong)json["avatarId"], msg = (string)json["msg"] });
+                    break;
                 case "raid.match.cancel":
                     // The master withdraws: the lobby closes.
                     if (CloseLobby(link))

@@ -169,6 +169,7 @@ namespace StandIns
                 case "raid.kick":
                 case "raid.match.request":
                 case "raid.match.cancel":
+                case "raid.lobby.chat":
                     await Raid(link, json);
                     break;
                 case "pvp.match.cancel":

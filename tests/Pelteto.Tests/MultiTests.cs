@@ -126,6 +126,15 @@ namespace Pelteto.Tests
         }
 
         [Fact]
+        public void a_message_in_the_raid_lobby_is_the_partys_chat()
+        {
+            openRaidLobby();
+            string screen = touch("DialogGameInfoUI.gevOpenChatDialog", "input chatInput Ready when you are", "gevSend");
+            Assert.Contains("nickName: [37D7EF]［Party］[-][5CFF29]Hero[-]", screen);
+            Assert.Contains("message: Ready when you are", screen);
+        }
+
+        [Fact]
         public void a_raid_party_that_is_not_full_does_not_start()
         {
             openRaidLobby();
