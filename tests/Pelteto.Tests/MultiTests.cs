@@ -126,6 +126,17 @@ namespace Pelteto.Tests
         }
 
         [Fact]
+        public void before_a_raid_is_won_the_ranking_holds_no_rank_and_pays_no_reward()
+        {
+            touch("input langPopupList en", "gevLanguageChanged");
+            enterLobby();
+            string screen = touch("DialogMenuManager.openRaid", "HelpPage.gevClose", "DialogMultiPlayRaid.gevRaidRankReward");
+            Assert.Contains("No raid ranking reward to receive yet.", screen);
+            screen = touch("gevOk", "DialogMultiPlayRaid.gevRaidRank", "DialogRaidRank.gevMyRankPage");
+            Assert.Contains("You have no raid rank yet.", screen);
+        }
+
+        [Fact]
         public void a_message_in_the_raid_lobby_is_the_partys_chat()
         {
             openRaidLobby();
