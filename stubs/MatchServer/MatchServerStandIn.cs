@@ -82,6 +82,7 @@ namespace StandIns
                 queue.Clear();
                 rooms.Clear();
                 lobbies.Clear();
+                roomRaids.Clear();
             }
         }
 
@@ -168,6 +169,7 @@ namespace StandIns
                 case "raid.kick":
                 case "raid.match.request":
                 case "raid.match.cancel":
+                case "raid.lobby.chat":
                     await Raid(link, json);
                     break;
                 case "pvp.match.cancel":
@@ -253,6 +255,9 @@ namespace StandIns
                         rooms.Remove(room.Id);
                     // The result recorded: the player may leave the room.
                     await link.Send("pvp.finish", (int)json["result"]);
+                    break;
+                case "raid.finish":
+                    await RaidFinish(link, room);
                     break;
                 case "ping":
                     break;
