@@ -20,6 +20,8 @@ namespace Pelteto.Tests
             SupporterManager.destroy();
             PlayerPrefs.DeleteAll();
             Settings.destroy();
+            MonoSingleton<DialogMenuManager>.instance.setNextMenu(SceneSubType.None);
+            MonoSingleton<DialogMenuManager>.destroy();
             Environment.SetEnvironmentVariable("PELTETO_GAME_SERVER_URL", "http://127.0.0.1:" + freePort());
             Environment.SetEnvironmentVariable("PELTETO_UPDATE_SERVER_URL", "http://127.0.0.1:" + freePort());
             Environment.SetEnvironmentVariable("PELTETO_CHAT_SERVER_PORT", freePort().ToString());
