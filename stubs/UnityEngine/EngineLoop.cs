@@ -760,6 +760,8 @@ namespace UnityEngine
                     else if (typeof(Object).IsAssignableFrom(ft))
                     {
                         if ((value is not null && !(value is Object o && !o)) || depth >= 5) continue;
+                        // A part's link back to a script above it (a panel's dialog) is that script, as the prefab wires it, not a fresh copy.
+                        if (typeof(MonoBehaviour).IsAssignableFrom(ft) && !IsStub(ft) && Ancestors(parent.gameObject).SelectMany(g => g.components).FirstOrDefault(ft.IsInstanceOfType) is Component owner) { f.SetValue(target, owner); continue; }
                         if (ft == typeof(GameObject) || ft == typeof(Transform) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !IsEngineBase(ft)))
                         {
                             var child = NewRawObject(f.Name);
