@@ -113,6 +113,13 @@ namespace UnityEngine
                     continue;
                 }
                 if (link[0] == "tag") { go.tag = link[1]; continue; }
+                // "a.b.active = false": the part a path holds starts inactive (a window its script opens).
+                if (link[0].EndsWith(".active") && !link[0].Contains('/'))
+                {
+                    var part = GetPath(go, Steps(link[0].Substring(0, link[0].Length - 7)), name);
+                    (part as GameObject ?? ((Component)part).gameObject).activeSelfFlag = bool.Parse(link[1]);
+                    continue;
+                }
                 var owner = go;
                 var key = link[0];
                 int slash = key.LastIndexOf('/');

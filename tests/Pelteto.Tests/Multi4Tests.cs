@@ -1,4 +1,5 @@
 using Xunit;
+using static System.Linq.Enumerable;
 
 namespace Pelteto.Tests
 {
@@ -20,6 +21,24 @@ namespace Pelteto.Tests
             Assert.Contains("titleText: Guild Total War", screen);
             Assert.Contains("_guildTotalWarStartButtonLabel: Enter (5/5)", screen);
             Assert.Contains("totalDamageLabel: 20,000 damage", screen);
+        }
+
+        [Fact]
+        public void three_supporters_fill_only_part_of_one_total_war_team_and_the_war_stays_refused()
+        {
+            touch("input langPopupList en", "gevLanguageChanged");
+            enterLobby();
+            // A third supporter summoned with gold; the editor's auto set puts all three in the first team.
+            touch("DialogMenuManager.openSummonShop Supporter", "ShopItemIcon.gevClicked", "gevPayment1", "GuiAnimationEventHandler.gavEvent#2",
+                "GuiAnimationEventHandler.gavEvent#2", "DialogSummonSupporter.gevClose");
+            touch("DialogMenuManager.openTotalWarLobby", "HelpPage.gevClose", "TotalWarChallengerIcon.gevOpenChallengerPopup", "TotalWarChallengerPopup.gevGoTotalWar", "gevOk");
+            string screen = touch("DialogTotalWarEditParty.gevAutoSet");
+            Assert.Contains("hasCardCount: Supporters : 3", screen);
+            var supporters = Singleton<SupporterManager>.instance;
+            Assert.Equal(3, supporters.getTotalWarParty(PartyType.TotalWarParty1).getMembers().Count(m => m != null));
+            // Five places a team, no supporter in two teams: still not full.
+            Assert.False(supporters.isTotalWarPartyFull());
+            Assert.Equal(PartyType.TotalWarParty1, supporters.getTotalWarPartyIsNotFull());
         }
     }
 }
