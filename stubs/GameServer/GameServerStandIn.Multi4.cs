@@ -21,6 +21,16 @@ namespace StandIns
                 GuildTotalWarMember(c);
                 return new { totalDamageList = c.State.GuildOf(c.Session.Id).Members.Select(id => new { accountId = (long)id, totalDamage = c.State.Accounts.Find(a => a.Id == id)?.GuildTotalWarDamage ?? 0L }).ToList() };
             }),
+            // GuildTotalWarCompetLobbyInfo: the guild's damage this week and its place among the guilds that dealt any (0: none yet).
+            ("GET", "/game/accounts/{account}/guild_total_war/compet", c =>
+            {
+                GuildTotalWarMember(c);
+                GuildRecord g = c.State.GuildOf(c.Session.Id);
+                long Damage(GuildRecord x) => x.Members.Sum(id => c.State.Accounts.Find(a => a.Id == id)?.GuildTotalWarDamage ?? 0L);
+                long damage = Damage(g);
+                int rank = damage == 0 ? 0 : 1 + c.State.Guilds.Count(x => Damage(x) > damage);
+                return new { totalDamage = damage, rank, guildId = (long)g.Id, guildName = g.Name, guildEmblem = g.Emblem, prevRank = 0 };
+            }),
         };
 
         static AccountRecord GuildTotalWarMember(Call c)

@@ -21,6 +21,11 @@ namespace Pelteto.Tests
             Assert.Contains("titleText: Guild Total War", screen);
             Assert.Contains("_guildTotalWarStartButtonLabel: Enter (5/5)", screen);
             Assert.Contains("totalDamageLabel: 20,000 damage", screen);
+
+            // The competition tab: no damage dealt this week, so no rank yet.
+            screen = touch("DialogGuildTotalWarLobby.gevShowGuildCompetition");
+            Assert.Contains("_guildRankLabel: -", screen);
+            Assert.Contains("_weeklyTotalDamageLabel: -", screen);
         }
 
         [Fact]
