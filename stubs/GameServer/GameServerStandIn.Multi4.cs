@@ -2,6 +2,7 @@
 // damage each member of the guild dealt in it. Only a guild's member is answered.
 using System;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace StandIns
 {
@@ -31,6 +32,24 @@ namespace StandIns
                 int rank = damage == 0 ? 0 : 1 + c.State.Guilds.Count(x => Damage(x) > damage);
                 return new { totalDamage = damage, rank, guildId = (long)g.Id, guildName = g.Name, guildEmblem = g.Emblem, prevRank = 0 };
             }),
+            // The three guild total war teams (party_type the first, PartyType 201), five places each (0 empty), kept with the
+            // account's parties: the account's own supporters, none in two teams.
+            ("PUT", "/game/accounts/{account}/guild_total_war/team", c =>
+            {
+                AccountRecord a = GuildTotalWarMember(c);
+                int first = (int)c.Number(c.Field("party_type"));
+                var teams = new[] { "party1[]", "party2[]", "party3[]" }.Select(k => (c.Fields.GetValues(k) ?? new string[0]).Select(m => (uint)c.Number(m)).ToArray()).ToArray();
+                if (first != GameState.GuildTotalWarParty1 || teams.Any(t => t.Length != 5))
+                    throw new Refusal(400, GameErrors.BadRequest);
+                var members = teams.SelectMany(t => t).Where(m => m != 0).ToList();
+                if (members.Any(m => !a.Supporters.Any(s => (uint)s["npcCode"] == m)))
+                    throw new Refusal(400, GameErrors.SupporterNotOwned);
+                if (members.Distinct().Count() != members.Count)
+                    throw new Refusal(400, GameErrors.SupporterTwiceInParty);
+                for (int i = 0; i < 3; i++)
+                    a.Parties[first + i] = teams[i];
+                return new { result = 1 };
+            }),
         };
 
         static AccountRecord GuildTotalWarMember(Call c)
@@ -38,6 +57,11 @@ namespace StandIns
             AccountRecord a = c.Own();
             return c.State.GuildOf(a.Id) != null ? a : throw new Refusal(400, GameErrors.NotInGuild);
         }
+    }
+
+    sealed partial class GameState
+    {
+        public const int GuildTotalWarParty1 = 201; // PartyType.GuildTotalWarParty1
     }
 
     sealed partial class AccountRecord

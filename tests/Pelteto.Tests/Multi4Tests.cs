@@ -26,6 +26,16 @@ namespace Pelteto.Tests
             screen = touch("DialogGuildTotalWarLobby.gevShowGuildCompetition");
             Assert.Contains("_guildRankLabel: -", screen);
             Assert.Contains("_weeklyTotalDamageLabel: -", screen);
+
+            // The editor's auto set puts both supporters in the first team; the lobby closed saves the teams on the game server.
+            screen = touch("DialogGuildTotalWarLobby.gevEditGuildTotalWarParty", "DialogGuildTotalWarEditParty.gevAutoSet");
+            Assert.Contains("_teamNameLabel: First Team", screen);
+            var supporters = Singleton<SupporterManager>.instance;
+            Assert.Equal(2, supporters.getGuildTotalWarParty(PartyType.GuildTotalWarParty1).getMembers().Count(m => m != null));
+            Assert.True(supporters.isGuildTotalWarPartyChanged());
+            touch("DialogGameInfoUI.gevClose", "DialogGameInfoUI.gevClose");
+            Assert.False(supporters.isGuildTotalWarPartyChanged());
+            Assert.Equal(2, supporters.getGuildTotalWarParty(PartyType.GuildTotalWarParty1).getMembers().Count(m => m != null));
         }
 
         [Fact]
