@@ -113,6 +113,13 @@ namespace UnityEngine
                     continue;
                 }
                 if (link[0] == "tag") { go.tag = link[1]; continue; }
+                // "a.b.active = false": the part a path holds starts inactive (a window its script opens).
+                if (link[0].EndsWith(".active") && !link[0].Contains('/'))
+                {
+                    var part = GetPath(go, Steps(link[0].Substring(0, link[0].Length - 7)), name);
+                    (part as GameObject ?? ((Component)part).gameObject).activeSelfFlag = bool.Parse(link[1]);
+                    continue;
+                }
                 var owner = go;
                 var key = link[0];
                 int slash = key.LastIndexOf('/');
@@ -760,6 +767,8 @@ namespace UnityEngine
                     else if (typeof(Object).IsAssignableFrom(ft))
                     {
                         if ((value is not null && !(value is Object o && !o)) || depth >= 5) continue;
+                        // A part's link back to a script above it (a panel's dialog) is that script, as the prefab wires it, not a fresh copy.
+                        if (typeof(MonoBehaviour).IsAssignableFrom(ft) && !IsStub(ft) && Ancestors(parent.gameObject).SelectMany(g => g.components).FirstOrDefault(ft.IsInstanceOfType) is Component owner) { f.SetValue(target, owner); continue; }
                         if (ft == typeof(GameObject) || ft == typeof(Transform) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !IsEngineBase(ft)))
                         {
                             var child = NewRawObject(f.Name);
