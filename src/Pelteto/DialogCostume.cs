@@ -14,6 +14,7 @@ namespace Pelteto
 			public GridController gridCtrl;
 			public UIScrollView scrollView;
 			public GameObject emptyLabel;
+			public ToolTipController toolTipController;
 		}
 
 		public GUICostume guiLinker;
@@ -45,6 +46,11 @@ namespace Pelteto
 
 				GameObject go = guiLinker.gridCtrl.addItem(false);
 				go.GetComponent<InventoryItemIcon>().setItemInfo(costumes[i], false);
+				CostumeItem costume = costumes[i];
+				UIEventListener.Get(go).onClick = delegate
+				{
+					guiLinker.toolTipController.displayCostume(costume, TooltipSource.Inventory, null, account.activeAvatar, shouldUpdateAvatar => updateCostumeItem());
+				};
 				count++;
 			}
 			guiLinker.emptyLabel.SetActive(0 == count);

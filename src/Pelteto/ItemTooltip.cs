@@ -288,6 +288,11 @@ namespace Pelteto
         public void gevEquip()
         {
             EquipmentItem equipment = _item as EquipmentItem;
+            if (_item is CostumeItem && _avatar != null)
+            {
+                wearCostume((CostumeItem)_item);
+                return;
+            }
             if (equipment == null || _avatar == null)
             {
                 return;
@@ -567,10 +572,12 @@ namespace Pelteto
             bool own = _myInfo && _source != TooltipSource.EquipCompose;
 
             guiLinker.showLockBtn(_myInfo && equipment != null);
-            guiLinker.equipButton.SetActive(own && equipment != null && _avatar != null && equipment.canEquip(_avatar));
+            CostumeItem costume = _item as CostumeItem;
+            guiLinker.equipButton.SetActive(own && _avatar != null && ((equipment != null && equipment.canEquip(_avatar))
+                || (costume != null && costume.costumeTemplate.jobType == PlayerCode.getJobType(_avatar.dataCode))));
             if (guiLinker.equipButton.activeSelf)
             {
-                bool worn = _avatar.getEquippedItemByItemId(equipment.itemId) != null;
+                bool worn = costume != null ? _avatar.isCostumeWorn(costume.itemCode) : _avatar.getEquippedItemByItemId(equipment.itemId) != null;
                 guiLinker.equipText.text = L10n.getText(worn ? "txt_ui_unequip" : "txt_ui_equip");
             }
             guiLinker.sellButton.SetActive(own && equipment != null && _source == TooltipSource.Inventory && equipment.lockState == EquipItemLock.None
@@ -634,6 +641,33 @@ namespace Pelteto
             }
             updateGameInfo();
             gevClose();
+        }
+
+        /// <summary>
+        /// Takes the costume off when the avatar wears it, otherwise puts it on; the avatar changes once the server keeps it.
+        /// </summary>
+        private void wearCostume(CostumeItem costume)
+        {
+            AvatarBase avatar = _avatar;
+            DataCode.Value code = avatar.isCostumeWorn(costume.itemCode) ? DataCode.Value.Invalid : costume.itemCode;
+            MonoSingleton<SessionManager>.instance.equipCostume(Singleton<Account>.instance.id, avatar.id, code, (resultCode, value, retry) =>
+            {
+                if (!SessionManager.isOK(resultCode))
+                {
+                    MonoSingleton<SessionManager>.instance.requestErrorAction(resultCode, retry);
+                    return;
+                }
+
+                if (DataCode.isValid(value.costume_code))
+                {
+                    avatar.wearCostume(value.costume_code);
+                }
+                else
+                {
+                    avatar.unwearCostume();
+                }
+                onEquipped();
+            });
         }
 
         private void onEnhanced(bool shouldUpdateAvatar)

@@ -1263,6 +1263,14 @@ namespace Pelteto
             RequestPut (url, _formFields, callback, true);
         }
 
+        public void equipCostume( AccountId accountId, AvatarId avatarId, DataCode.Value costumeCode, Action<RequestResultCode, EquipCostumeResult, Action> callback )
+        {
+            _formFields.Clear ();
+            _formFields.Add (new KeyValue ("costume_code", ((uint)costumeCode).ToString ()));
+            string url = string.Format ("{0}/game/accounts/{1}/avatars/{2}/costume", Url.getGameServerUrl (), accountId, avatarId);
+            RequestPut (url, _formFields, callback, true);
+        }
+
         public void confirmPrefix( AccountId accountId, PrefixId prefixId, Action<RequestResultCode, PublicResult, Action> callback )
         {
             string url = string.Format ("{0}/game/accounts/{1}/prefixes/{2}/confirm", Url.getGameServerUrl (), accountId, (ulong)prefixId);

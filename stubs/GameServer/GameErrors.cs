@@ -122,6 +122,9 @@ namespace StandIns
         public const int NotComposable = (20 << 24) + 1250;     // compose materials not two unlocked bag equipments of one grade and category at the top enchant
         public const int PrefixSlotFilled = (20 << 24) + 1251;  // the item's prefix slot holds a prefix already, or there is no such slot
         public const int PrefixNotRankable = (20 << 24) + 1252; // fewer than two scrolls of the prefix bag, of one grade below legend
+        // Costumes worn (1270..1279).
+        public const int CostumeNotOwned = (20 << 24) + 1270;   // a costume the account does not own
+        public const int CostumeNotForJob = (20 << 24) + 1271;  // a costume of another job than the avatar's
         // Supporter growth (1370..1399).
         public const int SupporterAtTop = (20 << 24) + 1370;      // no next step in the supporter's group
         public const int NotEnoughCards = (20 << 24) + 1371;      // fewer cards than the supporter's step asks

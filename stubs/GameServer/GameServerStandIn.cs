@@ -194,7 +194,7 @@ namespace StandIns
             {
                 avatarId = v.Id, accountId = v.AccountId, name = v.Name, playerCode = v.PlayerCode, level = v.Level, experience = v.Experience,
                 equipments = v.Equipments, skills = v.Skills, fatigue = v.Fatigue, fatigueUpdateTimeUTC = v.FatigueUpdateUTC,
-                skillPoint = v.SkillPoint, transSkillPoint = v.TransSkillPoint, jobUnlock = v.JobUnlock,
+                skillPoint = v.SkillPoint, transSkillPoint = v.TransSkillPoint, jobUnlock = v.JobUnlock, costumeGroup = v.CostumeGroup,
             };
         }
 
