@@ -369,6 +369,8 @@ namespace StandIns
             uint cost = payment == row.Payment ? row.Cost : row.Cost2;
             if (c.Number(c.Field("cost")) != cost)
                 throw new Refusal(400, GameErrors.ShopPriceChanged);
+            if (ItemRules.IsEquipment(row.Target) && a.Bag.Count(i => ItemRules.IsEquipment((uint)i["itemCode"])) >= BagSize(c.State, a))
+                throw new Refusal(400, GameErrors.InventoryFull);
             Pay(a, payment, cost);
             a.ShopBuyCounts[row.Code] = a.ShopBuyCounts.TryGetValue(row.Code, out int n) ? n + 1 : 1;
             return new { item = Give(c.State, a, row.Target, row.Count) };
@@ -397,6 +399,8 @@ namespace StandIns
                 a.SubCash += count;
             else if (code >> 24 == GameState.PetCodeType)
                 return state.GivePet(a, code);
+            else if (ItemRules.IsEquipment(code))
+                return state.GiveItem(a, code, (int)count); // an equipment box: the piece into the bag
             else
             {
                 var stack = a.Stacks.TryGetValue(code, out var s) ? s : (state.NextStackId(), 0);
