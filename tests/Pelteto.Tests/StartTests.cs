@@ -18,6 +18,8 @@ namespace Pelteto.Tests
             Account.destroy();
             AccountSettingManager.destroy();
             SupporterManager.destroy();
+            // A dialog destroyed with the last test's scene may have reached the menu manager again, making a new one.
+            DialogMenuManager.destroy();
             PlayerPrefs.DeleteAll();
             Settings.destroy();
             Environment.SetEnvironmentVariable("PELTETO_GAME_SERVER_URL", "http://127.0.0.1:" + freePort());
