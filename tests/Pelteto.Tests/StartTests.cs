@@ -18,17 +18,28 @@ namespace Pelteto.Tests
             Account.destroy();
             AccountSettingManager.destroy();
             SupporterManager.destroy();
-            // A dialog destroyed with the last test's scene may have reached the menu manager again, making a new one.
-            DialogMenuManager.destroy();
             PlayerPrefs.DeleteAll();
             Settings.destroy();
+            // No menu left from the last test, nor a menu manager that one of its dialogs made again.
             MonoSingleton<DialogMenuManager>.instance.setNextMenu(SceneSubType.None);
             MonoSingleton<DialogMenuManager>.destroy();
-            Environment.SetEnvironmentVariable("PELTETO_GAME_SERVER_URL", "http://127.0.0.1:" + freePort());
-            Environment.SetEnvironmentVariable("PELTETO_UPDATE_SERVER_URL", "http://127.0.0.1:" + freePort());
-            Environment.SetEnvironmentVariable("PELTETO_CHAT_SERVER_PORT", freePort().ToString());
-            Environment.SetEnvironmentVariable("PELTETO_MATCH_SERVER_URL", "ws://127.0.0.1:" + freePort());
-            Program.Start();
+            // Free ports, probed: another program may take one first, then the servers start again on others.
+            for (int attempt = 1; ; attempt++)
+            {
+                Environment.SetEnvironmentVariable("PELTETO_GAME_SERVER_URL", "http://127.0.0.1:" + freePort());
+                Environment.SetEnvironmentVariable("PELTETO_UPDATE_SERVER_URL", "http://127.0.0.1:" + freePort());
+                Environment.SetEnvironmentVariable("PELTETO_CHAT_SERVER_PORT", freePort().ToString());
+                Environment.SetEnvironmentVariable("PELTETO_MATCH_SERVER_URL", "ws://127.0.0.1:" + freePort());
+                Program.Stop();
+                try
+                {
+                    Program.Start();
+                    return;
+                }
+                catch (Exception) when (attempt < 3)
+                {
+                }
+            }
         }
 
         public void Dispose()
