@@ -98,11 +98,7 @@ namespace StandIns
             var (id, floor) = TowerFloor(code);
             if (id < 1 || id > avatar.TowerFloors.Length || floor > avatar.TowerFloors[id - 1] + 1 || avatar.Level < (int)tower.Attribute("level_limit"))
                 throw new Refusal(400, GameErrors.TowerFloorClosed);
-            c.State.RefillFatigue(avatar);
-            ushort cost = (ushort)(uint)tower.Attribute("fatigue_cost");
-            if (avatar.Fatigue < cost)
-                throw new Refusal(400, GameErrors.NotEnoughFatigue);
-            avatar.Fatigue -= cost;
+            c.State.SpendFatigue(avatar, (ushort)(uint)tower.Attribute("fatigue_cost"));
             avatar.PlayingTower = code;
             return new { keyInfo = new { redKey = 0, maxRedKey = 0, blueKey = 0, redKeyUpdateTimeUTC = DateTime.UtcNow }, pet = new object[0], lastUseTimeUTC = DateTime.MinValue };
         }

@@ -63,11 +63,7 @@ namespace StandIns
             if (!avatar.HiddenStages.TryGetValue(code, out var hidden) || hidden.expire <= DateTime.UtcNow)
                 throw new Refusal(400, GameErrors.HiddenStageClosed);
             XElement scene = Scene(c);
-            c.State.RefillFatigue(avatar);
-            ushort cost = (ushort)(uint)scene.Attribute("enter_point");
-            if (avatar.Fatigue < cost)
-                throw new Refusal(400, GameErrors.NotEnoughFatigue);
-            avatar.Fatigue -= cost;
+            c.State.SpendFatigue(avatar, (ushort)(uint)scene.Attribute("enter_point"));
             avatar.PlayingScene = code;
             return new { sceneCode = code, pet = new object[0] };
         }

@@ -197,15 +197,18 @@ namespace StandIns
         }
 
         // ExpandInventoryResult: one more step of amount.equip.expand, paid in cash as InventoryController.gevBuyInvenSlot prices it.
-        static object ExpandInventory(Call c)
+        static object ExpandInventory(Call c) => Expand(c, ref c.Own().EquipExpandCount, "cost.equip.expand.ratio");
+
+        // One more step of a bag, up to count.max.equip.expand, for cash: the ratio times the step.
+        static object Expand(Call c, ref uint count, string ratioKey)
         {
             AccountRecord a = c.Own();
             GameRules rules = c.State.Rules;
-            if (a.EquipExpandCount >= rules.Property("count.max.equip.expand"))
+            if (count >= rules.Property("count.max.equip.expand"))
                 throw new Refusal(400, GameErrors.ExpandMax);
-            uint cost = rules.Property("cost.equip.expand.ratio") * (a.EquipExpandCount + 1);
+            uint cost = rules.Property(ratioKey) * (count + 1);
             GameState.Spend(ref a.Cash, cost, GameErrors.NotEnoughCash);
-            a.EquipExpandCount++;
+            count++;
             return new { cost };
         }
 
@@ -410,17 +413,7 @@ namespace StandIns
         }
 
         // ExpandInventoryResult: the prefix bag one step (amount.prefix.expand) larger, for cash as PrefixRankUp.gevBuyInvenSlot prices and caps it.
-        static object ExpandPrefixes(Call c)
-        {
-            AccountRecord a = c.Own();
-            GameRules rules = c.State.Rules;
-            if (a.PrefixExpandCount >= rules.Property("count.max.equip.expand"))
-                throw new Refusal(400, GameErrors.ExpandMax);
-            uint cost = rules.Property("cost.prefix.expand.ratio") * (a.PrefixExpandCount + 1);
-            GameState.Spend(ref a.Cash, cost, GameErrors.NotEnoughCash);
-            a.PrefixExpandCount++;
-            return new { cost };
-        }
+        static object ExpandPrefixes(Call c) => Expand(c, ref c.Own().PrefixExpandCount, "cost.prefix.expand.ratio");
 
         // SoldItemByGradeResult: every unlocked bag equipment of the grades and categories asked (EquipPart: weapons 1-3,
         // gear 4-7, accessories 8-11), without prefixes unless prefix is 1, sold for its gold.

@@ -127,6 +127,15 @@ namespace StandIns
             return avatar;
         }
 
+        // An entry's fatigue, refused when the avatar (brought up to now) has less.
+        public void SpendFatigue(AvatarRecord avatar, ushort cost)
+        {
+            RefillFatigue(avatar);
+            if (avatar.Fatigue < cost)
+                throw new Refusal(400, GameErrors.NotEnoughFatigue);
+            avatar.Fatigue -= cost;
+        }
+
         // Brings the avatar's fatigue up to now; the seconds to its next point, 0 when it is full.
         public int RefillFatigue(AvatarRecord avatar)
         {
