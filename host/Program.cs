@@ -36,6 +36,7 @@ namespace Host
             KeyValue chat = Url.getChatServerAddress();
             ChatServerStandIn.Start(chat.key, int.Parse(chat.value));
             MatchServerStandIn.Start(Url.getMatchServerUrl());
+            GameServerStandIn.ServerList = Url.getGameServerUrl() + "||" + chat.key + ":" + chat.value + "||" + Url.getMatchServerUrl();
             EngineLoop.SceneBuilder = Scenes.Build;
             UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
             Settle();

@@ -1,10 +1,11 @@
+using System;
 using UnityEngine;
 
 namespace Pelteto
 {
     /// <summary>
-    /// The publisher's (Four33) services: the UDW notices and update check run on the phone
-    /// builds only.
+    /// The publisher's (Four33) services: the UDW check, its notices and terms run on the phone
+    /// builds, and elsewhere when the setting PELTETO_UDW is 1.
     /// </summary>
     public static class Ftt
     {
@@ -12,7 +13,8 @@ namespace Pelteto
         {
             get
             {
-                return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
+                return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer
+                    || Environment.GetEnvironmentVariable("PELTETO_UDW") == "1";
             }
         }
     }

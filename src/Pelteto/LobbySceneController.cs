@@ -32,6 +32,8 @@ namespace Pelteto
             Singleton<Account>.instance.reqInventoryInfoEnterLobby(null);
             Singleton<Account>.instance.reqFishBowl(null);
             Singleton<Account>.instance.reqSeasonEventShopInfo();
+            // The roulette's use info of the day, then its connected time and the menu bar's new mark (again every 300 s).
+            Singleton<Account>.instance.reqRouletteUseInfo(Singleton<Account>.instance.reqRouletteAccrueTimeUpdate);
 
             DialogMenuManager menuManager = MonoSingleton<DialogMenuManager>.instance;
             if (menuManager.nextMenu != SceneSubType.None)

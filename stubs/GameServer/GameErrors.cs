@@ -105,6 +105,9 @@ namespace StandIns
         public const int EventShopClosed = (20 << 24) + 1450;   // the item's event is not open now
         public const int EventCoinsShort = (20 << 24) + 1451;   // fewer coins than the item's price
         public const int FishShort = (20 << 24) + 1452;         // fewer fish of the kind than the item's price
+        public const int AdventureCoinShort = (20 << 24) + 1453;    // fewer adventure coins than the total war shop item's price
+        public const int TotalwarShopSoldOut = (20 << 24) + 1454;   // the total war shop item's stock of the day bought
+        public const int TotalwarShopNoRefresh = (20 << 24) + 1455; // the day's total war shop refreshes used
         // Expeditions, guild hall and shop, relationships (indexes 1550..1599).
         public const int ExpeditionNotFound = (20 << 24) + 1550;  // no such region in expedition_table
         public const int ExpeditionLocked = (20 << 24) + 1551;    // the region's stage 7 not cleared yet
