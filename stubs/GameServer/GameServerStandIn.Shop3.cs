@@ -124,14 +124,14 @@ namespace StandIns
         public static void GiveAdventureCoinsForTest(uint coins)
         {
             lock (gate)
-                state.Accounts.Last().AdventureCoin += coins;
+                state.Accounts.Last(a => state.Sessions.ContainsValue(a)).AdventureCoin += coins;
         }
 
         public static void ConnectedForTest(int minutes)
         {
             lock (gate)
             {
-                AccountRecord a = state.Accounts.Last();
+                AccountRecord a = state.Accounts.Last(x => state.Sessions.ContainsValue(x));
                 RouletteInfo(a);
                 a.RouletteConnectUTC -= TimeSpan.FromMinutes(minutes);
             }
