@@ -75,6 +75,24 @@ namespace Pelteto.Tests
             Assert.Contains("[rouletteNew]", screen);
             Assert.Equal(11, Account.instance.rouletteInfo.connectMinute);
         }
+
+        [Fact]
+        public void gold_bought_past_a_platform_achievements_mark_completes_it_and_sends_nothing_to_a_store_on_this_platform()
+        {
+            touch("input langPopupList en", "gevLanguageChanged");
+            enterLobby();
+            var completed = (System.Collections.Generic.HashSet<string>)typeof(PlatformAchievementController)
+                .GetField("_completedAchievements", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(typeof(PlatformGameService).GetField("_achievementController", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(Account.instance.platformGameService));
+            Assert.Empty(completed);
+
+            touch("DialogGameInfoLobby.gevBuyGold", "ShopItemIcon.gevClicked", "gevPayment1", "gevOk");
+            Assert.Equal(110000u, Account.instance.gold);
+            Assert.Contains("achievement_gold_105000", completed);
+            // Only Game Center (iOS) and Google Play (Android) take it; the Google Play stand-in has no signed-in player.
+            Assert.Null(GooglePlayManager.Instance.player);
+        }
     }
 
     // The publisher's terms and notices, turned on for the host by the setting PELTETO_UDW.
