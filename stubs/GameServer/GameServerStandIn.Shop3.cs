@@ -133,7 +133,9 @@ namespace StandIns
             {
                 AccountRecord a = state.Accounts.Last(x => state.Sessions.ContainsValue(x));
                 RouletteInfo(a);
-                a.RouletteConnectUTC -= TimeSpan.FromMinutes(minutes);
+                // Back to the day's start at most; the rest counts as minutes connected earlier today.
+                TimeSpan back = TimeSpan.FromMinutes(Math.Min(minutes, (int)(a.RouletteConnectUTC - a.RouletteConnectUTC.Date).TotalMinutes));
+                (a.RouletteConnectUTC, a.RouletteMinutes) = (a.RouletteConnectUTC - back, a.RouletteMinutes + minutes - (int)back.TotalMinutes);
             }
         }
 
