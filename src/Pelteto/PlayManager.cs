@@ -176,11 +176,11 @@ namespace Pelteto
         }
 
         /// <summary>
-        /// The account's main pet follows the player into battle, from its own model.
+        /// The main pet the stage's start took into battle (Account.setInGamePet) follows the player, from its own model.
         /// </summary>
         void spawnPet(Player player)
         {
-            PetData petData = Account.instance.mainPet;
+            PetData petData = Account.instance.ingameMainPet;
             if (petData == null)
             {
                 return;

@@ -1202,6 +1202,15 @@ namespace Pelteto
             RequestPut (url, null, callback, true);
         }
 
+        public void equipPet( AccountId accountId, PetId petId, sbyte partyNo, sbyte slot, Action<RequestResultCode, PublicResult, Action> callback )
+        {
+            _formFields.Clear ();
+            _formFields.Add (new KeyValue ("party_no", partyNo.ToString ()));
+            _formFields.Add (new KeyValue ("slot", slot.ToString ()));
+            string url = string.Format ("{0}/game/accounts/{1}/pets/{2}/slot", Url.getGameServerUrl (), accountId, (ulong)petId);
+            RequestPut (url, _formFields, callback, true);
+        }
+
         public void setParty( AccountId accountId, PartyType partyType, DataCode.Value[] memberCodes, Action<RequestResultCode, PublicResult, Action> callback )
         {
             _formFields.Clear ();

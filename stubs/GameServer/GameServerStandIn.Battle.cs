@@ -100,7 +100,7 @@ namespace StandIns
                 throw new Refusal(400, GameErrors.TowerFloorClosed);
             c.State.SpendFatigue(avatar, (ushort)(uint)tower.Attribute("fatigue_cost"));
             avatar.PlayingTower = code;
-            return new { keyInfo = new { redKey = 0, maxRedKey = 0, blueKey = 0, redKeyUpdateTimeUTC = DateTime.UtcNow }, pet = new object[0], lastUseTimeUTC = DateTime.MinValue };
+            return new { keyInfo = new { redKey = 0, maxRedKey = 0, blueKey = 0, redKeyUpdateTimeUTC = DateTime.UtcNow }, pet = EquippedPets(c), lastUseTimeUTC = DateTime.MinValue };
         }
 
         // TowerClearResult: the floor is recorded and its reward, an amount between the table's bounds, is posted to the
@@ -140,7 +140,7 @@ namespace StandIns
         static XElement Scene(Call c) =>
             scenes.Value.TryGetValue((uint)c.Number(c.Path["scene"]), out XElement scene) ? scene : throw new Refusal(404, GameErrors.StageNotFound);
 
-        // StageStartResult: the stage's entry fatigue is spent; no pet in battle; a friend supporter taken, when it was.
+        // StageStartResult: the stage's entry fatigue is spent; the equipped pets go into battle; a friend supporter taken, when it was.
         static object StartStage(Call c)
         {
             AvatarRecord avatar = c.Avatar();
@@ -152,7 +152,7 @@ namespace StandIns
             DateTime friendUsed = UseFriendSupporter(c);
             avatar.Fatigue -= cost;
             avatar.PlayingScene = (uint)scene.Attribute("scene_code");
-            return new { sceneCode = avatar.PlayingScene, pet = new object[0], lastUseTimeUTC = friendUsed };
+            return new { sceneCode = avatar.PlayingScene, pet = EquippedPets(c), lastUseTimeUTC = friendUsed };
         }
 
         // StageClearResultEx: the stage's exp and a gold amount between its bounds go to the avatar and the account; the

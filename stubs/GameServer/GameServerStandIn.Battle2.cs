@@ -65,7 +65,7 @@ namespace StandIns
             XElement scene = Scene(c);
             c.State.SpendFatigue(avatar, (ushort)(uint)scene.Attribute("enter_point"));
             avatar.PlayingScene = code;
-            return new { sceneCode = code, pet = new object[0] };
+            return new { sceneCode = code, pet = EquippedPets(c) };
         }
 
         // The tutorial stage: the scene_table row of stage type 25 (Tutorial).
