@@ -20,11 +20,15 @@ namespace Pelteto.Tests
         [Fact]
         public void expedition_a_supporter_and_the_avatar_sent_to_a_region_whose_last_stage_is_cleared()
         {
-            touch("input langPopupList en", "gevLanguageChanged", "gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
-            // The stage cleared on the server (as another device's play records it): the avatar's select asks for its cleared stages.
-            GameServerStandIn.ClearStageForTest("Hero", firstRegionLastStage);
-            touch("UICharacterSelect.gevStart");
+            lobby();
+            // The region's seven stages played in turn from the world map, the bag's best gear worn (the second stage's goblins
+            // are too strong for a hero without it).
+            touch("DialogMenuManager.openInventory 16842752 NormalParty1 BagTab", "InventoryController.gevAutoEquip", "DialogMenuManager.openWorldMap Mission");
+            for (int stage = 1; stage <= 7; stage++)
+                touch("WorldMapStageButton.gevClicked#" + stage, "StageInfoController.gevGameStart", "wait 60", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
+            Assert.True(Account.instance.activeAvatar.isClearedStageBySceneCode((DataCode.Value)firstRegionLastStage));
             Assert.Equal(257, Account.instance.clearedRegion);
+            touch("DialogGameInfoUI.gevClose");
 
             string screen = touch("DialogMenuManager.openExpedition", "ExpeditionSelectCardGridItem.gevClicked#1", "DialogExpeditionRegister.gevAvatarTab",
                 "ExpeditionSelectCardGridItem.gevClicked#1");
@@ -40,11 +44,12 @@ namespace Pelteto.Tests
             // Half an hour later: Hero's expedition comes back with the region's exp and gold.
             GameServerStandIn.FinishExpeditionsForTest("Hero");
             uint gold = Account.instance.gold;
+            ulong exp = Account.instance.activeAvatar.currentExperience;
             screen = touch("DialogExpedition.gevReceive 1");
             Assert.Contains("title: Expedition complete", screen);
             Assert.Contains("exp: 100\ngold: 500", screen);
             Assert.Equal(gold + 500, Account.instance.gold);
-            Assert.Equal(100ul, Account.instance.activeAvatar.currentExperience);
+            Assert.Equal(exp + 100, Account.instance.activeAvatar.currentExperience);
             Assert.Single(Account.instance.expeditions);
         }
 
