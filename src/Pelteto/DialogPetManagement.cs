@@ -123,9 +123,9 @@ namespace Pelteto
 				}
 				Debug.Log(string.Format("Pet {0} {1}", petData.petId, slot < 0 ? "taken off" : "equipped in slot " + slot));
 				updateContents();
-				if (null != _tooltipObject && _tooltipObject.activeSelf)
+				if (null != _tooltipObject)
 				{
-					_tooltipObject.GetComponent<PetToolTip>().openTooltip(_selectedPet, PetToolTipType.PetInventory);
+					_tooltipObject.GetComponent<PetToolTip>().gevClose();
 				}
 				if (MonoSingleton<SquareManager>.hasInstance())
 				{
@@ -134,7 +134,7 @@ namespace Pelteto
 			});
 		}
 
-		// The pet of the open tooltip into slot 1 (main) or 2 (sub).
+		// The pet of the tooltip last opened into slot 1 (main) or 2 (sub); the tooltip closes.
 		public void gevEquip(int slot)
 		{
 			if (null != _selectedPet)

@@ -3,8 +3,7 @@ using Xunit;
 
 namespace Pelteto.Tests
 {
-    // A pet equipped from the pet management screen, and an expedition's region opened by its stages played from the host,
-    // as the README runs them.
+    // A pet equipped from the pet management screen, as the README runs it, and the rules under it.
     public class Growth3Tests : HostRun
     {
         static string lobby()
