@@ -169,7 +169,8 @@ namespace Host
                     if (scene == "Lobby") Square(square);
                     else GuildHall(square.guildHallItemController);
                     Music(scene == "Lobby" ? "BGMs_Lobby_001" : "BGMs_GuildHall_001");
-                    EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby));
+                    // The lobby's screen sits in a UI root (the popups its parts open, as the invitation's matcher, go there).
+                    EngineLoop.CreateSceneObject("Lobby", typeof(LobbySceneController), typeof(DialogLobby), typeof(UIRoot));
                     EngineLoop.CreateSceneObject("DialogEventManager", typeof(DialogEventManager));
                     EngineLoop.CreateSceneObject("FishingSpot", typeof(FishingController));
                     Chat();

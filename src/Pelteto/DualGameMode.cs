@@ -81,11 +81,21 @@ namespace Pelteto
 
         /// <summary>
         /// The room records the result; the record asked again, the result is shown and the player goes back to the PvP menu.
+        /// A friendly duel counts for no record: its result is shown and the player goes back to the square.
         /// </summary>
         void matchFinished(PlayResult result)
         {
             MonoSingleton<MultiPlayManager>.instance.pvpFinished(result, recorded =>
             {
+                if (StageType.isFriendlyDual(MonoSingleton<SceneManager>.instance.currentStageType))
+                {
+                    string key = recorded == PlayResult.win ? "txt_msg_friendlydual_won_1" : "txt_msg_friendlydual_lost_1";
+                    MonoSingleton<CommonMessageBox>.instance.showOk(string.Format(L10n.getText(key), pvpPlayer.nickname), action =>
+                    {
+                        _playManager.quit(SceneType.Lobby, SceneSubType.None);
+                    });
+                    return;
+                }
                 var account = Account.instance;
                 account.reqMyPvPRank(() =>
                 {

@@ -1477,7 +1477,7 @@ namespace Pelteto
             {
                 sceneCode = (DataCode.Value)PropertyTable.getUint32("code.scene.pvp");
             }
-            MonoSingleton<SceneManager>.instance.loadPlayScene(sceneCode);
+            MonoSingleton<SceneManager>.instance.loadPlayScene(sceneCode, MonoSingleton<MultiPlayManager>.instance.stageType);
         }
 
         public List<BuffInfo> getBuffList()

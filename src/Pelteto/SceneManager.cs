@@ -72,11 +72,12 @@ namespace Pelteto
         /// <summary>
         /// Play scenes always go through the loading scene.
         /// </summary>
-        public void loadPlayScene(DataCode.Value sceneCode)
+        public void loadPlayScene(DataCode.Value sceneCode, StageType.Value stageType = StageType.Value.Unknown)
         {
             SceneTemplate template = SceneTable.instance.getTemplate(sceneCode);
             _currentSceneCode = sceneCode;
-            _currentStageType = template.stageType;
+            // A multiplayer match plays its room's stage type (a friendly duel in the PvP arena).
+            _currentStageType = stageType != StageType.Value.Unknown ? stageType : template.stageType;
             _currentSceneType = StageType.isTutorial(template.stageType) ? SceneType.Tutorial : SceneType.ScenarioStage;
             loadScene(template.entry.asset_name, true, null);
         }

@@ -80,6 +80,7 @@ namespace StandIns
                 listener?.Close();
                 listener = null;
                 queue.Clear();
+                friendlyWaits.Clear();
                 rooms.Clear();
                 lobbies.Clear();
                 roomRaids.Clear();
@@ -134,7 +135,10 @@ namespace StandIns
             }
             catch (WebSocketException) { }
             lock (gate)
+            {
                 queue.Remove(link);
+                friendlyWaits.Remove(link);
+            }
             CloseLobby(link);
         }
 
@@ -164,6 +168,9 @@ namespace StandIns
                     }
                     else
                         await Pair(new[] { link }, pair.Value.opponent);
+                    break;
+                case "friendly.match.request":
+                    await FriendlyMatch(link, json);
                     break;
                 case "raid.lobby.make":
                 case "raid.kick":

@@ -103,15 +103,15 @@ namespace Pelteto.Tests
             // The sender fields are left empty: the chat server names the link's player.
             var whisper = new SimpleJson.JsonObject { { "cmd", "whisper" }, { "fromAccountId", 0 }, { "fromNickname", "" }, { "fromAvatarId", 0 },
                 { "fromAvatarCode", 16908288 }, { "toNickname", "Hero" }, { "content", "right here" } };
-            wren.request("connector.entryHandler.broadcastToChatServers", whisper, answer => { });
+            wren.chat.request("connector.entryHandler.broadcastToChatServers", whisper, answer => { });
             screen = touch("screen");
             Assert.Contains("nickName: From [5CFF29]Wren[-]\nmessage: right here", screen);
-            wren.disconnect();
+            wren.chat.disconnect();
         }
 
         // Another guest of the game server with one avatar, on chat through a Pomelo link of its own; whispers to it are
-        // kept and answered as the game answers them.
-        static Pomelo.DotNetClient.PomeloClient otherPlayerOnChat(string name, System.Collections.Generic.List<SimpleJson.JsonObject> whispers)
+        // kept and answered as the game answers them. With its game session, account and avatar.
+        internal static (Pomelo.DotNetClient.PomeloClient chat, string session, ulong accountId, ulong avatarId) otherPlayerOnChat(string name, System.Collections.Generic.List<SimpleJson.JsonObject> whispers)
         {
             string url = Url.getGameServerUrl();
             var http = new System.Net.Http.HttpClient();
@@ -143,7 +143,7 @@ namespace Pelteto.Tests
                     { "fromAccountId", ulong.Parse(accountId) }, { "fromNickname", name }, { "to", message["fromAccountId"] } }, answer => { });
             });
             touch("screen");
-            return chat;
+            return (chat, session, ulong.Parse(accountId), ulong.Parse(avatarId));
         }
 
         [Fact]

@@ -34,6 +34,7 @@ namespace Pelteto.Multi
 
         public bool isConnected { get; private set; }
         public DataCode.Value sceneCode { get { return _sceneCode; } }
+        public StageType.Value stageType { get { return _stageType; } }
         public bool isHost { get; private set; }
         public bool isNetworkOverloaded { get { return _sentInLastWindow > OverloadMessagesPerSecond; } }
 
