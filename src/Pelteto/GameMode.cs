@@ -302,10 +302,29 @@ namespace Pelteto
         }
 
         /// <summary>
-        /// The local player died: the stage is lost and the player goes back to the world map.
+        /// A multiplayer raid lost: the room closes with nothing given, and the player goes back to the raid screen.
+        /// </summary>
+        void raidFailed()
+        {
+            MonoSingleton<MultiPlayManager>.instance.raidFailed(() =>
+            {
+                MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_raid_failed"), (action) =>
+                {
+                    _playManager.quit(SceneType.Lobby, SceneSubType.RaidMenu);
+                });
+            });
+        }
+
+        /// <summary>
+        /// The local player died: the stage is lost and the player goes back to the world map (a raid's to the raid screen).
         /// </summary>
         public virtual void stageFailed()
         {
+            if (MonoSingleton<SceneManager>.instance.isMultiPlayRaid)
+            {
+                raidFailed();
+                return;
+            }
             // A tutorial stage lost gives the lent party back before the player leaves.
             if (MonoSingleton<SceneManager>.instance.isTutorial)
             {

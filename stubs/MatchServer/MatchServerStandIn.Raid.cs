@@ -33,11 +33,7 @@ namespace StandIns
                 roomRaids.TryGetValue(room.Id, out raidCode);
             var reward = GameServerStandIn.RaidFinished(link.Session, link.Avatar, raidCode);
             if (reward == null) { await link.Send("error", new { errorCode = GameErrors.NotInMatchQueue }); return; }
-            lock (gate)
-            {
-                rooms.Remove(room.Id);
-                roomRaids.Remove(room.Id);
-            }
+            CloseRaidRoom(room);
             Console.WriteLine("MatchServerStandIn: raid room " + room.Id + " won, avatar " + link.Avatar + " given " + reward.ToString(Newtonsoft.Json.Formatting.None));
             await link.Send("raid.finish", reward);
         }

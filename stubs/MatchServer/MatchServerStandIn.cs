@@ -266,6 +266,9 @@ namespace StandIns
                 case "raid.finish":
                     await RaidFinish(link, room);
                     break;
+                case "raid.fail":
+                    await RaidFail(link, room);
+                    break;
                 case "ping":
                     break;
                 default:

@@ -138,5 +138,31 @@ namespace Pelteto.Tests
             Assert.Null(receive(match));
             wren.chat.disconnect();
         }
+
+        [Fact]
+        public void a_raid_whose_party_falls_gives_nothing_and_goes_back_to_the_raid_screen()
+        {
+            touch("input langPopupList en", "gevLanguageChanged");
+            enterLobby();
+            var avatar = Account.instance.activeAvatar;
+            ulong exp = avatar.currentExperience;
+            uint coins = Account.instance._raidCoin;
+            // The hard goblin king raid (his boss at level 40), its party full and started; the king strikes the party down.
+            string screen = touch("DialogMenuManager.openRaid", "HelpPage.gevClose", "MultiPlayRaidStageButtonItem.gevClicked#2");
+            Assert.Contains("monsterName: Goblin King", screen);
+            touch("DialogMultiPlayRaid.gevEnter", "DialogMultiPlayRaidLobby.gevStartMatching");
+            Assert.Equal((DataCode.Value)838862451, MonoSingleton<SceneManager>.instance.currentSceneCode);
+            screen = touch("wait 90");
+            Assert.True(PlayManager.instance.localPlayer.isDead());
+            Assert.Contains("The party fell. The raid has failed: no reward.", screen);
+            Assert.False(MonoSingleton<MultiPlayManager>.instance.isConnected);
+
+            screen = touch("gevOk");
+            Assert.Contains("raidScore: 0", screen);
+            Assert.Equal(exp, Account.instance.activeAvatar.currentExperience);
+            Assert.Equal(coins, Account.instance._raidCoin);
+            // The room closed, its raiders wait for a party again.
+            Assert.Contains("memberNames4: Tamsin", touch("DialogMultiPlayRaid.gevEnter"));
+        }
     }
 }

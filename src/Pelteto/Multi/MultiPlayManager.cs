@@ -31,6 +31,7 @@ namespace Pelteto.Multi
         private float _windowStart;
         private Action<PlayResult> _onPvPRecorded;
         private Action<RaidReward.PersonalReward> _onRaidRewarded;
+        private Action _onRaidFailed;
 
         public bool isConnected { get; private set; }
         public DataCode.Value sceneCode { get { return _sceneCode; } }
@@ -135,6 +136,15 @@ namespace Pelteto.Multi
         }
 
         /// <summary>
+        /// Reports the raid party's defeat; the room closes with nothing given, and the link with it.
+        /// </summary>
+        public void raidFailed(Action onClosed)
+        {
+            _onRaidFailed = onClosed;
+            send("{\"method\":\"raid.fail\"}");
+        }
+
+        /// <summary>
         /// Runs every frame: counts the messages sent in each second for the overload check.
         /// </summary>
         public void tick()
@@ -219,6 +229,15 @@ namespace Pelteto.Multi
                 if (rewarded != null)
                 {
                     rewarded(JsonUtil.fromJson<RaidReward.PersonalReward>(msg.value));
+                }
+                break;
+            case "raid.fail":
+                disconnect();
+                Action failed = _onRaidFailed;
+                _onRaidFailed = null;
+                if (failed != null)
+                {
+                    failed();
                 }
                 break;
             case "ping":

@@ -1,6 +1,9 @@
 // Stand-in for the match server's friendly duels (MatchingManager's "friendly.match.request", FriendlyMatchRequest): the two
 // players of an invitation each ask for the other; the second request pairs them in one room, as a PvP match of two players.
 // A request waits until its player's link closes (FriendlyDualMatcher disconnects when it times out or is cancelled).
+// And a raid room's end: won (MatchServerStandIn.Raid.cs) or lost ("raid.fail": nothing given), the room closes and its
+// raiders wait for a party again.
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -31,6 +34,25 @@ namespace StandIns
                 friendlyWaits.Remove(other);
             }
             await Pair(new[] { other, link }, null);
+        }
+
+        // The raid party fell: no share from the game server, the room closed.
+        static async Task RaidFail(Link link, Room room)
+        {
+            CloseRaidRoom(room);
+            Console.WriteLine("MatchServerStandIn: raid room " + room.Id + " lost, avatar " + link.Avatar + " given nothing");
+            await link.Send("raid.fail", "");
+        }
+
+        static void CloseRaidRoom(Room room)
+        {
+            lock (gate)
+            {
+                rooms.Remove(room.Id);
+                roomRaids.Remove(room.Id);
+            }
+            foreach (var raider in room.Raiders)
+                GameServerStandIn.RaidRaiderFree((ulong)raider["avatarInfo"]["avatarId"]);
         }
     }
 }
