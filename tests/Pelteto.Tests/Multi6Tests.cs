@@ -89,7 +89,8 @@ namespace Pelteto.Tests
             send(game, new { method = "login", roomId = (uint)room["roomId"], secret = (uint)room["secret"], accountId = wren.accountId, avatarId = wren.avatarId, sceneCode = 0, autoSkill = false, userInfo });
             send(game, new { method = "loaded" });
             send(game, new { method = "ready" });
-            _ = Task.Run(() => { while (receive(game) != null || game.State == WebSocketState.Open) { } });
+            // Wren's game takes what the room relays (Hero's sync messages) until the room ends.
+            _ = Task.Run(async () => { try { while (true) await game.ReceiveAsync(new byte[64 * 1024], CancellationToken.None); } catch (Exception) { } });
             uint pvpScore = Account.instance.pvpRankInfo == null ? 0 : Account.instance.pvpRankInfo.score;
             screen = touch("wait 60");
             Assert.Contains("You won the friendly duel against Wren!", screen);
