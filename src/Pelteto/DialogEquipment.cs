@@ -189,7 +189,7 @@ namespace Pelteto
 
         public void createDialogExpPotion()
         {
-            activate<DialogExpPotion>(ref _expPotionObject, "DialogExpPotion", cachedTransform);
+            activate<DialogExpPotion>(ref _expPotionObject, "DialogExpPotion", cachedTransform).open(_currentAvatar, () => { reloadAvatar(_currentAvatar.dataCode); refreshTeamInfoView(); });
         }
 
         public void goToJobChange()

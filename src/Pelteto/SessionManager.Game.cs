@@ -1156,6 +1156,16 @@ namespace Pelteto
             RequestPut (url, null, callback, true);
         }
 
+        public void useExpPotion( AccountId accountId, AvatarId avatarId, int supporterId, ItemId itemId, int count, Action<RequestResultCode, ExpPotionResult, Action> callback )
+        {
+            _formFields.Clear ();
+            _formFields.Add (new KeyValue ("avatar_id", avatarId.ToString()));
+            _formFields.Add (new KeyValue ("supporter_id", supporterId.ToString()));
+            _formFields.Add (new KeyValue ("count", count.ToString()));
+            string url = string.Format ("{0}/game/accounts/{1}/items/{2}/exp_potion", Url.getGameServerUrl (), accountId, itemId);
+            RequestPut (url, _formFields, callback, true);
+        }
+
         public void useServiceCoupon( AccountId accountId, string couponCode, Action<RequestResultCode, CouponUseResult, Action> callback )
         {
             _formFields.Clear ();

@@ -44,10 +44,10 @@ namespace StandIns
         // Welcome posts in the post box (item code, count): raid tickets and gold, for the post job.
         static readonly (uint itemCode, int count)[] StartPosts = { (151584769, 3), (151650305, 1000) };
         // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, a mythic plate with its myth option,
-        // fatigue candies (code.fatigue), weapon, armor and accessory shards for an enchant and the myth option, and festival
-        // coins for the event shop.
+        // fatigue candies (code.fatigue), weapon, armor and accessory shards for an enchant and the myth option, festival
+        // coins for the event shop, and small and large exp potions.
         public static readonly (uint code, int count)[] StartItems =
-            { (33686704, 1), (33883312, 1), (33621169, 1), (33883313, 1), (151453697, 3), (151060481, 10), (151060482, 5), (151060483, 5), (151324074, 20) };
+            { (33686704, 1), (33883312, 1), (33621169, 1), (33883313, 1), (151453697, 3), (151060481, 10), (151060482, 5), (151060483, 5), (151324074, 20), (151257089, 5), (151257090, 3) };
         // Its prefix bag: two scrolls of grade 1 and one of grade 2 (prefix_table).
         public static readonly uint[] StartPrefixes = { 167773360, 167773361, 167773362 };
         // Its costumes: a swordsman's and an archer's festival garb (costume_table).

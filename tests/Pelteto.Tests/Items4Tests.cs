@@ -1,0 +1,75 @@
+using StandIns;
+using Xunit;
+
+namespace Pelteto.Tests
+{
+    // Exp potions from the character screen's info tab (CharacterStatusView, DialogExpPotion with a row a potion), as the README runs it.
+    public class Items4Tests : HostRun
+    {
+        const string OpenInfo = "DialogMenuManager.openInventory 16842752 NormalParty1 InfoTab";
+        const DataCode.Value SmallPotion = (DataCode.Value)151257089, LargePotion = (DataCode.Value)151257090;
+
+        [Fact]
+        public void potions_chosen_over_the_rows_are_used_on_the_avatar_which_levels_up()
+        {
+            enterLobby();
+            string screen = touch(OpenInfo, "CharacterStatusView.gevOpenExpPotionDialog");
+            Assert.Contains("name: " + L10n.getDataCodeName(SmallPotion), screen);
+            Assert.Contains("name: " + L10n.getDataCodeName(LargePotion), screen);
+
+            screen = touch("ExpPotionItem.gevMaximumButton", "ExpPotionItem.gevPlusButton#2");
+            Assert.Contains("countLabel: 6 / 999", screen);
+            Assert.Contains("expLabel: " + L10n.getText("txt_ui_exp_gain") + " + 1,000", screen);
+
+            screen = touch("DialogExpPotion.gevUse");
+            Assert.Contains("messageLabel: " + string.Format(L10n.getText("txt_msg_exppotion_result"), 1000, 5), screen);
+            Assert.Equal(1000ul, Account.instance.activeAvatar.currentExperience);
+            Assert.Equal(0, Account.instance.inventory.getItemAmount(SmallPotion));
+            Assert.Equal(2, Account.instance.inventory.getItemAmount(LargePotion));
+            Assert.Contains("expLabel: 1,000", screen);
+
+            // The server kept it: back in the lobby the avatar is level 5.
+            touch("gevOk", "gevChangePlayAvatar", "UICharacterSelect.gevStart");
+            Assert.Equal(5, Account.instance.activeAvatar.currentLevel);
+        }
+
+        [Fact]
+        public void potions_used_on_a_supporter_raise_the_supporters_exp()
+        {
+            enterLobby();
+            DataCode.Value guard = (DataCode.Value)67441665;
+            touch("DialogMenuManager.openInventory 67441665 NormalParty1 InfoTab", "CharacterStatusView.gevOpenExpPotionDialog", "ExpPotionItem.gevPlusButton#2", "DialogExpPotion.gevUse");
+            Assert.Equal(500ul, Account.instance.getSupporter(guard).currentExperience);
+            Assert.Equal(0ul, Account.instance.activeAvatar.currentExperience);
+            Assert.Equal(2, Account.instance.inventory.getItemAmount(LargePotion));
+        }
+
+        // The rows share one cap (count.max.exp.potion): once the first takes it all, the second adds none.
+        [Fact]
+        public void the_count_over_all_rows_is_capped()
+        {
+            touch("gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
+            GameServerStandIn.GiveItemForTest("Hero", 151257089, 0, 1000);
+            touch("UICharacterSelect.gevStart");
+            string screen = touch(OpenInfo, "CharacterStatusView.gevOpenExpPotionDialog", "ExpPotionItem.gevMaximumButton", "ExpPotionItem.gevPlusButton#2");
+            Assert.Contains("messageLabel: " + L10n.getText("txt_msg_exppotion_max"), screen);
+            Assert.Contains("countLabel: 999 / 999", screen);
+        }
+
+        // The server takes only exp potions, and no more than the bag holds.
+        [Theory]
+        [InlineData(151257089u, 6)]
+        [InlineData(151453697u, 1)]
+        public void the_server_refuses_more_potions_than_held_or_another_item(uint code, int count)
+        {
+            enterLobby();
+            int error = 0;
+            InventoryItem item = Account.instance.inventory.getItem((DataCode.Value)code);
+            MonoSingleton<SessionManager>.instance.useExpPotion(Account.instance.id, Account.instance.activeAvatar.id, 0, item.itemId, count, (r, value, retry) => error = r.errorCode);
+            touch("screen");
+            Assert.Equal((20 << 24) + 1203, error);
+            touch("gevChangePlayAvatar", "UICharacterSelect.gevStart");
+            Assert.Equal(0ul, Account.instance.activeAvatar.currentExperience);
+        }
+    }
+}
