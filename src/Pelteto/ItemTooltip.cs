@@ -428,7 +428,7 @@ namespace Pelteto
             CostumeItem costume = _item as CostumeItem;
             if (costume != null && _openCostumeEnhance != null)
             {
-                _openCostumeEnhance().open(costume);
+                _openCostumeEnhance().open(costume, upgraded => { _item = upgraded; onEnhanced(true); });
             }
         }
 

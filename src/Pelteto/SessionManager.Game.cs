@@ -1281,6 +1281,12 @@ namespace Pelteto
             RequestPut (url, _formFields, callback, true);
         }
 
+        public void upgradeCostume( AccountId accountId, ItemId itemId, Action<RequestResultCode, ItemInfo, Action> callback )
+        {
+            string url = string.Format ("{0}/game/accounts/{1}/costumes/{2}/upgrade", Url.getGameServerUrl (), accountId, (ulong)itemId);
+            RequestPut (url, null, callback, true);
+        }
+
         public void confirmPrefix( AccountId accountId, PrefixId prefixId, Action<RequestResultCode, PublicResult, Action> callback )
         {
             string url = string.Format ("{0}/game/accounts/{1}/prefixes/{2}/confirm", Url.getGameServerUrl (), accountId, (ulong)prefixId);

@@ -1,5 +1,6 @@
-// Stand-in for the game server: exp potions of the bag used on an avatar or a supporter; answered from GameState in the
-// protocol's JSON shape, from the client's own consumable_item_table and exp_table.
+// Stand-in for the game server: exp potions of the bag used on an avatar or a supporter, a costume upgraded to the next grade
+// of its group; answered from GameState in the protocol's JSON shape, from the client's own consumable_item_table, exp_table
+// and costume_table.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +13,18 @@ namespace StandIns
         static readonly (string method, string path, Func<Call, object> answer)[] items4Routes =
         {
             ("PUT", "/game/accounts/{account}/items/{item}/exp_potion", UseExpPotion),
+            ("PUT", "/game/accounts/{account}/costumes/{costume}/upgrade", UpgradeCostume),
         };
+
+        // The currencies' consumable item codes (9 << 24 | type << 16 | 1: Gold 10, Cash 11, SubCash 12).
+        const uint GoldCode = 151650305, CashCode = 151715841, SubCashCode = 151781377;
+
+        // A test's own call: the account's gold set, as if spent elsewhere.
+        public static void SetGoldForTest(string avatarName, uint gold)
+        {
+            lock (gate)
+                state.Accounts.First(a => a.Avatars.Any(v => v.Name == avatarName)).Gold = gold;
+        }
 
         // The exp one potion gives (effect_code_2) of each exp potion of consumable_item_table (type 4: 9 << 24 | 4 << 16 | index).
         static readonly Lazy<Dictionary<uint, ulong>> potionExp = new Lazy<Dictionary<uint, ulong>>(() =>
@@ -50,6 +62,34 @@ namespace StandIns
             if ((int)item["itemCount"] == 0)
                 a.Bag.Remove(item);
             return new { avatarId = group == 0 ? avatarId : 0, supporterId = group, useList = new[] { new { uid = (ulong)item["uid"], use = count } }, level, addExp = exp, resultExp };
+        }
+
+        // ItemInfo of a costume of the account upgraded: its code becomes the next grade's (code + 1, CostumeCode), paid with
+        // costume_table's two upgrade costs of its grade (gold, cash, sub-cash or a bag item); refused when one is short.
+        static object UpgradeCostume(Call c)
+        {
+            AccountRecord a = c.Own();
+            ulong id = c.Number(c.Path["costume"]);
+            JObject costume = a.Costumes.Find(x => (ulong)x["uid"] == id) ?? throw new Refusal(404, GameErrors.CostumeNotOwned);
+            var rows = Table("tables/costume_table", "costume_template").ToDictionary(r => (uint)r.Attribute("costume_code"));
+            uint code = (uint)costume["itemCode"];
+            if (!rows.TryGetValue(code + 1, out var next))
+                throw new Refusal(400, GameErrors.CostumeAtTop);
+            var costs = new[] { 1, 2 }.Select(i => (payment: (uint)rows[code].Attribute("upgrade_payment_method_" + i), cost: (uint)rows[code].Attribute("upgrade_cost_" + i)))
+                .Where(p => p.payment != 0 && p.cost > 0).ToList();
+            JObject Stack(uint payment) => a.Bag.Find(i => (uint)i["itemCode"] == payment);
+            uint Left(uint payment) => payment == GoldCode ? a.Gold : payment == CashCode ? a.Cash : payment == SubCashCode ? a.SubCash : (uint)((int?)Stack(payment)?["itemCount"] ?? 0);
+            if (costs.Any(p => Left(p.payment) < p.cost))
+                throw new Refusal(400, GameErrors.NotEnoughGold);
+            foreach (var (payment, cost) in costs)
+            {
+                if (payment == GoldCode) a.Gold -= cost;
+                else if (payment == CashCode) a.Cash -= cost;
+                else if (payment == SubCashCode) a.SubCash -= cost;
+                else Stack(payment)["itemCount"] = (int)Stack(payment)["itemCount"] - (int)cost;
+            }
+            costume["itemCode"] = (uint)next.Attribute("costume_code");
+            return costume;
         }
     }
 }

@@ -71,5 +71,43 @@ namespace Pelteto.Tests
             touch("gevChangePlayAvatar", "UICharacterSelect.gevStart");
             Assert.Equal(0ul, Account.instance.activeAvatar.currentExperience);
         }
+
+        // The costume upgrade (Dialog_Costume_New, the costume's tooltip, CostumeEnhance) from the costume screen.
+        const string OpenUpgrade = "DialogMenuManager.openCostumeMenu", Garb = "InventoryItemIcon.OnClick#1";
+
+        [Fact]
+        public void a_worn_costume_upgraded_for_gold_becomes_the_next_grade_which_is_the_top()
+        {
+            enterLobby();
+            touch(OpenUpgrade, Garb, "ItemTooltip.gevEquip");
+            string screen = touch(Garb, "ItemTooltip.gevEnhance");
+            Assert.Contains("costumeName: " + L10n.getDataCodeName((DataCode.Value)419750401), screen);
+            Assert.Contains("costLabels1: 5,000", screen);
+
+            screen = touch("CostumeEnhance.gevEnhance");
+            Assert.Contains("costumeName: " + L10n.getDataCodeName((DataCode.Value)419750402), screen);
+            Assert.Equal(95000u, Account.instance.gold);
+            Assert.Equal((DataCode.Value)419750402, Account.instance.activeAvatar.currentCostumeItem.itemCode);
+            Assert.True(Account.instance.activeAvatar.currentCostumeItem.isUpgraded);
+
+            screen = touch("CostumeEnhance.gevEnhance");
+            Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1272)), screen);
+
+            // The server kept it: the costume list asked again holds the upgraded garb, still worn.
+            touch("gevOk", "gevChangePlayAvatar", "UICharacterSelect.gevStart", OpenUpgrade);
+            Assert.Equal((DataCode.Value)419750402, Account.instance.costumeInventory.getCostumeFromInventory(1250).itemCode);
+            Assert.Equal((DataCode.Value)419750402, Account.instance.activeAvatar.currentCostumeItem.itemCode);
+        }
+
+        [Fact]
+        public void the_upgrade_is_refused_without_the_gold_it_costs()
+        {
+            touch("gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
+            GameServerStandIn.SetGoldForTest("Hero", 4999);
+            touch("UICharacterSelect.gevStart");
+            string screen = touch(OpenUpgrade, Garb, "ItemTooltip.gevEnhance", "CostumeEnhance.gevEnhance");
+            Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1005)), screen);
+            Assert.Equal((DataCode.Value)419750401, Account.instance.costumeInventory.getCostumeFromInventory(1250).itemCode);
+        }
     }
 }
