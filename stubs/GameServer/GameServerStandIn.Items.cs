@@ -242,16 +242,21 @@ namespace StandIns
             return new { equips, unequips };
         }
 
-        // ItemBase of the item taken off into the bag, which must have room for it.
+        // ItemBase of the item taken off into the bag, which must have room for it. A supporter has no avatar id (0, as
+        // EquipController.reqUnEquip sends it): the item comes off the account's supporter that wears it.
         static object Unequip(Call c)
         {
-            AvatarRecord avatar = c.Avatar();
-            AccountRecord a = c.Session;
+            bool supporter = c.Number(c.Path["avatar"]) == 0;
+            AvatarRecord avatar = supporter ? null : c.Avatar();
+            AccountRecord a = c.Own();
             ulong id = c.Number(c.Path["item"]);
-            JObject worn = avatar.Equipments.Find(e => (ulong)e["uid"] == id) ?? throw new Refusal(404, GameErrors.ItemNotFound);
+            JObject worn = (supporter ? a.Supporters.SelectMany(s => s["equipments"]).Cast<JObject>() : avatar.Equipments).FirstOrDefault(e => (ulong)e["uid"] == id) ?? throw new Refusal(404, GameErrors.ItemNotFound);
             if (a.Bag.Count(i => ItemRules.IsEquipment((uint)i["itemCode"])) >= BagSize(c.State, a))
                 throw new Refusal(400, GameErrors.InventoryFull);
-            avatar.Equipments.Remove(worn);
+            if (supporter)
+                worn.Remove();
+            else
+                avatar.Equipments.Remove(worn);
             worn["slot"] = -1;
             a.Bag.Add(worn);
             return new { itemId = id, itemDataCode = (uint)worn["itemCode"] };

@@ -1,6 +1,6 @@
 // Stand-in for the game server: exp potions of the bag used on an avatar or a supporter, a costume upgraded to the next grade
-// of its group; answered from GameState in the protocol's JSON shape, from the client's own consumable_item_table, exp_table
-// and costume_table.
+// of its group, equipment put on a supporter; answered from GameState in the protocol's JSON shape, from the client's own
+// consumable_item_table, exp_table, costume_table and npc_table.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +14,7 @@ namespace StandIns
         {
             ("PUT", "/game/accounts/{account}/items/{item}/exp_potion", UseExpPotion),
             ("PUT", "/game/accounts/{account}/costumes/{costume}/upgrade", UpgradeCostume),
+            ("PUT", "/game/accounts/{account}/supporters/{code}/equipments", EquipSupporter),
         };
 
         // The currencies' consumable item codes (9 << 24 | type << 16 | 1: Gold 10, Cash 11, SubCash 12).
@@ -90,6 +91,40 @@ namespace StandIns
             }
             costume["itemCode"] = (uint)next.Attribute("costume_code");
             return costume;
+        }
+    
+
+        // EquipResult: each bag item put on the account's supporter in its slot, as on an avatar (Equip); a weapon only of the
+        // npc's own use types (npc_table mainWeapon_useType, subWeapon_useType); what the slot held goes back to the bag.
+        static object EquipSupporter(Call c)
+        {
+            AccountRecord a = c.Own();
+            JObject supporter = Supporter(c);
+            JArray worn = (JArray)supporter["equipments"];
+            var npc = Table("tables/npc_table", "npc_template").First(r => (uint)r.Attribute("npc_code") == (uint)supporter["npcCode"]);
+            var equips = new List<object>();
+            var unequips = new List<ulong>();
+            foreach (JObject want in JArray.Parse(c.Field("equips")).Cast<JObject>())
+            {
+                JObject item = BagItem(a, (ulong)want["itemId"]);
+                int slot = (int)want["slot"];
+                var row = ItemRules.Equip((uint)item["itemCode"]) ?? throw new Refusal(400, GameErrors.CannotEquip);
+                if (!ItemRules.Slots(row.type).Contains(slot) || row.type <= 100 && row.type != (int)npc.Attribute("mainWeapon_useType") && row.type != (int)npc.Attribute("subWeapon_useType"))
+                    throw new Refusal(400, GameErrors.CannotEquip);
+                JToken old = worn.FirstOrDefault(e => (int)e["slot"] == slot);
+                if (old != null)
+                {
+                    old.Remove();
+                    old["slot"] = -1;
+                    a.Bag.Add((JObject)old);
+                    unequips.Add((ulong)old["uid"]);
+                }
+                a.Bag.Remove(item);
+                item["slot"] = slot;
+                worn.Add(item);
+                equips.Add(new { itemId = (ulong)item["uid"], slot });
+            }
+            return new { equips, unequips };
         }
     }
 }

@@ -109,5 +109,24 @@ namespace Pelteto.Tests
             Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1005)), screen);
             Assert.Equal((DataCode.Value)419750401, Account.instance.costumeInventory.getCostumeFromInventory(1250).itemCode);
         }
+
+        // Equipment on a supporter (the guard) from its bag tab: gear fits every supporter, a weapon only its npc's use types.
+        [Fact]
+        public void a_supporter_wears_and_takes_off_gear_and_is_refused_a_weapon_it_does_not_use()
+        {
+            enterLobby();
+            Supporter guard() => Account.instance.getSupporter((DataCode.Value)67441665);
+            string screen = touch("DialogMenuManager.openInventory 67441665 NormalParty1 BagTab", "gevCategoryDefence", "GridItemClick.OnClick#1", "ItemTooltip.gevEquip");
+            Assert.NotNull(guard().getEquippedItem(EquipSlot.Value.Armor));
+            Assert.Contains("itemsCount: 3/100", screen);
+
+            screen = touch("gevArmor", "ItemTooltip.gevEquip");
+            Assert.Null(guard().getEquippedItem(EquipSlot.Value.Armor));
+            Assert.Contains("itemsCount: 4/100", screen);
+
+            screen = touch("gevCategoryWeapon", "GridItemClick.OnClick#1", "ItemTooltip.gevEquip");
+            Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1201)), screen);
+            Assert.Null(guard().getEquippedItem(EquipSlot.Value.MainWeapon));
+        }
     }
 }
