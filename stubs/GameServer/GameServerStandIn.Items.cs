@@ -1,5 +1,5 @@
 // Stand-in for the game server: the account's bag (equipments and consumables), equipping on an avatar, use, lock, sell,
-// bag expansion, enchant, myth options, the prefix bag and the equipment catalog; answered from GameState in the protocol's JSON shape.
+// bag expansion, enchant, myth options, the prefix bag and the equipment and supporter catalogs; answered from GameState in the protocol's JSON shape.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -155,7 +155,9 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/items/{item}/lock", LockItem),
             ("PUT", "/game/accounts/{account}/items/{item}/sell", SellItem),
             ("PUT", "/game/accounts/{account}/items/{item}/enchant", Enchant),
-            ("GET", "/game/accounts/{account}/catalog", c => new { list = c.Own().Catalog.Select(code => new { dataCode = code, supporterId = 0, hasReward = 0 }).ToList() }),
+            // The equipment catalog, and the supporter catalog: the groups of the supporters held.
+            ("GET", "/game/accounts/{account}/catalog", c => new { list = c.Own().Catalog.Select(code => new { dataCode = code, supporterId = 0, hasReward = 0 })
+                .Concat(c.Own().Supporters.Select(s => (int)((uint)s["npcCode"] >> 8 & 0xFFFF)).Distinct().Select(g => new { dataCode = 0u, supporterId = g, hasReward = 0 })).ToList() }),
             ("PUT", "/game/accounts/{account}/items/{item}/myth/option", MythChangeOption),
             ("PUT", "/game/accounts/{account}/items/{item}/myth/amplification", MythAmplification),
             ("GET", "/game/accounts/{account}/prefixes", c => new { list = c.Own().Prefixes }),

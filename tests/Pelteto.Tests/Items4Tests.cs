@@ -128,5 +128,23 @@ namespace Pelteto.Tests
             Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1201)), screen);
             Assert.Null(guard().getEquippedItem(EquipSlot.Value.MainWeapon));
         }
+
+        // The supporter catalog (DialogCatalogMenu, DialogSupporterCatalog, DialogSupporterDetail): a card a supporter group of
+        // npc_table, the groups held in the account's catalog; the scout, not held, touched shows its detail.
+        [Fact]
+        public void the_supporter_catalog_shows_each_group_and_a_touched_one_in_detail()
+        {
+            enterLobby();
+            DataCode.Value scout = (DataCode.Value)67454465;
+            string screen = touch("DialogMenuManager.openCatalogMenu", "DialogCatalogMenu.gevSupporterCatalog");
+            Assert.Contains("titleText: " + L10n.getText("txt_ui_supporter_catalog"), screen);
+            Assert.Contains("nameLabel: " + L10n.getDataCodeName(scout), screen);
+            Assert.NotNull(Account.instance.getSupporterCatalogData(1300));
+            Assert.Null(Account.instance.getSupporterCatalogData(1350));
+
+            screen = touch("SupporterCardItem.OnClick#3");
+            Assert.Contains("supporterName: " + L10n.getDataCodeName(scout), screen);
+            Assert.Contains("desc: " + L10n.getDataCodeDesc(scout), screen);
+        }
     }
 }
