@@ -146,5 +146,17 @@ namespace Pelteto.Tests
             Assert.Contains("supporterName: " + L10n.getDataCodeName(scout), screen);
             Assert.Contains("desc: " + L10n.getDataCodeDesc(scout), screen);
         }
+
+        // Stamina spent, the lobby's recharge (DialogGameInfoLobby.gevBuyFatigue) opens the shop's items, the candy among them.
+        [Fact]
+        public void the_recharge_opens_the_item_shop_once_stamina_is_spent()
+        {
+            touch("gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
+            GameServerStandIn.SetFatigueForTest("Hero", 10);
+            touch("UICharacterSelect.gevStart");
+            string screen = touch("DialogGameInfoLobby.gevBuyFatigue");
+            Assert.Contains("typeLabel: " + L10n.getText("txt_ui_shop_item"), screen);
+            Assert.Contains("itemName: " + L10n.getDataCodeName((DataCode.Value)1174406521), screen);
+        }
     }
 }
