@@ -17,9 +17,6 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/supporters/{code}/equipments", EquipSupporter),
         };
 
-        // The currencies' consumable item codes (9 << 24 | type << 16 | 1: Gold 10, Cash 11, SubCash 12).
-        const uint GoldCode = 151650305, CashCode = 151715841, SubCashCode = 151781377;
-
         // A test's own call: the account's gold set, as if spent elsewhere.
         public static void SetGoldForTest(string avatarName, uint gold)
         {
@@ -78,15 +75,16 @@ namespace StandIns
                 throw new Refusal(400, GameErrors.CostumeAtTop);
             var costs = new[] { 1, 2 }.Select(i => (payment: (uint)rows[code].Attribute("upgrade_payment_method_" + i), cost: (uint)rows[code].Attribute("upgrade_cost_" + i)))
                 .Where(p => p.payment != 0 && p.cost > 0).ToList();
+            uint gold = c.State.Rules.Property("code.gold"), cash = c.State.Rules.Property("code.cash"), subCash = c.State.Rules.Property("code.subcash");
             JObject Stack(uint payment) => a.Bag.Find(i => (uint)i["itemCode"] == payment);
-            uint Left(uint payment) => payment == GoldCode ? a.Gold : payment == CashCode ? a.Cash : payment == SubCashCode ? a.SubCash : (uint)((int?)Stack(payment)?["itemCount"] ?? 0);
+            uint Left(uint payment) => payment == gold ? a.Gold : payment == cash ? a.Cash : payment == subCash ? a.SubCash : (uint)((int?)Stack(payment)?["itemCount"] ?? 0);
             if (costs.Any(p => Left(p.payment) < p.cost))
                 throw new Refusal(400, GameErrors.NotEnoughGold);
             foreach (var (payment, cost) in costs)
             {
-                if (payment == GoldCode) a.Gold -= cost;
-                else if (payment == CashCode) a.Cash -= cost;
-                else if (payment == SubCashCode) a.SubCash -= cost;
+                if (payment == gold) a.Gold -= cost;
+                else if (payment == cash) a.Cash -= cost;
+                else if (payment == subCash) a.SubCash -= cost;
                 else Stack(payment)["itemCount"] = (int)Stack(payment)["itemCount"] - (int)cost;
             }
             costume["itemCode"] = (uint)next.Attribute("costume_code");
