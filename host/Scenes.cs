@@ -184,8 +184,8 @@ namespace Host
                     EngineLoop.CreateSceneObject("PlayerSpawnPoints", go =>
                     {
                         new GameObject("PlayerSpawnPoint").AddComponent<PlayerSpawnPoint>().transform.SetParent(go.transform, false);
-                        // The arena: the rival's spawn point across from the player's.
-                        if (scene == "Stage_PvP_Arena")
+                        // The arena (and the total war's field): the rival's spawn point across from the player's.
+                        if (scene == "Stage_PvP_Arena" || scene == "Stage_TotalWar")
                         {
                             var rival = new GameObject("RivalSpawnPoint");
                             rival.AddComponent<PlayerSpawnPoint>();
@@ -202,7 +202,7 @@ namespace Host
                                 raider.transform.position = new Vector3(x, 0f, 0f);
                             }
                     }, typeof(PlayerSpawnPoints));
-                    EngineLoop.CreateSceneObject("Hud", typeof(HudController));
+                    EngineLoop.CreateSceneObject("Hud", typeof(HudController), typeof(UIRoot));
                     Chat();
                     Music("BGM_Field_01");
                     if (scene == "Stage_Tutorial") Tutorial();

@@ -78,7 +78,8 @@ namespace Pelteto
             {
                 MonoSingleton<TutorialManager>.instance.setTemporaryPartyForBasicTutorial(true, (TutorialManager.BasicTutorialSupporterType)PropertyTable.getUint32("type.tutorial.supporters"));
             }
-            if (localPlayer == null)
+            // A total war is fought by the two accounts' supporter teams alone.
+            if (localPlayer == null && MonoSingleton<SceneManager>.instance.currentStageType != StageType.Value.TotalWar)
             {
                 spawnLocalPlayer();
             }

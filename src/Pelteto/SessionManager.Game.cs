@@ -1101,6 +1101,24 @@ namespace Pelteto
             RequestPost (url, null, callback, true);
         }
 
+        public void endTotalwar( AccountId accountId, AccountId targetId, byte difficulty, bool isWin, Action<RequestResultCode, EndTotalwarResult, Action> callback )
+        {
+            _formFields.Clear ();
+            _formFields.Add (new KeyValue ("difficulty", difficulty.ToString()));
+            _formFields.Add (new KeyValue ("win", isWin ? "1" : "0"));
+            string url = string.Format ("{0}/game/accounts/{1}/totalwar/{2}/end", Url.getGameServerUrl (), accountId, targetId);
+            RequestPost (url, _formFields, callback, true);
+        }
+
+        public void clearGuildTotalWar( AccountId accountId, AvatarId avatarId, DataCode.Value guildTotalWarCode, long totalDamage, int playTime, Action<RequestResultCode, GuildTotalWarClearResult, Action> callback )
+        {
+            _formFields.Clear ();
+            _formFields.Add (new KeyValue ("damage", totalDamage.ToString()));
+            _formFields.Add (new KeyValue ("play_time", playTime.ToString()));
+            string url = string.Format ("{0}/game/accounts/{1}/avatars/{2}/guild_total_war/{3}/clear", Url.getGameServerUrl (), accountId, avatarId, (uint)guildTotalWarCode);
+            RequestPost (url, _formFields, callback, true);
+        }
+
         public void startTowerScene( AccountId accountId, AvatarId avatarId, DataCode.Value towerCode, bool autoSkill, byte partySlot, AccountId friendId, DataCode.Value friendSupporterCode, Action<RequestResultCode, StartTowerResult, Action> callback )
         {
             _formFields.Clear ();

@@ -101,6 +101,11 @@ namespace StandIns
         public const int NotInMatchQueue = (20 << 24) + 1602;     // a cancel or a room login without a match
         public const int RaidPartyNotFull = (20 << 24) + 1650;    // a raid started before its party is full
         public const int NotRaidLobbyMaster = (20 << 24) + 1651;  // a raid lobby's start or kick by a player who did not make it
+        public const int TotalWarTeamNotFull = (20 << 24) + 1660; // a total war team of fewer than five, or none saved
+        public const int NoTotalWarTicket = (20 << 24) + 1661;    // no free war of the day nor a ticket left
+        public const int TotalWarNotStarted = (20 << 24) + 1662;  // a war ended that was not started against that challenger
+        public const int GuildTotalWarClosed = (20 << 24) + 1663; // not the guild total war of the day
+        public const int NoGuildTotalWarTicket = (20 << 24) + 1664; // no guild total war entry left today
         // Event, fish, sales and roulette shops (indexes 1450..1499).
         public const int EventShopClosed = (20 << 24) + 1450;   // the item's event is not open now
         public const int EventCoinsShort = (20 << 24) + 1451;   // fewer coins than the item's price

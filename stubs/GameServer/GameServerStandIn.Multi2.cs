@@ -21,7 +21,7 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/totalwar/enemies/{target}", TotalWarEnemy),
         };
 
-        // A rival's teams: three teams of three supporters of the rival's level (the server's two supporter kinds).
+        // A rival's teams: three teams of five supporters of the rival's level, fifteen of different groups (the new account's).
         static object TotalWarEnemy(Call c)
         {
             c.Own();
@@ -29,7 +29,7 @@ namespace StandIns
             PvPRival rival = c.State.PvPRivals.Find(r => r.AccountId == target) ?? throw new Refusal(404, GameErrors.BadRequest);
             var teams = Enumerable.Range(0, 3).Select(t => new
             {
-                teamInfo = Enumerable.Range(0, 3).Select(i => new { supporterId = 1300 + (t + i) % 2, grade = 1, lv = (int)rival.Level, skillLevel = (short)1 }),
+                teamInfo = Enumerable.Range(0, 5).Select(i => new { supporterId = (int)(GameState.StartSupporters[t * 5 + i] >> 8 & 0xffff), grade = 1, lv = (int)rival.Level, skillLevel = (short)1 }),
             });
             return new { accountId = rival.AccountId, supporters = teams, equip = new object[0] };
         }

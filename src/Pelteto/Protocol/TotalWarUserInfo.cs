@@ -56,6 +56,29 @@ namespace Pelteto.Protocol
 			uint groupIndex = TotalWarBotGroupTable.instance.getGroupIndexByDiffuculty(difficulty);
 			nickname = L10n.getDataCodeName(TotalWarBotGroupCode.getTotalWarBotGroupCode(groupIndex, 1));
 			clearTeams();
+			teamMembers1 = makeBotTeam(groupIndex, 1, difficulty);
+			teamMembers2 = makeBotTeam(groupIndex, 2, difficulty);
+			teamMembers3 = makeBotTeam(groupIndex, 3, difficulty);
+		}
+
+		// A bot team's supporters (totalwar_bot_group_table) at the least level of its challenger place (totalwar_target_table).
+		static List<BaseSupporterInfo> makeBotTeam(uint groupIndex, int team, byte difficulty)
+		{
+			List<BaseSupporterInfo> members = new List<BaseSupporterInfo>();
+			Schemas.totalwar_bot_group_t row = TotalWarBotGroupTable.instance.getTemplate(TotalWarBotGroupCode.getTotalWarBotGroupCode(groupIndex, team));
+			TotalWarTargetTemplate place = TotalWarTargetTable.instance.getTemplate(TotalWarTargetCode.makeCode(difficulty));
+			if (row == null || place == null)
+			{
+				return members;
+			}
+			foreach (uint npcCode in new[] { row.team_supporter_1, row.team_supporter_2, row.team_supporter_3, row.team_supporter_4, row.team_supporter_5 })
+			{
+				if (npcCode != 0)
+				{
+					members.Add(new BaseSupporterInfo { npcCode = npcCode, level = (ushort)place.entry.target_level_min, skillLevel = 1, equipments = new List<ItemInfo>() });
+				}
+			}
+			return members;
 		}
 
 		public void clearTeams()
