@@ -106,6 +106,7 @@ namespace StandIns
         public const int TotalWarNotStarted = (20 << 24) + 1662;  // a war ended that was not started against that challenger
         public const int GuildTotalWarClosed = (20 << 24) + 1663; // not the guild total war of the day
         public const int NoGuildTotalWarTicket = (20 << 24) + 1664; // no guild total war entry left today
+        public const int CoopRewardNotReached = (20 << 24) + 1665;  // the guild's damage is short of the cooperation box
         // Event, fish, sales and roulette shops (indexes 1450..1499).
         public const int EventShopClosed = (20 << 24) + 1450;   // the item's event is not open now
         public const int EventCoinsShort = (20 << 24) + 1451;   // fewer coins than the item's price

@@ -23,9 +23,14 @@ namespace StandIns
             ("POST", "/game/accounts/{account}/avatars/{avatar}/guild_total_war/{code}/start", StartGuildTotalWar),
             // GuildTotalWarClearResult: the damage dealt counts for the guild; the day's rewards go to the account.
             ("POST", "/game/accounts/{account}/avatars/{avatar}/guild_total_war/{code}/clear", ClearGuildTotalWar),
+            // GuildTotalWarCoopReward: the next cooperation box (index from 1), once the guild's damage reaches it.
+            ("PUT", "/game/accounts/{account}/guild_total_war/coop/reward", c => CoopRewards(c, (int)c.Number(c.Field("index")), (int)c.Number(c.Field("index")))),
+            // GuildTotalWarCoopReward of the boxes start_index..end_index, taken in order.
+            ("PUT", "/game/accounts/{account}/guild_total_war/coop/reward_all", c => CoopRewards(c, (int)c.Number(c.Field("start_index")), (int)c.Number(c.Field("end_index")))),
         };
 
         static readonly Lazy<XElement[]> totalWarPlaces = new Lazy<XElement[]>(() => Table("tables/totalwar_target_table", "totalwar_target_template").ToArray());
+        static readonly Lazy<XElement[]> coopRewards = new Lazy<XElement[]>(() => Table("tables/guild_totalwar_coop_reward_table", "guild_totalwar_coop_reward_template").ToArray());
         static readonly Lazy<XElement[]> guildTotalWars = new Lazy<XElement[]>(() => Table("tables/guild_totalwar_table", "guild_totalwar_template").ToArray());
 
         static object SaveTotalWarTeams(Call c)
@@ -92,6 +97,40 @@ namespace StandIns
             return new { coin = a.AdventureCoin, exp, next_list = next, totalwarList = next, supporters };
         }
 
+        // A row's reward1 and reward2 (code, amount) given to the account, gold to its purse; as ItemInfo.
+        static List<object> GiveRewards(GameState state, AccountRecord a, XElement row)
+        {
+            var rewards = new List<object>();
+            foreach (int i in new[] { 1, 2 })
+            {
+                uint code = (uint)row.Attribute("reward" + i + "_type");
+                int amount = (int)row.Attribute("reward" + i + "_amount");
+                if (code == 0 || amount == 0)
+                    continue;
+                if (code == GameState.GoldCode)
+                    a.Gold += (uint)amount;
+                else
+                    state.GiveItem(a, code, amount);
+                rewards.Add(new { uid = 0, itemCode = code, itemCount = amount });
+            }
+            return rewards;
+        }
+
+        static object CoopRewards(Call c, int first, int last)
+        {
+            AccountRecord a = GuildTotalWarMember(c);
+            long damage = c.State.GuildOf(a.Id).Members.Sum(id => c.State.Accounts.Find(x => x.Id == id)?.GuildTotalWarDamage ?? 0L);
+            if (first != a.GuildTotalWarRewards + 1 || last < first || last > coopRewards.Value.Length)
+                throw new Refusal(400, GameErrors.RewardTaken);
+            if ((long)coopRewards.Value[last - 1].Attribute("total_damage") > damage)
+                throw new Refusal(400, GameErrors.CoopRewardNotReached);
+            var rewards = new List<object>();
+            for (int i = first; i <= last; i++)
+                rewards.AddRange(GiveRewards(c.State, a, coopRewards.Value[i - 1]));
+            a.GuildTotalWarRewards = last;
+            return new { recvDate = DateTime.Now, rewardCount = a.GuildTotalWarRewards, rewards };
+        }
+
         static XElement GuildTotalWarOfToday(Call c)
         {
             uint code = (uint)c.Number(c.Path["code"]);
@@ -124,19 +163,7 @@ namespace StandIns
             bool newRecord = damage > a.GuildTotalWarBest;
             a.GuildTotalWarBest = Math.Max(a.GuildTotalWarBest, damage);
             a.GuildTotalWarDamage += damage;
-            var rewards = new List<object>();
-            foreach (int i in new[] { 1, 2 })
-            {
-                uint code = (uint)war.Attribute("reward" + i + "_type");
-                int amount = (int)war.Attribute("reward" + i + "_amount");
-                if (code == 0 || amount == 0)
-                    continue;
-                if (code == GameState.GoldCode)
-                    a.Gold += (uint)amount;
-                else
-                    c.State.GiveItem(a, code, amount);
-                rewards.Add(new { uid = 0, itemCode = code, itemCount = amount });
-            }
+            var rewards = GiveRewards(c.State, a, war);
             return new { guildTotalWarCode = (uint)war.Attribute("guild_totalwar_code"), newRecord = newRecord ? 1 : 0, rewards };
         }
     }
