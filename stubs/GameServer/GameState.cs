@@ -34,8 +34,7 @@ namespace StandIns
         // What a new account starts with, for the start jobs (login, character select/create/delete/slots, lobby).
         public const uint StartGold = 100000, StartCash = 1000, StartSubCash = 1000, StartSlots = 2;
         // Two supporters (npc_table: group << 8 | grade step), the first the main supporter of normal party 1.
-        // Then the total war's thirteen at level 5 (groups 1400-1412), with the two the fifteen of different groups its three teams of
-        // five need.
+        // Then the total war's thirteen (groups 1400-1412), with the two the fifteen of different groups its three teams of five need.
         public static readonly uint[] StartSupporters = new uint[] { 1300, 1301 }.Concat(Enumerable.Range(1400, 13).Select(g => (uint)g)).Select(g => (4u << 24) | (g << 8) | 1).ToArray();
         // Two pets of one group (pet_table) at grade 1, the first the main pet (slot 1).
         const uint StartPetGroup = 1302;
@@ -83,10 +82,7 @@ namespace StandIns
                 Gold = StartGold, Cash = StartCash, SubCash = StartSubCash, SlotCount = StartSlots,
             };
             foreach (uint npcCode in StartSupporters)
-            {
-                bool seasoned = StartSupporters.Take(2).All(code => code != npcCode); // the total war's at level 5 (exp_table)
-                account.Supporters.Add(JObject.FromObject(new { npcCode, level = seasoned ? 5 : 1, experience = seasoned ? 1000 : 0, skillLevel = 1, equipments = new object[0], cardCount = 0, state = 0 }));
-            }
+                account.Supporters.Add(JObject.FromObject(new { npcCode, level = 1, experience = 0, skillLevel = 1, equipments = new object[0], cardCount = 0, state = 0 }));
             account.Parties[1] = new[] { StartSupporters[0], 0u };
             for (int slot = 1; slot >= 0; slot--)
                 account.Pets.Add(JObject.FromObject(new { petId = ++account.LastPetId, petCode = StartPetGroup, grade = 1, lockState = 0, partyNo = -1,

@@ -6,7 +6,8 @@ namespace Pelteto.Tests
     // Growth and companions as the README runs them: skills, job change, supporters and party, summons.
     public class GrowthTests : HostRun
     {
-        static readonly DataCode.Value guard = (DataCode.Value)((4 << 24) | (1300 << 8) | 1), healer = (DataCode.Value)((4 << 24) | (1301 << 8) | 1);
+        static readonly DataCode.Value guard = (DataCode.Value)((4 << 24) | (1300 << 8) | 1), healer = (DataCode.Value)((4 << 24) | (1301 << 8) | 1),
+            dealer = (DataCode.Value)((4 << 24) | (1405 << 8) | 1);
 
         static string error(int index) => L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + index));
 
@@ -76,13 +77,13 @@ namespace Pelteto.Tests
             Assert.Contains("nameLabel: " + L10n.getDataCodeName(guard), screen);
             Assert.Equal(guard, Singleton<SupporterManager>.instance.mainSupporter.dataCode);
 
-            // A swordsman, a tanker, takes the healer as main supporter.
+            // A swordsman, a tanker, takes the healer as main supporter and a dealer (the first of the total war's) as sub.
             touch("DialogPartyManagement.gevAutoSet", "DialogGameInfoUI.gevClose");
             Assert.Equal(healer, Singleton<SupporterManager>.instance.mainSupporter.dataCode);
-            Assert.Equal(guard, Singleton<SupporterManager>.instance.subSupporter.dataCode);
+            Assert.Equal(dealer, Singleton<SupporterManager>.instance.subSupporter.dataCode);
             Assert.False(Singleton<SupporterManager>.instance.isNormalPartyChanged(PartyType.NormalParty1));
             // The square's followers are the new party's.
-            Assert.Equal(new[] { (int)healer, (int)guard }, MonoSingleton<SquareManager>.instance.entities.OfType<Npc>().Where(n => !(n is PetEntity)).Select(n => n.entityCode));
+            Assert.Equal(new[] { (int)healer, (int)dealer }, MonoSingleton<SquareManager>.instance.entities.OfType<Npc>().Where(n => !(n is PetEntity)).Select(n => n.entityCode));
         }
 
         [Fact]

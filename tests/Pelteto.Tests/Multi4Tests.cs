@@ -27,33 +27,33 @@ namespace Pelteto.Tests
             Assert.Contains("_guildRankLabel: -", screen);
             Assert.Contains("_weeklyTotalDamageLabel: -", screen);
 
-            // The editor's auto set puts both supporters in the first team; the lobby closed saves the teams on the game server.
+            // The editor's auto set fills the first team with five supporters; the lobby closed saves the teams on the game server.
             screen = touch("DialogGuildTotalWarLobby.gevEditGuildTotalWarParty", "DialogGuildTotalWarEditParty.gevAutoSet");
             Assert.Contains("_teamNameLabel: First Team", screen);
             var supporters = Singleton<SupporterManager>.instance;
-            Assert.Equal(2, supporters.getGuildTotalWarParty(PartyType.GuildTotalWarParty1).getMembers().Count(m => m != null));
+            Assert.Equal(5, supporters.getGuildTotalWarParty(PartyType.GuildTotalWarParty1).getMembers().Count(m => m != null));
             Assert.True(supporters.isGuildTotalWarPartyChanged());
             touch("DialogGameInfoUI.gevClose", "DialogGameInfoUI.gevClose");
             Assert.False(supporters.isGuildTotalWarPartyChanged());
-            Assert.Equal(2, supporters.getGuildTotalWarParty(PartyType.GuildTotalWarParty1).getMembers().Count(m => m != null));
+            Assert.Equal(5, supporters.getGuildTotalWarParty(PartyType.GuildTotalWarParty1).getMembers().Count(m => m != null));
         }
 
         [Fact]
-        public void three_supporters_fill_only_part_of_one_total_war_team_and_the_war_stays_refused()
+        public void one_total_war_team_filled_by_the_auto_set_leaves_the_war_refused()
         {
             touch("input langPopupList en", "gevLanguageChanged");
             enterLobby();
-            // A third supporter summoned with gold; the editor's auto set puts all three in the first team.
+            // A sixteenth supporter summoned with gold; the editor's auto set fills the first team with five.
             touch("DialogMenuManager.openSummonShop Supporter", "ShopItemIcon.gevClicked", "gevPayment1", "GuiAnimationEventHandler.gavEvent#2",
                 "GuiAnimationEventHandler.gavEvent#2", "DialogSummonSupporter.gevClose");
             touch("DialogMenuManager.openTotalWarLobby", "HelpPage.gevClose", "TotalWarChallengerIcon.gevOpenChallengerPopup", "TotalWarChallengerPopup.gevGoTotalWar", "gevOk");
             string screen = touch("DialogTotalWarEditParty.gevAutoSet");
-            Assert.Contains("hasCardCount: Supporters : 3", screen);
+            Assert.Contains("hasCardCount: Supporters : 16", screen);
             var supporters = Singleton<SupporterManager>.instance;
-            Assert.Equal(3, supporters.getTotalWarParty(PartyType.TotalWarParty1).getMembers().Count(m => m != null));
-            // Five places a team, no supporter in two teams: still not full.
+            Assert.Equal(5, supporters.getTotalWarParty(PartyType.TotalWarParty1).getMembers().Count(m => m != null));
+            // Five places a team, no supporter in two teams: the second and third are still empty.
             Assert.False(supporters.isTotalWarPartyFull());
-            Assert.Equal(PartyType.TotalWarParty1, supporters.getTotalWarPartyIsNotFull());
+            Assert.Equal(PartyType.TotalWarParty2, supporters.getTotalWarPartyIsNotFull());
         }
     }
 }

@@ -184,10 +184,10 @@ namespace Pelteto.Tests
         {
             openTotalWar();
             string screen = touch("TotalWarChallengerIcon.gevOpenChallengerPopup", "TotalWarChallengerPopup.gevGoTotalWar");
-            Assert.Contains("Every team needs three supporters before the war.", screen);
+            Assert.Contains("Every team needs five supporters before the war.", screen);
             screen = touch("gevOk");
             Assert.Contains("_teamNameLabel: First Team", screen);
-            Assert.Contains("hasCardCount: Supporters : 2", screen);
+            Assert.Contains("hasCardCount: Supporters : 15", screen);
             Assert.NotEqual(StageType.Value.TotalWar, MonoSingleton<SceneManager>.instance.currentStageType);
         }
     }

@@ -33,7 +33,7 @@ namespace Pelteto.Tests
 
             screen = touch("DialogExpeditionRegister.gevSendExpedition");
             Assert.Contains("Name: Mossy Woods\nAvatar: Hero\nTime: 00:29:", screen);
-            Assert.Contains("Name: Mossy Woods\nAvatar: Garrick\nTime: 00:29:", screen);
+            Assert.Contains("Name: Mossy Woods\nAvatar: Bram\nTime: 00:29:", screen);
             Assert.Equal(2, Account.instance.expeditions.Count);
             Assert.Single(Account.instance.expeditions, e => e.avatarId == 0 && e.npcCode != 0);
 
