@@ -141,6 +141,7 @@ namespace Pelteto
                     SessionManager.instance.requestErrorAction(requestResultCode, retryCallback);
                     return;
                 }
+                Debug.Log("Total war " + (isWin ? "won against " : "lost to ") + enemyUserInfo.nickname + ": " + result.coin + " coins held, " + result.exp + " experience a supporter");
                 supporterManager.setTargetList(result.next_list);
                 supporterManager.releaseTotalWarGroup();
                 GameObject prefab = MonoSingleton<ResourceManager>.instance.loadGuiPrefab("ClearResultMenu");
