@@ -70,7 +70,7 @@ namespace Pelteto.Tests
         }
 
         [Fact]
-        public void a_guild_total_war_is_fought_beside_the_teams_its_damage_counts_for_the_guild_and_opens_a_cooperation_box()
+        public void a_guild_total_war_is_fought_beside_the_teams_its_damage_counts_for_the_guild_its_rankings_and_a_cooperation_box()
         {
             touch("input langPopupList en", "gevLanguageChanged");
             enterLobby();
@@ -99,6 +99,20 @@ namespace Pelteto.Tests
             // The second box (5,000) is not reached yet.
             screen = touch("GuildTotalWarReward.gevClose", "GuildTotalWarCooperation.gevReceiveAll");
             Assert.Contains("There is no reward to receive.", screen);
+
+            // The rankings: Hero's damage in the guild, Embers first among the guilds this week; the week's competition
+            // reward only for a guild that fought last week.
+            screen = touch("gevOk", "GuildTotalWarCooperation.gevShowRanking");
+            Assert.Contains("accountNickLabel: Hero\navatarLevelNameLabel: Hero\ndamageLabel: 2,800", screen);
+            Assert.Contains("accountNickLabel: Rowan\navatarLevelNameLabel: Rowan\ndamageLabel: 0", screen);
+            screen = touch("GuildTotalWarRankInfo.gevClose", "DialogGuildTotalWarLobby.gevShowGuildCompetition");
+            Assert.Contains("_guildRankLabel: Rank 1", screen);
+            screen = touch("GuildTotalWarCompetition.gevShowRanking");
+            Assert.Contains("guildLevelName: Embers\ndamageLabel: 2,800", screen);
+            screen = touch("GuildTotalWarRankInfo.gevClose", "GuildTotalWarCompetition.gevShowRewards");
+            Assert.Contains("_rankLabel: Rank 2-3\n_reward1AmountLabel: 3,000", screen);
+            screen = touch("GuildTotalWarRewardInfo.gevClose", "GuildTotalWarCompetition.gevReceiveReward");
+            Assert.Contains("Your guild did not fight last week.", screen);
         }
     }
 }
