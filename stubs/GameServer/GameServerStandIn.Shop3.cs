@@ -10,7 +10,7 @@ namespace StandIns
 {
     sealed partial class AccountRecord
     {
-        public uint AdventureCoin; // earned in total wars; a new account has none
+        public uint AdventureCoin; // the total war's coins, earned in total wars; a new account has none
         public readonly Dictionary<uint, (DateTime lastUTC, int count)> TotalwarShopBuys = new Dictionary<uint, (DateTime, int)>();
         public (DateTime day, int count) TotalwarShopRefreshes;
         public DateTime RouletteConnectUTC = DateTime.MinValue; // the last connect of the day, and the minutes connected before it

@@ -84,7 +84,7 @@ namespace StandIns
             XElement row = totalWarPlaces.Value.First(r => (int)r.Attribute("target_difficulty") == place);
             bool win = c.Field("win") == "1";
             int exp = (int)row.Attribute(win ? "win_exp" : "defeat_exp");
-            a.AdventureCoin += (int)row.Attribute(win ? "win_reward_amount" : "defeat_reward_amount");
+            a.AdventureCoin += (uint)(int)row.Attribute(win ? "win_reward_amount" : "defeat_reward_amount");
             a.TotalWarTarget = null;
             var supporters = new List<object>();
             foreach (JToken member in a.TotalWarTeams.SelectMany(t => t["teamInfo"]))
@@ -185,7 +185,6 @@ namespace StandIns
         public int TotalWarCharges, TotalWarTickets; // the day's free wars left, the tickets held
         public DateTime TotalWarChargeDay;           // the day the free wars were counted for
         public ulong? TotalWarTarget;                // the challenger of the war under way (0 a bot)
-        public int AdventureCoin;                    // the total war's coins
         public long GuildTotalWarBest;               // the most damage dealt in one guild total war
     }
 
