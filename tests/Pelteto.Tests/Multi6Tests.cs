@@ -92,7 +92,8 @@ namespace Pelteto.Tests
             // Wren's game takes what the room relays (Hero's sync messages) until the room ends.
             _ = Task.Run(async () => { try { while (true) await game.ReceiveAsync(new byte[64 * 1024], CancellationToken.None); } catch (Exception) { } });
             uint pvpScore = Account.instance.pvpRankInfo == null ? 0 : Account.instance.pvpRankInfo.score;
-            screen = touch("wait 60");
+            // The room's messages take wall-clock time: the start before the fight, the recorded result after it.
+            screen = touch("sleep 1", "wait 60", "sleep 1");
             Assert.Contains("You won the friendly duel against Wren!", screen);
             Assert.False(MonoSingleton<MultiPlayManager>.instance.isConnected);
 
