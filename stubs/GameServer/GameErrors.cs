@@ -108,6 +108,7 @@ namespace StandIns
         public const int AdventureCoinShort = (20 << 24) + 1453;    // fewer adventure coins than the total war shop item's price
         public const int TotalwarShopSoldOut = (20 << 24) + 1454;   // the total war shop item's stock of the day bought
         public const int TotalwarShopNoRefresh = (20 << 24) + 1455; // the day's total war shop refreshes used
+        public const int RaidCoinShort = (20 << 24) + 1480;         // fewer raid coins than the raid shop equipment's price
         // Expeditions, guild hall and shop, relationships (indexes 1550..1599).
         public const int ExpeditionNotFound = (20 << 24) + 1550;  // no such region in expedition_table
         public const int ExpeditionLocked = (20 << 24) + 1551;    // the region's stage 7 not cleared yet

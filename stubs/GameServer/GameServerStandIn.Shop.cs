@@ -260,17 +260,18 @@ namespace StandIns
         }
 
         // QuestDataList: the town quests of the day, each accepted, with what the account has done toward it (target types the
-        // stand-in counts: 100 shop purchases, 101 days attended; others count 0); they end at the next midnight (UTC).
+        // stand-in counts: 100 shop purchases, 101 days attended, since the quests began; others count 0); they end at the
+        // account's TownQuestsEndUTC, the next midnight (UTC) when they began.
         static object TownQuests(Call c)
         {
             AccountRecord a = c.Own();
             c.Avatar();
-            DateTime end = DateTime.UtcNow.Date.AddDays(1);
+            DateTime end = a.TownQuestsEndUTC;
             return new
             {
                 quest_list = c.State.Rules.TownQuests.Select(q =>
                 {
-                    int count = q.targetType == 100 ? a.ShopBuyCounts.Values.Sum() : q.targetType == 101 ? a.AttendanceDays : 0;
+                    int count = q.targetType == 100 ? a.ShopBuyCounts.Values.Sum() - a.TownQuestsBase.shop : q.targetType == 101 ? a.AttendanceDays - a.TownQuestsBase.attended : 0;
                     return new { questCode = q.code, questType = 1, count, isAccepted = true, isCleared = count >= q.target, endTimeUTC = end };
                 }),
             };
