@@ -129,6 +129,8 @@ namespace StandIns
         public const int CostumeNotOwned = (20 << 24) + 1270;   // a costume the account does not own
         public const int CostumeNotForJob = (20 << 24) + 1271;  // a costume of another job than the avatar's
         public const int CostumeAtTop = (20 << 24) + 1272;      // no costume of the next grade in the group (costume_table)
+        // Recycling and catalog rewards (1280..1299).
+        public const int NoCatalogReward = (20 << 24) + 1280;   // an equipment never had, without a catalog reward, or its reward taken
         // Supporter growth (1370..1399).
         public const int SupporterAtTop = (20 << 24) + 1370;      // no next step in the supporter's group
         public const int NotEnoughCards = (20 << 24) + 1371;      // fewer cards than the supporter's step asks

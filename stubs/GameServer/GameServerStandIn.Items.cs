@@ -156,7 +156,7 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/items/{item}/sell", SellItem),
             ("PUT", "/game/accounts/{account}/items/{item}/enchant", Enchant),
             // The equipment catalog, and the supporter catalog: the groups of the supporters held.
-            ("GET", "/game/accounts/{account}/catalog", c => new { list = c.Own().Catalog.Select(code => new { dataCode = code, supporterId = 0, hasReward = 0 })
+            ("GET", "/game/accounts/{account}/catalog", c => new { list = c.Own().Catalog.Select(code => new { dataCode = code, supporterId = 0, hasReward = HasCatalogReward(c.Own(), code) ? 1 : 0 })
                 .Concat(c.Own().Supporters.Select(s => (int)((uint)s["npcCode"] >> 8 & 0xFFFF)).Distinct().Select(g => new { dataCode = 0u, supporterId = g, hasReward = 0 })).ToList() }),
             ("PUT", "/game/accounts/{account}/items/{item}/myth/option", MythChangeOption),
             ("PUT", "/game/accounts/{account}/items/{item}/myth/amplification", MythAmplification),
@@ -422,17 +422,12 @@ namespace StandIns
         // ExpandInventoryResult: the prefix bag one step (amount.prefix.expand) larger, for cash as PrefixRankUp.gevBuyInvenSlot prices and caps it.
         static object ExpandPrefixes(Call c) => Expand(c, ref c.Own().PrefixExpandCount, "cost.prefix.expand.ratio");
 
-        // SoldItemByGradeResult: every unlocked bag equipment of the grades and categories asked (EquipPart: weapons 1-3,
-        // gear 4-7, accessories 8-11), without prefixes unless prefix is 1, sold for its gold.
+        // SoldItemByGradeResult: every equipment of the bundle asked (BundleItems) sold for its gold.
         static object SellByGrade(Call c)
         {
             AccountRecord a = c.Own();
             var grades = (c.Fields.GetValues("grade_list[]") ?? new string[0]).Select(g => (int)c.Number(g)).ToList();
-            var types = (c.Fields.GetValues("type_list[]") ?? new string[0]).Select(t => (int)c.Number(t)).ToList();
-            bool withPrefix = c.Fields["prefix"] == "1";
-            int Category(uint code) => ((code >> 16) & 0xFF) switch { >= 1 and <= 2 => 1, 3 => 2, >= 4 and <= 7 => 3, _ => 4 };
-            var sold = a.Bag.Where(i => ItemRules.IsEquipment((uint)i["itemCode"]) && (int)i["lockState"] == 0 && grades.Contains((int)i["rarity"])
-                && types.Contains(Category((uint)i["itemCode"])) && (withPrefix || ((uint?)i["prefixCode1"] ?? 0) + ((uint?)i["prefixCode2"] ?? 0) == 0)).ToList();
+            var sold = BundleItems(c);
             uint gold = 0;
             foreach (JObject item in sold)
             {
