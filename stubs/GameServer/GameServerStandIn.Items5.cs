@@ -21,6 +21,17 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/catalog/reward", CatalogReward),
         };
 
+        // A test's own call: the avatar's experience set, as if gained in battles, and its level by exp_table.
+        public static void SetExperienceForTest(string avatarName, ulong exp)
+        {
+            lock (gate)
+            {
+                AvatarRecord avatar = state.Accounts.SelectMany(a => a.Avatars).First(v => v.Name == avatarName);
+                avatar.Experience = exp;
+                avatar.Level = (ushort)levels.Value.Where(l => l.minExp <= exp).Max(l => l.level);
+            }
+        }
+
         // The category of DialogBundle's buttons (weapons, gear, accessories: CategoryType 1 to 3) by the code's EquipPart.
         static int BundleCategory(uint code) => ((code >> 16) & 0xFF) switch { >= 1 and <= 3 => 1, >= 4 and <= 7 => 2, _ => 3 };
 

@@ -96,20 +96,18 @@ namespace Pelteto.Tests
         public void exp_potions_stop_at_the_top_level()
         {
             touch("gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
-            GameServerStandIn.GiveItemForTest("Hero", 151257090, 0, 6);
-            touch("UICharacterSelect.gevStart", "DialogMenuManager.openInventory 16842752 NormalParty1 InfoTab", "CharacterStatusView.gevOpenExpPotionDialog", "ExpPotionItem.gevMaximumButton");
-            string screen = touch(Enumerable.Repeat("ExpPotionItem.gevPlusButton#2", 8).ToArray());
-            Assert.Contains("expLabel: " + L10n.getText("txt_ui_exp_gain") + " + 4,500", screen);
-
-            screen = touch("ExpPotionItem.gevPlusButton#2");
+            GameServerStandIn.SetExperienceForTest("Hero", 349000);
+            touch("UICharacterSelect.gevStart");
+            Assert.Equal(59, Account.instance.activeAvatar.currentLevel);
+            string screen = touch("DialogMenuManager.openInventory 16842752 NormalParty1 InfoTab", "CharacterStatusView.gevOpenExpPotionDialog", "ExpPotionItem.gevPlusButton#2",
+                "ExpPotionItem.gevPlusButton#2");
             Assert.Contains("messageLabel: " + L10n.getText("txt_msg_exppotion_maxlevel"), screen);
-            Assert.Contains("countLabel: 13 / ", screen);
+            Assert.Contains("countLabel: 1 / ", screen);
 
             screen = touch("gevOk", "DialogExpPotion.gevUse");
-            Assert.Contains("messageLabel: " + string.Format(L10n.getText("txt_msg_exppotion_result"), 4500, 10), screen);
-            Assert.Equal(10, PropertyTable.maxAvatarLevel);
-            Assert.Equal(10, Account.instance.activeAvatar.currentLevel);
-            Assert.Equal(1, Account.instance.inventory.getItemAmount((DataCode.Value)151257090));
+            Assert.Contains("messageLabel: " + string.Format(L10n.getText("txt_msg_exppotion_result"), 500, 60), screen);
+            Assert.Equal(60, PropertyTable.maxAvatarLevel);
+            Assert.Equal(60, Account.instance.activeAvatar.currentLevel);
             Assert.Contains("expLabel: MAX", screen);
         }
     }
