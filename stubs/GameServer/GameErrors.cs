@@ -121,6 +121,9 @@ namespace StandIns
         public const int RelationshipActive = (20 << 24) + 1559;    // already activated
         public const int ExpeditionNotDone = (20 << 24) + 1560;     // an expedition cleared before its time is over
         public const int NoSuchExpedition = (20 << 24) + 1561;      // no running expedition of that key
+        // Guild managing, guild shop refresh (indexes 1580..1599).
+        public const int GuildTextTooLong = (20 << 24) + 1580;      // a notice over 48 characters, an introduction over 24
+        public const int GuildShopNoRefresh = (20 << 24) + 1581;    // the day's guild shop refreshes used
         // Compose, prefix attach, costumes (indexes 1250..1299).
         public const int NotComposable = (20 << 24) + 1250;     // compose materials not two unlocked bag equipments of one grade and category at the top enchant
         public const int PrefixSlotFilled = (20 << 24) + 1251;  // the item's prefix slot holds a prefix already, or there is no such slot

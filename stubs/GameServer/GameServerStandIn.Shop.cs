@@ -131,7 +131,7 @@ namespace StandIns
         static readonly (string method, string path, Func<Call, object> answer)[] shopRoutes =
         {
             ("GET", "/game/accounts/{account}/shop", Shop),
-            ("GET", "/game/accounts/{account}/shop/buy_info", c => new { list = c.Own().ShopBuyCounts.Select(b => (object)new { shopItemCode = b.Key, buycount = b.Value }).Concat(TotalwarShopBuyInfo(c.Own())) }),
+            ("GET", "/game/accounts/{account}/shop/buy_info", c => new { list = c.Own().ShopBuyCounts.Select(b => (object)new { shopItemCode = b.Key, buycount = b.Value }).Concat(TotalwarShopBuyInfo(c.Own())).Concat(GuildShopBuyInfo(c.Own())) }),
             ("POST", "/game/accounts/{account}/avatars/{avatar}/shop/items", BuyShopItem),
             ("GET", "/game/accounts/{account}/shop/bonus", ShopBonus),
             ("POST", "/game/accounts/{account}/purchases", StartPurchase),

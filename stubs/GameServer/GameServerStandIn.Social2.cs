@@ -123,13 +123,13 @@ namespace StandIns
             XElement row = Table("tables/guild_shop_table", "guild_shop_template").FirstOrDefault(r => (uint)r.Attribute("guild_shopitem_code") == code)
                 ?? throw new Refusal(404, GameErrors.GuildShopItemNotFound);
             uint price = (uint)row.Attribute("shopitem_price");
-            int bought = account.GuildShopBuys.TryGetValue(code, out var b) && b.day == DateTime.UtcNow.Date ? b.count : 0;
+            int bought = account.GuildShopBuys.TryGetValue(code, out var b) && b.day.Date == DateTime.UtcNow.Date ? b.count : 0;
             if (bought >= (int)(uint)row.Attribute("shopitem_sell_count"))
                 throw new Refusal(400, GameErrors.GuildShopSoldOut);
             if (account.GuildCoin < price)
                 throw new Refusal(400, GameErrors.GuildCoinShort);
             account.GuildCoin -= price;
-            account.GuildShopBuys[code] = (DateTime.UtcNow.Date, bought + 1);
+            account.GuildShopBuys[code] = (DateTime.UtcNow, bought + 1);
             uint itemCode = (uint)row.Attribute("shopitem_target_index");
             int itemCount = (int)(uint)row.Attribute("shopitem_amount");
             c.State.SendPost(account, itemCode, itemCount);
