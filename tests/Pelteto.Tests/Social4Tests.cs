@@ -129,5 +129,30 @@ namespace Pelteto.Tests
             Assert.Contains("itemSellCount: 3 left", screen);
             Assert.Equal(990u, Account.instance.subCash);
         }
+
+        [Fact]
+        public void the_server_refuses_a_long_notice_a_prohibited_introduction_and_a_refresh_past_the_days_count()
+        {
+            lobby();
+            touch(foundLanterns);
+            SessionManager session = SessionManager.instance;
+            Account account = Account.instance;
+            // The input cuts a notice at 48 characters; one sent longer, as the popup's own check allows for.
+            session.changeNotice(account.id, account.guild.guildId, new string('n', 49), (result, value, retry) => session.requestErrorAction(result, retry));
+            Assert.Contains("A notice has at most 48 characters, an introduction 24.", touch("screen"));
+            session.changeIntroduction(account.id, account.guild.guildId, "badword", (result, value, retry) => session.requestErrorAction(result, retry));
+            Assert.Contains("That name contains a word that is not allowed.", touch("gevOk"));
+            Assert.Equal("", reopened().introduction);
+
+            // Five refreshes a day, each for twice the cash of the one before.
+            int refreshes = 0;
+            for (int i = 0; i < 6; i++)
+                session.refreshGuildShop(account.id, PaymentMethod.Cash, (result, value, retry) =>
+                {
+                    if (SessionManager.isOK(result)) refreshes++; else session.requestErrorAction(result, retry);
+                });
+            Assert.Contains("The guild shop's refreshes for today are used up.", touch("gevOk"));
+            Assert.Equal(5, refreshes);
+        }
     }
 }
