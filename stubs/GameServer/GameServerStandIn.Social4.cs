@@ -113,7 +113,7 @@ namespace StandIns
             return new { result = done + 1 };
         }
 
-        // The buy records of the guild shop, each with its day (the client counts those of the server's day).
+        // The buy records of the guild shop, each with its last buy (the client counts those of the server's day).
         static IEnumerable<object> GuildShopBuyInfo(AccountRecord a) =>
             a.GuildShopBuys.Select(b => new { shopItemCode = b.Key, buycount = b.Value.count, endTimeUTC = b.Value.day });
 
