@@ -140,6 +140,9 @@ namespace StandIns
         public const int PetSkillTop = (20 << 24) + 1377;         // a pet's active skill already at level 20
         public const int SupporterSkillTop = (20 << 24) + 1378;   // a supporter skill level past supporter_skill_table
         public const int NotEnoughEssence = (20 << 24) + 1379;    // less essence of the supporter's element than the levels ask
+        public const int PetKept = (20 << 24) + 1380;             // a pet let go while in a slot or locked
+        public const int SupporterNotAtTop = (20 << 24) + 1381;   // a max-grade reward of a supporter below its group's top step
+        public const int PetSlotNotNext = (20 << 24) + 1382;      // a pet slot other than the next one, or past the two
         // World clear rewards (1180..1189).
         public const int WorldRewardNotFound = (20 << 24) + 1180;   // no such world_reward_table step
         public const int WorldRewardTaken = (20 << 24) + 1181;      // a step taken already, or one before it not taken yet

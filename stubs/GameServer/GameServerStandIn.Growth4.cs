@@ -1,0 +1,73 @@
+// Stand-in for the game server, growth 4: a pet let go for light stones, a supporter's max-grade reward (its top step's cards
+// for a reward in the post box), the account's pet slots bought with cash; answered from GameState in the protocol's JSON shape.
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace StandIns
+{
+    sealed partial class AccountRecord
+    {
+        public byte PetSlots; // pet slots bought (Account.petSlot): 1 the main pet's, 2 the sub pet's
+    }
+
+    sealed partial class GameRules
+    {
+        public string PropertyText(string key) => properties.TryGetValue(key, out string value) ? value ?? "" : "";
+    }
+
+    public static partial class GameServerStandIn
+    {
+        static readonly (string method, string path, Func<Call, object> answer)[] growth4Routes =
+        {
+            ("DELETE", "/game/accounts/{account}/pets/{pet}", FarewellPet),
+            ("PUT", "/game/accounts/{account}/supporters/{code}/max_reward", SupporterMaxReward),
+            ("POST", "/game/accounts/{account}/pets/slots/{slot}", BuyPetSlot),
+        };
+
+        // ItemInfo of the light stones (code.lightstone) after a pet is let go: count.pet.delete.get.material, one count a grade
+        // ("1/2/..."); a pet in a slot or locked is kept.
+        static object FarewellPet(Call c)
+        {
+            AccountRecord a = c.Own();
+            JObject pet = Pet(c);
+            int grade = (int)pet["grade"];
+            string[] counts = c.State.Rules.PropertyText("count.pet.delete.get.material").Split('/');
+            if (c.Number(c.Field("grade")) != (ulong)grade || grade < 1 || grade > counts.Length || !int.TryParse(counts[grade - 1], out int stones))
+                throw new Refusal(400, GameErrors.BadRequest);
+            if ((int)pet["slot"] > 0 || (int)pet["lockState"] != 0)
+                throw new Refusal(400, GameErrors.PetKept);
+            a.Pets.Remove(pet);
+            a.PetSkills.RemoveAll(s => (ulong)s["petId"] == (ulong)pet["petId"]);
+            return c.State.GiveItem(a, c.State.Rules.Property("code.lightstone"), stones);
+        }
+
+        // SupporterMaxRewardResult: a supporter at its group's top step gives the cards that step asks (supporter_up) for the
+        // max-grade reward (code.supporter.max.reward), sent to the post box.
+        static object SupporterMaxReward(Call c)
+        {
+            JObject supporter = Supporter(c);
+            uint code = (uint)supporter["npcCode"], cards = c.State.Rules.CardsToRaise(code);
+            if (c.State.Rules.IsSupporterStep(code + 1))
+                throw new Refusal(400, GameErrors.SupporterNotAtTop);
+            if ((uint)supporter["cardCount"] < cards)
+                throw new Refusal(400, GameErrors.NotEnoughCards);
+            supporter["cardCount"] = (uint)supporter["cardCount"] - cards;
+            c.State.SendPost(c.Own(), c.State.Rules.Property("code.supporter.max.reward"), 1);
+            return new { consumptionCount = cards };
+        }
+
+        // PublicResult: the account's next pet slot (1 the main pet's, 2 the sub pet's, as CharacterSlot opens them) for
+        // cost.pet.slot.{slot} cash.
+        static object BuyPetSlot(Call c)
+        {
+            AccountRecord a = c.Own();
+            ulong slot = c.Number(c.Path["slot"]);
+            if (slot != a.PetSlots + 1u || slot > 2)
+                throw new Refusal(400, GameErrors.PetSlotNotNext);
+            GameState.Spend(ref a.Cash, c.State.Rules.Property("cost.pet.slot." + slot), GameErrors.NotEnoughCash);
+            a.PetSlots = (byte)slot;
+            return new { result = slot };
+        }
+    }
+}
