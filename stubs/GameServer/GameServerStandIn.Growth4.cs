@@ -1,5 +1,6 @@
 // Stand-in for the game server, growth 4: a pet let go for light stones, a supporter's max-grade reward (its top step's cards
-// for a reward in the post box), the account's pet slots bought with cash; answered from GameState in the protocol's JSON shape.
+// for a reward in the post box), the account's pet slots bought with cash, a supporter summoned from a full compose stack with
+// summon stones; answered from GameState in the protocol's JSON shape.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -14,6 +15,9 @@ namespace StandIns
     sealed partial class GameRules
     {
         public string PropertyText(string key) => properties.TryGetValue(key, out string value) ? value ?? "" : "";
+
+        // The first step of each supporter group at a grade (npc_table).
+        public uint[] FirstSteps(int grade) => supporterSteps.Value.Keys.Where(k => Grade(k) == grade && !(IsSupporterStep(k - 1) && Grade(k - 1) == grade)).ToArray();
     }
 
     public static partial class GameServerStandIn
@@ -23,6 +27,7 @@ namespace StandIns
             ("DELETE", "/game/accounts/{account}/pets/{pet}", FarewellPet),
             ("PUT", "/game/accounts/{account}/supporters/{code}/max_reward", SupporterMaxReward),
             ("POST", "/game/accounts/{account}/pets/slots/{slot}", BuyPetSlot),
+            ("POST", "/game/accounts/{account}/supporters/compose/summon", SummonComposeSupporter),
         };
 
         // ItemInfo of the light stones (code.lightstone) after a pet is let go: count.pet.delete.get.material, one count a grade
@@ -68,6 +73,34 @@ namespace StandIns
             GameState.Spend(ref a.Cash, c.State.Rules.Property("cost.pet.slot." + slot), GameErrors.NotEnoughCash);
             a.PetSlots = (byte)slot;
             return new { result = slot };
+        }
+    
+        // ComposeSummonResult: a grade's full compose stack (need_supporter_card of supporter_compose_table, rows from Normal up)
+        // emptied for need_summons_stone summon stones (9<<24 | 5<<16 | 201) calls a supporter of the next grade (a group's first
+        // step of that grade in npc_table), new to the account or a card of one held; the stones left.
+        static object SummonComposeSupporter(Call c)
+        {
+            AccountRecord a = c.Own();
+            int grade = (int)c.Number(c.Field("grade"));
+            var row = ItemRules.Rows("tables/supporter_compose_table", "supporter_compose_template").ElementAtOrDefault(grade - 1) ?? throw new Refusal(400, GameErrors.BadRequest);
+            if (!a.ComposeStacks.TryGetValue(grade, out int stack) || stack < (int)row.Attribute("need_supporter_card"))
+                throw new Refusal(400, GameErrors.ComposeStackNotFull);
+            const uint stoneCode = (9u << 24) | (5 << 16) | 201;
+            JObject stones = a.Bag.Find(i => (uint)i["itemCode"] == stoneCode);
+            int need = (int)row.Attribute("need_summons_stone");
+            if (((int?)stones?["itemCount"] ?? 0) < need)
+                throw new Refusal(400, GameErrors.NotEnoughSummonStones);
+            uint[] pool = c.State.Rules.FirstSteps(grade + 1);
+            if (pool.Length == 0)
+                throw new Refusal(400, GameErrors.BadRequest);
+            uint called = pool[Random.Shared.Next(pool.Length)];
+            stones["itemCount"] = (int)stones["itemCount"] - need;
+            a.ComposeStacks[grade] = 0;
+            if (a.Supporters.Find(s => (uint)s["npcCode"] >> 8 == called >> 8) is JObject held)
+                held["cardCount"] = (int)held["cardCount"] + 1;
+            else
+                a.Supporters.Add(JObject.FromObject(new { npcCode = called, level = 1, experience = 0, skillLevel = 1, equipments = new object[0], cardCount = 0, state = 0 }));
+            return new { summonStone = (int)stones["itemCount"], itemCode = called, itemCount = 1 };
         }
     }
 }

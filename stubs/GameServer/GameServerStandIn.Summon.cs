@@ -36,9 +36,10 @@ namespace StandIns
 
         public uint CombineCost(uint locked, int grade) => combineCosts.Value.TryGetValue((locked, grade), out uint cost) ? cost : 0;
 
-        // npc_table's supporters (npc_type 2): what a supporter summon calls.
+        // npc_table's supporters (npc_type 2) of the Normal grade: what a supporter summon calls (higher grades come from a
+        // full compose stack).
         readonly Lazy<List<uint>> summonable = new Lazy<List<uint>>(() => Rows("tables/npc_table", "npc_template")
-            .Where(r => (int)r.Attribute("npc_type") == 2).Select(r => (uint)r.Attribute("npc_code")).ToList());
+            .Where(r => (int)r.Attribute("npc_type") == 2 && Grade((uint)r.Attribute("npc_code")) == 1).Select(r => (uint)r.Attribute("npc_code")).ToList());
 
         public List<uint> Summonable => summonable.Value;
 
