@@ -97,6 +97,17 @@ namespace Host
                 if (list != null) list.value = value;
                 return input == null && list == null ? "no input " + words[1] : words[1] + " = " + value;
             }
+            // A drag from one object onto another ("drag Class#n Class#m"): NGUI's drag messages to the first, the second under the touch as it ends.
+            if (words[0] == "drag")
+            {
+                MonoBehaviour from = Nth(words[1]), onto = Nth(words.Length > 2 ? words[2] : "");
+                if (from == null || onto == null) return "nothing active to drag " + line.Trim().Substring(5);
+                from.gameObject.SendMessage("OnDragStart");
+                UICamera.hoveredObject = onto.gameObject;
+                from.gameObject.SendMessage("OnDragEnd");
+                UICamera.hoveredObject = null;
+                return words[1] + " dragged onto " + words[2];
+            }
             var parts = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             var head = parts[0].Split('#');
             int n = head.Length > 1 ? int.Parse(head[1]) : 1;
@@ -106,7 +117,7 @@ namespace Host
             // A touch on an object: its scripts get OnClick, as NGUI sends it.
             if (method == "OnClick" && cls != null)
             {
-                var touched = Active<MonoBehaviour>().Where(b => b.GetType().Name == cls).ElementAtOrDefault(n - 1);
+                var touched = Nth(cls + "#" + n);
                 if (touched == null) return "nothing active is a " + cls + " " + n;
                 touched.gameObject.SendMessage("OnClick");
                 return cls + " " + n + " touched";
@@ -120,6 +131,13 @@ namespace Host
             try { m.Invoke(target, values); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return target.GetType().Name + "." + method + " called";
+        }
+
+        // The n-th active component of a class ("Class#n"; the first without "#n").
+        static MonoBehaviour Nth(string spec)
+        {
+            var head = spec.Split('#');
+            return Active<MonoBehaviour>().Where(b => b.GetType().Name == head[0]).ElementAtOrDefault(head.Length > 1 ? int.Parse(head[1]) - 1 : 0);
         }
 
         static object Value(string text, Type type) => type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);

@@ -145,6 +145,7 @@ namespace StandIns
         public const int PetSlotNotNext = (20 << 24) + 1382;      // a pet slot other than the next one, or past the two
         public const int ComposeStackNotFull = (20 << 24) + 1383; // a compose summon before the grade's stack is full
         public const int NotEnoughSummonStones = (20 << 24) + 1384; // fewer summon stones than the grade's compose summon asks
+        public const int ExpNotMovable = (20 << 24) + 1385;       // an exp exchange of equal exps, a movement from no exp or to the top
         // World clear rewards (1180..1189).
         public const int WorldRewardNotFound = (20 << 24) + 1180;   // no such world_reward_table step
         public const int WorldRewardTaken = (20 << 24) + 1181;      // a step taken already, or one before it not taken yet

@@ -1,6 +1,6 @@
 // Stand-in for the game server, growth 4: a pet let go for light stones, a supporter's max-grade reward (its top step's cards
 // for a reward in the post box), the account's pet slots bought with cash, a supporter summoned from a full compose stack with
-// summon stones; answered from GameState in the protocol's JSON shape.
+// summon stones, the exp of two supporters moved or exchanged (their equipment taken off first); answered from GameState in the protocol's JSON shape.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -28,6 +28,9 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/supporters/{code}/max_reward", SupporterMaxReward),
             ("POST", "/game/accounts/{account}/pets/slots/{slot}", BuyPetSlot),
             ("POST", "/game/accounts/{account}/supporters/compose/summon", SummonComposeSupporter),
+            ("DELETE", "/game/accounts/{account}/supporters/{group}/equipments", UnequipSupporter),
+            ("PUT", "/game/accounts/{account}/supporters/exp/change", c => MoveSupporterExp(c, true)),
+            ("PUT", "/game/accounts/{account}/supporters/exp/metastasize", c => MoveSupporterExp(c, false)),
         };
 
         // ItemInfo of the light stones (code.lightstone) after a pet is let go: count.pet.delete.get.material, one count a grade
@@ -101,6 +104,56 @@ namespace StandIns
             else
                 a.Supporters.Add(JObject.FromObject(new { npcCode = called, level = 1, experience = 0, skillLevel = 1, equipments = new object[0], cardCount = 0, state = 0 }));
             return new { summonStone = (int)stones["itemCount"], itemCode = called, itemCount = 1 };
+        }
+    
+        static JObject SupporterOfGroup(AccountRecord a, ulong group) =>
+            a.Supporters.Find(s => ((uint)s["npcCode"] >> 8 & 0xFFFF) == group) ?? throw new Refusal(404, GameErrors.SupporterNotOwned);
+
+        // UnEquipAllResult: everything the supporter of the group wears back to the bag.
+        static object UnequipSupporter(Call c)
+        {
+            AccountRecord a = c.Own();
+            JArray worn = (JArray)SupporterOfGroup(a, c.Number(c.Path["group"]))["equipments"];
+            var unequips = worn.Cast<JObject>().ToList();
+            foreach (JObject item in unequips)
+            {
+                item["slot"] = -1;
+                a.Bag.Add(item);
+            }
+            worn.Clear();
+            return new { unequips = unequips.Select(i => new { uid = (ulong)i["uid"] }) };
+        }
+
+        // MetastasizeResult: the exp of the supporters of groups supporter_id1 and supporter_id2 exchanged (change), or the first's
+        // moved to the second up to exp_table's top (metastasize: the first keeps what is over it), their levels by exp_table;
+        // paid with cost.expchange.exchange / .movement cash or one exp exchange / movement potion (consumable 1/401, 1/402);
+        // goods is the cash left.
+        static object MoveSupporterExp(Call c, bool exchange)
+        {
+            AccountRecord a = c.Own();
+            JObject left = SupporterOfGroup(a, c.Number(c.Field("supporter_id1"))), right = SupporterOfGroup(a, c.Number(c.Field("supporter_id2")));
+            ulong from = (ulong)left["experience"], to = (ulong)right["experience"], top = Table("tables/exp_table", "exp_template").Max(r => (ulong)r.Attribute("max_exp"));
+            if (left == right || exchange && from == to || !exchange && (from == 0 || to >= top))
+                throw new Refusal(400, GameErrors.ExpNotMovable);
+            int payment = (int)c.Number(c.Field("payment_type"));
+            if (payment == 2)
+                GameState.Spend(ref a.Cash, c.State.Rules.Property(exchange ? "cost.expchange.exchange" : "cost.expchange.movement"), GameErrors.NotEnoughCash);
+            else
+            {
+                uint potion = (9u << 24) | (1 << 16) | (exchange ? 401u : 402u);
+                JObject stack = a.Bag.Find(i => (uint)i["itemCode"] == potion);
+                if (payment != (exchange ? 15 : 16) || stack == null || (int)stack["itemCount"] < 1)
+                    throw new Refusal(400, GameErrors.NotEnoughMaterials);
+                stack["itemCount"] = (int)stack["itemCount"] - 1;
+            }
+            ulong total = from + to;
+            (from, to) = exchange ? (to, from) : (total - Math.Min(total, top), Math.Min(total, top));
+            foreach (var (supporter, exp) in new[] { (left, from), (right, to) })
+            {
+                supporter["experience"] = exp;
+                supporter["level"] = levels.Value.Where(l => l.minExp <= exp).Select(l => l.level).DefaultIfEmpty(1).Max();
+            }
+            return new { goods = a.Cash, list = new[] { (left, from), (right, to) }.Select(s => new { supporterId = (uint)s.Item1["npcCode"] >> 8 & 0xFFFF, exp = s.Item2 }) };
         }
     }
 }
