@@ -8,7 +8,7 @@ namespace Pelteto.Tests
     // README runs them, and the rules under them.
     public class Growth4Tests : HostRun
     {
-        const uint LightStone = 151322625, SummonTicket = 151389510, PlainStone = 151322624, SummonStone = 151322825;
+        const uint Garrick = 67441665, Lumi = 67441921, LightStone = 151322625, SummonTicket = 151389510, PlainStone = 151322624, SummonStone = 151322825;
 
         static string lobby()
         {
@@ -121,6 +121,64 @@ namespace Pelteto.Tests
             Assert.Contains("messageLabel: Not enough summon stones.", screen);
             Assert.Null(Account.instance.getSupporter((DataCode.Value)67457030));
             Assert.Equal(10, Account.instance.getComposeStack(ItemGrade.Value.Normal));
+        }
+
+        // The host's drag of a supporter's card in the list onto a slot of the exp tab.
+        static string drag(uint supporter, int slot) => "drag SupporterDragDropItem#" + (System.Array.FindIndex(UnityEngine.Object.FindObjectsOfType(typeof(SupporterDragDropItem)),
+            o => (uint)((SupporterDragDropItem)o).supporterCode == supporter) + 1) + " TeamMemberInfo#" + slot;
+
+        // Garrick given 500 exp (the large exp potions, level 3), then the party screen's exp tab with Garrick and Lumi dragged into
+        // its two slots.
+        static string expTab(bool potion = true)
+        {
+            lobby();
+            if (potion)
+                touch("DialogMenuManager.openInventory 67441665 NormalParty1 InfoTab", "CharacterStatusView.gevOpenExpPotionDialog", "ExpPotionItem.gevMaximumButton",
+                    "DialogExpPotion.gevUse", "gevOk", "DialogGameInfoUI.gevClose");
+            touch("DialogMenuManager.openSupporter NormalParty1", "DialogPartyManagement.gevCategoryExpChange");
+            touch(drag(Garrick, 1));
+            return touch(drag(Lumi, 2));
+        }
+
+        [Fact]
+        public void a_supporters_exp_moves_to_the_other_for_cash()
+        {
+            expTab();
+            Supporter garrick = Account.instance.getSupporter((DataCode.Value)Garrick), lumi = Account.instance.getSupporter((DataCode.Value)Lumi);
+            string screen = touch("DialogPartyManagement.gevExpMovement", "ExpChangePopup.gevPaymentCash");
+            Assert.Contains("avatarlevel: Lv1 > Lv[00FF00]3[-]", screen);
+            Assert.Contains("cost: 100", screen);
+            touch("ExpChangePayBox.gevReqExpChange", "wait 8");
+            Assert.Equal(0ul, garrick.currentExperience);
+            Assert.Equal(500ul, lumi.currentExperience);
+            Assert.Equal(3, lumi.currentLevel);
+            Assert.Equal(900u, Account.instance.cash);
+        }
+
+        [Fact]
+        public void two_supporters_exchange_their_exp_for_cash()
+        {
+            expTab();
+            touch("DialogPartyManagement.gevExpExchange", "ExpChangePopup.gevPaymentCash", "ExpChangePayBox.gevReqExpChange", "wait 8");
+            Assert.Equal(0ul, Account.instance.getSupporter((DataCode.Value)Garrick).currentExperience);
+            Assert.Equal(500ul, Account.instance.getSupporter((DataCode.Value)Lumi).currentExperience);
+            Assert.Equal(900u, Account.instance.cash);
+        }
+
+        [Fact]
+        public void exp_is_not_exchanged_between_equal_exps_nor_moved_from_none_nor_without_two_supporters()
+        {
+            string screen = expTab(false);
+            screen = touch("DialogPartyManagement.gevExpExchange", "ExpChangePopup.gevPaymentCash", "ExpChangePayBox.gevReqExpChange");
+            Assert.Contains("messageLabel: The two supporters have the same EXP.", screen);
+            touch("gevOk", "ExpChangePayBox.gevClose", "ExpChangePopup.gevClose");
+            touch(drag(Garrick, 1));
+            touch(drag(Lumi, 2));
+            screen = touch("DialogPartyManagement.gevExpMovement", "ExpChangePopup.gevPaymentCash", "ExpChangePayBox.gevReqExpChange");
+            Assert.Contains("has no EXP to move.", screen);
+            screen = touch("gevOk", "ExpChangePayBox.gevClose", "ExpChangePopup.gevClose", "DialogPartyManagement.gevExpMovement");
+            Assert.Contains("messageLabel: Put two supporters in the slots first.", screen);
+            Assert.Equal(1000u, Account.instance.cash);
         }
     }
 }
