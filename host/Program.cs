@@ -97,12 +97,14 @@ namespace Host
                 if (list != null) list.value = value;
                 return input == null && list == null ? "no input " + words[1] : words[1] + " = " + value;
             }
-            // A drag from one object onto another ("drag Class#n Class#m"): NGUI's drag messages to the first, the second under the touch as it ends.
+            // A drag from one object onto another ("drag Class#n Class#m"): NGUI's drag messages to the first, a frame between
+            // them, the second under the touch as it ends.
             if (words[0] == "drag")
             {
                 MonoBehaviour from = Nth(words[1]), onto = Nth(words.Length > 2 ? words[2] : "");
                 if (from == null || onto == null) return "nothing active to drag " + line.Trim().Substring(5);
                 from.gameObject.SendMessage("OnDragStart");
+                EngineLoop.RunFrame(Frame);
                 UICamera.hoveredObject = onto.gameObject;
                 from.gameObject.SendMessage("OnDragEnd");
                 UICamera.hoveredObject = null;

@@ -27,13 +27,12 @@ namespace UnityEngine
         // The host's part of loading a scene: called with the scene's name to build its objects.
         public static Action<string> SceneBuilder { get; set; }
 
-        // One frame: Start on new scripts (not on one destroyed before it started), Update, coroutines, LateUpdate, end-of-frame
-        // coroutines, Destroy, then a scene load if asked.
+        // One frame: Start on new scripts, Update, coroutines, LateUpdate, end-of-frame coroutines, Destroy, then a scene load if asked.
         public static void RunFrame(float deltaSeconds)
         {
             Time.Advance(deltaSeconds);
             foreach (var mb in behaviours.ToArray())
-                if (!mb.started && mb.awoken && mb.isActiveAndEnabled && !pendingDestroy.Contains(mb) && !pendingDestroy.Contains(mb.gameObject)) CallStart(mb);
+                if (!mb.started && mb.awoken && mb.isActiveAndEnabled) CallStart(mb);
             foreach (var mb in behaviours.ToArray())
                 if (mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
             ResumeCoroutines(false);
