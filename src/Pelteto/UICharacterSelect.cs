@@ -46,6 +46,7 @@ namespace Pelteto
                 account.setCash(result.cash);
                 account.setSubCash(result.subCash);
                 account._slotCount = result.slotCount;
+                account.setPetSlotCount(result.petSlot);
                 account.setTutorial(result.tutorial);
                 account.reset();
                 for (int i = 0; i < result.avatars.Count; i++)

@@ -198,13 +198,13 @@ namespace StandIns
             };
         }
 
-        // The account's currencies, open slots, avatars (AvatarInfo each) and the tutorials it played.
+        // The account's currencies, open slots and pet slots bought, avatars (AvatarInfo each) and the tutorials it played.
         static object AccountInfo(Call c)
         {
             AccountRecord a = c.Own();
             return new
             {
-                accountId = a.Id, nickname = a.Nickname, gold = a.Gold, cash = a.Cash, subCash = a.SubCash, slotCount = a.SlotCount,
+                accountId = a.Id, nickname = a.Nickname, gold = a.Gold, cash = a.Cash, subCash = a.SubCash, slotCount = a.SlotCount, petSlot = a.PetSlots,
                 selectedAvatarId = a.SelectedAvatarId, avatars = a.Avatars.Select(v => AvatarInfo(c.State, v)).ToList(), tutorial = a.Tutorials,
             };
         }

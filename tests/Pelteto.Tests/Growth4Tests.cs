@@ -88,6 +88,9 @@ namespace Pelteto.Tests
             Assert.Equal(600u, Account.instance.cash);
             screen = touch("CharacterSlot.gevRightPet");
             Assert.Contains("petCount: 2/50", screen);
+            // The slots bought come back with the account at the next login.
+            touch("DialogGameInfoLobby.gevOpenSettingsPopup", "SettingsController.gevLogout", "gevYes", "gevGuestLogin", "gevNextScene", "UICharacterSelect.gevStart");
+            Assert.Equal(2, Account.instance.petSlot);
         }
 
         // Garrick's ten spare cards fill the normal grade's compose stack; the full stack and five summon stones call Brannoc,

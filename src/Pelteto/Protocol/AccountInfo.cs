@@ -5,7 +5,7 @@ namespace Pelteto.Protocol
 {
 	/// <summary>
 	/// The account as the character selection screen reads it: nickname, currencies, open avatar
-	/// slots, the avatars and the one last selected, and the tutorials played (a bit a TutorialCategory).
+	/// slots and pet slots, the avatars and the one last selected, and the tutorials played (a bit a TutorialCategory).
 	/// </summary>
 	[Serializable]
 	public class AccountInfo
@@ -15,6 +15,7 @@ namespace Pelteto.Protocol
 		public uint cash;
 		public uint subCash;
 		public uint slotCount;
+		public byte petSlot;
 		public ulong selectedAvatarId;
 		public List<AvatarInfo> avatars;
 		public long tutorial;
