@@ -98,6 +98,7 @@ namespace StandIns
         // Multiplayer (1600..1699); 1610 is the client's own "not connected to the match server".
         public const int NoPvPTicket = (20 << 24) + 1600;         // a PvP match without a ticket left
         public const int NoPvPReward = (20 << 24) + 1601;         // no ranking reward to receive
+        public const int NoRaidRankReward = (20 << 24) + 1680;    // no raid ranking reward of the last week to receive
         public const int NotInMatchQueue = (20 << 24) + 1602;     // a cancel or a room login without a match
         public const int RaidPartyNotFull = (20 << 24) + 1650;    // a raid started before its party is full
         public const int NotRaidLobbyMaster = (20 << 24) + 1651;  // a raid lobby's start or kick by a player who did not make it

@@ -96,7 +96,7 @@ namespace StandIns
                     return null;
                 rival.Busy = true;
                 if (avatar.PvpTickets-- == GameState.PvPTickets)
-                    avatar.PvpTicketUpdateUTC = DateTime.UtcNow;
+                    avatar.PvpTicketUpdateUTC = state.Now;
                 return (account.Id, avatar.Id, rival.UserInfo());
             }
         }
@@ -161,11 +161,11 @@ namespace StandIns
 
     sealed partial class GameState
     {
-        // Five tickets, one back every five minutes (DialogPVP's refill); a win's and a loss's score; the top ranking's length;
+        // Five tickets, one back every 30 minutes (Account.getRestTimeTicketUpdate); a win's and a loss's score; the top ranking's length;
         // the ranking reward's gold a league (code.gold).
         public const int PvPTickets = 5, PvPWinScore = 20, PvPLoseScore = 10, PvPTopCount = 50;
         public const uint PvPRewardGold = 1000, GoldCode = 151650305;
-        static readonly TimeSpan PvPTicketStep = TimeSpan.FromMinutes(5);
+        static readonly TimeSpan PvPTicketStep = TimeSpan.FromMinutes(30);
         // The server's rivals of the bronze league: a swordsman and an archer (player_table).
         public readonly List<PvPRival> PvPRivals = new List<PvPRival>
         {
@@ -186,7 +186,7 @@ namespace StandIns
 
         public void RefillPvPTickets(AvatarRecord avatar)
         {
-            DateTime now = DateTime.UtcNow;
+            DateTime now = Now;
             while (avatar.PvpTickets < PvPTickets && avatar.PvpTicketUpdateUTC + PvPTicketStep <= now)
             {
                 avatar.PvpTickets++;

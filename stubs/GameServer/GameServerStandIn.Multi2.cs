@@ -48,9 +48,10 @@ namespace StandIns
 
         static object RaidInfo(GameState state, AccountRecord account)
         {
+            state.SettleRaidWeek();
             var scores = state.Accounts.Where(a => a.RaidScore > 0).OrderByDescending(a => a.RaidScore).ToList();
             int rank = scores.IndexOf(account) + 1;
-            return new { score = account.RaidScore, rank = (long)rank, rankRatio = rank == 0 ? 0f : 100f * rank / scores.Count, isReward = false,
+            return new { score = account.RaidScore, rank = (long)rank, rankRatio = rank == 0 ? 0f : 100f * rank / scores.Count, isReward = account.RaidReward != null,
                 total = (long)scores.Count, totalPage = (long)Math.Max(1, (scores.Count + 9) / 10) };
         }
 

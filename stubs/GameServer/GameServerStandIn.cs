@@ -183,7 +183,7 @@ namespace StandIns
         // ServerTime: the clock in UTC, and the zone's offset in minutes east of UTC.
         static object ServerTime(Call c)
         {
-            DateTime now = DateTime.UtcNow;
+            DateTime now = c.State.Now;
             return new { time = now.ToLocalTime(), timeUTC = now, offset = (int)TimeZoneInfo.Local.GetUtcOffset(now).TotalMinutes };
         }
 

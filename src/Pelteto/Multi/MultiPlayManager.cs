@@ -58,8 +58,9 @@ namespace Pelteto.Multi
             _webSocket = new WebSocket(new Uri(string.Format("ws://{0}:{1}", address, port)), SessionManager.instance.getSessionId(), "game-protocol", new IExtension[0]);
             _webSocket.OnOpen += onOpen;
             _webSocket.OnMessage += onMessage;
-            _webSocket.OnClosed += (WebSocket ws, ushort code, string message) => disconnect();
-            _webSocket.OnError += (WebSocket ws, Exception ex) => disconnect();
+            // A link closed before (the last match's, its close heard late) leaves the new one alone.
+            _webSocket.OnClosed += (WebSocket ws, ushort code, string message) => { if (ws == _webSocket) disconnect(); };
+            _webSocket.OnError += (WebSocket ws, Exception ex) => { if (ws == _webSocket) disconnect(); };
             _webSocket.Open();
         }
 
