@@ -25,7 +25,7 @@ namespace Pelteto.Tests
             uint subCash = Account.instance.subCash;
             string screen = touch("DialogPVP.gevPlayMatch", "gevYes");
             Assert.Contains("joinCount: 0/5", screen);
-            Assert.Contains("[CommonPayBox(Clone)]", screen);
+            Assert.Contains("descLabel: You have no PvP tickets left. Buy one?", screen);
 
             // Paid in sub-cash (cost.pvp.subcash): the ticket bought is taken at once by the match.
             screen = touch("gevPayment1", "wait 60");
@@ -59,15 +59,30 @@ namespace Pelteto.Tests
             enterLobby();
             touch("DialogMenuManager.openRaid", "HelpPage.gevClose", "DialogMultiPlayRaid.gevEnter", "DialogMultiPlayRaidLobby.gevStartMatching");
             touch("wait 90", "GuiAnimationEventHandler.gavEvent", "wait 5");
+
+            // The week over: the raid screen opened again finds a new week (no score yet) and last week's reward waiting.
             GameServerStandIn.RaidWeekEndForTest();
             string screen = touch("DialogGameInfoUI.gevClose", "DialogMenuManager.openRaid");
             Assert.Contains("raidScore: 0", screen);
+            Assert.True(Account.instance.raidRankInfo.isReward);
             uint coins = Account.instance._raidCoin;
             screen = touch("DialogMultiPlayRaid.gevRaidRankReward");
             Assert.Contains("rewardDesc: Last week:Rank 1 (100%)", screen);
             Assert.Contains("message: Raid coin X 300", screen);
             Assert.Equal(coins + 300, Account.instance._raidCoin);
+            Assert.False(Account.instance.raidRankInfo.isReward);
+
             screen = touch("AttendanceAndPvPReward.gevClose", "DialogMultiPlayRaid.gevRaidRankReward");
+            Assert.Contains("No raid ranking reward to receive yet.", screen);
+        }
+
+        [Fact]
+        public void a_raid_week_without_a_raid_won_pays_nothing()
+        {
+            touch("input langPopupList en", "gevLanguageChanged");
+            enterLobby();
+            GameServerStandIn.RaidWeekEndForTest();
+            string screen = touch("DialogMenuManager.openRaid", "HelpPage.gevClose", "DialogMultiPlayRaid.gevRaidRankReward");
             Assert.Contains("No raid ranking reward to receive yet.", screen);
         }
     }
