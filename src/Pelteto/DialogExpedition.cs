@@ -66,6 +66,29 @@ namespace Pelteto
 		}
 
 		/// <summary>
+		/// A row's event buttons: the battle event of that slot of the expedition at that row, its battle info opened.
+		/// </summary>
+		public void gevEvent1(int index)
+		{
+			openEvent(index, 1);
+		}
+
+		public void gevEvent2(int index)
+		{
+			openEvent(index, 2);
+		}
+
+		public void gevEvent3(int index)
+		{
+			openEvent(index, 3);
+		}
+
+		private void openEvent(int index, sbyte eventNumber)
+		{
+			MonoSingleton<DialogMenuManager>.instance.openExpeditionBattleInfo(Singleton<Account>.instance.expeditions[index], eventNumber);
+		}
+
+		/// <summary>
 		/// Rows are found by child name: "Name", "Avatar" and "Time" labels in the row prefab.
 		/// </summary>
 		private void updateContents()

@@ -247,6 +247,11 @@ namespace Pelteto
                 {
                     menu.updateRewardDailyDungeon(result.reward, sceneCode);
                 }
+                else if (avatar.expeditionKey != 0)
+                {
+                    // An expedition event's battle: its result returns to the expedition menu.
+                    menu.updateRewardExpedition(result.reward, rank, seconds);
+                }
                 else
                 {
                     // A hidden stage the clear opened joins the avatar's list, and the result offers it.

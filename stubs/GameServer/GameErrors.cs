@@ -132,6 +132,9 @@ namespace StandIns
         // Guild managing, guild shop refresh (indexes 1580..1599).
         public const int GuildTextTooLong = (20 << 24) + 1580;      // a notice over 48 characters, an introduction over 24
         public const int GuildShopNoRefresh = (20 << 24) + 1581;    // the day's guild shop refreshes used
+        public const int NoSuchExpeditionEvent = (20 << 24) + 1590; // no event in that slot of the expedition
+        public const int ExpeditionEventNotYet = (20 << 24) + 1591; // an event started before its time has come
+        public const int ExpeditionEventCleared = (20 << 24) + 1592; // an event whose battle is cleared already
         // Compose, prefix attach, costumes (indexes 1250..1299).
         public const int NotComposable = (20 << 24) + 1250;     // compose materials not two unlocked bag equipments of one grade and category at the top enchant
         public const int PrefixSlotFilled = (20 << 24) + 1251;  // the item's prefix slot holds a prefix already, or there is no such slot

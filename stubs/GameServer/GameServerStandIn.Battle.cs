@@ -166,6 +166,7 @@ namespace StandIns
                 throw new Refusal(400, GameErrors.StageNotStarted);
             byte rank = (byte)Math.Min(c.Number(c.Field("clear_rank")), 6);
             avatar.PlayingScene = 0;
+            ClearExpeditionEvent(c.Session, avatar, code);
             ulong exp = (ulong)scene.Attribute("clear_exp");
             uint gold = (uint)System.Random.Shared.Next((int)scene.Attribute("clear_gold_min"), (int)scene.Attribute("clear_gold_max") + 1);
             AccountRecord account = c.Session;

@@ -9,7 +9,7 @@ using System.Xml.Linq;
 namespace StandIns
 {
     // An expedition: who went (an avatar, or a supporter's npc code with avatar 0), where, and when it ends.
-    sealed class ExpeditionRecord
+    sealed partial class ExpeditionRecord
     {
         public int Key;
         public uint Code, NpcCode;
@@ -48,7 +48,8 @@ namespace StandIns
         static readonly Lazy<XElement[]> expeditions = new Lazy<XElement[]>(() => Table("tables/expedition_table", "expedition_template").ToArray());
 
         static object ExpeditionInfo(ExpeditionRecord e) =>
-            new { expeditionCode = e.Code, expeditionKey = e.Key, avatarId = e.AvatarId, npcCode = e.NpcCode, startTime = e.Start, endTime = e.End };
+            new { expeditionCode = e.Code, expeditionKey = e.Key, avatarId = e.AvatarId, npcCode = e.NpcCode, startTime = e.Start, endTime = e.End,
+                event1 = e.Events[0].type, event1Time = e.Events[0].time, event2 = e.Events[1].type, event2Time = e.Events[1].time, event3 = e.Events[2].type, event3Time = e.Events[2].time };
 
         // ExpeditionStartInfo: the member out until the region's time has passed. A region opens when an avatar of the account
         // cleared its stage 7 (any difficulty) or one of a later region, as Account.updateClearedRegion counts.
@@ -73,6 +74,7 @@ namespace StandIns
                 throw new Refusal(400, GameErrors.ExpeditionFull);
             DateTime now = DateTime.UtcNow;
             var expedition = new ExpeditionRecord { Key = ++c.State.LastExpeditionKey, Code = code, AvatarId = supporter ? 0 : member, NpcCode = supporter ? (uint)member : 0, Start = now, End = now.AddSeconds((uint)region.Attribute("time")) };
+            RollExpeditionEvents(expedition, region);
             account.Expeditions.Add(expedition);
             return new { expedition = ExpeditionInfo(expedition) };
         }
