@@ -108,6 +108,9 @@ namespace StandIns
         public const int GuildTotalWarClosed = (20 << 24) + 1663; // not the guild total war of the day
         public const int NoGuildTotalWarTicket = (20 << 24) + 1664; // no guild total war entry left today
         public const int CoopRewardNotReached = (20 << 24) + 1665;  // the guild's damage is short of the cooperation box
+        public const int NoTotalWarRefresh = (20 << 24) + 1690;        // the day's challenger refreshes all used
+        public const int GuildTotalWarTicketsLeft = (20 << 24) + 1691; // an entry bought while the day's entries are not spent
+        public const int NoGuildTotalWarLastWeek = (20 << 24) + 1692;  // a competition reward for a guild that dealt no damage last week
         // Event, fish, sales and roulette shops (indexes 1450..1499).
         public const int EventShopClosed = (20 << 24) + 1450;   // the item's event is not open now
         public const int EventCoinsShort = (20 << 24) + 1451;   // fewer coins than the item's price

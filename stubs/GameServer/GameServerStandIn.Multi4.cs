@@ -14,7 +14,8 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/guild_total_war", c =>
             {
                 AccountRecord a = GuildTotalWarMember(c);
-                return new { guildTotalWarCode = (82 << 24) + (int)DateTime.Now.DayOfWeek, rewardCount = a.GuildTotalWarRewards, ticket = a.GuildTotalWarTickets, hasPrevBattle = 0 };
+                c.State.SettleGuildTotalWarWeek();
+                return new { guildTotalWarCode = (82 << 24) + (int)DateTime.Now.DayOfWeek, rewardCount = a.GuildTotalWarRewards, ticket = a.GuildTotalWarTickets, hasPrevBattle = a.GuildTotalWarPrevRank > 0 ? 1 : 0 };
             }),
             // GuildTotalWarCoopDamageList: the damage of each member of the player's guild.
             ("GET", "/game/accounts/{account}/guild_total_war/coop/damages", c =>
@@ -22,15 +23,17 @@ namespace StandIns
                 GuildTotalWarMember(c);
                 return new { totalDamageList = c.State.GuildOf(c.Session.Id).Members.Select(id => new { accountId = (long)id, totalDamage = c.State.Accounts.Find(a => a.Id == id)?.GuildTotalWarDamage ?? 0L }).ToList() };
             }),
-            // GuildTotalWarCompetLobbyInfo: the guild's damage this week and its place among the guilds that dealt any (0: none yet).
+            // GuildTotalWarCompetLobbyInfo: the guild's damage this week and its place among the guilds that dealt any (0: none yet),
+            // its place last week.
             ("GET", "/game/accounts/{account}/guild_total_war/compet", c =>
             {
-                GuildTotalWarMember(c);
+                AccountRecord a = GuildTotalWarMember(c);
+                c.State.SettleGuildTotalWarWeek();
                 GuildRecord g = c.State.GuildOf(c.Session.Id);
                 long Damage(GuildRecord x) => x.Members.Sum(id => c.State.Accounts.Find(a => a.Id == id)?.GuildTotalWarDamage ?? 0L);
                 long damage = Damage(g);
                 int rank = damage == 0 ? 0 : 1 + c.State.Guilds.Count(x => Damage(x) > damage);
-                return new { totalDamage = damage, rank, guildId = (long)g.Id, guildName = g.Name, guildEmblem = g.Emblem, prevRank = 0 };
+                return new { totalDamage = damage, rank, guildId = (long)g.Id, guildName = g.Name, guildEmblem = g.Emblem, prevRank = a.GuildTotalWarPrevRank };
             }),
             // The three guild total war teams (party_type the first, PartyType 201), five places each (0 empty), kept with the
             // account's parties: the account's own supporters, none in two teams.

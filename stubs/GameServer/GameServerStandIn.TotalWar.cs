@@ -27,7 +27,7 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/guild_total_war/coop/reward", c => CoopRewards(c, (int)c.Number(c.Field("index")), (int)c.Number(c.Field("index")))),
             // GuildTotalWarCoopReward of the boxes start_index..end_index, taken in order.
             ("PUT", "/game/accounts/{account}/guild_total_war/coop/reward_all", c => CoopRewards(c, (int)c.Number(c.Field("start_index")), (int)c.Number(c.Field("end_index")))),
-            // GuildTotalWarCompetList: this week's guilds that dealt damage, by their damage; no earlier week is kept (prev_week 1: none).
+            // GuildTotalWarCompetList: this week's guilds that dealt damage, by their damage (prev_week 1: last week's).
             ("GET", "/game/accounts/{account}/guild_total_war/compet/ranks", CompetRanks),
         };
 
@@ -136,9 +136,8 @@ namespace StandIns
         static object CompetRanks(Call c)
         {
             GuildTotalWarMember(c);
-            if (c.Field("prev_week") == "1")
-                return new { list = new object[0] };
-            var guilds = c.State.Guilds.Select(g => (guild: g, damage: g.Members.Sum(id => c.State.Accounts.Find(x => x.Id == id)?.GuildTotalWarDamage ?? 0L)))
+            c.State.SettleGuildTotalWarWeek();
+            var guilds = c.Field("prev_week") == "1" ? c.State.GuildTotalWarLastWeek : c.State.Guilds.Select(g => (guild: g, damage: c.State.GuildTotalWarDamageOf(g)))
                 .Where(g => g.damage > 0).OrderByDescending(g => g.damage).ToList();
             return new { list = guilds.Select((g, i) => new { totalDamage = g.damage, rank = i + 1, guildId = (long)g.guild.Id, guildName = g.guild.Name, guildEmblem = g.guild.Emblem }) };
         }
