@@ -14,7 +14,6 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/guild_total_war", c =>
             {
                 AccountRecord a = GuildTotalWarMember(c);
-                c.State.SettleGuildTotalWarWeek();
                 return new { guildTotalWarCode = (82 << 24) + (int)DateTime.Now.DayOfWeek, rewardCount = a.GuildTotalWarRewards, ticket = a.GuildTotalWarTickets, hasPrevBattle = a.GuildTotalWarPrevRank > 0 ? 1 : 0 };
             }),
             // GuildTotalWarCoopDamageList: the damage of each member of the player's guild.
@@ -28,7 +27,6 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/guild_total_war/compet", c =>
             {
                 AccountRecord a = GuildTotalWarMember(c);
-                c.State.SettleGuildTotalWarWeek();
                 GuildRecord g = c.State.GuildOf(c.Session.Id);
                 long Damage(GuildRecord x) => x.Members.Sum(id => c.State.Accounts.Find(a => a.Id == id)?.GuildTotalWarDamage ?? 0L);
                 long damage = Damage(g);
@@ -58,6 +56,7 @@ namespace StandIns
         static AccountRecord GuildTotalWarMember(Call c)
         {
             AccountRecord a = c.Own();
+            c.State.SettleGuildTotalWarWeek();
             return c.State.GuildOf(a.Id) != null ? a : throw new Refusal(400, GameErrors.NotInGuild);
         }
     }

@@ -45,7 +45,6 @@ namespace StandIns
             ("PUT", "/game/accounts/{account}/guild_total_war/compet/reward", c =>
             {
                 AccountRecord a = GuildTotalWarMember(c);
-                c.State.SettleGuildTotalWarWeek();
                 int rank = a.GuildTotalWarPrevRank;
                 if (rank == 0)
                     throw new Refusal(400, GameErrors.NoGuildTotalWarLastWeek);

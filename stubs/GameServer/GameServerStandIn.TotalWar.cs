@@ -136,7 +136,6 @@ namespace StandIns
         static object CompetRanks(Call c)
         {
             GuildTotalWarMember(c);
-            c.State.SettleGuildTotalWarWeek();
             var guilds = c.Field("prev_week") == "1" ? c.State.GuildTotalWarLastWeek : c.State.Guilds.Select(g => (guild: g, damage: c.State.GuildTotalWarDamageOf(g)))
                 .Where(g => g.damage > 0).OrderByDescending(g => g.damage).ToList();
             return new { list = guilds.Select((g, i) => new { totalDamage = g.damage, rank = i + 1, guildId = (long)g.guild.Id, guildName = g.guild.Name, guildEmblem = g.guild.Emblem }) };
