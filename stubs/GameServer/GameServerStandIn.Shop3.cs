@@ -72,15 +72,21 @@ namespace StandIns
         static object RefreshTotalwarShop(Call c)
         {
             AccountRecord a = c.Own();
+            return RefreshShop(c, a, ref a.TotalwarShopRefreshes, a.TotalwarShopBuys, "totalwar", GameErrors.TotalwarShopNoRefresh);
+        }
+
+        // A shop's refresh (the total war's, the guild's): paid as above, the day's count kept, the day's buys forgotten.
+        static object RefreshShop<T>(Call c, AccountRecord a, ref (DateTime day, int count) refreshes, Dictionary<uint, T> buys, string shop, int noRefresh)
+        {
             int payment = (int)c.Number(c.Field("payment_type"));
             if (payment != 2 && payment != 3)
                 throw new Refusal(400, GameErrors.BadRequest);
-            int done = a.TotalwarShopRefreshes.day == DateTime.UtcNow.Date ? a.TotalwarShopRefreshes.count : 0;
-            if (done >= c.State.Rules.Property("count.max.totalwar.store.refresh"))
-                throw new Refusal(400, GameErrors.TotalwarShopNoRefresh);
-            Pay(a, payment, c.State.Rules.Property(payment == 3 ? "cost.totalwar.shop.refresh.subcash" : "cost.totalwar.shop.refresh.cash") << done);
-            a.TotalwarShopBuys.Clear();
-            a.TotalwarShopRefreshes = (DateTime.UtcNow.Date, done + 1);
+            int done = refreshes.day == DateTime.UtcNow.Date ? refreshes.count : 0;
+            if (done >= c.State.Rules.Property("count.max." + shop + ".store.refresh"))
+                throw new Refusal(400, noRefresh);
+            Pay(a, payment, c.State.Rules.Property("cost." + shop + ".shop.refresh." + (payment == 3 ? "subcash" : "cash")) << done);
+            buys.Clear();
+            refreshes = (DateTime.UtcNow.Date, done + 1);
             return new { result = done + 1 };
         }
 

@@ -99,18 +99,9 @@ namespace StandIns
         static object RefreshGuildShop(Call c)
         {
             AccountRecord a = c.Own();
-            int payment = (int)c.Number(c.Field("payment_type"));
-            if (payment != 2 && payment != 3)
-                throw new Refusal(400, GameErrors.BadRequest);
             if (c.State.GuildOf(a.Id) == null)
                 throw new Refusal(403, GameErrors.NotInGuild);
-            int done = a.GuildShopRefreshes.day == DateTime.UtcNow.Date ? a.GuildShopRefreshes.count : 0;
-            if (done >= c.State.Rules.Property("count.max.guild.store.refresh"))
-                throw new Refusal(400, GameErrors.GuildShopNoRefresh);
-            Pay(a, payment, c.State.Rules.Property(payment == 3 ? "cost.guild.shop.refresh.subcash" : "cost.guild.shop.refresh.cash") << done);
-            a.GuildShopBuys.Clear();
-            a.GuildShopRefreshes = (DateTime.UtcNow.Date, done + 1);
-            return new { result = done + 1 };
+            return RefreshShop(c, a, ref a.GuildShopRefreshes, a.GuildShopBuys, "guild", GameErrors.GuildShopNoRefresh);
         }
 
         // The buy records of the guild shop, each with its last buy (the client counts those of the server's day).
