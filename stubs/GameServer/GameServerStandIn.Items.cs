@@ -218,27 +218,33 @@ namespace StandIns
         static object Equip(Call c)
         {
             AvatarRecord avatar = c.Avatar();
-            AccountRecord a = c.Session;
+            return PutOn(c.Session, c.Field("equips"), type => ItemRules.CanEquip(avatar.PlayerCode, type),
+                slot => avatar.Equipments.Find(e => (int)e["slot"] == slot), e => avatar.Equipments.Remove(e), avatar.Equipments.Add);
+        }
+
+        // The bag items asked for put on a wearer in their slots, where it may wear their type; what a slot held goes back to the bag.
+        static object PutOn(AccountRecord a, string asked, Func<byte, bool> wears, Func<int, JObject> inSlot, Action<JObject> takeOff, Action<JObject> putOn)
+        {
             var equips = new List<object>();
             var unequips = new List<ulong>();
-            foreach (JObject want in JArray.Parse(c.Field("equips")).Cast<JObject>())
+            foreach (JObject want in JArray.Parse(asked).Cast<JObject>())
             {
                 JObject item = BagItem(a, (ulong)want["itemId"]);
                 int slot = (int)want["slot"];
                 var row = ItemRules.Equip((uint)item["itemCode"]) ?? throw new Refusal(400, GameErrors.CannotEquip);
-                if (!ItemRules.Slots(row.type).Contains(slot) || !ItemRules.CanEquip(avatar.PlayerCode, row.type))
+                if (!ItemRules.Slots(row.type).Contains(slot) || !wears(row.type))
                     throw new Refusal(400, GameErrors.CannotEquip);
-                JObject worn = avatar.Equipments.Find(e => (int)e["slot"] == slot);
+                JObject worn = inSlot(slot);
                 if (worn != null)
                 {
-                    avatar.Equipments.Remove(worn);
+                    takeOff(worn);
                     worn["slot"] = -1;
                     a.Bag.Add(worn);
                     unequips.Add((ulong)worn["uid"]);
                 }
                 a.Bag.Remove(item);
                 item["slot"] = slot;
-                avatar.Equipments.Add(item);
+                putOn(item);
                 equips.Add(new { itemId = (ulong)item["uid"], slot });
             }
             return new { equips, unequips };

@@ -90,7 +90,6 @@ namespace StandIns
             costume["itemCode"] = (uint)next.Attribute("costume_code");
             return costume;
         }
-    
 
         // EquipResult: each bag item put on the account's supporter in its slot, as on an avatar (Equip); a weapon only of the
         // npc's own use types (npc_table mainWeapon_useType, subWeapon_useType); what the slot held goes back to the bag.
@@ -100,29 +99,8 @@ namespace StandIns
             JObject supporter = Supporter(c);
             JArray worn = (JArray)supporter["equipments"];
             var npc = Table("tables/npc_table", "npc_template").First(r => (uint)r.Attribute("npc_code") == (uint)supporter["npcCode"]);
-            var equips = new List<object>();
-            var unequips = new List<ulong>();
-            foreach (JObject want in JArray.Parse(c.Field("equips")).Cast<JObject>())
-            {
-                JObject item = BagItem(a, (ulong)want["itemId"]);
-                int slot = (int)want["slot"];
-                var row = ItemRules.Equip((uint)item["itemCode"]) ?? throw new Refusal(400, GameErrors.CannotEquip);
-                if (!ItemRules.Slots(row.type).Contains(slot) || row.type <= 100 && row.type != (int)npc.Attribute("mainWeapon_useType") && row.type != (int)npc.Attribute("subWeapon_useType"))
-                    throw new Refusal(400, GameErrors.CannotEquip);
-                JToken old = worn.FirstOrDefault(e => (int)e["slot"] == slot);
-                if (old != null)
-                {
-                    old.Remove();
-                    old["slot"] = -1;
-                    a.Bag.Add((JObject)old);
-                    unequips.Add((ulong)old["uid"]);
-                }
-                a.Bag.Remove(item);
-                item["slot"] = slot;
-                worn.Add(item);
-                equips.Add(new { itemId = (ulong)item["uid"], slot });
-            }
-            return new { equips, unequips };
+            return PutOn(a, c.Field("equips"), type => type > 100 || type == (int)npc.Attribute("mainWeapon_useType") || type == (int)npc.Attribute("subWeapon_useType"),
+                slot => (JObject)worn.FirstOrDefault(e => (int)e["slot"] == slot), e => e.Remove(), worn.Add);
         }
     }
 }

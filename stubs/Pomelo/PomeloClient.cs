@@ -118,8 +118,7 @@ namespace Pomelo.DotNetClient
         // Requests that will get no answer no longer keep the host running frames.
         void forget()
         {
-            foreach (var id in pending.Keys)
-                Interlocked.Add(ref UnityEngine.EngineLoop.pending, -1);
+            Interlocked.Add(ref UnityEngine.EngineLoop.pending, -pending.Count);
             pending.Clear();
         }
 
