@@ -75,6 +75,10 @@ namespace Host
         // The lobby square: the world map board with its icon, the quest NPC with its icon, two campfire slots with their triggers, the buff icons, a critter.
         static void Square(SquareManager square)
         {
+            // The guild hall's controller and its shop are the guild hall scene's, not the lobby's.
+            UnityEngine.Object.DestroyImmediate(square.guildHallItemController.gameObject);
+            Set(square, "_guildHallItemController", null);
+
             var board = EngineLoop.CreateSceneObject("WorldMapBoard", typeof(SquareMenuObject)).GetComponent<SquareMenuObject>();
             board.transform.position = new Vector3(8f, 0f, 0f);
             Set(board, "menuType", SceneSubType.WorldMapMenu);
@@ -130,7 +134,16 @@ namespace Host
                 case "Title":
                     EngineLoop.CreateSceneObject("GameManager", go => go.GetComponent<GameManager>().isFirst = true, typeof(GameManager));
                     EngineLoop.CreateSceneObject("AssetUpdateManager", typeof(AssetUpdateManager));
-                    EngineLoop.CreateSceneObject("TitleSceneController", typeof(TitleSceneController));
+                    // The title: the update's root over its bar, percentage and message; the message box closed.
+                    EngineLoop.CreateSceneObject("TitleSceneController", go =>
+                    {
+                        var title = go.GetComponent<TitleSceneController>();
+                        var update = Get(title, "updateInfo");
+                        var root = (GameObject)Get(update, "root");
+                        foreach (string part in new[] { "progressSlider", "progressLabel", "message" })
+                            ((Component)Get(update, part)).transform.SetParent(root.transform, false);
+                        ((Component)Get(title, "messageBox")).gameObject.SetActive(false);
+                    }, typeof(TitleSceneController));
                     EngineLoop.CreateSceneObject("MasterAudio", go => UnityEngine.Object.DontDestroyOnLoad(go), typeof(MasterAudio));
                     EngineLoop.CreateSceneObject("AudioManager", typeof(AudioManager));
                     Music("BGMs_Title_001");

@@ -155,7 +155,8 @@ namespace Pelteto
          */
         static public bool wasScenarioVoicesDownloaded()
         {
-            return getFlag(keyVoicesDownloaded, false);
+            // The title's first read of a start: the kept language is read with it, before the tables load.
+            return instance != null && getFlag(keyVoicesDownloaded, false);
         }
 
         static public void setScenarioVoicesDownloaded()
