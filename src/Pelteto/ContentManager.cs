@@ -22,6 +22,12 @@ namespace Pelteto
             {
                 MonoSingleton<DialogMenuManager>.instance.gameInfoUI.gainUIUpdate(type, amount);
             }
+            // The lobby's own header, under the menu, shows the change too.
+            DialogGameInfoLobby lobbyInfo = FindObjectOfType<DialogGameInfoLobby>();
+            if (lobbyInfo != null)
+            {
+                lobbyInfo.gainUIUpdate(type, amount);
+            }
         }
 
         public void pushGameConfigToUse(ConsumableItemType.Value type, uint amount)
@@ -30,6 +36,12 @@ namespace Pelteto
             if (MonoSingleton<DialogMenuManager>.hasInstance() && MonoSingleton<DialogMenuManager>.instance.gameInfoUI != null)
             {
                 MonoSingleton<DialogMenuManager>.instance.gameInfoUI.useUIUpdate(type, amount);
+            }
+            // The lobby's own header, under the menu, shows the change too.
+            DialogGameInfoLobby lobbyInfo = FindObjectOfType<DialogGameInfoLobby>();
+            if (lobbyInfo != null)
+            {
+                lobbyInfo.useUIUpdate(type, amount);
             }
         }
 

@@ -40,7 +40,8 @@ namespace Pelteto
             {
                 SceneSubType nextMenu = menuManager.nextMenu;
                 menuManager.setNextMenu(SceneSubType.None);
-                menuManager.openDialogMenuInGameScene(nextMenu);
+                // Queued after the square's initialize (lobbySceneReadied): the menu shows the square's local player.
+                MainThreadManager.Run(() => menuManager.openDialogMenuInGameScene(nextMenu));
             }
             // With the shop's goods known (at once when they are fresh), the day's sales popups open over the lobby,
             // once the tutorials allow them.
