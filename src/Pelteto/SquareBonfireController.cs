@@ -44,6 +44,10 @@ namespace Pelteto
 			// and the list is applied once spawning ends.
 			if (_squareBonfires.Count <= 0) {
 				// 생성된 게 없다면 코루틴을 걸어서 시간차 생성
+				// A spawn still waiting for its first fire (two lists close together) gives way to this one: one fire a slot.
+				if (_doSpawnSquareEventBonfiresCoroutine != null) {
+					StopCoroutine(_doSpawnSquareEventBonfiresCoroutine);
+				}
 				_doSpawnSquareEventBonfiresCoroutine = StartCoroutine(doSpawnSquareEventBonfires(campfireList));
 			} else {
 				// 생성된 게 이미 있다면 바로 생성

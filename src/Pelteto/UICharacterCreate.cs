@@ -33,7 +33,7 @@ namespace Pelteto
         private UIScrollView scrollView;
 
         [SerializeField]
-        private JobType.Value selectedJobForCharacterCreate = JobType.Value.Swordsman;
+        private static JobType.Value selectedJobForCharacterCreate = JobType.Value.Swordsman;
         #endregion //SerializeField
 
         private UICamera entityCamera;

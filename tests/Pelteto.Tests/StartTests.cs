@@ -20,6 +20,8 @@ namespace Pelteto.Tests
             SupporterManager.destroy();
             PlayerPrefs.DeleteAll();
             Settings.destroy();
+            // The job character creation keeps for the screen's next opening (a static, as a new process starts it).
+            typeof(UICharacterCreate).GetField("selectedJobForCharacterCreate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, JobType.Value.Swordsman);
             // No menu left from the last test, nor a menu manager that one of its dialogs made again.
             MonoSingleton<DialogMenuManager>.instance.setNextMenu(SceneSubType.None);
             MonoSingleton<DialogMenuManager>.destroy();
