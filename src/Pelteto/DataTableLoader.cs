@@ -24,10 +24,7 @@ namespace Pelteto
 			add<effect_script_table>("effect_script_table", delegate(effect_script_table t) { new EffectScriptTable(t); }, EffectScriptTable.reset);
 			add<buff_table>("buff_table", delegate(buff_table t) { new BuffTable(t); }, BuffTable.reset);
 			add<property_table>("property_table", PropertyTable.load, PropertyTable.reset);
-			_loaders.Add(delegate {
-				L10nTable table = new L10nTable(read<l10n_table>(ResourceManager.getL10nTableAsset("l10n_table")));
-				L10nTable.instance = table;
-			});
+			_loaders.Add(loadL10nTable);
 			_resetters.Add(L10nTable.reset);
 			_loaders.Add(delegate {
 				ProhibitedWordTable.load(read<prohibited_word_table>(ResourceManager.getProhibitedTableAsset("prohibited_word_table")));
@@ -158,6 +155,15 @@ namespace Pelteto
 			}
 			_isLoaded = true;
 			onFinished(true);
+		}
+
+		/// <summary>
+		/// The l10n table of the current language; L10n reads it too while no table is loaded yet (the title's update check).
+		/// </summary>
+		public static void loadL10nTable()
+		{
+			L10nTable table = new L10nTable(read<l10n_table>(ResourceManager.getL10nTableAsset("l10n_table")));
+			L10nTable.instance = table;
 		}
 
 		void add<T>(string fileName, Action<T> create, Action reset) where T : class

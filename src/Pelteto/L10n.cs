@@ -30,9 +30,19 @@ namespace Pelteto
         static L10nTable _indexedTable;
         static readonly Dictionary<string, L10nTemplate> _textsByKey = new Dictionary<string, L10nTemplate>();
 
+        // Before the tables load (the title's update check), the texts come from the application's own l10n table.
+        static L10nTable loadedTable()
+        {
+            if (L10nTable.instance == null)
+            {
+                DataTableLoader.loadL10nTable();
+            }
+            return L10nTable.instance;
+        }
+
         static L10nTemplate findText(string key)
         {
-            L10nTable table = L10nTable.instance;
+            L10nTable table = loadedTable();
             if (table == null || key == null)
             {
                 return null;
@@ -56,7 +66,7 @@ namespace Pelteto
 
         static L10nTemplate findDataCode(DataCode.Value code)
         {
-            return L10nTable.instance == null ? null : L10nTable.instance.getTemplate(code);
+            return loadedTable() == null ? null : L10nTable.instance.getTemplate(code);
         }
 
         static string orMissing(string text, string defaultText, string key)

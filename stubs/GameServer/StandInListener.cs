@@ -26,7 +26,7 @@ namespace StandIns
         readonly string name, basePath;
         readonly Func<HttpListenerContext, string, object> answer;
 
-        // answer gets the request and its path below baseUrl ("/login"), and returns the object to send as JSON.
+        // answer gets the request and its path below baseUrl ("/login"), and returns the object to send as JSON (or a file's bytes).
         public StandInListener(string name, string baseUrl, Func<HttpListenerContext, string, object> answer)
         {
             this.name = name;
@@ -75,10 +75,11 @@ namespace StandIns
                 response.StatusCode = 500;
                 body = new { errorCode = GameErrors.ServerFault };
             }
-            byte[] bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(body));
+            // A file's bytes go as they are; anything else as JSON.
+            byte[] bytes = body as byte[] ?? Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(body));
             try
             {
-                response.ContentType = "application/json; charset=utf-8";
+                response.ContentType = body is byte[] ? "application/octet-stream" : "application/json; charset=utf-8";
                 response.ContentLength64 = bytes.Length;
                 response.OutputStream.Write(bytes, 0, bytes.Length);
                 response.Close();
