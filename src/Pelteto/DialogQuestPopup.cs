@@ -27,7 +27,11 @@ namespace Pelteto
 		public void initEventType(SquareEventType eventType)
 		{
 			base.init(L10n.getText("txt_ui_quest"), gameObject);
-			Singleton<Account>.instance.questMgr.reqQuestList(updateContents);
+			QuestManager questMgr = Singleton<Account>.instance.questMgr;
+			// reqQuestList asks the server for the list only while it is empty (an expired one it begins again).
+			if (!questMgr.questList.Exists(quest => quest.isExpired))
+				questMgr.setList(null);
+			questMgr.reqQuestList(updateContents);
 		}
 
 		private void updateContents()

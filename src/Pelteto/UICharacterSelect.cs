@@ -48,6 +48,9 @@ namespace Pelteto
                 account._slotCount = result.slotCount;
                 account.setPetSlotCount(result.petSlot);
                 account.setTutorial(result.tutorial);
+                // The record before the day's claim: a claim on a new day then marks the attendance book.
+                if (result.attendance != null)
+                    account.setLastAttendanceRecord(result.attendance);
                 account.reset();
                 for (int i = 0; i < result.avatars.Count; i++)
                 {

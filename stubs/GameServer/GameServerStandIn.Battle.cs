@@ -171,6 +171,7 @@ namespace StandIns
             uint gold = (uint)System.Random.Shared.Next((int)scene.Attribute("clear_gold_min"), (int)scene.Attribute("clear_gold_max") + 1);
             AccountRecord account = c.Session;
             account.Gold += gold;
+            account.StageClears++; // AccountAchievementRecord.stage
             avatar.Experience += exp;
             avatar.Level = (ushort)levels.Value.Where(l => l.minExp <= avatar.Experience).Select(l => l.level).DefaultIfEmpty(avatar.Level).Max();
             avatar.ClearedStages[code] = avatar.ClearedStages.TryGetValue(code, out byte best) ? Math.Max(best, rank) : rank;

@@ -11,7 +11,6 @@ namespace StandIns
     sealed partial class AccountRecord
     {
         public readonly Dictionary<uint, int> ShopBuyCounts = new Dictionary<uint, int>();         // ShopBuyItemInfo by shop item code
-        public readonly Dictionary<uint, (ulong uid, int count)> Stacks = new Dictionary<uint, (ulong, int)>(); // consumables bought, by item code
         public readonly List<StorePurchase> StorePurchases = new List<StorePurchase>();
         public readonly HashSet<string> UsedCoupons = new HashSet<string>();
         public readonly List<JObject> GmMessages = new List<JObject>(); // GmMessageData
@@ -36,7 +35,7 @@ namespace StandIns
     sealed partial class GameState
     {
         long lastPurchaseIdx;
-        ulong lastStackId = 1UL << 40, lastRewardPostId = 1UL << 40; // apart from other item and post ids
+        ulong lastRewardPostId = 1UL << 40; // apart from other post ids
 
         // Service coupons: code, and the goods (item code, count) each account may take once, sent to its post box.
         public readonly Dictionary<string, (uint itemCode, int count)> Coupons = new Dictionary<string, (uint, int)>
@@ -63,7 +62,6 @@ namespace StandIns
         }
 
         public long NextPurchaseIdx() => ++lastPurchaseIdx;
-        public ulong NextStackId() => ++lastStackId;
     }
 
     // A shop_item_table row and an iap_table row, as the server reads them.
@@ -193,7 +191,7 @@ namespace StandIns
             if (code == rules.Property("code.gold")) return (int)a.Gold;
             if (code == rules.Property("code.cash")) return (int)a.Cash;
             if (code == rules.Property("code.subcash")) return (int)a.SubCash;
-            return a.Stacks.TryGetValue(code, out var s) ? s.count : 0;
+            return (int?)a.Bag.Find(i => (uint)i["itemCode"] == code)?["itemCount"] ?? 0;
         }
 
         // AttendanceReward: once a day (UTC), the next day of property_table's attendance group, its goods sent to the post box;
@@ -213,7 +211,16 @@ namespace StandIns
             a.AttendanceLastUTC = now;
             if (rules.AttendanceReward(group, day) is { } goods)
                 c.State.SendPost(a, goods.itemCode, goods.count);
-            return new { recvTimeUTC = now, type = 0, group, day, hasContReward = false, contRecvDay = 0, contCurrDay = a.AttendanceDays };
+            return AttendanceRecord(rules, a);
+        }
+
+        // AttendanceReward of the account's last day attended (none before its first), as the claim answered it.
+        static object AttendanceRecord(GameRules rules, AccountRecord a)
+        {
+            int group = (int)rules.Property("attendance.group"), total = rules.AttendanceTotalDays(group);
+            if (a.AttendanceDays == 0 || total == 0)
+                return null;
+            return new { recvTimeUTC = a.AttendanceLastUTC, type = 0, group, day = (a.AttendanceDays - 1) % total + 1, hasContReward = false, contRecvDay = 0, contCurrDay = a.AttendanceDays };
         }
 
         // AchievementList: the record (counts, and the stat bonuses of the achievements cleared, as AchievementManager adds them)
@@ -260,7 +267,7 @@ namespace StandIns
         }
 
         // QuestDataList: the town quests of the day, each accepted, with what the account has done toward it (target types the
-        // stand-in counts: 100 shop purchases, 101 days attended, since the quests began; others count 0); they end at the
+        // stand-in counts: 101 days attended, 102 shop purchases, since the quests began; others count 0); they end at the
         // account's TownQuestsEndUTC, the next midnight (UTC) when they began.
         static object TownQuests(Call c)
         {
@@ -271,7 +278,7 @@ namespace StandIns
             {
                 quest_list = c.State.Rules.TownQuests.Select(q =>
                 {
-                    int count = q.targetType == 100 ? a.ShopBuyCounts.Values.Sum() - a.TownQuestsBase.shop : q.targetType == 101 ? a.AttendanceDays - a.TownQuestsBase.attended : 0;
+                    int count = q.targetType == 102 ? a.ShopBuyCounts.Values.Sum() - a.TownQuestsBase.shop : q.targetType == 101 ? a.AttendanceDays - a.TownQuestsBase.attended : 0;
                     return new { questCode = q.code, questType = 1, count, isAccepted = true, isCleared = count >= q.target, endTimeUTC = end };
                 }),
             };
@@ -358,7 +365,7 @@ namespace StandIns
         }
 
         // ShopItemResult: paid in the table's payment (first or second) at the table's price; gold, cash and sub-cash go to the
-        // purse, other goods to a stack of the account. The item's count is what was added.
+        // purse, other goods to the bag. The item's count is what was added.
         static object BuyShopItem(Call c)
         {
             AccountRecord a = c.Own();
@@ -388,7 +395,8 @@ namespace StandIns
             }
         }
 
-        // ItemInfo of goods given: gold, cash and sub-cash (property_table's codes) into the purse, the rest stacked.
+        // ItemInfo of goods given: gold, cash and sub-cash (property_table's codes) into the purse, the rest stacked in the bag
+        // (its count what was added).
         static object Give(GameState state, AccountRecord a, uint code, uint count)
         {
             GameRules rules = state.Rules;
@@ -403,11 +411,7 @@ namespace StandIns
             else if (ItemRules.IsEquipment(code))
                 return state.GiveItem(a, code, (int)count); // an equipment box: the piece into the bag
             else
-            {
-                var stack = a.Stacks.TryGetValue(code, out var s) ? s : (state.NextStackId(), 0);
-                a.Stacks[code] = (stack.Item1, stack.Item2 + (int)count);
-                return new { uid = stack.Item1, itemCode = code, itemCount = count };
-            }
+                return new { uid = (ulong)state.GiveItem(a, code, (int)count)["uid"], itemCode = code, itemCount = count }; // into the bag's stack
             return new { uid = 0, itemCode = code, itemCount = count };
         }
 

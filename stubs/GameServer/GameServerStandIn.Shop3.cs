@@ -98,8 +98,8 @@ namespace StandIns
             return new { useCount = a.RouletteUses, connectMinute = a.RouletteMinutes, connectTimeUTC = a.RouletteConnectUTC };
         }
 
-        // RouletteConnectTime: the minutes since the day's last connect added to its count; refused (code.error.roulette.time)
-        // within a minute of it.
+        // RouletteConnectTime: the whole minutes since the day's last count added to it (the connect time moved on by them);
+        // refused (code.error.roulette.time) within a minute of it.
         static object RouletteConnect(Call c)
         {
             AccountRecord a = c.Own();
@@ -109,7 +109,10 @@ namespace StandIns
             else if (now - a.RouletteConnectUTC < TimeSpan.FromMinutes(1))
                 throw new Refusal(400, (int)c.State.Rules.Property("code.error.roulette.time"));
             else
-                (a.RouletteMinutes, a.RouletteConnectUTC) = (a.RouletteMinutes + (int)(now - a.RouletteConnectUTC).TotalMinutes, now);
+            {
+                int minutes = (int)(now - a.RouletteConnectUTC).TotalMinutes; // the seconds left over count toward the next minute
+                (a.RouletteMinutes, a.RouletteConnectUTC) = (a.RouletteMinutes + minutes, a.RouletteConnectUTC.AddMinutes(minutes));
+            }
             return new { connectMinute = a.RouletteMinutes, connectTimeUTC = a.RouletteConnectUTC };
         }
 

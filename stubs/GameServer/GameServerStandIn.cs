@@ -198,7 +198,8 @@ namespace StandIns
             };
         }
 
-        // The account's currencies, open slots and pet slots bought, avatars (AvatarInfo each) and the tutorials it played.
+        // The account's currencies, open slots and pet slots bought, avatars (AvatarInfo each), the tutorials it played and its
+        // last day attended.
         static object AccountInfo(Call c)
         {
             AccountRecord a = c.Own();
@@ -206,6 +207,7 @@ namespace StandIns
             {
                 accountId = a.Id, nickname = a.Nickname, gold = a.Gold, cash = a.Cash, subCash = a.SubCash, slotCount = a.SlotCount, petSlot = a.PetSlots,
                 selectedAvatarId = a.SelectedAvatarId, avatars = a.Avatars.Select(v => AvatarInfo(c.State, v)).ToList(), tutorial = a.Tutorials,
+                attendance = AttendanceRecord(c.State.Rules, a),
             };
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for Unity's engine (UnityEngine.Time): the clock, advanced by EngineLoop.RunFrame.
+// Stand-in for Unity's engine (UnityEngine.Time): the clock, advanced by EngineLoop.RunFrame; the real time since the start
+// on the wall clock.
 namespace UnityEngine
 {
     public static class Time
@@ -8,7 +9,8 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
+        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew(); // the wall clock since the start
+        public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
         public static float timeSinceLevelLoad => time - levelLoadTime;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
@@ -27,6 +29,7 @@ namespace UnityEngine
             levelLoadTime = deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
             frameCount = 0;
             timeScale = 1f;
+            clock.Restart();
         }
     }
 }

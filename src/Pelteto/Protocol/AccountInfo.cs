@@ -5,7 +5,8 @@ namespace Pelteto.Protocol
 {
 	/// <summary>
 	/// The account as the character selection screen reads it: nickname, currencies, open avatar
-	/// slots and pet slots, the avatars and the one last selected, and the tutorials played (a bit a TutorialCategory).
+	/// slots and pet slots, the avatars and the one last selected, the tutorials played (a bit a TutorialCategory), and the
+	/// last attendance record (null before the first day attended).
 	/// </summary>
 	[Serializable]
 	public class AccountInfo
@@ -19,5 +20,6 @@ namespace Pelteto.Protocol
 		public ulong selectedAvatarId;
 		public List<AvatarInfo> avatars;
 		public long tutorial;
+		public AttendanceReward attendance;
 	}
 }
