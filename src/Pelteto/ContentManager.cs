@@ -272,6 +272,7 @@ namespace Pelteto
             {
                 if (SessionManager.isOK(requestResultCode))
                 {
+                    setGoldwithUIEffect(value.gold);
                     field.showRankUpEffect(value);
                 }
                 else
@@ -288,6 +289,7 @@ namespace Pelteto
             {
                 if (SessionManager.isOK(requestResultCode))
                 {
+                    setCashwithUIEffect(value.cash);
                     field.showRerollResult(value, prefixId);
                 }
                 else

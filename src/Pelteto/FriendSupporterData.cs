@@ -20,6 +20,7 @@ namespace Pelteto
         public FriendSupporterData(RepresentSupporterListInfo info)
         {
             this.info = info;
+            _lastUseTimeUTC = info.lastUseTimeUTC;
         }
 
         public void updateUseTime(DateTime lastUseTimeUTC)

@@ -15,17 +15,14 @@ namespace Pelteto
         private Action _closeAction;
 
         /// <summary>
-        /// The first time, asks the server for the representative supporters of the account's friends; then lists them
-        /// (those taken into a stage keep their rest).
+        /// Asks the server for the representative supporters of the account's friends (a friend accepted since the last
+        /// opening among them); then lists them (those taken into a stage keep the rest the server tells).
         /// </summary>
         public void open()
         {
             gameObject.SetActive(true);
             Account account = Singleton<Account>.instance;
-            if (account.friendSupporterList == null)
-                account.getFriendSupporterList(new List<AccountId>(account.friends.Keys), fill);
-            else
-                fill();
+            account.getFriendSupporterList(new List<AccountId>(account.friends.Keys), fill);
         }
 
         void fill()

@@ -184,7 +184,7 @@ namespace StandIns
         }
 
         // RepresentSupporterList: the representative supporter of each friend asked for (friend_list[]) that is a friend of the
-        // account and holds one.
+        // account and holds one, with when the account last took it into a stage.
         static object RepresentList(Call c)
         {
             AccountRecord me = c.Own();
@@ -195,7 +195,8 @@ namespace StandIns
                 {
                     JObject supporter = a.Supporters.Find(s => (uint)s["npcCode"] == a.Represent) ?? a.Supporters[0];
                     return new { accountId = a.Id, representSupporterId = (uint)supporter["npcCode"], representExperience = (ulong)supporter["experience"],
-                        representBattlePower = a.RepresentPower, skillLv = (int)supporter["skillLevel"] };
+                        representBattlePower = a.RepresentPower, skillLv = (int)supporter["skillLevel"],
+                        lastUseTimeUTC = me.FriendSupportersUsed.TryGetValue(a.Id, out DateTime used) ? used : DateTime.MinValue };
                 }).ToList(),
             };
         }

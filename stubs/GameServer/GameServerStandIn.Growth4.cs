@@ -1,8 +1,9 @@
 // Stand-in for the game server, growth 4: a pet let go for light stones, a supporter's max-grade reward (its top step's cards
-// for a reward in the post box), the account's pet slots bought with cash, a supporter summoned from a full compose stack with
+// for a reward in the post box, once a supporter), the account's pet slots bought with cash, a supporter summoned from a full compose stack with
 // summon stones, the exp of two supporters moved or exchanged (their equipment taken off first); answered from GameState in
 // the protocol's JSON shape.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -11,6 +12,7 @@ namespace StandIns
     sealed partial class AccountRecord
     {
         public byte PetSlots; // pet slots bought (Account.petSlot): 1 the main pet's, 2 the sub pet's
+        public readonly HashSet<uint> SupporterMaxRewards = new HashSet<uint>(); // the supporter groups whose max-grade reward was taken
     }
 
     sealed partial class GameRules
@@ -52,7 +54,7 @@ namespace StandIns
         }
 
         // SupporterMaxRewardResult: a supporter at its group's top step gives the cards that step asks (supporter_up) for the
-        // max-grade reward (code.supporter.max.reward), sent to the post box.
+        // max-grade reward (code.supporter.max.reward), sent to the post box; once a supporter.
         static object SupporterMaxReward(Call c)
         {
             JObject supporter = Supporter(c);
@@ -61,6 +63,8 @@ namespace StandIns
                 throw new Refusal(400, GameErrors.SupporterNotAtTop);
             if ((uint)supporter["cardCount"] < cards)
                 throw new Refusal(400, GameErrors.NotEnoughCards);
+            if (!c.Session.SupporterMaxRewards.Add(code >> 8 & 0xFFFF))
+                throw new Refusal(400, GameErrors.RewardTaken);
             supporter["cardCount"] = (uint)supporter["cardCount"] - cards;
             c.State.SendPost(c.Own(), c.State.Rules.Property("code.supporter.max.reward"), 1);
             return new { consumptionCount = cards };

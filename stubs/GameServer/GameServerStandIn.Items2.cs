@@ -156,7 +156,7 @@ namespace StandIns
         }
 
         // PrefixRankupResult: two or more scrolls of the prefix bag of one grade (below legend), as the rank-up field sends them,
-        // become one scroll of the next grade for its gold; the new scroll waits for the player's reroll or confirm.
+        // become one scroll of the next grade for its gold (gold: what is left); the new scroll waits for the player's reroll or confirm.
         static object RankUpPrefixes(Call c)
         {
             AccountRecord a = c.Own();
@@ -169,7 +169,7 @@ namespace StandIns
             GameState.Spend(ref a.Gold, PrefixRankUpGold(grade), GameErrors.NotEnoughGold);
             a.Prefixes.RemoveAll(scrolls.Contains);
             a.PromotedPrefix = new JObject { ["prefixId"] = c.State.NewItemId(), ["itemCode"] = code, ["blessed"] = 0 };
-            return new { prefix = a.PromotedPrefix };
+            return new { prefix = a.PromotedPrefix, gold = a.Gold };
         }
 
         static JObject PromotedPrefix(Call c)
@@ -178,7 +178,7 @@ namespace StandIns
             return a.PromotedPrefix != null && (ulong)a.PromotedPrefix["prefixId"] == c.Number(c.Path["prefix"]) ? a.PromotedPrefix : throw new Refusal(404, GameErrors.ItemNotFound);
         }
 
-        // PrefixRerollResult: the waiting scroll turned into another prefix of its grade, for cost.prefix_reroll_<grade> in cash.
+        // PrefixRerollResult: the waiting scroll turned into another prefix of its grade, for cost.prefix_reroll_<grade> in cash (cash: what is left).
         static object RerollPrefix(Call c)
         {
             JObject scroll = PromotedPrefix(c);
@@ -186,7 +186,7 @@ namespace StandIns
             int grade = ItemRules.PrefixGrade((uint)scroll["itemCode"]);
             GameState.Spend(ref a.Cash, c.State.Rules.Property("cost.prefix_reroll_" + grade), GameErrors.NotEnoughCash);
             scroll["itemCode"] = RandomPrefix(grade, (uint)scroll["itemCode"]);
-            return new { prefix = scroll };
+            return new { prefix = scroll, cash = a.Cash };
         }
 
         // PublicResult: the waiting scroll put in the prefix bag.

@@ -36,6 +36,9 @@ namespace StandIns
         // Two supporters (npc_table: group << 8 | grade step), the first the main supporter of normal party 1.
         // Then the total war's thirteen (groups 1400-1412), with the two the fifteen of different groups its three teams of five need.
         public static readonly uint[] StartSupporters = new uint[] { 1300, 1301 }.Concat(Enumerable.Range(1400, 13).Select(g => (uint)g)).Select(g => (4u << 24) | (g << 8) | 1).ToArray();
+        // The first's spare cards: its first step's raise (and the grade reset that gives them back), the essence exchange, or the
+        // normal grade's compose stack filled.
+        public const int StartSpareCards = 10;
         // Two pets of one group (pet_table) at grade 1, the first the main pet (slot 1).
         const uint StartPetGroup = 1302;
         // A new avatar: level 1, no experience, the full fatigue of its level (exp_table), nothing equipped, the starting
@@ -46,9 +49,11 @@ namespace StandIns
         static readonly (uint itemCode, int count)[] StartPosts = { (151584769, 3), (151650305, 1000) };
         // Its bag: a one-handed sword and an armor a swordsman can wear, a bow it cannot, a mythic plate with its myth option,
         // fatigue candies (code.fatigue), weapon, armor and accessory shards for an enchant and the myth option, festival
-        // coins for the event shop, and small and large exp potions.
+        // coins for the event shop, small and large exp potions, and the neutral essence and summon stones of the compose summon
+        // (supporter_compose_table's normal row: an essence a card of its full stack, five stones).
         public static readonly (uint code, int count)[] StartItems =
-            { (33686704, 1), (33883312, 1), (33621169, 1), (33883313, 1), (151453697, 3), (151060481, 10), (151060482, 5), (151060483, 5), (151324074, 20), (151257089, 5), (151257090, 3) };
+            { (33686704, 1), (33883312, 1), (33621169, 1), (33883313, 1), (151453697, 3), (151060481, 10), (151060482, 5), (151060483, 5), (151324074, 20), (151257089, 5), (151257090, 3),
+              (151322624, 10), (151322825, 5) };
         // Its prefix bag: two scrolls of grade 1 and one of grade 2 (prefix_table).
         public static readonly uint[] StartPrefixes = { 167773360, 167773361, 167773362 };
         // Its costumes: a swordsman's and an archer's festival garb (costume_table).
@@ -82,7 +87,7 @@ namespace StandIns
                 Gold = StartGold, Cash = StartCash, SubCash = StartSubCash, SlotCount = StartSlots,
             };
             foreach (uint npcCode in StartSupporters)
-                account.Supporters.Add(JObject.FromObject(new { npcCode, level = 1, experience = 0, skillLevel = 1, equipments = new object[0], cardCount = 0, state = 0 }));
+                account.Supporters.Add(JObject.FromObject(new { npcCode, level = 1, experience = 0, skillLevel = 1, equipments = new object[0], cardCount = npcCode == StartSupporters[0] ? StartSpareCards : 0, state = 0 }));
             account.Parties[1] = new[] { StartSupporters[0], 0u };
             for (int slot = 1; slot >= 0; slot--)
                 account.Pets.Add(JObject.FromObject(new { petId = ++account.LastPetId, petCode = StartPetGroup, grade = 1, lockState = 0, partyNo = -1,

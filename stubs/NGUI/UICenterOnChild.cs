@@ -1,4 +1,4 @@
-// Stand-in for NGUI (Unity UI plug-in): UICenterOnChild, moves the parent scroll view so that a child sits in the middle of the view (at once, no spring).
+// Stand-in for NGUI (Unity UI plug-in): UICenterOnChild, moves the parent scroll view so that a child sits in the middle of the view (at once, no spring); on start, the child nearest the middle.
 using UnityEngine;
 
 public class UICenterOnChild : MonoBehaviour
@@ -16,5 +16,19 @@ public class UICenterOnChild : MonoBehaviour
         Vector3 offset = new Vector3(sv.canMoveHorizontally ? p.x - c.x : 0f, sv.canMoveVertically ? p.y - c.y : 0f, 0f);
         sv.MoveRelative(-offset);
         if (onCenter != null) onCenter(target.gameObject);
+    }
+
+    // As NGUI's Start (Recenter): once started, it centres on its child nearest the middle of the scroll view's view.
+    void Start()
+    {
+        UIScrollView sv = NGUITools.FindInParents<UIScrollView>(gameObject);
+        Transform closest = null;
+        for (int i = 0; sv != null && i < transform.childCount; i++)
+        {
+            Transform child = transform.GetChild(i);
+            if (child.gameObject.activeInHierarchy && (closest == null || ((Vector2)sv.transform.InverseTransformPoint(child.position) - sv.panel.viewCenter).sqrMagnitude < ((Vector2)sv.transform.InverseTransformPoint(closest.position) - sv.panel.viewCenter).sqrMagnitude))
+                closest = child;
+        }
+        if (closest != null) CenterOn(closest);
     }
 }

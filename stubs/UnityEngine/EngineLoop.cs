@@ -74,7 +74,7 @@ namespace UnityEngine
         // "a.1.b" or "a[1].b" an element, "Child/Grandchild.a" a field of a child's component, "Child.position = x,y,z",
         // "tag = T". A value: another prefab's path; "n" parts of an array or list (child objects with its element type, or
         // serialized values), "n parts" each in a page object of its own; text, a number, an enum name, "x,y,z", "A, B" for
-        // a string array; "null"; "@a.b" what that path of this prefab holds; "animation.clips = A, B" an Animation's clips.
+        // a string array; "null"; "@a.b" what that path of this prefab holds, "@Child/Grandchild" that child (its component of the field's type); "animation.clips = A, B" an Animation's clips (A its default).
         // "a.b += Class" (or "+= /Class" on a new child) adds a component to the part a path holds, to each part of an array
         // on the way. The prefab stays out of the scene (no lifecycle, not found) until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
@@ -195,6 +195,8 @@ namespace UnityEngine
             if (target is Animation animation && path[i] == "clips")
             {
                 foreach (var clip in value.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries)) animation.AddClip(new AnimationClip { name = clip, length = 1f }, clip);
+                // The first clip listed is the default one that Play() plays, as the inspector's Animation field holds it.
+                if (animation.clip is null) animation.clip = animation.GetClip(value.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries)[0]);
                 return;
             }
             var f = FieldOf(target.GetType(), path[i]);
@@ -244,6 +246,8 @@ namespace UnityEngine
             var type = field.FieldType;
             bool isList = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
             if (text == "null" && !type.IsValueType) return null;
+            // "@a.b": what a path of fields holds; "@Child/Grandchild" (a '/' in it): that child, or its component of the field's type.
+            if (text.StartsWith("@") && text.Contains('/')) { var linked = Child(go, text.Substring(1)); return type == typeof(GameObject) ? linked : type == typeof(Transform) ? linked.transform : (object)linked.GetComponent(type); }
             if (text.StartsWith("@")) return GetPath(go, Steps(text.Substring(1)), prefab);
             // "+Class": a new child part with that component, for a field of an abstract type that filling leaves empty.
             if (text.StartsWith("+"))

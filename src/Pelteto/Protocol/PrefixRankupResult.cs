@@ -6,5 +6,6 @@ namespace Pelteto.Protocol
 	public class PrefixRankupResult
 	{
 		public PrefixScroll prefix;
+		public uint gold;
 	}
 }

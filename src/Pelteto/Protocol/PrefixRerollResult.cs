@@ -6,5 +6,6 @@ namespace Pelteto.Protocol
 	public class PrefixRerollResult
 	{
 		public PrefixScroll prefix;
+		public uint cash;
 	}
 }

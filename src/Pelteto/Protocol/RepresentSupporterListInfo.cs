@@ -18,5 +18,9 @@ namespace Pelteto.Protocol
 		/// Defaults to 1 when the payload omits it.
 		/// </summary>
 		public ushort skillLv = 1;
+		/// <summary>
+		/// When the account last took it into a stage; MinValue when never.
+		/// </summary>
+		public DateTime lastUseTimeUTC = DateTime.MinValue;
 	}
 }
