@@ -17,25 +17,24 @@ namespace Pelteto.Tests
             return touch("UICharacterSelect.gevStart");
         }
 
-        // Supporter compose (ComposePopup with ComposeCardItem): Garrick's three spare cards picked by the auto select and put
-        // into the normal grade's stack for gold and neutral essences.
+        // Supporter compose (ComposePopup with ComposeCardItem): Garrick's three spare cards (given beside a new account's ten)
+        // picked by the auto select up to the normal grade's stack of ten, and put into it for gold and neutral essences.
         [Fact]
         public void spare_supporter_cards_fill_the_grades_compose_stack()
         {
             touch("input langPopupList en", "gevLanguageChanged", "gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
             GameServerStandIn.GiveSupporterCardsForTest("Hero", 1300, 3);
-            GameServerStandIn.GiveItemForTest("Hero", 151322624, 0, 5);
             touch("UICharacterSelect.gevStart");
             string screen = touch("DialogMenuManager.openCompose", "DialogCompose.gevNormalCompose");
-            Assert.Contains("amountLabel: x3", screen);
+            Assert.Contains("amountLabel: x13", screen);
             screen = touch("ComposePopup.gevAutoSelect");
-            Assert.Contains("paymentAmount: 3,000", screen);
+            Assert.Contains("paymentAmount: 10,000", screen);
             screen = touch("ComposePopup.gevCompose");
-            Assert.Contains("stackLabel: 3/10", screen);
-            Assert.Equal(3, Account.instance.getComposeStack(ItemGrade.Value.Normal));
-            Assert.Equal(97000u, Account.instance.gold);
-            Assert.Equal(2, Account.instance.inventory.getConsumeItemAmount((DataCode.Value)151322624));
-            Assert.DoesNotContain("amountLabel: x3", screen);
+            Assert.Contains("stackLabel: 10/10", screen);
+            Assert.Equal(10, Account.instance.getComposeStack(ItemGrade.Value.Normal));
+            Assert.Equal(90000u, Account.instance.gold);
+            Assert.Equal(0, Account.instance.inventory.getConsumeItemAmount((DataCode.Value)151322624));
+            Assert.Contains("amountLabel: x3", screen);
         }
 
         [Fact]

@@ -53,7 +53,8 @@ namespace Pelteto.Tests
             Assert.Single(Account.instance.posts.FindAll(p => p.itemCode == (DataCode.Value)SummonTicket));
         }
 
-        // Garrick at his third and top step: the reward takes its 10 cards; without them it is refused.
+        // Garrick at his third and top step: the reward takes its 10 cards; without them it is refused. His 10 spare cards and 20
+        // more raise him (10 a step).
         [Fact]
         public void the_max_grade_reward_takes_the_top_steps_cards()
         {
@@ -93,22 +94,19 @@ namespace Pelteto.Tests
             Assert.Equal(2, Account.instance.petSlot);
         }
 
-        // Garrick's ten spare cards fill the normal grade's compose stack; the full stack and five summon stones call Brannoc,
-        // a supporter of the masterpiece grade.
+        // Garrick's ten spare cards (a new account's, with their plain stones) fill the normal grade's compose stack; the full
+        // stack and the account's five summon stones call Brannoc, a supporter of the masterpiece grade.
         [Fact]
         public void a_full_compose_stack_summons_a_supporter_of_the_next_grade()
         {
-            touch("input langPopupList en", "gevLanguageChanged", "gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
-            GameServerStandIn.GiveSupporterCardsForTest("Hero", 1300, 10);
-            GameServerStandIn.GiveItemForTest("Hero", PlainStone, 0, 10);
-            GameServerStandIn.GiveItemForTest("Hero", SummonStone, 0, 7);
-            touch("UICharacterSelect.gevStart", "DialogMenuManager.openCompose", "DialogCompose.gevNormalCompose", "ComposePopup.gevAutoSelect");
+            lobby();
+            touch("DialogMenuManager.openCompose", "DialogCompose.gevNormalCompose", "ComposePopup.gevAutoSelect");
             string screen = touch("ComposePopup.gevCompose");
             Assert.Contains("stackLabel: 10/10", screen);
             screen = touch("ComposePopup.gevCompose");
             Assert.NotNull(Account.instance.getSupporter((DataCode.Value)67457030));
             Assert.Equal(0, Account.instance.getComposeStack(ItemGrade.Value.Normal));
-            Assert.Equal(2, Account.instance.inventory.getItemAmount((DataCode.Value)SummonStone));
+            Assert.Equal(0, Account.instance.inventory.getItemAmount((DataCode.Value)SummonStone));
             Assert.Contains("Brannoc", screen);
         }
 
@@ -116,9 +114,8 @@ namespace Pelteto.Tests
         public void a_full_compose_stack_is_not_summoned_without_its_summon_stones()
         {
             touch("input langPopupList en", "gevLanguageChanged", "gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate");
-            GameServerStandIn.GiveSupporterCardsForTest("Hero", 1300, 10);
-            GameServerStandIn.GiveItemForTest("Hero", PlainStone, 0, 10);
-            GameServerStandIn.GiveItemForTest("Hero", SummonStone, 0, 4);
+            // One of the account's five summon stones gone.
+            GameServerStandIn.GiveItemForTest("Hero", SummonStone, 0, -1);
             touch("UICharacterSelect.gevStart", "DialogMenuManager.openCompose", "DialogCompose.gevNormalCompose", "ComposePopup.gevAutoSelect", "ComposePopup.gevCompose");
             string screen = touch("ComposePopup.gevCompose");
             Assert.Contains("messageLabel: Not enough summon stones.", screen);

@@ -17,13 +17,15 @@ namespace Pelteto.Tests
             Assert.Contains("supporterCardAmount: 0 / 10", screen);
             Assert.NotNull(account.getSupporter(fenna));
             Assert.Equal(80000u, account.gold);
+            int cards = 0;
+            var held = account.supporters;
+            while (held.MoveNext()) cards -= held.Current.Value.cardCount;
 
             // The clip's two events (the effect, then the result), the result closed, a second summon in cash: every
             // supporter is held, so the one called gains a card.
             touch("GuiAnimationEventHandler.gavEvent#2", "GuiAnimationEventHandler.gavEvent#2", "DialogSummonSupporter.gevClose",
                 "ShopItemIcon.gevClicked", "gevPayment2");
-            int cards = 0;
-            var held = account.supporters;
+            held = account.supporters;
             while (held.MoveNext()) cards += held.Current.Value.cardCount;
             Assert.Equal(1, cards);
             Assert.Equal(900u, account.cash);

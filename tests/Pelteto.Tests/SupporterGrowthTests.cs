@@ -25,7 +25,7 @@ namespace Pelteto.Tests
             Assert.NotNull(Account.instance.getSupporter(step(2)));
             Assert.Equal(step(2), Singleton<SupporterManager>.instance.mainSupporter.dataCode);
 
-            // The next step asks 10 cards; the guard has none.
+            // The first step took the guard's 10 spare cards (a new account's); the next step asks 10 more.
             screen = touch("DialogSupporterEvolutionResult.gevClose", "SupporterEvolView.gevEvolveSupporter");
             Assert.Contains("supporterCardAmount: 0 / 10", screen);
             Assert.Contains("messageLabel: " + string.Format(L10n.getText("txt_msg_cant_evolute_cardcount_2"), "[FFFFFF]" + L10n.getDataCodeName(guard) + "[-]", 10), screen);
@@ -43,11 +43,12 @@ namespace Pelteto.Tests
             Assert.Equal(step(3), supporter.dataCode);
             Assert.Equal(0, supporter.cardCount);
 
+            // The cards of its two steps below, 10 each, come back.
             string screen = touch("SupporterEvolView.gevRevertEvolvedCards");
             Assert.Contains(L10n.getText("txt_supporter_evolve_revert_cards"), screen);
             screen = touch("gevPayment1");
             Assert.Equal(guard, Account.instance.getSupporter(guard).dataCode);
-            Assert.Contains("supporterCardAmount: 10 / 0", screen);
+            Assert.Contains("supporterCardAmount: 20 / 10", screen);
             Assert.Equal(100000u, Account.instance.gold);
 
             // At its first step there is nothing to reset.
@@ -60,39 +61,37 @@ namespace Pelteto.Tests
         {
             enterLobby();
             string screen = touch("DialogMenuManager.openSupporterInfo 67441665 InfoTab", "SupporterEvolView.gevExchangeToEssence");
-            Assert.Contains("messageLabel: " + string.Format(L10n.getText("txt_warning_essence_not_enough_cards"), "[FFFFFF]" + L10n.getDataCodeName(guard) + "[-]"), screen);
-
-            StandIns.GameServerStandIn.GiveSupporterCardsForTest("Hero", (uint)guard, 3);
-            Account.instance.getSupporter(guard).increaseCardCount(3);
-            screen = touch("gevOk", "SupporterEvolView.gevExchangeToEssence");
-            Assert.Contains("cardCount: 3", screen);
+            Assert.Contains("cardCount: 10", screen);
             DataCode.Value essence = (DataCode.Value)((9 << 24) | (5 << 16));
             Assert.Contains("essenceName: " + L10n.getDataCodeName(essence), screen);
 
-            // Five essence a card of the first grade; the supporter panel reloaded, its popups hidden.
+            // Five essence a card of the first grade, beside the new account's 10; the supporter panel reloaded, its popups hidden.
             screen = touch("ExchangeCardsToEssencePopup.gevExchange");
             Assert.DoesNotContain("essenceCount:", screen);
-            Assert.Equal(15, Account.instance.inventory.getConsumeItemAmount(essence));
+            Assert.Equal(60, Account.instance.inventory.getConsumeItemAmount(essence));
             Assert.Equal(0, Account.instance.getSupporter(guard).cardCount);
+
+            // No spare card left: refused.
+            screen = touch("SupporterEvolView.gevExchangeToEssence");
+            Assert.Contains("messageLabel: " + string.Format(L10n.getText("txt_warning_essence_not_enough_cards"), "[FFFFFF]" + L10n.getDataCodeName(guard) + "[-]"), screen);
         }
 
         [Fact]
         public void a_supporters_active_skill_is_raised_with_essence_and_refused_without_enough()
         {
             enterLobby();
-            StandIns.GameServerStandIn.GiveSupporterCardsForTest("Hero", (uint)guard, 3);
-            Account.instance.getSupporter(guard).increaseCardCount(3);
             touch("DialogMenuManager.openSupporterInfo 67441665 InfoTab", "SupporterEvolView.gevExchangeToEssence", "ExchangeCardsToEssencePopup.gevExchange");
 
-            // 15 essence: level 2 asks 10, level 3 another 20.
-            string screen = touch("SupporterEvolView.gevShowSkillLevelUpUI", "SupporterSkillLevelUpPopup.gevAddition", "SupporterSkillLevelUpPopup.gevAddition");
-            Assert.Contains("targetUseCounts: Lv3", screen);
+            // 60 essence: level 2 asks 10, level 3 another 20, level 4 another 40.
+            string screen = touch("SupporterEvolView.gevShowSkillLevelUpUI", "SupporterSkillLevelUpPopup.gevAddition", "SupporterSkillLevelUpPopup.gevAddition",
+                "SupporterSkillLevelUpPopup.gevAddition");
+            Assert.Contains("targetUseCounts: Lv4", screen);
             screen = touch("SupporterSkillLevelUpPopup.gevApplyLevelUp");
             Assert.Contains("messageLabel: " + string.Format(L10n.getText("txt_warning_essence_not_enough_type"), L10n.getDataCodeName((DataCode.Value)((9 << 24) | (5 << 16))), ContentHelper.Etc.getElementName(ElementType.neutral, true)), screen);
 
-            screen = touch("gevOk", "SupporterSkillLevelUpPopup.gevSubtraction", "SupporterSkillLevelUpPopup.gevApplyLevelUp", "gevPayment1");
+            screen = touch("gevOk", "SupporterSkillLevelUpPopup.gevSubtraction", "SupporterSkillLevelUpPopup.gevSubtraction", "SupporterSkillLevelUpPopup.gevApplyLevelUp", "gevPayment1");
             Assert.Equal(2, Account.instance.getSupporter(guard).activeSkill.level);
-            Assert.Equal(5, Account.instance.inventory.getConsumeItemAmount((DataCode.Value)((9 << 24) | (5 << 16))));
+            Assert.Equal(50, Account.instance.inventory.getConsumeItemAmount((DataCode.Value)((9 << 24) | (5 << 16))));
             Assert.Contains("level: [FFFFFF]2[-]", screen);
         }
 
