@@ -284,6 +284,7 @@ namespace Pelteto
             {
                 if (SessionManager.isOK(requestResultCode))
                 {
+                    setGoldwithUIEffect(value.gold);
                     field.showRankUpEffect(value);
                 }
                 else
@@ -300,6 +301,7 @@ namespace Pelteto
             {
                 if (SessionManager.isOK(requestResultCode))
                 {
+                    setCashwithUIEffect(value.cash);
                     field.showRerollResult(value, prefixId);
                 }
                 else
