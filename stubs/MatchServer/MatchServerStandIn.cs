@@ -1,5 +1,6 @@
 // Stand-in for the match server and its game rooms: WebSockets as BestHTTP's WebSocket speaks them. "match-protocol" (MatchingManager)
-// pairs a player with the opponent the game server stand-in gives, or with another waiting player, and hands out a room;
+// pairs a player with another waiting player, or after a few seconds in the queue with the opponent the game server stand-in gives,
+// and hands out a room;
 // "game-protocol" (MultiPlayManager) logs the room's players in, steps them through prepare and start, relays their sync
 // messages to one another and reports the PvP result to the game server stand-in.
 using System;
@@ -152,22 +153,21 @@ namespace StandIns
                     link.Avatar = (ulong)json["avatarId"];
                     break;
                 case "pvp.match.request":
-                    (ulong account, ulong avatar, JObject opponent)? pair;
-                    try { pair = GameServerStandIn.PvPMatch(link.Session, (ulong)json["avatarId"]); }
-                    catch (Refusal refusal) { await link.Send("error", new { errorCode = refusal.Code }); break; }
-                    if (pair == null)
+                    // Another waiting player is paired at once; else the player waits in the queue, and the server's rival
+                    // is asked only after a few seconds of the wall clock (PvPRivalAfterWait).
+                    Link other;
+                    lock (gate)
                     {
-                        Link other;
-                        lock (gate)
-                        {
-                            other = queue.FirstOrDefault(l => l.Avatar != link.Avatar);
-                            if (other == null) { if (!queue.Contains(link)) queue.Add(link); return; }
+                        other = queue.FirstOrDefault(l => l.Avatar != link.Avatar);
+                        if (other != null)
                             queue.Remove(other);
-                        }
-                        await Pair(new[] { other, link }, null);
+                        else if (!queue.Contains(link))
+                            queue.Add(link);
                     }
+                    if (other != null)
+                        await Pair(new[] { other, link }, null);
                     else
-                        await Pair(new[] { link }, pair.Value.opponent);
+                        _ = PvPRivalAfterWait(link, (ulong)json["avatarId"]);
                     break;
                 case "friendly.match.request":
                     await FriendlyMatch(link, json);
@@ -187,6 +187,28 @@ namespace StandIns
                         await link.Send("error", new { errorCode = GameErrors.NotInMatchQueue });
                     break;
             }
+        }
+
+        // A queue takes time: once the player has waited PvPRivalWait in it (not cancelled nor paired meanwhile), the game server
+        // stand-in's rival nearest in score (a ticket taken); with no rival free the player keeps waiting for another player.
+        static readonly TimeSpan PvPRivalWait = TimeSpan.FromSeconds(3);
+
+        static async Task PvPRivalAfterWait(Link link, ulong avatarId)
+        {
+            await Task.Delay(PvPRivalWait);
+            lock (gate)
+                if (!queue.Remove(link))
+                    return;
+            (ulong account, ulong avatar, JObject opponent)? pair;
+            try { pair = GameServerStandIn.PvPMatch(link.Session, avatarId); }
+            catch (Refusal refusal) { await link.Send("error", new { errorCode = refusal.Code }); return; }
+            if (pair == null)
+            {
+                lock (gate)
+                    if (!queue.Contains(link)) queue.Add(link);
+                return;
+            }
+            await Pair(new[] { link }, pair.Value.opponent);
         }
 
         // A room for the players (and the rival), its address and secret sent to each.

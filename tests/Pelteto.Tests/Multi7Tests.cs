@@ -14,7 +14,7 @@ namespace Pelteto.Tests
             return touch("DialogMenuManager.openPvPMenu", "HelpPage.gevClose");
         }
 
-        static string playMatch() => touch("DialogPVP.gevPlayMatch", "gevYes", "wait 60", "gevOk");
+        static string playMatch() => touch("DialogPVP.gevPlayMatch", "gevYes", "sleep 3", "wait 60", "gevOk");
 
         [Fact]
         public void with_no_ticket_left_a_ticket_is_bought_for_the_pvp_fee_and_the_match_played()
@@ -28,7 +28,7 @@ namespace Pelteto.Tests
             Assert.Contains("descLabel: You have no PvP tickets left. Buy one?", screen);
 
             // Paid in sub-cash (cost.pvp.subcash): the ticket bought is taken at once by the match.
-            screen = touch("gevPayment1", "wait 60");
+            screen = touch("gevPayment1", "sleep 3", "wait 60");
             Assert.Contains("the match against", screen);
             Assert.Equal(subCash - 10, Account.instance.subCash);
             Assert.Equal(0, Account.instance.pvpRankInfo.ticket);

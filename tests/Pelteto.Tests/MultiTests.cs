@@ -30,7 +30,7 @@ namespace Pelteto.Tests
             // One supporter only: the player is asked, says yes, and the rival of the league nearest in score (Ysolde) is found.
             screen = touch("DialogPVP.gevTabMatch", "DialogPVP.gevPlayMatch");
             Assert.Contains("Not every supporter slot is filled", screen);
-            touch("gevYes");
+            touch("gevYes", "sleep 3");
             Assert.True(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isConnected);
             Assert.True(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.isHost);
             Assert.NotNull(MonoSingleton<Pelteto.Multi.MultiPlayManager>.instance.getGameUserInfo((AvatarId)900002ul));
@@ -42,7 +42,7 @@ namespace Pelteto.Tests
         public void a_pvp_match_is_fought_in_the_arena_and_its_win_recorded()
         {
             openPvP();
-            touch("DialogPVP.gevPlayMatch", "gevYes");
+            touch("DialogPVP.gevPlayMatch", "gevYes", "sleep 3");
             // The two players fight over the frames; the rival's death wins the match, reported to the room.
             string screen = touch("wait 60");
             Assert.Contains("You won the match against Ysolde! Score: 20 pts", screen);
