@@ -1,4 +1,5 @@
 using System.Text;
+using Pelteto.Protocol;
 using UnityEngine;
 
 namespace Pelteto
@@ -23,7 +24,7 @@ namespace Pelteto
 
         /// <summary>
         /// Messages are taken from the chat manager's queue once a frame while the window is open;
-        /// the ones it keeps in its history get a balloon.
+        /// the game's own messages are handed on, and the ones it keeps in its history get a balloon.
         /// </summary>
         void Update()
         {
@@ -32,6 +33,10 @@ namespace Pelteto
             ChatRecord record;
             while ((record = chatManager.getOldestChatMessage()) != null)
             {
+                if (handOn(record))
+                {
+                    continue;
+                }
                 var records = chatManager.getChatRecordsBack();
                 if (records.Count == 0 || records[records.Count - 1] != record || !record.shouldDisplyInLobbyChat)
                 {
@@ -44,6 +49,66 @@ namespace Pelteto
             {
                 refreshChatMessages();
             }
+        }
+
+        /// <summary>
+        /// The game's own messages, sent by ChatManager's send methods: another avatar's respawn (its
+        /// equipment changed), fishing pose and catch go to the square, a fishing broadcast is a line
+        /// of the chat, and the guild's messages go to ContentHelper.Guild, their marker taken off.
+        /// </summary>
+        bool handOn(ChatRecord record)
+        {
+            string message = record.message;
+            SquareManager square = SquareManager.hasInstance() ? SquareManager.instance : null;
+            if (message == Common.respawnOtherPlayerEntity)
+            {
+                if (square != null)
+                {
+                    square.onAvatarRespawned(record.fromAvatarId);
+                }
+                return true;
+            }
+            if (message.Contains(Common.fishingIdle))
+            {
+                float rotation;
+                if (square != null && float.TryParse(payload(message, Common.fishingIdle), out rotation))
+                {
+                    square.onAvatarFishing(record.fromAvatarId, rotation);
+                }
+                return true;
+            }
+            if (message.Contains(Common.fishingup))
+            {
+                int fishCode;
+                if (square != null && int.TryParse(payload(message, Common.fishingup), out fishCode))
+                {
+                    square.onAvatarFishUp(record.fromAvatarId, fishCode);
+                }
+                return true;
+            }
+            if (message.Contains(Common.fishingBroadcast))
+            {
+                ChatManager.instance.addUserMessage(payload(message, Common.fishingBroadcast));
+                return true;
+            }
+            if (ContentHelper.Guild.isContainsGuildGUIMessage(message))
+            {
+                GuildHistory.HistoryType type = ContentHelper.Guild.getGuildGUIMessageType(message);
+                ContentHelper.Guild.parseGuildGUIMessage(type, payload(message, Common.guildGUIMessages[(int)type]), record.at);
+                return true;
+            }
+            if (ContentHelper.Guild.isContainGuildGUIMessageNonHistoryType(message))
+            {
+                GuildHistory.NonHistoryType type = ContentHelper.Guild.getGuildMessageTypeNonHistoryType(message);
+                ContentHelper.Guild.parseGuildGUIMessage(type, payload(message, Common.guildGUIMessagesNonHistoryType[(int)type]));
+                return true;
+            }
+            return false;
+        }
+
+        static string payload(string message, string marker)
+        {
+            return message.Substring(message.IndexOf(marker) + marker.Length);
         }
 
         void addBalloon(ChatRecord record)

@@ -404,6 +404,66 @@ namespace Pelteto
             player.cachedCharacterMovement.evade(player.cachedTransform.position);
         }
 
+        /// <summary>
+        /// Another avatar's equipment changed (its respawn message): its user info asked again and
+        /// the avatar put back in its place with it.
+        /// </summary>
+        public void onAvatarRespawned(AvatarId avatarId)
+        {
+            Player player = findOtherPlayer(avatarId);
+            if (player == null)
+            {
+                return;
+            }
+            MonoSingleton<SessionManager>.instance.getOtherUserInfoByAvatarId(avatarId, (RequestResultCode requestResultCode, OtherUserInfo userInfo, Action retryCallback) =>
+            {
+                if (!SessionManager.isOK(requestResultCode) || userInfo == null || this == null || findOtherPlayer(avatarId) != player)
+                {
+                    return;
+                }
+                if (_isGuildHall)
+                {
+                    MonoSingleton<ChatManager>.instance.updateGuildUserInfo(avatarId, userInfo);
+                }
+                else
+                {
+                    MonoSingleton<ChatManager>.instance.updateUserInfo(avatarId, userInfo);
+                }
+                _otherPlayers.Remove(avatarId);
+                despawn(player);
+                onAvatarEntered(userInfo, 0);
+            });
+        }
+
+        /// <summary>
+        /// Another avatar cast its line: it turns to the water (the rotation it sent) in the fishing pose.
+        /// </summary>
+        public void onAvatarFishing(AvatarId avatarId, float rotation)
+        {
+            Player player = findOtherPlayer(avatarId);
+            if (player == null)
+            {
+                return;
+            }
+            player.cachedCharacterMovement.stop();
+            player.setRotation(Quaternion.Euler(0f, rotation, 0f));
+            player.cachedCharacterAnimation.fishingIdle();
+        }
+
+        /// <summary>
+        /// Another avatar's catch: it pulls the fish up.
+        /// </summary>
+        public void onAvatarFishUp(AvatarId avatarId, int fishCode)
+        {
+            Player player = findOtherPlayer(avatarId);
+            if (player == null)
+            {
+                return;
+            }
+            Debug.Log("Square: " + player.name + " caught fish " + fishCode);
+            player.cachedCharacterAnimation.fishUp();
+        }
+
         public void onAvatarTransformSynced(AvatarId avatarId, Vector3 position, Quaternion rotation)
         {
             Player player = findOtherPlayer(avatarId);
