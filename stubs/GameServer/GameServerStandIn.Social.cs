@@ -18,6 +18,7 @@ namespace StandIns
         public readonly Dictionary<int, int> FishBowl = new Dictionary<int, int>(); // fish type (PaymentMethod) -> count
         public int Casts; // casts of the line today (FishingDay)
         public DateTime FishingDay, FishUpUTC; // FishUpUTC: when the fish on the line bites, MinValue when no line is out
+        public Random FishDraws; // the catches' draws, made at the first catch (seeded by the account id)
     }
 
     // A guild: its master and sub-master, its members (the master first) and the accounts that asked to join.
@@ -176,13 +177,28 @@ namespace StandIns
             return new { step = a.CarrotSteps, count = step.reward };
         }
 
-        // fish_table: the fish types (their code's index, a PaymentMethod) from the plainest grade up.
-        static readonly Lazy<int[]> fishTypes = new Lazy<int[]>(() =>
+        // fish_table: the fish (their type, the code's index, a PaymentMethod) and their grades, from the plainest grade up.
+        static readonly Lazy<(int type, int grade)[]> fishTypes = new Lazy<(int, int)[]>(() =>
         {
             string text = UnityEngine.Resources.Load<UnityEngine.TextAsset>("tables/fish_table")?.text;
-            return text == null ? new int[0] : System.Xml.Linq.XDocument.Parse(text).Root.Elements("fish_template")
-                .OrderBy(e => (uint?)e.Attribute("grade") ?? 0).Select(e => (int)(((uint?)e.Attribute("fish_code") ?? 0) & 0xFFFFFF)).ToArray();
+            return text == null ? new (int, int)[0] : System.Xml.Linq.XDocument.Parse(text).Root.Elements("fish_template")
+                .Select(e => (type: (int)(((uint?)e.Attribute("fish_code") ?? 0) & 0xFFFFFF), grade: (int?)e.Attribute("grade") ?? 0)).OrderBy(f => f.grade).ToArray();
         });
+
+        // A catch's odds: each fish weighs half as much as a fish a grade below it; the chance button makes the best grade's
+        // fish weigh four times as much.
+        const int FishChanceFactor = 4;
+
+        static int DrawFish((int type, int grade)[] fish, bool chance, Random draws)
+        {
+            int best = fish[fish.Length - 1].grade;
+            int[] weights = fish.Select(f => (1 << (best - f.grade)) * (chance && f.grade == best ? FishChanceFactor : 1)).ToArray();
+            int roll = draws.Next(weights.Sum());
+            int i = 0;
+            while (roll >= weights[i])
+                roll -= weights[i++];
+            return fish[i].type;
+        }
 
         // Seconds from a cast to the bite.
         const int BiteSeconds = 2;
@@ -205,17 +221,19 @@ namespace StandIns
             return new { fishUpTimeUTC = a.FishUpUTC, count = a.Casts, maxCount = max };
         }
 
-        // Fish: the catch and the count of its kind now in the bowl; the chance button pulls the best grade in.
+        // Fish: the catch, drawn from fish_table (DrawFish; the chance button raises the best grade's odds), and the count of its
+        // kind now in the bowl.
         static object CatchFish(Call c)
         {
             AccountRecord a = c.Own();
             if (a.FishUpUTC == DateTime.MinValue || DateTime.UtcNow < a.FishUpUTC)
                 throw new Refusal(400, GameErrors.NothingBiting);
             a.FishUpUTC = DateTime.MinValue;
-            int[] types = fishTypes.Value;
+            var types = fishTypes.Value;
             if (types.Length == 0)
                 return new { type = 0, value = 0 };
-            int type = c.Fields["chance"] == "1" ? types[types.Length - 1] : types[0];
+            a.FishDraws = a.FishDraws ?? new Random((int)a.Id);
+            int type = DrawFish(types, c.Fields["chance"] == "1", a.FishDraws);
             a.FishBowl[type] = a.FishBowl.TryGetValue(type, out int held) ? held + 1 : 1;
             return new { type, value = a.FishBowl[type] };
         }

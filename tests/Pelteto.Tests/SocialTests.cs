@@ -238,28 +238,34 @@ namespace Pelteto.Tests
         }
 
         [Fact]
-        public void fishing_casts_catches_into_the_fish_bowl_and_the_chance_pulls_the_best_fish()
+        public void fishing_casts_catch_fish_of_the_table_into_the_fish_bowl_with_or_without_the_chance()
         {
             lobby();
             string screen = touch("FishingController.startFishing");
+            int held = Account.instance.getFishList().Sum(f => f.value);
             Assert.True(FishingController.instance.isFishing);
             Assert.Contains("fishingCount: 4/5", screen);
 
+            // The catch, drawn from fish_table, is one more of its kind in the bowl.
             touch("sleep 2.5");
             Assert.False(FishingController.instance.isFishing);
-            Assert.Equal(1, Account.instance.getFishList().Single(f => f.type == 115).value);   // Perch
+            Assert.Equal(held + 1, Account.instance.getFishList().Sum(f => f.value));
+            Assert.All(Account.instance.getFishList(), f => Assert.NotNull(FishTable.instance.getTemplate(ContentHelper.Fish.getFishCode((PaymentMethod)f.type))));
 
             touch("FishingController.startFishing", "gevChance", "sleep 2.5");
-            Assert.Equal(1, Account.instance.getFishList().Single(f => f.type == 117).value);   // Goldfin
+            Assert.Equal(held + 2, Account.instance.getFishList().Sum(f => f.value));
         }
 
         [Fact]
         public void fishing_stops_when_the_day_s_bait_is_used()
         {
             lobby();
-            for (int i = 0; i < 5; i++)
+            touch("FishingController.startFishing");
+            int held = Account.instance.getFishList().Sum(f => f.value);
+            touch("sleep 2.2");
+            for (int i = 0; i < 4; i++)
                 touch("FishingController.startFishing", "sleep 2.2");
-            Assert.Equal(5, Account.instance.getFishList().Single(f => f.type == 115).value);
+            Assert.Equal(held + 5, Account.instance.getFishList().Sum(f => f.value));
             Assert.Contains("No bait is left today.", touch("FishingController.startFishing"));
             Assert.False(FishingController.instance.isFishing);
         }
