@@ -74,7 +74,7 @@ namespace UnityEngine
         // "a.1.b" or "a[1].b" an element, "Child/Grandchild.a" a field of a child's component, "Child.position = x,y,z",
         // "tag = T". A value: another prefab's path; "n" parts of an array or list (child objects with its element type, or
         // serialized values), "n parts" each in a page object of its own; text, a number, an enum name, "x,y,z", "A, B" for
-        // a string array; "null"; "@a.b" what that path of this prefab holds (for a component field on an object: its or its children's component); "animation.clips = A, B" an Animation's clips.
+        // a string array; "null"; "@a.b" what that path of this prefab holds (for an object field, a component's object); "animation.clips = A, B" an Animation's clips.
         // "a.b += Class" (or "+= /Class" on a new child) adds a component to the part a path holds, to each part of an array
         // on the way. The prefab stays out of the scene (no lifecycle, not found) until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
@@ -246,9 +246,9 @@ namespace UnityEngine
             if (text == "null" && !type.IsValueType) return null;
             if (text.StartsWith("@"))
             {
-                // A component field linked to a part's object takes that component of the object or of its children.
+                // An object field linked to a component (a button to its label) takes the component's object.
                 var linked = GetPath(go, Steps(text.Substring(1)), prefab);
-                return linked is GameObject lg && typeof(Component).IsAssignableFrom(type) ? Descendants(lg, true).Select(d => d.GetComponent(type)).FirstOrDefault(c => c is not null) : linked;
+                return linked is Component lc && type == typeof(GameObject) ? lc.gameObject : linked;
             }
             // "+Class": a new child part with that component, for a field of an abstract type that filling leaves empty.
             if (text.StartsWith("+"))

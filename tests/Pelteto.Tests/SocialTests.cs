@@ -231,8 +231,10 @@ namespace Pelteto.Tests
             Assert.Equal(1005u, Account.instance.subCash);
             Assert.Equal(1, (int)Account.instance.cashPointUsedCount);
 
-            // 80 points are more than the hours of a day give.
-            touch("gevPressedPointButton_5");
+            // 80 points are more than the hours of a day give: the last step shows its reward as still growing.
+            screen = touch("gevPressedPointButton_5");
+            Assert.Contains("targetAmount: 80\ndefaultAmount: x20", screen);
+            Assert.DoesNotContain("canReciveAmount: x20", screen);
             Assert.Equal(1005u, Account.instance.subCash);
             Assert.Equal(1, (int)Account.instance.cashPointUsedCount);
         }
