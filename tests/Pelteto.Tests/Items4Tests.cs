@@ -124,7 +124,7 @@ namespace Pelteto.Tests
             Assert.Null(guard().getEquippedItem(EquipSlot.Value.Armor));
             Assert.Contains("itemsCount: 4/100", screen);
 
-            screen = touch("gevCategoryWeapon", "GridItemClick.OnClick#1", "ItemTooltip.gevEquip");
+            screen = touch("gevCategoryWeapon", "GridItemClick.OnClick#2", "ItemTooltip.gevEquip");
             Assert.Contains("messageLabel: " + L10n.getDataCodeDesc((DataCode.Value)((20 << 24) + 1201)), screen);
             Assert.Null(guard().getEquippedItem(EquipSlot.Value.MainWeapon));
         }
