@@ -62,7 +62,7 @@ namespace Host
             }
         }
 
-        // "screen", "input NAME TEXT", "wait SECONDS" (game time), "sleep SECONDS" (wall clock), or a handler: "[Class.]method[#n] [arguments]" called on the n-th active component that has it.
+        // "screen", "input NAME TEXT", "touch X Y [SECONDS]", "wait SECONDS" (game time), "sleep SECONDS" (wall clock), or a handler: "[Class.]method[#n] [arguments]" called on the n-th active component that has it.
         public static string Run(string line)
         {
             var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -96,6 +96,18 @@ namespace Host
                 var list = Active<Transform>().Where(t => t.parent == null).SelectMany(t => t.GetComponentsInChildren<UIPopupList>(true)).FirstOrDefault(l => l.name == words[1]);
                 if (list != null) list.value = value;
                 return input == null && list == null ? "no input " + words[1] : words[1] + " = " + value;
+            }
+            // A finger on the stage's screen ("touch X Y [SECONDS]", pixels from the bottom left): EasyTouch's touch start, the
+            // frames it is held (a press), its end; without SECONDS a tap of one frame.
+            if (words[0] == "touch")
+            {
+                var xy = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(w => float.Parse(w, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                var at = new Vector2(xy[0], xy[1]);
+                HedgehogTeam.EasyTouch.EasyTouch.TouchStart(at);
+                float end = Time.time + (xy.Length > 2 ? xy[2] : 0f);
+                do { EngineLoop.RunFrame(Frame); HedgehogTeam.EasyTouch.EasyTouch.TouchDown(at); } while (Time.time < end);
+                HedgehogTeam.EasyTouch.EasyTouch.TouchUp(at);
+                return "touched " + xy[0] + " " + xy[1];
             }
             // A drag from one object onto another ("drag Class#n Class#m"): NGUI's drag messages to the first, a frame between
             // them, the second under the touch as it ends.

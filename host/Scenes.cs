@@ -203,7 +203,24 @@ namespace Host
                                 raider.transform.position = new Vector3(x, 0f, 0f);
                             }
                     }, typeof(PlayerSpawnPoints));
-                    EngineLoop.CreateSceneObject("Hud", typeof(HudController), typeof(UIRoot));
+                    // The HUD's three skill buttons, each with its cool time label.
+                    EngineLoop.CreateSceneObject("Hud", go =>
+                    {
+                        var hud = go.GetComponent<HudController>();
+                        Items(hud, "skillButtons", 3);
+                        foreach (var button in hud.skillButtons) Set(button, "cooldownLabel", button.gameObject.AddComponent<UILabel>());
+                    }, typeof(HudController), typeof(UIRoot));
+                    // The camera over the spawn point, the ground a touch lands on (a walkable layer) and the touch input that
+                    // casts onto it.
+                    EngineLoop.CreateSceneObject("MainPlayCamera", go => Set(go.GetComponent<MainPlayCamera>(), "target", null), typeof(Camera), typeof(MainPlayCamera));
+                    EngineLoop.CreateSceneObject("Ground", go =>
+                    {
+                        go.layer = 12;
+                        var ground = go.GetComponent<BoxCollider>();
+                        ground.center = new Vector3(0f, -0.5f, 0f);
+                        ground.size = new Vector3(1000f, 1f, 1000f);
+                    }, typeof(BoxCollider));
+                    EngineLoop.CreateSceneObject("InputManager", go => go.GetComponent<InputManager>().touchableLayers = 34092032 | 2048, typeof(InputManager));
                     Chat();
                     Music("BGM_Field_01");
                     if (scene == "Stage_Tutorial") Tutorial();

@@ -119,6 +119,82 @@ namespace Pelteto
             hit(target, character != null ? (int)character.avatarStats.physicalAp : 0, BuffActType.Value.ComboHit);
         }
 
+        /// <summary>
+        /// Seconds left of a skill's cool time (0 once it can be cast again).
+        /// </summary>
+        public float getCooldownRemainTime(DataCode.Value skillCode)
+        {
+            float endTime;
+            return _cooldownEndTimes.TryGetValue(skillCode, out endTime) ? Mathf.Max(0f, endTime - Time.time) : 0f;
+        }
+
+        /// <summary>
+        /// Casts a skill at the current target: refused while it cools down, or with no living target within its effective
+        /// distance. Each of its steps hits the target with the damage of the step's effect scripts, and its cool time starts.
+        /// </summary>
+        protected bool castSkill(SkillTemplate skillTemplate, int skillNumber)
+        {
+            BaseEntity target = currentTarget;
+            if (skillTemplate == null || getCooldownRemainTime(skillTemplate.skillCode) > 0f || target == null || target.isDead())
+            {
+                return false;
+            }
+            BaseCharacter character = _owner as BaseCharacter;
+            float reach = skillTemplate.entry.effective_distance + (character != null && character.cachedCharacterMovement != null ? character.cachedCharacterMovement.stoppingDistance : 0f);
+            if ((target.cachedTransform.position - _owner.cachedTransform.position).magnitude > reach)
+            {
+                return false;
+            }
+            _cooldownEndTimes[skillTemplate.skillCode] = Time.time + skillTemplate.entry.cooldown_time;
+            currentSkillTemplate = skillTemplate;
+            currentSkillNumber = skillNumber;
+            if (character != null && character.cachedCharacterAnimation != null)
+            {
+                character.cachedCharacterAnimation.setSkillNumber(skillNumber);
+            }
+            for (int step = 1; step <= skillTemplate.entry.skill_step_count; ++step)
+            {
+                SkillStepTemplate skillStepTemplate = SkillStepTable.instance.getTemplate((DataCode.Value)(skillTemplate.entry.skill_step_group_code + step));
+                if (skillStepTemplate != null)
+                {
+                    hit(target, getSkillAttackPoint(skillStepTemplate), BuffActType.Value.SkillHit);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// A step's attack point: its castee effect scripts' damage, by the caster's physical or magic attack point.
+        /// </summary>
+        int getSkillAttackPoint(SkillStepTemplate skillStepTemplate)
+        {
+            BaseCharacter character = _owner as BaseCharacter;
+            if (character == null)
+            {
+                return 0;
+            }
+            var entry = skillStepTemplate.entry;
+            float attackPoint = 0f;
+            foreach (string effectCode in new[] { entry.castee_effect_code_1, entry.castee_effect_code_2, entry.castee_effect_code_3, entry.castee_effect_code_4 })
+            {
+                string scriptCode = string.IsNullOrEmpty(effectCode) ? null : effectCode.Split('/')[0];
+                if (scriptCode == null || !EffectScriptTable.instance.hasTemplate(scriptCode))
+                {
+                    continue;
+                }
+                EffectScriptTemplate script = EffectScriptTable.instance.getTemplate(scriptCode);
+                float value = script.getEffectValue(0);
+                switch (script.effectType)
+                {
+                    case EffectType.Value.PhysicalDamage_By_Percent: attackPoint += character.avatarStats.physicalAp * value / 100f; break;
+                    case EffectType.Value.PhysicalDamage_By_N: attackPoint += value; break;
+                    case EffectType.Value.MagicDamage_By_Percent: attackPoint += character.avatarStats.magicAp * value / 100f; break;
+                    case EffectType.Value.MagicDamage_By_N: attackPoint += value; break;
+                }
+            }
+            return (int)attackPoint;
+        }
+
         public bool shouldResetComboState()
         {
             return currentSkillTemplate == null;

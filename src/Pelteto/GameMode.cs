@@ -172,6 +172,11 @@ namespace Pelteto
             {
                 return;
             }
+            // Full auto mode (auto skill paid): the local player also casts his skills in the saved order.
+            if (character == _playManager.localPlayer && _playManager.autoMode == AutoMode.Fully && _playManager.localPlayer.cachedPlayerSkill.castAutoSkill())
+            {
+                return;
+            }
             float reach = skill.attackReach + (movement != null ? movement.stoppingDistance : 0f);
             if (nearest <= reach)
             {

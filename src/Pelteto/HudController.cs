@@ -17,6 +17,7 @@ namespace Pelteto
         public TutorialStepGUI[] tutorialGuiSteps;
         public SupporterPortrait[] supporterButtons;
         public SupporterPortrait[] partyButtons;
+        public HudSkillButton[] skillButtons;
 
         [SerializeField] GameObject pausePanel;
         [SerializeField] GameObject settingPanel;
@@ -33,6 +34,22 @@ namespace Pelteto
         public bool isSettingOpen
         {
             get { return settingPanel != null && settingPanel.activeSelf; }
+        }
+
+        /// <summary>
+        /// The skill buttons cast the equipped skills from the first slot on; the third is shown only where the game
+        /// enables it.
+        /// </summary>
+        void Start()
+        {
+            for (int i = 0; i < skillButtons.Length; ++i)
+            {
+                skillButtons[i].skillNumber = i + 1;
+            }
+            if (skillButtons.Length > 2 && !PropertyTable.enableThirdSkill)
+            {
+                skillButtons[2].gameObject.SetActive(false);
+            }
         }
 
         static public void blackOut(bool on)

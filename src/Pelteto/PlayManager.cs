@@ -86,7 +86,75 @@ namespace Pelteto
             isFinished = false;
             isPlaying = true;
             continuePlay();
+            setControls(localPlayer != null);
             currentGameMode.started();
+        }
+
+        /// <summary>
+        /// The local player is moved by the stage's touches: a touch or a press on the ground walks him there, a quick
+        /// tap evades toward it (in the tutorial stage as its controller passes them on).
+        /// </summary>
+        void setControls(bool on)
+        {
+            var input = MonoSingleton<InputManager>.instance;
+            var tutorial = MonoSingleton<SceneManager>.instance.isTutorial ? MonoSingleton<TutorialController>.instance : null;
+            if (tutorial != null)
+            {
+                tutorial.eventTouch -= onTouch;
+                tutorial.eventEvade -= onEvade;
+                tutorial.eventMoveByTouch -= onMoveByTouch;
+            }
+            else
+            {
+                input.eventTouch -= onTouch;
+                input.eventEvade -= onEvade;
+                input.eventMoveByTouch -= onMoveByTouch;
+            }
+            input.eventMoveByPress -= onMoveByPress;
+            if (on)
+            {
+                if (tutorial != null)
+                {
+                    tutorial.eventTouch += onTouch;
+                    tutorial.eventEvade += onEvade;
+                    tutorial.eventMoveByTouch += onMoveByTouch;
+                }
+                else
+                {
+                    input.eventTouch += onTouch;
+                    input.eventEvade += onEvade;
+                    input.eventMoveByTouch += onMoveByTouch;
+                }
+                input.eventMoveByPress += onMoveByPress;
+            }
+            input.setEventHandlers(on);
+        }
+
+        // A touch on the ground is left to tap-to-move.
+        bool onTouch(Vector3 position)
+        {
+            return false;
+        }
+
+        void onMoveByTouch(Transform target, Vector3 hitPosition)
+        {
+            onMoveByPress(hitPosition);
+        }
+
+        void onMoveByPress(Vector3 hitPosition)
+        {
+            if (localPlayer != null && !localPlayer.isDead() && localPlayer.cachedCharacterMovement != null)
+            {
+                localPlayer.cachedCharacterMovement.moveTo(hitPosition);
+            }
+        }
+
+        void onEvade(Vector3 position)
+        {
+            if (localPlayer != null && !localPlayer.isDead() && localPlayer.cachedCharacterMovement != null)
+            {
+                localPlayer.cachedCharacterMovement.evade(position);
+            }
         }
 
         /// <summary>
@@ -107,6 +175,7 @@ namespace Pelteto
         {
             isPlaying = false;
             isFinished = true;
+            setControls(false);
             foreach (var entity in _entities.Values)
             {
                 var character = entity as BaseCharacter;
@@ -284,6 +353,7 @@ namespace Pelteto
         {
             isPlaying = false;
             isFinished = true;
+            setControls(false);
             continuePlay();
             MonoSingleton<SceneManager>.instance.ChangeScene(sceneType, subType, null, true);
         }

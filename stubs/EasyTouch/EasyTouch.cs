@@ -1,5 +1,5 @@
 // Stand-in for EasyTouch (HedgehogTeam.EasyTouch.EasyTouch): the gesture events and the NGUI camera
-// list; no finger ever touches, so no event is raised.
+// list; a touch the host is given raises the touch events at its screen position.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -43,6 +43,11 @@ namespace HedgehogTeam.EasyTouch
         }
 
         public static void SetEnabled(bool enable) { _enabled = enable; }
+
+        // A finger on the screen: its start, each frame it is held, its end.
+        public static void TouchStart(Vector2 position) => On_TouchStart?.Invoke(new Gesture { touchCount = 1, position = position });
+        public static void TouchDown(Vector2 position) => On_TouchDown?.Invoke(new Gesture { touchCount = 1, position = position });
+        public static void TouchUp(Vector2 position) => On_TouchUp?.Invoke(new Gesture { touchCount = 1, position = position });
 
         public static bool GetEnabled() => _enabled;
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (Physics, colliders, rigidbodies, rays, bounds): keep state, collide nothing.
+// Stand-in for Unity's engine (Physics, colliders, rigidbodies, rays, bounds): keep state; a ray hits box colliders' bounds, nothing else collides.
 namespace UnityEngine
 {
     public struct Ray
@@ -30,8 +30,37 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
+
+        // The nearest box collider of the mask's layers that the ray enters (its axis-aligned bounds); nothing else collides.
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default;
+            float best = maxDistance;
+            var dir = direction.normalized;
+            float[] os = { origin.x, origin.y, origin.z }, ds = { dir.x, dir.y, dir.z };
+            foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+            {
+                if (!box.enabled || !box.gameObject.activeInHierarchy || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
+                Bounds b = box.bounds;
+                float[] cs = { b.center.x, b.center.y, b.center.z }, ss = { b.size.x, b.size.y, b.size.z };
+                float near = 0f, far = best;
+                bool miss = false;
+                for (int a = 0; a < 3 && !miss; a++)
+                {
+                    float o = os[a], d = ds[a], lo = cs[a] - ss[a] / 2f, hi = cs[a] + ss[a] / 2f;
+                    if (Mathf.Abs(d) < 1e-6f) { miss = o < lo || o > hi; continue; }
+                    float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                    near = Mathf.Max(near, Mathf.Min(t1, t2));
+                    far = Mathf.Min(far, Mathf.Max(t1, t2));
+                    miss = near > far;
+                }
+                if (miss) continue;
+                best = near;
+                hitInfo = new RaycastHit { point = origin + dir * near, collider = box };
+            }
+            return hitInfo.collider != null;
+        }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => new RaycastHit[0];
     }
 
