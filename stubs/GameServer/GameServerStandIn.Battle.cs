@@ -99,6 +99,7 @@ namespace StandIns
             if (id < 1 || id > avatar.TowerFloors.Length || floor > avatar.TowerFloors[id - 1] + 1 || avatar.Level < (int)tower.Attribute("level_limit"))
                 throw new Refusal(400, GameErrors.TowerFloorClosed);
             c.State.SpendFatigue(avatar, (ushort)(uint)tower.Attribute("fatigue_cost"));
+            TakeAutoSkillFee(c);
             avatar.PlayingTower = code;
             return new { keyInfo = new { redKey = 0, maxRedKey = 0, blueKey = 0, redKeyUpdateTimeUTC = DateTime.UtcNow }, pet = EquippedPets(c), lastUseTimeUTC = DateTime.MinValue };
         }
@@ -140,7 +141,7 @@ namespace StandIns
         static XElement Scene(Call c) =>
             scenes.Value.TryGetValue((uint)c.Number(c.Path["scene"]), out XElement scene) ? scene : throw new Refusal(404, GameErrors.StageNotFound);
 
-        // StageStartResult: the stage's entry fatigue is spent; the equipped pets go into battle; a friend supporter taken, when it was.
+        // StageStartResult: the stage's entry fatigue is spent, auto skill's fee taken; the equipped pets go into battle; a friend supporter taken, when it was.
         static object StartStage(Call c)
         {
             AvatarRecord avatar = c.Avatar();
@@ -149,10 +150,34 @@ namespace StandIns
             ushort cost = (ushort)(uint)scene.Attribute("enter_point");
             if (avatar.Fatigue < cost)
                 throw new Refusal(400, GameErrors.NotEnoughFatigue);
+            TakeAutoSkillFee(c);
             DateTime friendUsed = UseFriendSupporter(c);
             avatar.Fatigue -= cost;
             avatar.PlayingScene = (uint)scene.Attribute("scene_code");
             return new { sceneCode = avatar.PlayingScene, pet = EquippedPets(c), lastUseTimeUTC = friendUsed };
+        }
+
+        static readonly Lazy<XElement[]> dropItems = new Lazy<XElement[]>(() => Table("tables/drop_item_table", "drop_item_template").ToArray());
+
+        // A stage's drop: one of drop_item_table's equipment of the scene's gainable grade (gainable_equipment), at a level
+        // within its attainable_reward_level, put into the bag; an item of code 0 (none) when the table has none of it.
+        static object StageDrop(Call c, XElement scene)
+        {
+            byte grade = (byte)(int)scene.Attribute("gainable_equipment");
+            uint[] codes = dropItems.Value.Select(d => (uint)d.Attribute("reward_item_code")).Where(code => ItemRules.Equip(code)?.grade == grade).ToArray();
+            if (codes.Length == 0)
+                return new { uid = 0, itemCode = 0u, itemCount = 0 };
+            int[] levels = ((string)scene.Attribute("attainable_reward_level") ?? "1").Split(',').Select(int.Parse).ToArray();
+            JObject item = c.State.GiveItem(c.Session, codes[System.Random.Shared.Next(codes.Length)], 1);
+            item["level"] = System.Random.Shared.Next(levels[0], levels[levels.Length - 1] + 1);
+            return item;
+        }
+
+        // A start with auto skill (the form's auto_skill) takes its fee, cost.auto.skill, from the account's gold.
+        static void TakeAutoSkillFee(Call c)
+        {
+            if (c.Field("auto_skill") == "1")
+                GameState.Spend(ref c.Session.Gold, c.State.Rules.Property("cost.auto.skill"), GameErrors.NotEnoughGold);
         }
 
         // StageClearResultEx: the stage's exp and a gold amount between its bounds go to the avatar and the account; the
@@ -175,8 +200,7 @@ namespace StandIns
             avatar.Level = (ushort)levels.Value.Where(l => l.minExp <= avatar.Experience).Select(l => l.level).DefaultIfEmpty(avatar.Level).Max();
             avatar.ClearedStages[code] = avatar.ClearedStages.TryGetValue(code, out byte best) ? Math.Max(best, rank) : rank;
             var hidden = HiddenStageOnClear(avatar, scene);
-            // The shipped stages have no reward item (attainable_reward_* 0): an item of code 0 shows none.
-            var reward = new { stage_exp = exp, combo_exp = 0, overkill_exp = 0, etc_exp = 0, add_exp = exp, total_exp = exp, gold, item = new { uid = 0, itemCode = 0u, itemCount = 0 }, level = avatar.Level, isRecycled = false, hiddenStage = hidden.type, hiddenStageExpireTimeUTC = hidden.expire };
+            var reward = new { stage_exp = exp, combo_exp = 0, overkill_exp = 0, etc_exp = 0, add_exp = exp, total_exp = exp, gold, item = StageDrop(c, scene), level = avatar.Level, isRecycled = false, hiddenStage = hidden.type, hiddenStageExpireTimeUTC = hidden.expire };
             return new { reward, supporter = new object[0] };
         }
     }

@@ -64,6 +64,7 @@ namespace StandIns
                 throw new Refusal(400, GameErrors.HiddenStageClosed);
             XElement scene = Scene(c);
             c.State.SpendFatigue(avatar, (ushort)(uint)scene.Attribute("enter_point"));
+            TakeAutoSkillFee(c);
             avatar.PlayingScene = code;
             return new { sceneCode = code, pet = EquippedPets(c) };
         }

@@ -53,5 +53,32 @@ namespace Pelteto.Tests
             EngineLoop.RunFrame(1f / 30f);
             Assert.Contains("skillButtons1: " + Mathf.CeilToInt(slash.skillTemplate.entry.cooldown_time), Program.Run("screen"));
         }
+
+        [Fact]
+        public void auto_skills_fee_is_kept_by_the_server_and_the_clear_drops_an_equipment_of_the_stages_grade_and_levels_into_the_bag()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "UIToggle.OnClick#1", "StageInfoController.gevGameStart", "wait 30");
+            touch("GuiAnimationEventHandler.gavEvent");
+
+            // The drop: one of drop_item_table's equipment of scene_table's gainable grade, at a level within its attainable
+            // levels, new in the bag (the result's item box shows it).
+            SceneTemplate scene = SceneTable.instance.getTemplate((DataCode.Value)838926609);
+            int[] levels = scene.entry.attainable_reward_level.Split(',').Select(int.Parse).ToArray();
+            EquipmentItem drop = Account.instance.inventory.getItems().OfType<EquipmentItem>().Single(i => Account.instance.inventory.isNewItemKey(i.itemId));
+            Assert.Contains(DropItemTable.instance.templates.Select(d => d.getRewardItemCode()), code => code == drop.itemCode);
+            Assert.Equal(scene.entry.gainable_equipment, drop.itemTemplate.entry.item_grade.ToString());
+            Assert.InRange(drop.level, levels[0], levels[levels.Length - 1]);
+
+            // A new login: the gold the lobby shows (auto skill's fee taken) is the server's, the drop still in the bag.
+            string lobby = touch("ClearResultMenu.gevLobby", "DialogGameInfoUI.gevClose");
+            uint gold = Account.instance.gold;
+            Assert.Contains("goldText: " + gold.ToString("N0"), lobby);
+            touch("DialogGameInfoLobby.gevOpenSettingsPopup", "SettingsController.gevLogout", "gevYes");
+            Account.destroy();
+            touch("gevGuestLogin", "gevNextScene", "UICharacterSelect.gevStart");
+            Assert.Equal(gold, Account.instance.gold);
+            Assert.NotNull(Account.instance.inventory.getItemByItemId(drop.itemId));
+        }
     }
 }
