@@ -103,9 +103,12 @@ namespace Pelteto
             Vector3 toDestination = destination - _character.cachedTransform.position;
             toDestination.y = 0f;
             float distance = toDestination.magnitude;
+            // Near enough it stops, but a followed target is kept: it may move on (a pet behind its player).
             if (distance <= stoppingDistance)
             {
+                Transform target = _target;
                 stop();
+                follow(target);
                 return;
             }
             moveSpeed = baseMoveSpeed;

@@ -74,7 +74,7 @@ namespace UnityEngine
         // "a.1.b" or "a[1].b" an element, "Child/Grandchild.a" a field of a child's component, "Child.position = x,y,z",
         // "tag = T". A value: another prefab's path; "n" parts of an array or list (child objects with its element type, or
         // serialized values), "n parts" each in a page object of its own; text, a number, an enum name, "x,y,z", "A, B" for
-        // a string array; "null"; "@a.b" what that path of this prefab holds; "animation.clips = A, B" an Animation's clips.
+        // a string array; "null"; "@a.b" what that path of this prefab holds, "@Child/Grandchild" that child (its component); "animation.clips = A, B" an Animation's clips.
         // "a.b += Class" (or "+= /Class" on a new child) adds a component to the part a path holds, to each part of an array
         // on the way. The prefab stays out of the scene (no lifecycle, not found) until Instantiate copies it.
         internal static GameObject CreatePrefab(string name, string text, Func<string, GameObject> load)
@@ -244,6 +244,8 @@ namespace UnityEngine
             var type = field.FieldType;
             bool isList = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
             if (text == "null" && !type.IsValueType) return null;
+            // "@Child/Grandchild": a child object of this prefab (made when missing), or the field's component on it.
+            if (text.StartsWith("@") && text.Contains('/')) { var child = Child(go, text.Substring(1)); return type == typeof(GameObject) ? child : (object)child.GetComponent(type); }
             if (text.StartsWith("@")) return GetPath(go, Steps(text.Substring(1)), prefab);
             // "+Class": a new child part with that component, for a field of an abstract type that filling leaves empty.
             if (text.StartsWith("+"))
