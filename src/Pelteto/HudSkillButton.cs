@@ -26,7 +26,9 @@ namespace Pelteto
             PlayerSkill skill = playerSkill;
             if (skill != null && !skill.castActiveSkill(skillNumber))
             {
-                Debug.Log("skill " + skillNumber + " not cast");
+                Skill equipped = skill.getActiveSkill(skillNumber);
+                float remain = equipped != null ? skill.getCooldownRemainTime(equipped.skillCode) : 0f;
+                Debug.Log("Skill " + skillNumber + " refused: " + (equipped == null ? "none equipped" : remain > 0f ? Mathf.CeilToInt(remain) + " s of its cool time left" : "no foe in its reach"));
             }
         }
 
