@@ -97,7 +97,7 @@ namespace Pelteto
         void setControls(bool on)
         {
             var input = MonoSingleton<InputManager>.instance;
-            var tutorial = MonoSingleton<SceneManager>.instance.isTutorial ? MonoSingleton<TutorialController>.instance : null;
+            var tutorial = MonoSingleton<SceneManager>.instance.isTutorial && MonoSingleton<TutorialController>.hasInstance() ? MonoSingleton<TutorialController>.instance : null;
             if (tutorial != null)
             {
                 tutorial.eventTouch -= onTouch;
