@@ -42,8 +42,8 @@ namespace Pelteto.Tests
             Assert.Contains("difficulty: " + L10n.getText("txt_ui_complexity_normal"), screen);
             assertOnlyText(screen);
 
-            screen = touch("StageInfoController.gevGameStart", "wait 30", "GuiAnimationEventHandler.gavEvent");
-            Assert.Contains("nextStageBtn: " + L10n.getText("txt_ui_next_stage"), screen);
+            screen = touch("StageInfoController.gevGameStart", "wait 50", "GuiAnimationEventHandler.gavEvent");
+            Assert.Contains("supporter1: " + L10n.getText("txt_ui_supporter") + " 1", screen);
             assertOnlyText(screen);
 
             screen = touch("ClearResultMenu.gevLobby", "DialogMenuManager.openCatalogMenu", "DialogCatalogMenu.gevWeaponCatalog");
