@@ -1,5 +1,6 @@
 // The start: what each Unity scene of the game holds, as the host builds it on the engine stand-in.
 using System;
+using System.Linq;
 using DarkTonic.MasterAudio;
 using Pelteto;
 using UnityEngine;
@@ -222,6 +223,12 @@ namespace Host
                         var hud = go.GetComponent<HudController>();
                         Items(hud, "skillButtons", 3);
                         foreach (var button in hud.skillButtons) Set(button, "cooldownLabel", button.gameObject.AddComponent<UILabel>());
+                        // The tutorial's GUI steps (a row's active_gui_step turns one on): the second holds each skill's slot and
+                        // button, the sixth object the third button (TutorialController hides it unless the third skill is enabled).
+                        hud.tutorialGuiSteps = new[] { go.AddComponent<TutorialStepGUI>(), go.AddComponent<TutorialStepGUI>() };
+                        hud.tutorialGuiSteps[0].stepObjects = new GameObject[0];
+                        hud.tutorialGuiSteps[1].stepObjects = hud.skillButtons.SelectMany((button, i) => new[] { new GameObject("skillSlot" + (i + 1)), button.gameObject }).ToArray();
+                        foreach (var slot in hud.tutorialGuiSteps[1].stepObjects) slot.transform.SetParent(go.transform, false);
                     }, typeof(HudController), typeof(UIRoot));
                     // The camera over the spawn point, the ground a touch lands on (a walkable layer) and the touch input that
                     // casts onto it.

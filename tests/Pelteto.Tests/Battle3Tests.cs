@@ -7,8 +7,8 @@ namespace Pelteto.Tests
     // The world map's clear rewards, from the avatar's cleared stages on the game server, through the host.
     public class Battle3Tests : HostRun
     {
-        // Regions 1 and 2 of the first nation, stages 1 to 7, at VeryHard: the fourteen clears the first triple star step asks.
-        static readonly uint[] veryHardClears = Enumerable.Range(1, 2).SelectMany(r => Enumerable.Range(1, 7).Select(s => 0x32010030u | (uint)r << 8 | (uint)s)).ToArray();
+        // Region 1 of the first nation, stages 1 to 7, at VeryHard (scene_table's stages): the seven clears the first triple star step asks.
+        static readonly uint[] veryHardClears = Enumerable.Range(1, 7).Select(s => 0x32010130u | (uint)s).ToArray();
 
         static void heroAtCharacterSelect()
         {
@@ -23,7 +23,7 @@ namespace Pelteto.Tests
                 GameServerStandIn.ClearStageForTest("Hero", code);
             touch("UICharacterSelect.gevStart");
             string screen = touch("DialogMenuManager.openWorldMap Mission", "DialogWorldMap.gevToggleRewardInfo");
-            Assert.Contains("starCountLabel: 14 / 14", screen);
+            Assert.Contains("starCountLabel: 7 / 7", screen);
 
             screen = touch("DialogWorldMap.gevReceiveTripleStarReward");
             Assert.Contains("The reward has been sent to your post box.", screen);
@@ -41,7 +41,7 @@ namespace Pelteto.Tests
             heroAtCharacterSelect();
             touch("UICharacterSelect.gevStart");
             string screen = touch("DialogMenuManager.openWorldMap Mission", "DialogWorldMap.gevToggleRewardInfo");
-            Assert.Contains("starCountLabel: 0 / 14", screen);
+            Assert.Contains("starCountLabel: 0 / 7", screen);
             screen = touch("DialogWorldMap.gevReceiveTripleStarReward");
             Assert.Contains("Clear more Very Hard stages in this kingdom to receive that reward.", screen);
         }
