@@ -228,7 +228,7 @@ namespace Host
                         hud.tutorialGuiSteps = new[] { go.AddComponent<TutorialStepGUI>(), go.AddComponent<TutorialStepGUI>() };
                         hud.tutorialGuiSteps[0].stepObjects = new GameObject[0];
                         hud.tutorialGuiSteps[1].stepObjects = hud.skillButtons.SelectMany((button, i) => new[] { new GameObject("skillSlot" + (i + 1)), button.gameObject }).ToArray();
-                        foreach (var slot in hud.tutorialGuiSteps[1].stepObjects) slot.transform.SetParent(go.transform, false);
+                        foreach (var part in hud.tutorialGuiSteps[1].stepObjects) part.transform.SetParent(go.transform, false);
                     }, typeof(HudController), typeof(UIRoot));
                     // The camera over the spawn point, the ground a touch lands on (a walkable layer) and the touch input that
                     // casts onto it.
