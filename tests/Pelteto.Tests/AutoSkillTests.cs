@@ -28,7 +28,7 @@ namespace Pelteto.Tests
             Assert.False(Account.instance.isUseAutoSkill(AutoValueType.Scenario));
             try
             {
-                touch("UIToggle.OnClick#1", "StageInfoController.gevGameStart", "wait 30", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
+                touch("UIToggle.OnClick#1", "StageInfoController.gevGameStart", "wait 50", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
                 Assert.True(Account.instance.isUseAutoSkill(AutoValueType.Scenario));
                 Assert.Contains("\"Scenario\":true", Settings.getAutoSkills());
                 touch("WorldMapStageButton.gevClicked");

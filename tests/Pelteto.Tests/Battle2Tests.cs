@@ -62,7 +62,7 @@ namespace Pelteto.Tests
         {
             const DataCode.Value hidden = (DataCode.Value)838926618;
             enterLobby();
-            string screen = touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart", "wait 30", "GuiAnimationEventHandler.gavEvent");
+            string screen = touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart", "wait 50", "GuiAnimationEventHandler.gavEvent");
             Assert.True(Account.instance.activeAvatar.hasActiveHiddenStage);
             Assert.Contains("message: " + L10n.getDataCodeDesc(TutorialCode.makeTutorialCode(1, (byte)TutorialCategory.hiddenStageAndParty, 0)), screen);
 

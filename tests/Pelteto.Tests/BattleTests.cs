@@ -97,8 +97,8 @@ namespace Pelteto.Tests
             string screen = touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevSweepNormal");
             Assert.Contains("messageLabel: " + L10n.getText("txt_msg_limit_condition_continuous_battle"), screen);
 
-            touch("gevOk", "StageInfoController.gevGameStart", "wait 30", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
-            touch("WorldMapStageButton.gevClicked", "StageInfoController.gevSweepNormal", "wait 30", "GuiAnimationEventHandler.gavEvent", "wait 30");
+            touch("gevOk", "StageInfoController.gevGameStart", "wait 50", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
+            touch("WorldMapStageButton.gevClicked", "StageInfoController.gevSweepNormal", "wait 50", "GuiAnimationEventHandler.gavEvent", "wait 30");
             Assert.Equal(2, Account.instance.activeAvatar.continuousBattleCount);
             Assert.Equal(SceneType.ScenarioStage, MonoSingleton<SceneManager>.instance.currentSceneType);
             Assert.Equal(35, Account.instance.activeAvatar.fatigue);
@@ -147,7 +147,7 @@ namespace Pelteto.Tests
         {
             // The second stage opens once the first is cleared; its goblins are too strong for a new hero.
             enterLobby();
-            touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart", "wait 30",
+            touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart", "wait 50",
                 "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
             uint gold = Account.instance.gold;
             string screen = touch("WorldMapStageButton.gevClicked#2", "StageInfoController.gevGameStart", "wait 40");

@@ -109,7 +109,7 @@ namespace Pelteto.Tests
             Assert.Contains("battlePower: 120", screen);
             Assert.True(Account.instance.canUseFriendSupporter());
 
-            touch("StageInfoController.gevGameStart", "wait 30", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
+            touch("StageInfoController.gevGameStart", "wait 50", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevLobby");
             touch("WorldMapStageButton.gevClicked", "AddFriendSupporterButton.gevClicked");
             Assert.True(Account.instance.friendSupporterList[0].hasCoolTime);
             Assert.False(Account.instance.hasFriendSupporterData());
