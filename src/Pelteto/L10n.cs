@@ -66,7 +66,8 @@ namespace Pelteto
 
         static L10nTemplate findDataCode(DataCode.Value code)
         {
-            return loadedTable() == null ? null : L10nTable.instance.getTemplate(code);
+            L10nTable table = loadedTable();
+            return table == null ? null : table.getTemplate(code);
         }
 
         static string orMissing(string text, string defaultText, string key)

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace Pelteto
 {
     /// <summary>
@@ -42,7 +45,7 @@ namespace Pelteto
         {
             Player player = owner as Player;
             var setting = MonoSingleton<AutoSkillSettingController>.instance;
-            var infos = new System.Collections.Generic.List<AutoSkillinfo>();
+            var infos = new List<AutoSkillinfo>();
             AutoSkillinfo info;
             for (int i = 0; (info = setting.getAutoSkillInfo(player.isTransformed, i)) != null; ++i)
             {
@@ -55,7 +58,7 @@ namespace Pelteto
             Skill[] skills = player.isTransformed ? player.avatar.transformActiveSkills : player.avatar.activeSkills;
             for (int i = 0; i < infos.Count; ++i)
             {
-                int skillNumber = System.Array.IndexOf(skills, infos[i].skillInfo) + 1;
+                int skillNumber = Array.IndexOf(skills, infos[i].skillInfo) + 1;
                 if (skillNumber > 0 && castSkill(infos[i].skillInfo.skillTemplate, skillNumber))
                 {
                     return true;

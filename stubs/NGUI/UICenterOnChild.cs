@@ -22,12 +22,15 @@ public class UICenterOnChild : MonoBehaviour
     void Start()
     {
         UIScrollView sv = NGUITools.FindInParents<UIScrollView>(gameObject);
+        if (sv == null) return;
         Transform closest = null;
-        for (int i = 0; sv != null && i < transform.childCount; i++)
+        float nearest = float.MaxValue;
+        for (int i = 0; i < transform.childCount; i++)
         {
             Transform child = transform.GetChild(i);
-            if (child.gameObject.activeInHierarchy && (closest == null || ((Vector2)sv.transform.InverseTransformPoint(child.position) - sv.panel.viewCenter).sqrMagnitude < ((Vector2)sv.transform.InverseTransformPoint(closest.position) - sv.panel.viewCenter).sqrMagnitude))
-                closest = child;
+            float distance = ((Vector2)sv.transform.InverseTransformPoint(child.position) - sv.panel.viewCenter).sqrMagnitude;
+            if (child.gameObject.activeInHierarchy && distance < nearest)
+                (closest, nearest) = (child, distance);
         }
         if (closest != null) CenterOn(closest);
     }
