@@ -82,9 +82,14 @@ namespace Host
             }
             if (words[0] == "wait")
             {
-                // The player watches: frames for that many seconds of game time (a battle plays on its own).
+                // The player watches: frames for that many seconds of game time (a battle plays on its own); while a request
+                // is on its way each frame is held a moment, as in Settle.
                 float end = Time.time + float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
-                while (Time.time < end) EngineLoop.RunFrame(Frame);
+                while (Time.time < end)
+                {
+                    if (EngineLoop.Pending > 0) Thread.Sleep(2);
+                    EngineLoop.RunFrame(Frame);
+                }
                 return "waited " + words[1] + " s";
             }
             if (words[0] == "input")

@@ -14,7 +14,7 @@ namespace StandIns
             ("GET", "/game/accounts/{account}/guild_total_war", c =>
             {
                 AccountRecord a = GuildTotalWarMember(c);
-                return new { guildTotalWarCode = (82 << 24) + (int)DateTime.Now.DayOfWeek, rewardCount = a.GuildTotalWarRewards, ticket = a.GuildTotalWarTickets, hasPrevBattle = a.GuildTotalWarPrevRank > 0 ? 1 : 0 };
+                return new { guildTotalWarCode = (82 << 24) + (int)c.State.Now.ToLocalTime().DayOfWeek, rewardCount = a.GuildTotalWarRewards, ticket = a.GuildTotalWarTickets, hasPrevBattle = a.GuildTotalWarPrevRank > 0 ? 1 : 0 };
             }),
             // GuildTotalWarCoopDamageList: the damage of each member of the player's guild.
             ("GET", "/game/accounts/{account}/guild_total_war/coop/damages", c =>

@@ -144,7 +144,7 @@ namespace StandIns
         static XElement GuildTotalWarOfToday(Call c)
         {
             uint code = (uint)c.Number(c.Path["code"]);
-            if (code != (82u << 24) + (uint)DateTime.Now.DayOfWeek)
+            if (code != (82u << 24) + (uint)c.State.Now.ToLocalTime().DayOfWeek)
                 throw new Refusal(400, GameErrors.GuildTotalWarClosed);
             return guildTotalWars.Value.FirstOrDefault(r => (uint)r.Attribute("guild_totalwar_code") == code) ?? throw new Refusal(400, GameErrors.GuildTotalWarClosed);
         }

@@ -6,6 +6,8 @@ namespace Pelteto.Tests
     // Guild total war from the lobby: the guild's war of the day from the game server, only for a guild's member.
     public class Multi4Tests : HostRun
     {
+        public Multi4Tests() => outOfClosedHours();
+
         [Fact]
         public void the_guild_total_war_lobby_shows_the_days_entries_and_the_cooperation_reward_boxes_for_a_guilds_member()
         {

@@ -7,6 +7,8 @@ namespace Pelteto.Tests
     // the play scene, its result from the game server.
     public class Multi5Tests : HostRun
     {
+        public Multi5Tests() => outOfClosedHours();
+
         static readonly string[] fillTeams =
         {
             "DialogTotalWarEditParty.gevAutoSet", "DialogTotalWarEditParty.gevSelectTeam2", "DialogTotalWarEditParty.gevAutoSet",

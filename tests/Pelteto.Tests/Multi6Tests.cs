@@ -16,6 +16,8 @@ namespace Pelteto.Tests
     // its game's ChatSession, FriendlyDualMatcher and MultiPlayManager do), invites Hero through the chat server.
     public class Multi6Tests : HostRun
     {
+        public Multi6Tests() => outOfClosedHours();
+
         // Hero in the lobby and Wren on chat, its invitation sent; Wren's pushed answers kept.
         static (Pomelo.DotNetClient.PomeloClient chat, string session, ulong accountId, ulong avatarId) invitedByWren(List<JsonObject> answers)
         {

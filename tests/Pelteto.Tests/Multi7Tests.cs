@@ -7,6 +7,8 @@ namespace Pelteto.Tests
     // PvP tickets (bought once none is left, refilled while the device waits) and the raid ranking's weekly reward.
     public class Multi7Tests : HostRun
     {
+        public Multi7Tests() => outOfClosedHours();
+
         static string openPvP()
         {
             touch("input langPopupList en", "gevLanguageChanged");

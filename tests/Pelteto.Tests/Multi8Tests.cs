@@ -7,6 +7,8 @@ namespace Pelteto.Tests
     // total war competition's weekly reward.
     public class Multi8Tests : HostRun
     {
+        public Multi8Tests() => outOfClosedHours();
+
         static void openGuildTotalWar()
         {
             touch("input langPopupList en", "gevLanguageChanged");

@@ -9,6 +9,8 @@ namespace Pelteto.Tests
     // while the match server's queue takes its time.
     public class Multi9Tests : HostRun
     {
+        public Multi9Tests() => outOfClosedHours();
+
         [Fact]
         public void after_a_raid_won_the_own_rank_page_shows_the_accounts_rank()
         {

@@ -9,6 +9,8 @@ namespace Pelteto.Tests
     // PvP from the lobby: the record and the league ranking from the game server, matching through the match server stand-in.
     public class MultiTests : HostRun
     {
+        public MultiTests() => outOfClosedHours();
+
         static string openPvP()
         {
             touch("input langPopupList en", "gevLanguageChanged");

@@ -247,6 +247,8 @@ namespace Pelteto.Tests
             int held = Account.instance.getFishList().Sum(f => f.value);
             Assert.True(FishingController.instance.isFishing);
             Assert.Contains("fishingCount: 4/5", screen);
+            // A row for each fish a catch can give: the new account's three silver carp counted.
+            Assert.Contains("amount: x 3\nname: Silver Carp", screen);
 
             // The catch, drawn from fish_table, is one more of its kind in the bowl.
             touch("sleep 2.5");

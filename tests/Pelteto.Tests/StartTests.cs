@@ -74,6 +74,15 @@ namespace Pelteto.Tests
             return Program.Run("screen");
         }
 
+        // A test's own call before the login: the server's clock moved out of the hours that close a content (the guild total
+        // war's from 23:00, PvP's weekly settlement in Monday's first hour) and the hour before them, so a test passes at any hour.
+        protected static void outOfClosedHours()
+        {
+            DateTime now = DateTime.Now;
+            if (now.Hour >= 22 || (now.DayOfWeek == DayOfWeek.Monday && now.Hour == 0))
+                StandIns.GameServerStandIn.ClockForwardForTest(180);
+        }
+
         // A guest with one swordsman named Hero, in the lobby.
         protected static string enterLobby()
         {

@@ -140,7 +140,13 @@ namespace BestHTTP.WebSocket
                 return;
             closing = true;
             var ws = socket;
-            Enqueue(() => ws.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "Bye!", CancellationToken.None));
+            // The close, as a message sent, counts as on its way until a moment after it left (the server ends the link's waits).
+            Interlocked.Increment(ref UnityEngine.EngineLoop.pending);
+            Enqueue(async () =>
+            {
+                try { await ws.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "Bye!", CancellationToken.None); }
+                finally { _ = Task.Delay(AnswerTime).ContinueWith(_ => HTTPUpdateDelegator.Post(() => Interlocked.Decrement(ref UnityEngine.EngineLoop.pending))); }
+            });
         }
 
         // ClientWebSocket takes one send at a time, so sends run one after another.
