@@ -187,8 +187,8 @@ namespace Pelteto
                 switch (script.effectType)
                 {
                     case EffectType.Value.PhysicalDamage_By_Percent: attackPoint += character.avatarStats.physicalAp * value / 100f; break;
-                    case EffectType.Value.PhysicalDamage_By_N: attackPoint += value; break;
                     case EffectType.Value.MagicDamage_By_Percent: attackPoint += character.avatarStats.magicAp * value / 100f; break;
+                    case EffectType.Value.PhysicalDamage_By_N:
                     case EffectType.Value.MagicDamage_By_N: attackPoint += value; break;
                 }
             }

@@ -21,22 +21,26 @@ namespace Pelteto
             }
         }
 
+        // Seconds left of the equipped skill's cool time (0 with none equipped).
+        float cooldownRemainTime(PlayerSkill skill)
+        {
+            Skill equipped = skill != null ? skill.getActiveSkill(skillNumber) : null;
+            return equipped != null ? skill.getCooldownRemainTime(equipped.skillCode) : 0f;
+        }
+
         public void gevSkill()
         {
             PlayerSkill skill = playerSkill;
             if (skill != null && !skill.castActiveSkill(skillNumber))
             {
-                Skill equipped = skill.getActiveSkill(skillNumber);
-                float remain = equipped != null ? skill.getCooldownRemainTime(equipped.skillCode) : 0f;
-                Debug.Log("Skill " + skillNumber + " refused: " + (equipped == null ? "none equipped" : remain > 0f ? Mathf.CeilToInt(remain) + " s of its cool time left" : "no foe in its reach"));
+                float remain = cooldownRemainTime(skill);
+                Debug.Log("Skill " + skillNumber + " refused: " + (skill.getActiveSkill(skillNumber) == null ? "none equipped" : remain > 0f ? Mathf.CeilToInt(remain) + " s of its cool time left" : "no foe in its reach"));
             }
         }
 
         void Update()
         {
-            PlayerSkill skill = playerSkill;
-            Skill equipped = skill != null ? skill.getActiveSkill(skillNumber) : null;
-            float remain = equipped != null ? skill.getCooldownRemainTime(equipped.skillCode) : 0f;
+            float remain = cooldownRemainTime(playerSkill);
             if (cooldownLabel != null)
             {
                 cooldownLabel.text = remain > 0f ? Mathf.CeilToInt(remain).ToString() : string.Empty;

@@ -247,7 +247,11 @@ namespace UnityEngine
             bool isList = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
             if (text == "null" && !type.IsValueType) return null;
             // "@a.b": what a path of fields holds; "@Child/Grandchild" (a '/' in it): that child, or its component of the field's type.
-            if (text.StartsWith("@") && text.Contains('/')) { var linked = Child(go, text.Substring(1)); return type == typeof(GameObject) ? linked : type == typeof(Transform) ? linked.transform : (object)linked.GetComponent(type); }
+            if (text.StartsWith("@") && text.Contains('/'))
+            {
+                var child = Child(go, text.Substring(1));
+                return type == typeof(GameObject) ? child : type == typeof(Transform) ? child.transform : (object)child.GetComponent(type);
+            }
             if (text.StartsWith("@"))
             {
                 // An object field linked to a component (a button to its label) takes the component's object.

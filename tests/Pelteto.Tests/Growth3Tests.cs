@@ -6,12 +6,6 @@ namespace Pelteto.Tests
     // A pet equipped from the pet management screen, as the README runs it, and the rules under it.
     public class Growth3Tests : HostRun
     {
-        static string lobby()
-        {
-            touch("input langPopupList en", "gevLanguageChanged");
-            return enterLobby();
-        }
-
         static PetEntity petInBattle()
         {
             touch("DialogGameInfoUI.gevClose", "DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart");

@@ -10,12 +10,6 @@ namespace Pelteto.Tests
     {
         const uint Garrick = 67441665, Lumi = 67441921, LightStone = 151322625, SummonTicket = 151389510, PlainStone = 151322624, SummonStone = 151322825;
 
-        static string lobby()
-        {
-            touch("input langPopupList en", "gevLanguageChanged");
-            return enterLobby();
-        }
-
         [Fact]
         public void a_pet_let_go_leaves_the_list_for_light_stones()
         {

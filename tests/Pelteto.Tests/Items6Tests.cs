@@ -7,12 +7,6 @@ namespace Pelteto.Tests
     // accepted, a supporter's max-grade reward taken once, the party screen's auto set on its first opening.
     public class Items6Tests : HostRun
     {
-        static string lobby()
-        {
-            touch("input langPopupList en", "gevLanguageChanged");
-            return enterLobby();
-        }
-
         // The rank up takes 12,500 gold (grade 1), the reroll 20 cash (grade 2): the screen shows what the server holds, and
         // a new login reads the same.
         [Fact]

@@ -11,8 +11,7 @@ namespace Pelteto.Tests
         [Fact]
         public void the_guild_total_war_lobby_shows_the_days_entries_and_the_cooperation_reward_boxes_for_a_guilds_member()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             // No guild yet: refused.
             string screen = touch("DialogMenuManager.openGuildTotalWarLobby");
             Assert.Contains("You are not in that guild.", screen);
@@ -43,8 +42,7 @@ namespace Pelteto.Tests
         [Fact]
         public void one_total_war_team_filled_by_the_auto_set_leaves_the_war_refused()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             // A sixteenth supporter summoned with gold; the editor's auto set fills the first team with five.
             touch("DialogMenuManager.openSummonShop Supporter", "ShopItemIcon.gevClicked", "gevPayment1", "GuiAnimationEventHandler.gavEvent#2",
                 "GuiAnimationEventHandler.gavEvent#2", "DialogSummonSupporter.gevClose");

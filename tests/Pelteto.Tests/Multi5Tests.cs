@@ -17,8 +17,7 @@ namespace Pelteto.Tests
 
         static void openTotalWarTeams()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             touch("DialogMenuManager.openTotalWarLobby", "HelpPage.gevClose", "DialogTotalWarLobby.gevEditTotalWarParty");
         }
 
@@ -74,8 +73,7 @@ namespace Pelteto.Tests
         [Fact]
         public void a_guild_total_war_is_fought_beside_the_teams_its_damage_counts_for_the_guild_its_rankings_and_a_cooperation_box()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             touch("DialogMenuManager.openGuildEstablish false", "gevSearch", "input inputName Embers", "gevSearchGuild", "gevJoinGuild");
             touch("DialogMenuManager.openGuildTotalWarLobby", "DialogGuildTotalWarLobby.gevEditGuildTotalWarParty", "DialogGuildTotalWarEditParty.gevAutoSet",
                 "DialogGuildTotalWarEditParty.gevSelectNextTeam", "DialogGuildTotalWarEditParty.gevAutoSet", "DialogGuildTotalWarEditParty.gevSelectNextTeam",

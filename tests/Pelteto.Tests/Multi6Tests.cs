@@ -21,8 +21,7 @@ namespace Pelteto.Tests
         // Hero in the lobby and Wren on chat, its invitation sent; Wren's pushed answers kept.
         static (Pomelo.DotNetClient.PomeloClient chat, string session, ulong accountId, ulong avatarId) invitedByWren(List<JsonObject> answers)
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             var wren = SocialTests.otherPlayerOnChat("Wren", new List<JsonObject>());
             wren.chat.on("onAcceptDual", answers.Add);
             wren.chat.on("onRejectDual", answers.Add);
@@ -146,8 +145,7 @@ namespace Pelteto.Tests
         [Fact]
         public void a_raid_whose_party_falls_gives_nothing_and_goes_back_to_the_raid_screen()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             var avatar = Account.instance.activeAvatar;
             ulong exp = avatar.currentExperience;
             uint coins = Account.instance._raidCoin;

@@ -11,8 +11,7 @@ namespace Pelteto.Tests
 
         static string openPvP()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             return touch("DialogMenuManager.openPvPMenu", "HelpPage.gevClose");
         }
 
@@ -57,8 +56,7 @@ namespace Pelteto.Tests
         [Fact]
         public void a_won_raid_week_pays_its_rank_in_raid_coins_once()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             touch("DialogMenuManager.openRaid", "HelpPage.gevClose", "DialogMultiPlayRaid.gevEnter", "DialogMultiPlayRaidLobby.gevStartMatching");
             touch("wait 90", "GuiAnimationEventHandler.gavEvent", "wait 5");
 
@@ -81,8 +79,7 @@ namespace Pelteto.Tests
         [Fact]
         public void a_raid_week_without_a_raid_won_pays_nothing()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             GameServerStandIn.RaidWeekEndForTest();
             string screen = touch("DialogMenuManager.openRaid", "HelpPage.gevClose", "DialogMultiPlayRaid.gevRaidRankReward");
             Assert.Contains("No raid ranking reward to receive yet.", screen);

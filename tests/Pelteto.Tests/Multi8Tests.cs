@@ -11,8 +11,7 @@ namespace Pelteto.Tests
 
         static void openGuildTotalWar()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             touch("DialogMenuManager.openGuildEstablish false", "gevSearch", "input inputName Embers", "gevSearchGuild", "gevJoinGuild");
             touch("DialogMenuManager.openGuildTotalWarLobby", "DialogGuildTotalWarLobby.gevEditGuildTotalWarParty", "DialogGuildTotalWarEditParty.gevAutoSet",
                 "DialogGuildTotalWarEditParty.gevSelectNextTeam", "DialogGuildTotalWarEditParty.gevAutoSet", "DialogGuildTotalWarEditParty.gevSelectNextTeam",
@@ -24,8 +23,7 @@ namespace Pelteto.Tests
         [Fact]
         public void the_challengers_are_refreshed_for_gold_that_rises_with_each_refresh_of_the_day_up_to_five()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             string screen = touch("DialogMenuManager.openTotalWarLobby", "HelpPage.gevClose", "DialogTotalWarLobby.gevRefreshChallengerList");
             Assert.Contains("descLabel: Refresh the challengers? (5/5 left today)\ncostLabel: 10", screen);
             screen = touch("gevPayment1");

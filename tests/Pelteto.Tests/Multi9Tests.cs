@@ -14,8 +14,7 @@ namespace Pelteto.Tests
         [Fact]
         public void after_a_raid_won_the_own_rank_page_shows_the_accounts_rank()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             touch("DialogMenuManager.openRaid", "HelpPage.gevClose", "DialogMultiPlayRaid.gevEnter", "DialogMultiPlayRaidLobby.gevStartMatching", "wait 90",
                 "ClearRankReport.showRaidExpGain", "GuiAnimationEventHandler.gavEvent", "wait 5", "DialogMultiPlayRaid.gevRaidRank");
             // The page is built to its end: its scroll view brought to the account's row, nothing thrown on the way.
@@ -32,8 +31,7 @@ namespace Pelteto.Tests
         [Fact]
         public void the_total_war_editor_follows_the_team_chosen_and_its_auto_set_fills_that_team()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             string screen = touch("DialogMenuManager.openTotalWarLobby", "HelpPage.gevClose", "DialogTotalWarLobby.gevEditTotalWarParty");
             Assert.Contains("_teamNameLabel: First Team", screen);
             screen = touch("DialogTotalWarEditParty.gevSelectTeam2", "DialogTotalWarEditParty.gevAutoSet");
@@ -46,8 +44,7 @@ namespace Pelteto.Tests
         [Fact]
         public void the_guild_total_war_editor_follows_the_next_team()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             touch("DialogMenuManager.openGuildEstablish false", "gevSearch", "input inputName Embers", "gevSearchGuild", "gevJoinGuild");
             string screen = touch("DialogMenuManager.openGuildTotalWarLobby", "DialogGuildTotalWarLobby.gevEditGuildTotalWarParty",
                 "DialogGuildTotalWarEditParty.gevSelectNextTeam", "DialogGuildTotalWarEditParty.gevAutoSet");
@@ -60,8 +57,7 @@ namespace Pelteto.Tests
         [Fact]
         public void a_match_cancelled_before_the_rival_is_found_leaves_the_queue_and_a_later_request_finds_the_rival()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             touch("DialogMenuManager.openPvPMenu", "HelpPage.gevClose");
             string screen = touch("DialogPVP.gevPlayMatch", "gevYes", "sleep 1");
             Assert.Contains("Looking for a rival...", screen);

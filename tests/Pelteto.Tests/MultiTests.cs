@@ -13,8 +13,7 @@ namespace Pelteto.Tests
 
         static string openPvP()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             return touch("DialogMenuManager.openPvPMenu", "HelpPage.gevClose");
         }
 
@@ -77,8 +76,7 @@ namespace Pelteto.Tests
 
         static string openRaidLobby()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             touch("DialogMenuManager.openRaid", "HelpPage.gevClose");
             return touch("DialogMultiPlayRaid.gevEnter");
         }
@@ -130,8 +128,7 @@ namespace Pelteto.Tests
         [Fact]
         public void before_a_raid_is_won_the_ranking_holds_no_rank_and_pays_no_reward()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             string screen = touch("DialogMenuManager.openRaid", "HelpPage.gevClose", "DialogMultiPlayRaid.gevRaidRankReward");
             Assert.Contains("No raid ranking reward to receive yet.", screen);
             screen = touch("gevOk", "DialogMultiPlayRaid.gevRaidRank", "DialogRaidRank.gevMyRankPage");
@@ -162,8 +159,7 @@ namespace Pelteto.Tests
 
         static string openTotalWar()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             return touch("DialogMenuManager.openTotalWarLobby", "HelpPage.gevClose");
         }
 

@@ -7,12 +7,6 @@ namespace Pelteto.Tests
     {
         const DataCode.Value FestivalCoin = (DataCode.Value)151324074;
 
-        static string lobby()
-        {
-            touch("input langPopupList en", "gevLanguageChanged");
-            return enterLobby();
-        }
-
         [Fact]
         public void the_event_shop_sells_for_the_events_coins_into_the_post_box()
         {

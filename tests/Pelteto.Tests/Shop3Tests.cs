@@ -8,8 +8,7 @@ namespace Pelteto.Tests
     {
         static string totalwarShop()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             return touch("DialogMenuManager.openTotalWarLobby", "HelpPage.gevClose", "DialogTotalWarLobby.gevOpenTotalWarShop");
         }
 
@@ -62,8 +61,7 @@ namespace Pelteto.Tests
         [Fact]
         public void the_lobby_asks_the_roulettes_connected_time_and_marks_it_once_the_days_first_term_is_over()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            string screen = enterLobby();
+            string screen = lobby();
             Assert.DoesNotContain("[rouletteNew]", screen);
             Assert.Equal(0, Account.instance.rouletteInfo.useCount);
             Assert.Equal(DateTime.UtcNow.Date, Account.instance.rouletteInfo.connectTimeUTC.Date);
@@ -79,8 +77,7 @@ namespace Pelteto.Tests
         [Fact]
         public void gold_bought_past_a_platform_achievements_mark_completes_it_and_sends_nothing_to_a_store_on_this_platform()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             var completed = (System.Collections.Generic.HashSet<string>)typeof(PlatformAchievementController)
                 .GetField("_completedAchievements", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .GetValue(typeof(PlatformGameService).GetField("_achievementController", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)

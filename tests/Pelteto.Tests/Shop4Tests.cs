@@ -8,8 +8,7 @@ namespace Pelteto.Tests
     {
         static string raidShop(uint serverCoins)
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             // Raid coins won in raids: the server's, and the account's as GameMode takes a raid's reward.
             StandIns.GameServerStandIn.GiveRaidCoinsForTest(serverCoins);
             Account.instance.increaseRaidCoin(200);
@@ -42,8 +41,7 @@ namespace Pelteto.Tests
         [Fact]
         public void the_quest_popup_begins_the_town_quests_again_once_the_days_have_ended()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             StandIns.GameServerStandIn.EndTownQuestsForTest();
             string screen = touch("DialogMenuManager.openQuestPopup 0");
             Assert.Contains("countLabel: 1/1", screen);

@@ -6,12 +6,6 @@ namespace Pelteto.Tests
     // the attendance book at a second login of the day, as the README runs them.
     public class Shop5Tests : HostRun
     {
-        static string lobby()
-        {
-            touch("input langPopupList en", "gevLanguageChanged");
-            return enterLobby();
-        }
-
         // Logout from the settings, and the same guest back into the lobby.
         static string loginAgain()
         {

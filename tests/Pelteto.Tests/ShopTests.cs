@@ -8,12 +8,6 @@ namespace Pelteto.Tests
     {
         const DataCode.Value HpPotion = (DataCode.Value)151126017;
 
-        static string lobby()
-        {
-            touch("input langPopupList en", "gevLanguageChanged");
-            return enterLobby();
-        }
-
         [Fact]
         public void the_shop_shows_its_categories_and_items_and_sells_for_gold_and_cash()
         {

@@ -10,13 +10,6 @@ namespace Pelteto.Tests
     {
         const uint firstRegionLastStage = 838926615; // stage 1-1-7, normal
 
-        // The lobby, in English.
-        static void lobby()
-        {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
-        }
-
         [Fact]
         public void expedition_a_supporter_and_the_avatar_sent_to_a_region_whose_last_stage_is_cleared()
         {

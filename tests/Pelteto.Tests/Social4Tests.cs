@@ -9,12 +9,6 @@ namespace Pelteto.Tests
         static readonly string[] foundLanterns = { "DialogMenuManager.openGuildEstablish false", "input guildName Lanterns", "gevEstablish", "gevOpenManaging" };
         static readonly string[] joinEmbers = { "DialogMenuManager.openGuildEstablish false", "gevSearch", "input inputName Embers", "gevSearchGuild", "gevJoinGuild" };
 
-        static void lobby()
-        {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
-        }
-
         // The managing popup opened again asks the server for the guild.
         static Protocol.GuildInfo reopened()
         {

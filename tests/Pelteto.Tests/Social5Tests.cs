@@ -11,8 +11,7 @@ namespace Pelteto.Tests
         // Hero sent to Mossy Woods (its stage 7 cleared on the server); its events at the start, ten and twenty minutes on.
         static string heroSent()
         {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
+            lobby();
             GameServerStandIn.ClearStageForTest("Hero", 838926615);
             return touch("DialogMenuManager.openExpedition", "DialogExpeditionRegister.gevAvatarTab", "ExpeditionSelectCardGridItem.gevClicked#1",
                 "DialogExpeditionRegister.gevSendExpedition");

@@ -8,12 +8,6 @@ namespace Pelteto.Tests
     // fishing broadcast).
     public class Social6Tests : HostRun
     {
-        static void lobby()
-        {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
-        }
-
         [Fact]
         public void a_name_typed_in_the_friend_search_finds_the_player_who_is_then_asked()
         {

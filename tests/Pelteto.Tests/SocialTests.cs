@@ -9,13 +9,6 @@ namespace Pelteto.Tests
     {
         static readonly string[] acceptMira = { "DialogMenuManager.openFriends", "gevTabAcceepFriends", "DialogFriendsItem.gevAcceptFriend#2", "gevYes" };
 
-        // The lobby, in English.
-        static void lobby()
-        {
-            touch("input langPopupList en", "gevLanguageChanged");
-            enterLobby();
-        }
-
         [Fact]
         public void friends_accept_a_request_send_points_request_and_cancel_and_delete()
         {

@@ -88,6 +88,13 @@ namespace Pelteto.Tests
         {
             return touch("gevGuestLogin", "gevNextScene", "gevNext", "input inputName Hero", "gevCreate", "UICharacterSelect.gevStart");
         }
+
+        // The same, the game in English.
+        protected static string lobby()
+        {
+            touch("input langPopupList en", "gevLanguageChanged");
+            return enterLobby();
+        }
     }
 
     public class StartTests : HostRun
