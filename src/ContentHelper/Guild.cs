@@ -120,10 +120,12 @@ namespace ContentHelper
 					updateGuildGUIMessage(type, guildId, (AccountId)ulongAccountId, at);
 				}
 				break;
-			// Only split[1] is passed on, so a notice or introduction that holds a comma arrives
-			// cut at the first comma.
+			// A notice or introduction takes the rest of the message after the guild id, commas
+			// included.
 			case GuildHistory.HistoryType.ChangeNotice:
 			case GuildHistory.HistoryType.ChangeIntroduction:
+				updateGuildGUIMessage(type, guildId, message.Substring(split[0].Length + 1));
+				break;
 			case GuildHistory.HistoryType.ChangeEmblem:
 			case GuildHistory.HistoryType.Dissolution:
 				updateGuildGUIMessage(type, guildId, split[1]);
