@@ -68,6 +68,7 @@ namespace Pelteto
 			} else {
 				for (int i = 0; i < loopCount; ++i) {
 					_currentTime = 0f;
+					_currentIndex = 0;
 					bool isCycled = false;
 
 					while (true) {
