@@ -14,6 +14,7 @@ namespace Pelteto
         /// </summary>
         public void reqAttendanceReward(Action callback = null)
         {
+            bool callbackInvoked = false;
             MonoSingleton<SessionManager>.instance.getAttendanceReward(Singleton<Account>.instance.id, (requestResultCode, value, retryCallback) =>
             {
                 if (SessionManager.isOK(requestResultCode))
@@ -21,14 +22,15 @@ namespace Pelteto
                     value.recvTimeUTC = TimeManager.serverTimeUTC;
                     Singleton<Account>.instance.setLastAttendanceRecord(value);
 
-                    reqHasEventAttendance(callback);
+                    reqHasEventAttendance(callbackInvoked ? null : callback);
                 }
                 else
                 {
                     // On failure the callback runs at once and the event attendance check is
                     // skipped.
-                    if (callback != null)
+                    if (callback != null && callbackInvoked == false)
                     {
+                        callbackInvoked = true;
                         callback();
                     }
 
