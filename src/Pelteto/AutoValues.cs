@@ -18,6 +18,8 @@ namespace Pelteto
 
 		private Dictionary<ulong, Dictionary<ulong, Dictionary<AutoValueType, bool>>> autoSkillList;
 		private Dictionary<ulong, Dictionary<ulong, Dictionary<AutoValueType, bool>>> autoMoveList;
+		private bool autoSkillLoaded;
+		private bool autoMoveLoaded;
 
 		public AutoValues()
 		{
@@ -165,6 +167,13 @@ namespace Pelteto
 			Dictionary<ulong, Dictionary<ulong, Dictionary<AutoValueType, bool>>> autoList = null;
 			if(autoType == AutoType.Skill)
 			{
+				if(autoSkillLoaded == false)
+				{
+					var pending = autoSkillList;
+					autoSkillList = null;
+					loadAutoList(autoType);
+					autoSkillList = mergeAutoList(autoSkillList, pending);
+				}
 				if(autoSkillList == null)
 					autoSkillList = new Dictionary<ulong, Dictionary<ulong, Dictionary<AutoValueType, bool>>>();
 
@@ -172,6 +181,13 @@ namespace Pelteto
 			}
 			else if(autoType == AutoType.Move)
 			{
+				if(autoMoveLoaded == false)
+				{
+					var pending = autoMoveList;
+					autoMoveList = null;
+					loadAutoList(autoType);
+					autoMoveList = mergeAutoList(autoMoveList, pending);
+				}
 				if(autoMoveList == null)
 					autoMoveList = new Dictionary<ulong, Dictionary<ulong, Dictionary<AutoValueType, bool>>>();
 
@@ -194,6 +210,28 @@ namespace Pelteto
 			// avatar.
 			autoList[accountID][avatarID][valueType] = value;
 			saveAutoList(autoType);
+		}
+
+		private static Dictionary<ulong, Dictionary<ulong, Dictionary<AutoValueType, bool>>> mergeAutoList(Dictionary<ulong, Dictionary<ulong, Dictionary<AutoValueType, bool>>> loaded, Dictionary<ulong, Dictionary<ulong, Dictionary<AutoValueType, bool>>> pending)
+		{
+			if(loaded == null)
+				return pending;
+			if(pending == null)
+				return loaded;
+
+			foreach(var account in pending)
+			{
+				if(loaded.ContainsKey(account.Key) == false)
+					loaded.Add(account.Key, new Dictionary<ulong, Dictionary<AutoValueType, bool>>());
+				foreach(var avatar in account.Value)
+				{
+					if(loaded[account.Key].ContainsKey(avatar.Key) == false)
+						loaded[account.Key].Add(avatar.Key, new Dictionary<AutoValueType, bool>(new AutoValueTypeComparer()));
+					foreach(var autoValue in avatar.Value)
+						loaded[account.Key][avatar.Key][autoValue.Key] = autoValue.Value;
+				}
+			}
+			return loaded;
 		}
 
 		private void saveAutoList(AutoType autoType)
@@ -262,6 +300,11 @@ namespace Pelteto
 			// until it is online.
 			if(!GameManager.instance.isOnline)
 				return;
+
+			if(autoType == AutoType.Skill)
+				autoSkillLoaded = true;
+			else if(autoType == AutoType.Move)
+				autoMoveLoaded = true;
 
 			string data = string.Empty;
 			if(autoType == AutoType.Skill)
