@@ -772,8 +772,9 @@ namespace Pelteto
 		private float getEquipScore()
 		{
 			float score = 0.0f;
-			// This reads _equipItems as last filled by getEquipments(). That list includes the
-			// default weapons, and it is null until getEquipments() has run once.
+			// This refills _equipItems through getEquipments() before reading it. That list
+			// includes the default weapons.
+			getEquipments();
 			for(int itemIndex = 0; itemIndex < _equipItems.Count; itemIndex++)
 			{
 				EquipmentItem equipDataItem = _equipItems[itemIndex];
