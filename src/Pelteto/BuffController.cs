@@ -617,9 +617,9 @@ namespace Pelteto
             }
             else
             {
-                // Passive buffs are removed by group code, so every passive entry of that group
-                // goes, not only the one passed in; no buffRemoved is sent for them.
-                _passiveBuffs.RemoveAll(b => b.buffGroupCode == buff.buffGroupCode);
+                // Only the passive entry passed in is removed; other entries of the same group
+                // stay; no buffRemoved is sent for them.
+                _passiveBuffs.Remove(buff);
                 // hitToBuff 같은 경우 actionStop 후 오게 됨. 그러므로, buffRemoved 하는 이유도 없음
             }
         }
