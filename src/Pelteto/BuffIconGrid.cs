@@ -238,6 +238,9 @@ namespace Pelteto
 		{
 			if (_buffIcons.ContainsKey(buffIcon.buff.buffGroupCode) == true)
 			{
+				var oldBuffIcon = _buffIcons[buffIcon.buff.buffGroupCode];
+				_grid.RemoveChild(oldBuffIcon.cachedTransform);
+				releaseBuffIcon(oldBuffIcon);
 				removeBuffIcon(buffIcon.buff);
 			}
 			
