@@ -37,6 +37,10 @@ namespace Pelteto
         {
             if (avatarInfo == null)
             {
+                this.info.portrait.gameObject.SetActive(false);
+                this.info.roleSprite.enabled = false;
+                this.info.level.text = string.Empty;
+                this.info.name.text = string.Empty;
                 this.updateSlotState();
                 return;
             }
@@ -135,6 +139,8 @@ namespace Pelteto
         private void updatePerchaseSlot()
         {
             this.slotState = charSelectState.PerchaseSlot;
+            this.info.goldObject.gameObject.SetActive(false);
+            this.info.cashObject.gameObject.SetActive(false);
             this.info.create.gameObject.SetActive(true);
         }
     }
