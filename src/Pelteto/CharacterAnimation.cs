@@ -149,7 +149,7 @@ namespace Pelteto
         void OnEnable()
         {
             _baseLayerStateInfo = new AnimatorStateInfo();
-            _stiffenCoroutine = null;
+            cancelStiffen();
             resetSkillState();
             // Decided once per enable; a manager created later has no effect until the component
             // is re-enabled.
