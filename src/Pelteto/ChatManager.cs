@@ -833,20 +833,20 @@ public class ChatManager : MonoSingleton<ChatManager>, IChatSessionCallback
     }
 
     /// <summary>
-    /// One throwing callback ends the loop and the list is still cleared, so every callback queued
-    /// after it in that batch is dropped silently.
+    /// A throwing callback is logged and the rest of the batch still runs before the list is cleared.
     /// </summary>
     private void callPendingCallbacks()
     {
         lock (_lockObject) {
-            try {
-                // The count is read once before the loop, so a callback that queues another under
-                // the lock is not run in this pass, and Clear then discards it.
-                for (int i = 0, count = _pendingCallbacks.Count; i < count; ++i) {
-                    var callback = _pendingCallbacks[i];
+            // The count is read once before the loop, so a callback that queues another under
+            // the lock is not run in this pass, and Clear then discards it.
+            for (int i = 0, count = _pendingCallbacks.Count; i < count; ++i) {
+                var callback = _pendingCallbacks[i];
+                try {
                     callback();
+                } catch (Exception e) {
+                    Debug.LogException(e);
                 }
-            } catch (Exception) {
             }
 
             _pendingCallbacks.Clear();
@@ -962,11 +962,13 @@ public class ChatManager : MonoSingleton<ChatManager>, IChatSessionCallback
 
     private void updateWhisperTargets()
     {
+        var targets = Singleton<AccountSettingManager>.instance.setting.whisperTargets;
+        List<string> copy = targets != null ? new List<string>(targets) : null;
+
         _whisperTargets.Clear();
 
-        var targets = Singleton<AccountSettingManager>.instance.setting.whisperTargets;
-        if (targets != null) {
-            _whisperTargets.AddRange(targets);
+        if (copy != null) {
+            _whisperTargets.AddRange(copy);
         }
     }
 
