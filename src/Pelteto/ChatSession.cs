@@ -525,6 +525,11 @@ namespace Pelteto
 
         public void enterGuildChannel(ChatTransform playerTransform, ulong guildId, bool shouldAppear)
         {
+            if (!isConnected)
+            {
+                return;
+            }
+
             JsonObject msg = new JsonObject();
             // The guild id is sent as a string, which keeps all 64 bits exact for JSON readers
             // that store numbers as doubles.
@@ -540,6 +545,11 @@ namespace Pelteto
 
         public void leaveGuildChannel()
         {
+            if (!isConnected)
+            {
+                return;
+            }
+
             JsonObject msg = new JsonObject();
 
             _client.request(routeGuildLeaveChannel, msg, (JsonObject data) =>
