@@ -39,11 +39,13 @@ namespace Pelteto {
                         if (i >= _rewardIcons.Length ) {
                             break;
                         }
-                        // Slots past rewards.Count keep their earlier active state and are not
-                        // hidden here.
+                        // Slots past rewards.Count are hidden after this loop.
                         _rewardIcons[i].baseObject.SetActive(true);
                         _rewardIcons[i].rewardSprite.spriteName = ContentHelper.Item.getIconName(rewards[i].itemDataCode);
                         _rewardIcons[i].rewardAmount.text = L10n.toIntString(rewards[i].itemCount);
+                    }
+                    for (int i = rewards.Count, count = _rewardIcons.Length; i < count; ++i) {
+                        _rewardIcons[i].baseObject.SetActive(false);
                     }
                 }
             }
