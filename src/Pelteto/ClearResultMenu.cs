@@ -1213,7 +1213,7 @@ namespace Pelteto
 				MonoSingleton<ContinuousBattleManager>.instance.resetContinuousBattleOption();
 			}
 			MonoSingleton<GameManager>.instance.playTryType = PlayTryType.None;
-			MonoSingleton<PlayManager>.instance.quit(SceneType.Lobby, SceneSubType.InventoryMenu);
+			MonoSingleton<PlayManager>.instance.quit(SceneType.Lobby, (_resultType == StageType.Value.DailyDungeon) ? SceneSubType.DailyWorldMapMenu : SceneSubType.WorldMapMenu);
 		}
 
 		public void gevReTry()
