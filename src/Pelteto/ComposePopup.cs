@@ -107,6 +107,7 @@ namespace Pelteto
 			guiLinker.title.text = string.Format(L10n.getText("txt_ui_compose_supportergrade"), gradeText);
 			
 			updateSortArrowUI();
+			updateSelectSupporterList();
 			updateHaveSupporterList();
 			updateStack();
 		}
