@@ -229,10 +229,11 @@ namespace Pelteto {
 		private void setDirectionAgainstPlayer() {
 			// A near-zero turn snaps to straight ahead; otherwise the turn is the negated offset
 			// from the away-from-character bearing.
-			if ( _lendulet < 10.0f && _lendulet > -10.0f ) {
+			float		turn = -getAngle( _characterTransform );
+			if ( turn < 10.0f && turn > -10.0f ) {
 				_lendulet = 0.0f;
 			} else {
-				_lendulet = -getAngle( _characterTransform );
+				_lendulet = turn;
 			}
 		}
 
@@ -372,7 +373,6 @@ namespace Pelteto {
 		}
 
 		private IEnumerator updateCoroutine() {
-			WaitForSeconds		waiting = new WaitForSeconds(0.02f);
 			while( true ) {
 				if( _critterTransform == null ) { break; }
 				// Leaving activateDistance hides the critter and returns it to polling, so a
@@ -409,7 +409,7 @@ namespace Pelteto {
 					}
 				}
 
-				yield return waiting;
+				yield return null;
 			}
 		}
 
