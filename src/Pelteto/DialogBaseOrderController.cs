@@ -219,9 +219,9 @@ namespace Pelteto
                     MonoSingleton<InputManager>.instance.setEventHandlers(true, isSquare);
 
                     // This is reached when PlayManager exists without SquareManager, so the
-                    // instance is read even when isSquare is false.
-                    SquareManager square = MonoSingleton<SquareManager>.instance;
-                    if (square.isGuildHall)
+                    // instance is read only when isSquare is true.
+                    SquareManager square = isSquare ? MonoSingleton<SquareManager>.instance : null;
+                    if (null != square && square.isGuildHall)
                     {
                         square.guildHallItemController.refreshAllItems();
                     }
