@@ -4,8 +4,7 @@ namespace Pelteto
     {
         static public DataCode.Value getGroupId(DataCode.Value value)
         {
-            // Reads the group from bits 8 to 23, while makeDialogGroupCode writes it at bit 16, so
-            // the two do not round-trip.
+            // Reads the group from bits 8 to 23, where makeDialogGroupCode writes it.
             return (DataCode.Value)((int)(value & (DataCode.Value)0x00ffff00) >> 8);
         }
 
@@ -17,7 +16,7 @@ namespace Pelteto
         static public DataCode.Value makeDialogGroupCode(ushort groupId, byte order)
         {
             DataCode.Value minCode = DataCode.getMinDataCode(CodeType.Value.StageEvent);
-            return minCode + (groupId << 16) + order;
+            return minCode + (groupId << 8) + order;
         }
     }
 }
