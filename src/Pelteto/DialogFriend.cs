@@ -441,11 +441,11 @@ namespace Pelteto
             switch (subPageType)
             {
             case FriendsSubTabType.OtherReuqests:
-                guiLinker.requestedFriendsCount.text = string.Format("{0}/{1}", account.requestedFriends.Count, maxProposeCount);
+                guiLinker.requestedFriendsCount.text = string.Format("{0}/{1}", account.requestedFriends.Count, maxProposedCount);
                 break;
 
             case FriendsSubTabType.MyRequests:
-                guiLinker.requestedFriendsCount.text = string.Format("{0}/{1}", account.requestFriendsByMe.Count, maxProposedCount);
+                guiLinker.requestedFriendsCount.text = string.Format("{0}/{1}", account.requestFriendsByMe.Count, maxProposeCount);
                 break;
             }
 
