@@ -273,6 +273,11 @@ namespace Pelteto
 			GuildInfo guildInfo = account.guild.guildInfo;
 			List<GuildMemberInfo> memberInfo = account.guild.guildMembers;
 
+			for (int i = 0; i < delegationItems.Count; ++i)
+				delegationItems[i].eventSelectDelegationTarget -= selectedDelegationTarget;
+			delegationItems.Clear();
+			guiDelegations.gridCtrl.removeAllItem();
+
 			bool colorToggle = false;
 			for (int i = 0; i < memberInfo.Count; ++i)
 			{
@@ -281,8 +286,7 @@ namespace Pelteto
 				if (guildInfo.master == info.accountId)
 					continue;
 
-				// Items are added to the grid without clearing it first. The list is emptied only
-				// by gevCloseDelegationPoup or after a successful sub-leader change.
+				// Items are added to the grid after it and the list were cleared above.
 				GameObject obj = guiDelegations.gridCtrl.addItem(false);
 				DialogGuildDelegationListItem item = obj.GetComponent<DialogGuildDelegationListItem>();
 
