@@ -47,6 +47,7 @@ namespace Pelteto {
             if (isSelected) return;
 
             isSelected = true;
+            activeObject.SetActive(isSelected);
             eventIsSelected(markIcon.spriteName, _index);
         }
     }
