@@ -40,6 +40,7 @@ namespace Pelteto {
         private GuildHistory _history;
         private bool _attendanced;
         private string managerIconName = string.Empty;
+        private bool _deportLayoutShifted;
 
         public GuildMemberInfo guildMemberInfo { get { return _memberInfo; } }
         /// <summary>
@@ -272,10 +273,11 @@ namespace Pelteto {
                     bool isActivation = false == isManager;
                     if (isActivation) {
                         setButtonActivation(ButtonType.Deport, true);
+                        if (_deportLayoutShifted) return;
+                        _deportLayoutShifted = true;
                         if (null != guiLinker.deportBaseWidget) {
                             // These width and position changes are added to the current values,
-                            // not set, so they pile up each time this branch runs on the same row
-                            // object.
+                            // not set, so they are applied only once per row object.
                             guiLinker.deportBaseWidget.width += (58);
                         }
                         if (null != guiLinker.timeLogTransform) {                            
