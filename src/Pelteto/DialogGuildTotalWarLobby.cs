@@ -60,9 +60,10 @@ namespace Pelteto
             this._teamIcons = new TotalWarTeamIcon[num];
             this._account = Singleton<Account>.instance;
             this._supporterManager = Singleton<SupporterManager>.instance;
-            // These three times are computed once from the server date when the dialog awakes: the
+            // These three times are first computed from the server date when the dialog awakes: the
             // warning starts at 23:00, entry is refused from 23:30, and the window ends at the
-            // next midnight. They are not recomputed on later activations.
+            // next midnight. They are recomputed from the current server date on each activation
+            // and entry attempt.
             this.alertEnterTimeStart = TimeManager.serverTime.Date.AddHours(23.0);
             this.limitEnterTimeStart = TimeManager.serverTime.Date.AddHours(23.0).AddMinutes(30.0);
             this.limitEnterTimeEnd = TimeManager.serverTime.Date.AddDays(1.0);
@@ -88,6 +89,7 @@ namespace Pelteto
             this.setTeamIcons();
             this._guildTab[0].Set(true, true);
             this.gevShowGuildCooperation();
+            this.updateEnterTimes();
             // Uses the same window as checkGuildTotalWarTime: from 23:00 until midnight a bottom
             // warning is shown on every activation.
             if (this.alertEnterTimeStart.Subtract(TimeManager.serverTime).Ticks <= 0L && this.limitEnterTimeEnd.Subtract(TimeManager.serverTime).Ticks > 0L)
@@ -467,8 +469,17 @@ namespace Pelteto
                 this.checkGuildTotalWarTime();
         }
 
+        private void updateEnterTimes()
+        {
+            DateTime today = TimeManager.serverTime.Date;
+            this.alertEnterTimeStart = today.AddHours(23.0);
+            this.limitEnterTimeStart = today.AddHours(23.0).AddMinutes(30.0);
+            this.limitEnterTimeEnd = today.AddDays(1.0);
+        }
+
         private void checkGuildTotalWarTime()
         {
+            this.updateEnterTimes();
             if (this.alertEnterTimeStart.Subtract(TimeManager.serverTime).Ticks <= 0L && this.limitEnterTimeEnd.Subtract(TimeManager.serverTime).Ticks > 0L)
                 MonoSingleton<CommonMessageBox>.instance.showYesNo(L10n.getText("txt_msg_guild_totalwar_time_limit"), (Action<MessageBoxAction>)(action =>
                {
