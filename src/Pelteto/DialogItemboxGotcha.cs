@@ -599,6 +599,12 @@ namespace Pelteto
                 _showExpeditionRewardCoroutine = null;
             }
 
+            if(_waitAndShowClearReportCoroutine != null)
+            {
+                StopCoroutine(_waitAndShowClearReportCoroutine);
+                _waitAndShowClearReportCoroutine = null;
+            }
+
             // Pausing the sprite animation and then forcing its last frame gives the same look as
             // a finished animation. showItemInTheBox then runs straight away, without the 1.5
             // second wait.
