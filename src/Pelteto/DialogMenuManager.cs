@@ -809,7 +809,12 @@ namespace Pelteto
 			}
 
 			if (!dicSubDialogs.ContainsKey(type)) {
-				dicSubDialogs[type] = loadMenuUIResource(type);
+				DialogBase created = loadMenuUIResource(type);
+				if (null == created) {
+					return null;
+				}
+
+				dicSubDialogs[type] = created;
 				dicSubDialogs[type].setMenuType(type);
 			}
 
