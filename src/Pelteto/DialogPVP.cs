@@ -653,10 +653,10 @@ namespace Pelteto
 						// Counts the fee as spent locally from the property table, not from the
 						// server reply. The cash price is used when payCash is set, otherwise the
 						// sub-cash price.
-						uint fee = PropertyTable.towerAdmissionFeeSubCash;
+						uint fee = PropertyTable.pvpSubCashCost;
 						if (payCash) {
 							feeThing = ConsumableItemType.Value.Cash;
-							fee = PropertyTable.towerAdmissionFeeCash;
+							fee = PropertyTable.pvpCashCost;
 						}
 						MonoSingleton<ContentManager>.instance.pushGameConfigToUse(feeThing, fee);
 						// Adds one ticket locally, then restarts the timer so the label and the
