@@ -132,9 +132,8 @@ namespace Pelteto
 
 		void updateBoard()
 		{
-			// selectedIndex of -1 is not caught here; the check only guards against an index past
-			// the end.
-			if( null == raidTemplateList || selectedIndex >= raidTemplateList.Count ) return;
+			// The check guards against no selection (-1) and an index past the end.
+			if( null == raidTemplateList || selectedIndex < 0 || selectedIndex >= raidTemplateList.Count ) return;
 
 			var raidCode = raidTemplateList[ selectedIndex ].raidCode;
 
@@ -220,7 +219,7 @@ namespace Pelteto
 			// Cleared first, so an early return leaves no stale raid code on the GameManager.
 			MonoSingleton<GameManager>.instance.raidTableCode = DataCode.Value.Invalid;
 
-			if( null == raidTemplateList || selectedIndex >= raidTemplateList.Count ) return;
+			if( null == raidTemplateList || selectedIndex < 0 || selectedIndex >= raidTemplateList.Count ) return;
 			
 			raidTemplate = raidTemplateList[ selectedIndex ];
 			if( null == raidTemplate ) return;
