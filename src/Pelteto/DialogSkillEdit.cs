@@ -544,13 +544,13 @@ namespace Pelteto {
 				targetList.Add(new Protocol.SkillInfo(SkillCategory.Value.Active, _activeSkillBtns[i].slotIndex - 1, _activeSkillBtns[i].destLevel));
 			}
 
-			// Passive button i maps to entry i of these concatenated lists, which relies on each
-			// job list filling exactly its 6, 6, 3, 1 slots.
+			// Passive button i maps to entry i of these concatenated lists; each job list is
+			// padded or cut to its 6, 6, 3, 1 slots.
 			List<int> indices = new List<int>();
-			indices.AddRange(_avatar.baseJobPassiveSkillsIndices);
-			indices.AddRange(_avatar.firstJobPassiveSkillsIndices);
-			indices.AddRange(_avatar.secondJobPassiveSkillsIndices);
-			indices.AddRange(_avatar.thirdJobPassiveSkillsIndices);
+			addPassiveIndices(indices, _avatar.baseJobPassiveSkillsIndices, 6);
+			addPassiveIndices(indices, _avatar.firstJobPassiveSkillsIndices, 6);
+			addPassiveIndices(indices, _avatar.secondJobPassiveSkillsIndices, 3);
+			addPassiveIndices(indices, _avatar.thirdJobPassiveSkillsIndices, 1);
 
 			for(int i = 0, cnt = _passiveSkillBtns.Length; i < cnt; ++i) {
 				if (null == _passiveSkillBtns [i] || _passiveSkillBtns [i].addedPoint <= 0)
@@ -567,6 +567,13 @@ namespace Pelteto {
 			}
 
 			reqSkillLevelUp (targetList);
+		}
+
+		void addPassiveIndices(List<int> target, List<int> source, int count)
+		{
+			for (int j = 0; j < count; ++j) {
+				target.Add(j < source.Count ? source[j] : -1);
+			}
 		}
 
 		void checkSkillTutorial()
