@@ -1024,7 +1024,7 @@ namespace Pelteto
 			bool tripleStarActive = updateTripleStarRewardInfo( currNation, totalVeryHardCount );
 			bool tripleSGradeActive = updateTripleSGradeRewardInfo( currNation, totalSGradeCount );
 
-			guiLinker.rewardInfo.infoRoot.SetActive(true);
+			setGainableReward( tripleStarActive || tripleSGradeActive );
 		}
 
 		bool updateTripleStarRewardInfo(StageNation currNation, int veryHardCount)
