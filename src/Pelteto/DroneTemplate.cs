@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Pelteto
 {
@@ -15,41 +16,41 @@ namespace Pelteto
                 // "10/30" gives normal 10 and transformed 30; a single value such as "10" is used
                 // for both.
                 string[] datas = entry.rotation_z_angle.Split('/');
-                normalZAngle = Convert.ToSingle(datas[0]);
+                normalZAngle = Convert.ToSingle(datas[0], CultureInfo.InvariantCulture);
                 if (datas.Length == 2)
                 {
-                    transformedZAngle = Convert.ToSingle(datas[1]);
+                    transformedZAngle = Convert.ToSingle(datas[1], CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    transformedZAngle = Convert.ToSingle(datas[0]);
+                    transformedZAngle = Convert.ToSingle(datas[0], CultureInfo.InvariantCulture);
                 }
             }
 
             // spawn_height has no empty check, so it must be a value or a pair; e.g. "2/3.5" gives
             // 2 and 3.5, and "2" gives 2 for both.
             string[] heights = entry.spawn_height.Split('/');
-            normalHeight = Convert.ToSingle(heights[0]);
+            normalHeight = Convert.ToSingle(heights[0], CultureInfo.InvariantCulture);
             if (heights.Length == 2)
             {
-                transformedHeight = Convert.ToSingle(heights[1]);
+                transformedHeight = Convert.ToSingle(heights[1], CultureInfo.InvariantCulture);
             }
             else
             {
-                transformedHeight = Convert.ToSingle(heights[0]);
+                transformedHeight = Convert.ToSingle(heights[0], CultureInfo.InvariantCulture);
             }
 
             // spawn_distance follows the same format: one value applies to both states, and two
             // give normal then transformed.
             string[] distances = entry.spawn_distance.Split('/');
-            normalDistance = Convert.ToSingle(distances[0]);
+            normalDistance = Convert.ToSingle(distances[0], CultureInfo.InvariantCulture);
             if (distances.Length == 2)
             {
-                transformedDistance = Convert.ToSingle(distances[1]);
+                transformedDistance = Convert.ToSingle(distances[1], CultureInfo.InvariantCulture);
             }
             else
             {
-                transformedDistance = Convert.ToSingle(distances[0]);
+                transformedDistance = Convert.ToSingle(distances[0], CultureInfo.InvariantCulture);
             }
             checkInvariant();
         }

@@ -16,15 +16,15 @@ namespace Pelteto
 			
 			try
 			{
-				detectInterval = System.Convert.ToSingle(splittedData[0]);
+				detectInterval = System.Convert.ToSingle(splittedData[0], System.Globalization.CultureInfo.InvariantCulture);
 
-				detectRate = System.Convert.ToSingle(splittedData[1]);
+				detectRate = System.Convert.ToSingle(splittedData[1], System.Globalization.CultureInfo.InvariantCulture);
 				
-				detectDistance = System.Convert.ToSingle(splittedData[2]);
+				detectDistance = System.Convert.ToSingle(splittedData[2], System.Globalization.CultureInfo.InvariantCulture);
 				
-				retreatDistance = System.Convert.ToSingle(splittedData[3]);
+				retreatDistance = System.Convert.ToSingle(splittedData[3], System.Globalization.CultureInfo.InvariantCulture);
 				
-				retreatSpeedRate = System.Convert.ToSingle(splittedData[4]);
+				retreatSpeedRate = System.Convert.ToSingle(splittedData[4], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch (System.Exception)
 			{
