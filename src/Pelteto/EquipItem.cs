@@ -145,9 +145,9 @@ namespace Pelteto {
 
       this._renderers = this.GetComponentsInChildren<Renderer>();
 
-      if (this._renderers == null) {
+      if (this._renderers == null || this._renderers.Length == 0) {
         var parent = this.cachedTransform.parent;
-        if (parent != null) {
+        if (parent != null && parent.GetComponent<Renderer>() != null) {
           this._renderers = new Renderer[1];
           this._renderers[0] = parent.GetComponent<Renderer>();
         }//if
