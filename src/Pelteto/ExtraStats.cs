@@ -134,6 +134,7 @@ namespace Pelteto
 			dodgeRate = 0.0f;
 			criticalResistRate = 0.0f;
 			mezResistRate = 0.0f;
+			rareDropRate = 0.0f;
 			moveSpeed = 0.0f;
 			attackSpeed = 0.0f;
 		}
