@@ -578,7 +578,7 @@ namespace Pelteto
                 var diff = TimeManager.serverTime - lastLocalTime;
 
                 // 10분이 지났다면
-                if (10 <= diff.Minutes)
+                if (10 <= diff.TotalMinutes)
                 {
                     if (MonoSingleton<GameManager>.instance.isOnline == true)
                     {
