@@ -198,8 +198,8 @@ namespace Pelteto
             HelpPage helpPage;
             if (_helpPages.TryGetValue(category, out helpPage) && helpPage != null)
             {
-                helpPage.setStartPage(startPage);
                 helpPage.gameObject.SetActive(true);
+                helpPage.setStartPage(startPage);
                 return;
             }
 

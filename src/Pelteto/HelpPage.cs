@@ -39,6 +39,7 @@ namespace Pelteto
 				return;
 
 			currCategory = category;
+			displayPage = startPage;
 
 			int startIndex = 0;
 			for (int i = 0; i < guiLinker.Count; ++i) {
