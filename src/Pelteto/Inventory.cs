@@ -451,9 +451,9 @@ namespace Pelteto {
       var template = BaseDataTable<ConsumableItemTable, ConsumableItemTemplate, DataCode.Value>.instance.getTemplate(itemCode);
 
       var item = this.getItem(itemCode);
-      // The amount is stacked onto the existing item only when both the code and the id match the
-      // stored entry.
-      if (item != null && item.itemId == itemId) {
+      // The amount is stacked onto the existing item whenever an entry with the same code is
+      // stored.
+      if (item != null) {
         item.increaseAmount(amount);
       } else if (type == ConsumableItemType.Value.ManaShard ||
           type == ConsumableItemType.Value.HP ||
