@@ -860,7 +860,7 @@ namespace Pelteto
                             true,
                             true);
                     }
-                    else if (right == null)
+                    else if (left == null)
                     {
                         eqipSlot = EquipSlot.Value.RightRing;
                         _tooltipControiller.displayCompare(

@@ -273,7 +273,7 @@ namespace Pelteto
             }
 
             EquipSlot.Value otherRing = _equipSlot == EquipSlot.Value.LeftRing ? EquipSlot.Value.RightRing : EquipSlot.Value.LeftRing;
-            compareRings(otherRing, _item, _avatar.getEquippedItem(otherRing), _character, _avatar, _myInfo, false);
+            compareRings(otherRing, _avatar.getEquippedItem(otherRing), rightItem, _character, _avatar, _myInfo, false);
         }
 
         public void gevToggleDesc()
