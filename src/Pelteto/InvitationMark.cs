@@ -305,13 +305,19 @@ namespace Pelteto
 		static void rejectRaid(InvitationMessageInfo info, InvitationRejectReason reason)
 		{
 			MonoSingleton<ChatManager>.instance.sendRaidPartyRejectMessage(info.asRaidCode, info.asFromAccountId, reason);
-			invitedTime = DateTime.MinValue;
+			if (reason != InvitationRejectReason.AlreadyInviting)
+			{
+				invitedTime = DateTime.MinValue;
+			}
 		}
 
 		static void rejectDual(InvitationMessageInfo info, InvitationRejectReason reason)
 		{
 			MonoSingleton<ChatManager>.instance.sendFriendlyDualRejectMessage(info.asFromAccountId, reason);
-			invitedTime = DateTime.MinValue;
+			if (reason != InvitationRejectReason.AlreadyInviting)
+			{
+				invitedTime = DateTime.MinValue;
+			}
 		}
 
 		void acceptRaid()
