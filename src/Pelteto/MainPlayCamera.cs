@@ -328,9 +328,13 @@ namespace Pelteto
                 target = MonoSingleton<PlayerSpawnPoints>.instance.defaultSpawnPoint.transform;
                 // Starting at the full distance skips the zoom ease-in on the first frame.
                 currentDistance = distance + extraDistance;
-                // The same transform is used as both target and smoothing anchor here, so
-                // following later moves the spawn point itself.
-                _smoothFollowTarget = target;
+                // A separate anchor object starts at the target for smoothing, so following
+                // later never moves the spawn point itself.
+                if (_smoothFollowTarget == null)
+                {
+                    _smoothFollowTarget = new GameObject("CameraSmoothFollowTarget").transform;
+                }
+                _smoothFollowTarget.position = target.position;
 
                 updateCameraTransform();
             } 
@@ -400,9 +404,15 @@ namespace Pelteto
         /// </summary>
         private void updateCameraTransform()
         {
-            if(target == null || _smoothFollowTarget == null)
+            if(target == null)
             {
                 return;
+            }
+
+            if (_smoothFollowTarget == null)
+            {
+                _smoothFollowTarget = new GameObject("CameraSmoothFollowTarget").transform;
+                _smoothFollowTarget.position = target.position;
             }
 
             float rotationY = getRotationY();
