@@ -560,11 +560,25 @@ namespace Pelteto
 
 		public void disconnect()
 		{
+			if (_webSocket != null)
+			{
+				_webSocket.OnOpen   -= OnOpen;
+				_webSocket.OnMessage -= OnMessageReceived;
+				_webSocket.OnBinary -= OnBinaryMessageReceived;
+				_webSocket.OnClosed -= OnClosed;
+				_webSocket.OnError  -= OnError;
+				_webSocket.OnErrorDesc -= OnErrorDesc;
+			}
+			
 			if (isConnected())
 			{
-				// Close is called only on an open socket. A socket that is still connecting is
-				// just dropped with its reference.
+				// Close is called on an open socket. A socket that is still connecting has its
+				// request aborted.
 				_webSocket.Close();
+			}
+			else if (_webSocket != null)
+			{
+				_webSocket.InternalRequest.Abort();
 			}
 			
 			_webSocket = null;

@@ -47,6 +47,11 @@ namespace BestHTTP
         // Fields go out as a form-urlencoded body.
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
 
+        // Aborting a request on its way ends it as Aborted; a websocket's connect ends with it.
+        public void Abort() => (abort ??= new CancellationTokenSource()).Cancel();
+
+        internal CancellationToken AbortToken => (abort ??= new CancellationTokenSource()).Token;
+
         public HTTPRequest Send()
         {
             HTTPUpdateDelegator.CheckInstance();

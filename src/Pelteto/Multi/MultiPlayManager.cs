@@ -174,6 +174,12 @@ namespace Pelteto.Multi
             {
                 _webSocket.Close();
             }
+            else if (_webSocket != null)
+            {
+                // A link still connecting is aborted and never logs in.
+                _webSocket.OnOpen -= onOpen;
+                _webSocket.InternalRequest.Abort();
+            }
             _webSocket = null;
             isConnected = false;
             isHost = false;

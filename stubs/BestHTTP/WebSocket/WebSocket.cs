@@ -72,8 +72,11 @@ namespace BestHTTP.WebSocket
             {
                 try
                 {
-                    using (var cts = new CancellationTokenSource(connectTimeout))
+                    using (var cts = CancellationTokenSource.CreateLinkedTokenSource(InternalRequest.AbortToken))
+                    {
+                        cts.CancelAfter(connectTimeout);
                         await ws.ConnectAsync(address, cts.Token);
+                    }
                 }
                 finally { HTTPUpdateDelegator.Post(() => Interlocked.Decrement(ref UnityEngine.EngineLoop.pending)); }
                 HTTPUpdateDelegator.Post(() => OnOpen?.Invoke(this));
