@@ -107,12 +107,18 @@ namespace Pelteto
         }
 
         /// <summary>
-        /// release always removes index 0 from _acquired, so this loop ends.
+        /// Each pass removes index 0 from _acquired, so this loop ends.
         /// </summary>
         public void releaseAll()
         {
             while (_acquired.Count > 0)
             {
+                if (_acquired[0] == null)
+                {
+                    _acquired.RemoveAt(0);
+                    continue;
+                }
+
                 release(_acquired[0]);
             }
 
