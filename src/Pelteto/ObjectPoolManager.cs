@@ -241,7 +241,10 @@ namespace Pelteto
                 if (!hasPool(poolName))
                 {
                     GameObject prefab = loadAssetPrefab(tpl.assetType, poolName);
-                    createPool(poolName, prefab, tpl.entry.preload_amount, tpl.entry.chunk_size);
+                    if (prefab != null)
+                    {
+                        createPool(poolName, prefab, tpl.entry.preload_amount, tpl.entry.chunk_size);
+                    }
                 }
 
                 yield return null;
