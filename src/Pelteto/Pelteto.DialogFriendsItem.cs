@@ -44,6 +44,7 @@ namespace Pelteto
         /// </summary>
         private ulong _accountId;
         private ulong _avatarId;
+        private Coroutine restTimeRoutine;
                 
         public enum FriendsItemType
         {
@@ -139,22 +140,29 @@ namespace Pelteto
 				this.guiCommon.jobName.text = string.Empty;
 			}
 
-            // Only game friends have a gift cooldown. Each call starts another coroutine and none
-            // is stopped here, so several timers can run on one row.
+            // Only game friends have a gift cooldown; setFatigueButtonRestTime restarts its timer.
             if(this.itemType == FriendsItemType.GameFriend)
             {
                 this.setFatigueButtonRestTime(info.sendTime);
-                this.StartCoroutine(this.updateRestTime());
             }
         }
 
         /// <summary>
-        /// Passed to eventSendFatigue as a callback; a running updateRestTime reads the new value
-        /// on its next tick.
+        /// Passed to eventSendFatigue as a callback; it restarts updateRestTime so the cooldown is
+        /// shown for the new value.
         /// </summary>
         public void setFatigueButtonRestTime(DateTime newSendTime)
         {
             this.sendTime = newSendTime;
+            if (!this.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            if (this.restTimeRoutine != null)
+            {
+                this.StopCoroutine(this.restTimeRoutine);
+            }
+            this.restTimeRoutine = this.StartCoroutine(this.updateRestTime());
         }
 
         private void initButtons()
