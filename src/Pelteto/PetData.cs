@@ -200,9 +200,9 @@ namespace Pelteto {
 
             if (PropertyTable.petActivePointChargeTerm <= span.TotalSeconds) {
                 activePoint += (ushort)(span.TotalSeconds / (double)PropertyTable.petActivePointChargeTerm);
-                // The clock resets to now, so the leftover part of a term is lost; in the example,
-                // 100 s is dropped.
-                lastApUpdateTIme = TimeManager.serverTimeUTC;
+                // The clock advances by whole terms only, so the leftover part of a term carries
+                // over; in the example, 100 s is kept.
+                lastApUpdateTIme = lastApUpdateTIme.AddSeconds(Math.Floor(span.TotalSeconds / (double)PropertyTable.petActivePointChargeTerm) * (double)PropertyTable.petActivePointChargeTerm);
 
                 if (activePoint >= _petTemplate.maxActivePoint)
                     activePoint = _petTemplate.maxActivePoint;
