@@ -251,9 +251,8 @@ namespace Pelteto
             direction.y = 0f;
             direction = direction.normalized;
             float rotationStartDistance = petMovementTemplate.floatingTypeRotationStartDistance * petMovementTemplate.floatingTypeRotationStartDistance;
-            // direction is normalized, so its squared length is 1 (or 0 when on top of the stand);
-            // this branch runs only when the squared start distance is below 1.
-            if (Vector3.SqrMagnitude(direction) > rotationStartDistance)
+            // distance is already squared, so it is compared against the squared start distance.
+            if (distance > rotationStartDistance)
             {
                 setRotation(direction);
                 _petAnimation.setPetRunAnimation();
