@@ -529,10 +529,10 @@ namespace Pelteto
 
 		private PrefixData[] getPrefixesForTutorial()
 		{
-			// If there is no tutorial controller this returns null, and the caller reads
-			// scrollData.Length.
+			// If there is no tutorial controller this returns an empty array, since the caller
+			// reads scrollData.Length.
 			if (TutorialController.hasInstance() == false)
-				return null;
+				return new PrefixData[0];
 
 			List<PrefixData> prefixList = new List<PrefixData>();
 			DataCode.Value[] codes = ContentManager.instance.getInputDataCodes(TutorialCategory.prefixComposite);
