@@ -14,7 +14,7 @@ namespace Pelteto.Protocol
 		public ElementType elementType {
 			get {
 				// 7일 주기로 원소 bonus rule 이 업데이트 되도록 함.
-				if ((DateTime.Now - today).TotalDays != 0) {
+				if (DateTime.Now.Date != today.Date) {
 					double timeinterval = (DateTime.Now - start_day).TotalDays;
 					// Days since start_day fold into (weeks + days mod 7) mod 7. For example, 10
 					// days gives 1 week plus 3 days, which is element 4.
