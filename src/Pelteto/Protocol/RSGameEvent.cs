@@ -141,8 +141,8 @@ namespace Pelteto.Protocol
         }
 
         /// <summary>
-        /// Checks local clock time against the first occurrence's window, then the cycle-specific
-        /// day rule.
+        /// Checks local clock time against the first occurrence's start (and, for one-off events,
+        /// its end), then the cycle-specific day rule.
         /// </summary>
         public bool isEnabled()
         {
@@ -153,7 +153,7 @@ namespace Pelteto.Protocol
                 return false;
             } 
             
-            if (systemTime.Subtract(this.getEndTime).TotalSeconds > 0)
+            if (this.cycleType == GameEventCycleType.Once && systemTime.Subtract(this.getEndTime).TotalSeconds > 0)
             {
                 return false;
             }
@@ -177,7 +177,7 @@ namespace Pelteto.Protocol
                         // Day count between startDay and server time, as TimeManager computes it.
                         int diff = TimeManager.dateDiffWithServerTime(startDay);
 
-                        if (1 == diff)
+                        if (0 == diff)
                         {
                             if (DateTime.Now.Subtract(getStartTime) <= durationAtOnce)
                             {
@@ -191,7 +191,14 @@ namespace Pelteto.Protocol
                             // 20:00–22:00 three days after startDay.
                             DateTime enableDay = startDay.AddDays(diff);
 
-                            return DateTime.Now.Subtract(enableDay.Add(startTimeInDay)) <= durationAtOnce;
+                            TimeSpan elapsed = DateTime.Now.Subtract(enableDay.Add(startTimeInDay));
+                            // Before today's window opens, yesterday's may still run past midnight.
+                            if (elapsed < TimeSpan.Zero)
+                            {
+                                elapsed += TimeSpan.FromDays(1);
+                            }
+
+                            return elapsed >= TimeSpan.Zero && elapsed <= durationAtOnce;
                         }
                         
                         return DateTime.Now.Subtract(getStartTime) <= durationAtOnce;
@@ -224,12 +231,22 @@ namespace Pelteto.Protocol
         }
 
         /// <summary>
-        /// targetDay is not read. The window is always today's server date plus startTimeInDay,
-        /// compared in UTC.
+        /// targetDay is not read. The window starts at today's server date plus startTimeInDay, or
+        /// the previous day's if today's has not begun, compared in UTC.
         /// </summary>
         protected bool isEnableTime(DateTime targetDay)
         {
             DateTime todayEventStartTime = TimeManager.serverTime.Date + this.startTimeInDay;
+
+            if (DateTime.UtcNow < todayEventStartTime.ToUniversalTime())
+            {
+                todayEventStartTime = todayEventStartTime.AddDays(-1);
+
+                if (0 == (this.cycleValue & (1 << (int)todayEventStartTime.DayOfWeek)))
+                {
+                    return false;
+                }
+            }
 
             DateTime todayEventEndTime = todayEventStartTime + this.durationAtOnce;
 
