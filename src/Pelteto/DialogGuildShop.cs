@@ -91,9 +91,8 @@ namespace Pelteto
             _refreshcount = account.guildShopRefreshCount;
             guiLinker.coin.text = L10n.toIntString(account.guildCoin);
 
-			// A stored refresh count from a previous server day no longer applies. Comparison is
-			// by day of year only, so the same date a year apart also counts as today.
-			if(account.guildShopRefreshTime.DayOfYear != TimeManager.serverTime.DayOfYear)
+			// A stored refresh count from a previous server day no longer applies.
+			if(account.guildShopRefreshTime.Date != TimeManager.serverTime.Date)
             {
                 _refreshcount = 0;
             }
@@ -142,7 +141,7 @@ namespace Pelteto
 				{
 					// A purchase recorded on an earlier server day does not count against today's
 					// limit.
-					if(buyitemlist[_guildShopTemplate[i].guildShopCode].endTime.DayOfYear == TimeManager.serverTime.DayOfYear)
+					if(buyitemlist[_guildShopTemplate[i].guildShopCode].endTime.Date == TimeManager.serverTime.Date)
 					{
 						buyCount = buyitemlist[_guildShopTemplate[i].guildShopCode].buycount;
 					}

@@ -20,9 +20,9 @@ namespace Pelteto.Protocol{
 		public DateTime receiptTime;
 		public bool isCleared { 
 			get {
-				// Compares only the day of the year, so a receipt from the same date in an earlier
-				// year also counts as cleared.
-				return TimeManager.serverTime.DayOfYear == receiptTime.DayOfYear;
+				// Compares the full calendar date, so only a receipt from the current day
+				// counts as cleared.
+				return TimeManager.serverTime.Date == receiptTime.Date;
 			}
 		}
 	};
