@@ -130,11 +130,11 @@ namespace Pelteto
 
 		public void start()
 		{
-			// When the voices are already downloaded the popup is left created but idle, with no
-			// callback and no close handler.
+			// When the voices are already downloaded the popup is closed at once.
 			bool flag = !Settings.wasScenarioVoicesDownloaded();
 			if (!flag)
 			{
+				close();
 				return;
 			}
 			GUIDepthObject gUIDepthObject = base.gameObject.GetComponent<GUIDepthObject>();
