@@ -123,6 +123,18 @@ namespace Pelteto
             // layout is done once.
             gridController.reposition();
             scrollView.ResetPosition();
+            if (null != _updateTimeLimitedItemsCoroutine)
+            {
+                StopCoroutine(_updateTimeLimitedItemsCoroutine);
+                _updateTimeLimitedItemsCoroutine = null;
+            }
+
+            if (null != _updatePreparedItemsCoroutine)
+            {
+                StopCoroutine(_updatePreparedItemsCoroutine);
+                _updatePreparedItemsCoroutine = null;
+            }
+
             if (_timelimitedItems.Count > 0)
             {
                 _updateTimeLimitedItemsCoroutine = StartCoroutine(updateTimeLimitedItems());
