@@ -339,6 +339,7 @@ namespace Pelteto
 		/// </summary>
 		private void tryContinuousBattleStartNormal()
 		{
+			var mapConfig = _mapConfig;
 			var autoOption = new ContinuousBattleOption();
 			autoOption.activated = true;
 			autoOption.useAutoSkill = isUseAutoSkill();
@@ -351,7 +352,7 @@ namespace Pelteto
 				{
 					if (action == MessageBoxAction.Yes)
 					{
-						MonoSingleton<GameManager>.instance.reqGameStartNormal(_mapConfig, autoOption);
+						MonoSingleton<GameManager>.instance.reqGameStartNormal(mapConfig, autoOption);
 					}
 				});
 			}
