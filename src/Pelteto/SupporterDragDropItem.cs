@@ -241,9 +241,10 @@ namespace Pelteto
             
             base.OnDragDropRelease(surface);
 
-            // readyToInsert is invoked without a null check here; Invalid signals the drag has
+            // readyToInsert is invoked only when assigned; Invalid signals the drag has
             // ended.
-            readyToInsert(DataCode.Value.Invalid);
+            if (null != readyToInsert)
+                readyToInsert(DataCode.Value.Invalid);
 
             // Unblocks the source card blocked in OnClone.
             _originalAvatarCard.setBlock(false);
