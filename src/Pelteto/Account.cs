@@ -1170,7 +1170,7 @@ namespace Pelteto
                     baseSupporterInfo.npcCode = (uint)mainSupporter.dataCode;
                     baseSupporterInfo.level = (ushort)mainSupporter.currentLevel;
                     baseSupporterInfo.experience = mainSupporter.currentExperience;
-                    baseSupporterInfo.skillLevel = (ushort)mainSupporter.activeSkill.level;
+                    baseSupporterInfo.skillLevel = (ushort)(mainSupporter.activeSkill != null ? mainSupporter.activeSkill.level : 1);
                     baseSupporterInfo.equipments = new List<ItemInfo>();
                     for (int j = 0; j < 10; j++)
                     {
@@ -1191,7 +1191,7 @@ namespace Pelteto
                     baseSupporterInfo2.npcCode = (uint)subSupporter.dataCode;
                     baseSupporterInfo2.level = (ushort)subSupporter.currentLevel;
                     baseSupporterInfo2.experience = subSupporter.currentExperience;
-                    baseSupporterInfo2.skillLevel = (ushort)subSupporter.activeSkill.level;
+                    baseSupporterInfo2.skillLevel = (ushort)(subSupporter.activeSkill != null ? subSupporter.activeSkill.level : 1);
                     baseSupporterInfo2.equipments = new List<ItemInfo>();
                     for (int k = 0; k < 10; k++)
                     {

@@ -140,9 +140,9 @@ namespace Pelteto
 			bool activeSkillExist = (string.IsNullOrEmpty(supporterSkillUI.activeSkillName.text) == false);
 			supporterSkillUI.activeSkillBtn.enabled = activeSkillExist;
 			supporterSkillUI.activeSkillBtn.GetComponent<Collider>().enabled = activeSkillExist;
-			// Reads activeSkill.level without a null check, unlike the tooltip and
-			// evolutionResult, which fall back to level 1.
-			supporterSkillUI.activeSkillLevel.text = "Lv" + _supporter.activeSkill.level;
+			// Falls back to level 1 when there is no active skill, like the tooltip and
+			// evolutionResult.
+			supporterSkillUI.activeSkillLevel.text = "Lv" + (_supporter.activeSkill != null ? _supporter.activeSkill.level : 1);
 
 
 			_passiveTempate = null;

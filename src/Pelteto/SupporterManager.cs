@@ -591,7 +591,7 @@ namespace Pelteto
 				totalWarSupporterInfo.supporterId = members[i].supporterId;
 				totalWarSupporterInfo.grade = members[i].groupIndex;
 				totalWarSupporterInfo.lv = members[i].currentLevel;
-				totalWarSupporterInfo.skillLevel = (short)members[i].activeSkill.level;
+				totalWarSupporterInfo.skillLevel = (short)(members[i].activeSkill != null ? members[i].activeSkill.level : 1);
 				totalwarTeamInfo.teamInfo.Add(totalWarSupporterInfo);
 			}
 
