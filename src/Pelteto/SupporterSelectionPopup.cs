@@ -26,6 +26,7 @@ namespace Pelteto {
         private UILabel selectButtonLabel;
         private Action<PostItem, Pelteto.Protocol.ReceivedPostItem> _getPostItem;
         private List<SelectionTemplate> _selectionSupporters;
+        private List<int> _gridToSelectionIndex = new List<int>();
         private Coroutine _updateContentCoroutine;
         private PostItem _postItem;
         private DataCode.Value _selectionCode;
@@ -67,6 +68,7 @@ namespace Pelteto {
         /// </summary>
         private IEnumerator updateContent() {
             this.gridController.removeAllItem();
+            this._gridToSelectionIndex.Clear();
             yield return null;
             int count = this._selectionSupporters.Count;
             for (int i = 0; i < count; i++) {
@@ -77,6 +79,7 @@ namespace Pelteto {
                     continue;
                 }
                 GameObject addedItem = this.gridController.addItem(true);
+                this._gridToSelectionIndex.Add(i);
                 addedItem.GetComponent<GridItemClick>().eventClicked += new GridItemClick.CallbackDelegate(this.doSelect);
                 SupporterCardItem card = addedItem.GetComponent<SupporterCardItem>();
                 card.updateSupporterContents(npcTemplate, null, true);
@@ -88,11 +91,11 @@ namespace Pelteto {
         }
 
         /// <summary>
-        /// The index comes from the grid click and is used directly on _selectionSupporters, which
-        /// only lines up if no entries were skipped while building.
+        /// The index comes from the grid click and is mapped to its entry in _selectionSupporters,
+        /// since entries may be skipped while building.
         /// </summary>
         private void doSelect(int index) {
-            this.fillSupporterInfo(index);
+            this.fillSupporterInfo(this._gridToSelectionIndex[index]);
         }
 
         private void fillSupporterInfo(int index) {
