@@ -49,6 +49,7 @@ namespace Pelteto
         bool enableCheckInputType;
         int _dashCount;
         bool enableCheckNextStep;
+        Coroutine lifeTimeRoutine;
 
         static bool _playing = false;
 
@@ -62,9 +63,10 @@ namespace Pelteto
         public event EvadeDelegate eventEvade;
         public event MoveByTouchDelegate eventMoveByTouch;
 
-        protected void OnDestory()
+        protected override void OnDestroy()
         {
             deinitialize(true);
+            base.OnDestroy();
         }
 
         public bool initialize(TutorialOrderType order,
@@ -208,7 +210,7 @@ namespace Pelteto
                 guide.eventGuidePressed -= pressedGuide;
             }
 
-            if (_currCategory == TutorialCategory.Basic)
+            if (_currCategory == TutorialCategory.Basic && InputManager.hasInstance())
             {
                 var im = InputManager.instance;
                 im.eventTouch -= onTouchDelegate;
@@ -430,6 +432,12 @@ namespace Pelteto
 
         void nextStep()
         {
+            if (null != lifeTimeRoutine)
+            {
+                StopCoroutine(lifeTimeRoutine);
+                lifeTimeRoutine = null;
+            }
+
             // For a Hold step, touch input is switched off while the player is stopped, so a held
             // finger cannot restart movement before the next step begins.
             if (null != currStep &&
@@ -661,7 +669,7 @@ namespace Pelteto
                 // in addition to any input.
                 if (0f < step.commonData.lifeTime)
                 {
-                    StartCoroutine(tryNextStep(step.commonData.lifeTime));
+                    lifeTimeRoutine = StartCoroutine(tryNextStep(step.commonData.lifeTime));
                 }
             }
 
@@ -1025,7 +1033,7 @@ namespace Pelteto
                 // among all children, inactive ones included, by exact name, and the first match
                 // wins.
                 targetObj = GameObject.Find(pathes[pathes.Count - 1]);
-                if (2 <= pathes.Count)
+                if (null != targetObj && 2 <= pathes.Count)
                 {
                     pathes.RemoveAt(pathes.Count - 1);
                     return getTargetObject(targetObj, pathes);
