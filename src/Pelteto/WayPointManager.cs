@@ -25,6 +25,7 @@ namespace Pelteto
 		public void initialize()
 		{
 			_wayPoints.Clear();
+			_currentIndex = -1;
 			
 			var wayPointsRoot = LevelConfigManager.instance.getConfigRoot(ConfigList.WayPoints);
 			for (int i = 0, count = wayPointsRoot.childCount; i < count; ++i) {
