@@ -30,6 +30,15 @@ namespace Pelteto.Tests
             Assert.True(done());
         }
 
+        [Fact]
+        public void the_results_world_map_button_leaves_for_the_world_map()
+        {
+            enterLobby();
+            touch("DialogMenuManager.openWorldMap Mission", "WorldMapStageButton.gevClicked", "StageInfoController.gevGameStart", "wait 50", "GuiAnimationEventHandler.gavEvent", "ClearResultMenu.gevWorldMap");
+            Assert.Equal(SceneType.Lobby, MonoSingleton<SceneManager>.instance.currentSceneType);
+            Assert.Equal(SceneSubType.WorldMapMenu, MonoSingleton<DialogMenuManager>.instance.currnetMenu);
+        }
+
         static Npc[] npcs() => PlayManager.instance.entities.Values.OfType<Npc>().Where(n => !n.isAlly && n.isSpawned() && !n.isDead()).ToArray();
 
         [Fact]

@@ -46,6 +46,9 @@ namespace Pelteto.Tests
             string screen = touch("sleep 1");
             Assert.Equal("Meet at dusk", Account.instance.guild.guildInfo.notice);
             Assert.DoesNotContain("/t", screen);
+            wren.chat.request("guild.guildHandler.send", new JsonObject { { "content", Common.guildGUIMessages[(int)Pelteto.Protocol.GuildHistory.HistoryType.ChangeNotice] + guildId + ",Meet, at dusk" } }, answer => { });
+            touch("sleep 1");
+            Assert.Equal("Meet, at dusk", Account.instance.guild.guildInfo.notice);
 
             // A fishing broadcast on the channel is a line of the chat.
             wren.chat.request("chat.chatHandler.send", new JsonObject { { "content", Common.fishingBroadcast + "Wren caught a goldfin!" } }, answer => { });

@@ -144,8 +144,9 @@ namespace Pelteto.Tests
             Assert.Equal(3u, Account.instance._slotCount);
             Assert.Contains("subCashText: 800", screen);
 
-            touch("gevOk", "gevBack", "CharSelectSlot.OnClick#2", "gevDelete", "gevYes");
+            screen = touch("gevOk", "gevBack", "CharSelectSlot.OnClick#2", "gevDelete", "gevYes");
             Assert.Single(Account.instance.avatars);
+            Assert.Single(screen.Split('\n'), line => line.StartsWith("name: "));
 
             screen = touch("gevStart");
             Assert.Equal(SceneType.Lobby, MonoSingleton<SceneManager>.instance.currentSceneType);
