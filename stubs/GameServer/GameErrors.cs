@@ -43,10 +43,10 @@ namespace StandIns
         public const int SupporterTwiceInParty = (20 << 24) + 1306;
         public const int PartyWithoutMain = (20 << 24) + 1307;    // a normal party's sub supporter without its main one
         public const int PetNotFound = (20 << 24) + 1308;
-        // Summons and pet mixing (issue 13: indexes 1350..1399).
+        // Summons and pet mixing (1350..1399).
         public const int PetMaterialKept = (20 << 24) + 1350;   // a locked pet, or a material pet in a slot
         public const int PetGradeDiffers = (20 << 24) + 1351;   // a material pet of another grade
-        // Shops, rewards, coupons (issue 14: indexes 1400..1499).
+        // Shops, rewards, coupons (1400..1499).
         public const int ShopItemUnknown = (20 << 24) + 1400;   // no such shop item, or not sold for this payment
         public const int ShopPriceChanged = (20 << 24) + 1401;  // the cost sent is not the shop's price
         public const int PurchaseNotStarted = (20 << 24) + 1402; // a store purchase finished that was never started
