@@ -1,65 +1,40 @@
+using UnityEngine;
+
 namespace Pelteto {
-public class BuffCategory
-{
-		public enum Value : int
-		{
-				Buff = 0,
-				Debuff = 1,
-				BuffUnreleasable = 2,
-				Boundary = 3,
-		}
+    /// <summary>
+    /// Decodes group and index fields from a data code whose code type is BuffCode.
+    /// </summary>
+    public static class BuffCode {
+    
+        public static bool isValid(DataCode.Value value) {
+            if ( DataCode.getCodeType(value) != CodeType.Value.Buff ) {
+                return false;
+            }
 
-		public static bool isValid (Value type)
-		{
-				// Buff is 0 and counts as valid here, unlike the Invalid 0 of the other enums.
-				return (Value.Buff <= type && type < Value.Boundary);
-		}
-}
+            return true;
+        }
 
-public class BuffType
-{
-		public enum Value : int
-		{
-				Invalid = 0,
-				Active = 1,
-				Passive = 2,
-				Boundary = 3,
-		}
 
-		public static bool isValid (Value type)
-		{
-				return (Value.Invalid < type && type < Value.Boundary);
-		}
-}
+        /// <summary>
+        /// Any other code type yields 0, so 0 here means "not a buff code" as well as group 0.
+        /// </summary>
+        public static int getBuffGroup(DataCode.Value value) {
+            if ( DataCode.getCodeType(value) != CodeType.Value.Buff ) {
+                return 0;
+            }
 
-public class BuffOverlapType
-{
-		public enum Value : int
-		{
-				Fixed = 0,
-				Push = 1,
-				Individual = 2,
-				Overlap = 3,
-				Boundary = 4,
-		}
-		
-		public static bool isValid (Value type)
-		{
-				return (Value.Fixed <= type && type < Value.Boundary);
-		}
+            // Takes the middle 16 bits; e.g. 0x12345678 gives 0x3456.
+            return ( ((int)value & 0x00ffff00) >> 8 );
+        }
 
-		/// <summary>
-		/// Active buffs allow only Fixed or Push and passive buffs only Individual or Overlap, so
-		/// no overlap type fits both.
-		/// </summary>
-		public static bool isActiveAllowed(Value type)
-		{
-			return (type == Value.Fixed || type == Value.Push);
-		}
+        public static int getBuffIndex(DataCode.Value value) {
+            if ( DataCode.getCodeType(value) != CodeType.Value.Buff ) {
+                return 0;
+            }
 
-		public static bool isPassiveAllowed(Value type)
-		{
-			return (type == Value.Individual || type == Value.Overlap);
-		}
-}
+            // Keeps the low 8 bits; e.g. 0x12345678 gives 0x78.
+            return ( (int)value & 0xff );
+        }
+    }
+    
 }
