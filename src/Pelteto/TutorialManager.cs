@@ -508,8 +508,8 @@ namespace Pelteto
 				GameObject obj = MonoSingleton<ResourceManager>.instance.loadTutorialPrefab("TutorialController");
 				UnityEngine.Object.Instantiate<GameObject>(obj, base.transform);
 			}
-			bool replay = true;
-			if (!MonoSingleton<TutorialController>.instance.initialize(this.currOrder, this.currCategory, replay))
+			bool proceedNextStep = true;
+			if (!MonoSingleton<TutorialController>.instance.initialize(this.currOrder, this.currCategory, proceedNextStep))
 			{
 				this.stopTutorial(true);
 			}
