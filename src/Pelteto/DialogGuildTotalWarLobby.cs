@@ -236,7 +236,7 @@ namespace Pelteto
 
         private void reqGetGuildTotalWarInfo(Action callback = null)
         {
-            MonoSingleton<SessionManager>.instance.getGuildTotalWarInfo(this._account.id, (Action<RequestResultCode, Protocol.GuildTotalWarInfo, Action>)((requestResultCode, value, retryCallback) =>
+            MonoSingleton<SessionManager>.instance.getGuildTotalWarInfo(this._account.id, (requestResultCode, value, retryCallback) =>
            {
                if (SessionManager.isOK(requestResultCode))
                {
@@ -253,12 +253,12 @@ namespace Pelteto
                }
                else
                    MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
-           }));
+           });
         }
 
         private void reqGetGuildTotalWarCoopDamageList(Action callback = null)
         {
-            MonoSingleton<SessionManager>.instance.getGuildTotalWarCoopDamageList(this._account.id, (Action<RequestResultCode, Protocol.GuildTotalWarCoopDamageList, Action>)((requestResultCode, value, retryCallback) =>
+            MonoSingleton<SessionManager>.instance.getGuildTotalWarCoopDamageList(this._account.id, (requestResultCode, value, retryCallback) =>
            {
                if (SessionManager.isOK(requestResultCode))
                {
@@ -281,12 +281,12 @@ namespace Pelteto
                }
                else
                    MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
-           }));
+           });
         }
 
         private void reqBuyGuildTotalWarTicket(PaymentMethod paymentMethod, uint cost, Action callback = null)
         {
-            MonoSingleton<SessionManager>.instance.buyGuildTotalWarTicket(this._account.id, paymentMethod, (Action<RequestResultCode, Protocol.PublicResult, Action>)((requestResultCode, value, retryCallback) =>
+            MonoSingleton<SessionManager>.instance.buyGuildTotalWarTicket(this._account.id, paymentMethod, (requestResultCode, value, retryCallback) =>
            {
                if (SessionManager.isOK(requestResultCode))
                {
@@ -300,7 +300,7 @@ namespace Pelteto
                }
                else
                    MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
-           }));
+           });
         }
 
         private void pushGameConfigToUse(ConsumableItemType.Value type, uint amount)
@@ -323,7 +323,7 @@ namespace Pelteto
 
         private void reqGetGuildTotalWarCompeteLobbyInfo(Action callback = null)
         {
-            MonoSingleton<SessionManager>.instance.getGuildTotalWarCompetLobbyInfo(this._account.id, (Action<RequestResultCode, Protocol.GuildTotalWarCompetLobbyInfo, Action>)((requestResultCode, value, retryCallback) =>
+            MonoSingleton<SessionManager>.instance.getGuildTotalWarCompetLobbyInfo(this._account.id, (requestResultCode, value, retryCallback) =>
            {
                if (SessionManager.isOK(requestResultCode))
                {
@@ -338,14 +338,14 @@ namespace Pelteto
                }
                else
                    MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
-           }));
+           });
         }
 
         private void checkGuildTotalWarTicket()
         {
             if (this._remainTicketCount <= 0)
             {
-                MonoSingleton<CommonPayBox>.instance.multiplePurchaseTextOnly(PaymentMethod.SubCash, PropertyTable.costGuildTotalWarRetrySubcash, PaymentMethod.Cash, PropertyTable.costGuildTotalWarRetryCash, L10n.getText("txt_ui_guild_totalwar_enter_title"), L10n.getText("txt_msg_guild_totalwar_out_of_ticket"), (Action<PaymentMessageBoxAction>)(action =>
+                MonoSingleton<CommonPayBox>.instance.multiplePurchaseTextOnly(PaymentMethod.SubCash, PropertyTable.costGuildTotalWarRetrySubcash, PaymentMethod.Cash, PropertyTable.costGuildTotalWarRetryCash, L10n.getText("txt_ui_guild_totalwar_enter_title"), L10n.getText("txt_msg_guild_totalwar_out_of_ticket"), action =>
               {
                   // Type1 and Type2 follow the order of the payment arguments above: SubCash
                   // first, then Cash. Each choice passes its own matching cost.
@@ -353,7 +353,7 @@ namespace Pelteto
                       this.reqBuyGuildTotalWarTicket(PaymentMethod.SubCash, PropertyTable.costGuildTotalWarRetrySubcash, new Action(this.checkReadyToGuildTotalWar));
                   else if (action == PaymentMessageBoxAction.UsePaymentType2)
                       this.reqBuyGuildTotalWarTicket(PaymentMethod.Cash, PropertyTable.costGuildTotalWarRetryCash, new Action(this.checkReadyToGuildTotalWar));
-              }), null, string.Empty);
+              }, null, string.Empty);
             }
             else
                 this.checkReadyToGuildTotalWar();
@@ -366,16 +366,16 @@ namespace Pelteto
             if (this._autoSkillToggle.value && !this._account.hasEnoughGold(PropertyTable.autoSkillCost))
                 MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_not_enough_gold"));
             else
-                ContentHelper.Item.checkMaxAmountProperty(ConsumableItemCode.getDataCode(9, 101), 0U, (Action)(() => ContentHelper.Item.checkMaxAmountProperty(ConsumableItemCode.getDataCode(9, 102), 0U, (Action)(() =>
+                ContentHelper.Item.checkMaxAmountProperty(ConsumableItemCode.getDataCode(9, 101), 0U, () => ContentHelper.Item.checkMaxAmountProperty(ConsumableItemCode.getDataCode(9, 102), 0U, () =>
                {
                    this.setAutoSkill(this._autoSkillToggle.value);
                    // An edited party is saved before starting, so the battle uses the current
                    // teams. The start request waits for the save callback.
                    if (this._supporterManager.isGuildTotalWarPartyChanged())
-                       this._supporterManager.reqSaveGuildTotalWarParty((Action)(() => this.reqStartGuildTotalWar()));
+                       this._supporterManager.reqSaveGuildTotalWarParty(() => this.reqStartGuildTotalWar());
                    else
                        this.reqStartGuildTotalWar();
-               }))));
+               }));
         }
 
         private void reqStartGuildTotalWar()
@@ -385,7 +385,7 @@ namespace Pelteto
             DataCode.Value guildTotalWarCode = GuildTotalWarCode.makeCode((int)TimeManager.serverTime.DayOfWeek);
             bool useAutoSkill = this._autoSkillToggle.value;
             bool useAutoTransform = false;
-            MonoSingleton<ContentManager>.instance.petActivePointWarningPopup(false, (Action)(() => MonoSingleton<SessionManager>.instance.startGuildTotalWar(this._account.id, this._account.activeAvatar.id, guildTotalWarCode, useAutoSkill, useAutoTransform, (Action<RequestResultCode, Protocol.GuildTotalWarStartResult, Action>)((requestResultCode, value, retryCallback) =>
+            MonoSingleton<ContentManager>.instance.petActivePointWarningPopup(false, () => MonoSingleton<SessionManager>.instance.startGuildTotalWar(this._account.id, this._account.activeAvatar.id, guildTotalWarCode, useAutoSkill, useAutoTransform, (requestResultCode, value, retryCallback) =>
            {
                if (SessionManager.isOK(requestResultCode))
                {
@@ -399,7 +399,7 @@ namespace Pelteto
                }
                else
                    MonoSingleton<SessionManager>.instance.requestErrorAction(requestResultCode, retryCallback);
-           }))));
+           }));
         }
 
         public void gevEditGuildTotalWarParty()
@@ -447,7 +447,7 @@ namespace Pelteto
                 return;
             // Any button on the message box turns the toggle back off. The toggle is only reverted
             // when it was switched on without enough gold.
-            MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_not_enough_gold"), (Action<MessageBoxAction>)(action => this._autoSkillToggle.Set(false, true)));
+            MonoSingleton<CommonMessageBox>.instance.showOk(L10n.getText("txt_msg_not_enough_gold"), action => this._autoSkillToggle.Set(false, true));
         }
 
         public void gevAutoSkillSetting()
@@ -459,12 +459,12 @@ namespace Pelteto
         {
             // An empty party still lets the player continue after confirming Yes.
             if (this._supporterManager.isGuildTotalWarPartyEmpty())
-                MonoSingleton<CommonMessageBox>.instance.showYesNo(L10n.getText("txt_msg_guild_totalwar_party_empty"), (Action<MessageBoxAction>)(action =>
+                MonoSingleton<CommonMessageBox>.instance.showYesNo(L10n.getText("txt_msg_guild_totalwar_party_empty"), action =>
                {
                    if (action != MessageBoxAction.Yes)
                        return;
                    this.checkGuildTotalWarTime();
-               }));
+               });
             else
                 this.checkGuildTotalWarTime();
         }
@@ -481,14 +481,14 @@ namespace Pelteto
         {
             this.updateEnterTimes();
             if (this.alertEnterTimeStart.Subtract(TimeManager.serverTime).Ticks <= 0L && this.limitEnterTimeEnd.Subtract(TimeManager.serverTime).Ticks > 0L)
-                MonoSingleton<CommonMessageBox>.instance.showYesNo(L10n.getText("txt_msg_guild_totalwar_time_limit"), (Action<MessageBoxAction>)(action =>
+                MonoSingleton<CommonMessageBox>.instance.showYesNo(L10n.getText("txt_msg_guild_totalwar_time_limit"), action =>
                {
                    // After 23:30 a Yes does nothing, because the entry limit has started. Before
                    // then, Yes continues to the ticket check.
                    if (action != MessageBoxAction.Yes || this.limitEnterTimeStart.Subtract(TimeManager.serverTime).Ticks <= 0L)
                        return;
                    this.checkGuildTotalWarTicket();
-               }));
+               });
             else
                 this.checkGuildTotalWarTicket();
         }
