@@ -391,7 +391,7 @@ namespace StandIns
                 case 1: GameState.Spend(ref a.Gold, cost, GameErrors.NotEnoughGold); break;
                 case 2: GameState.Spend(ref a.Cash, cost, GameErrors.NotEnoughCash); break;
                 case 3: GameState.Spend(ref a.SubCash, cost, GameErrors.NotEnoughSubCash); break;
-                default: PayOther(a, payment, cost); break; // fish (GameServerStandIn.Shop2.cs)
+                default: PayOther(a, payment, cost); break; // fish (GameServerStandIn.EventAndFishShops.cs)
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the game server, growth 4: a pet let go for light stones, a supporter's max-grade reward (its top step's cards
+// Stand-in for the game server, pet and supporter care: a pet let go for light stones, a supporter's max-grade reward (its top step's cards
 // for a reward in the post box, once a supporter), the account's pet slots bought with cash, a supporter summoned from a full compose stack with
 // summon stones, the exp of two supporters moved or exchanged (their equipment taken off first); answered from GameState in
 // the protocol's JSON shape.
