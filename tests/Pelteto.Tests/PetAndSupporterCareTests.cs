@@ -6,7 +6,7 @@ namespace Pelteto.Tests
 {
     // A pet let go, a supporter's max-grade reward, pet slots bought, a supporter summoned from a full compose stack, as the
     // README runs them, and the rules under them.
-    public class Growth4Tests : HostRun
+    public class PetAndSupporterCareTests : HostRun
     {
         const uint Garrick = 67441665, Lumi = 67441921, LightStone = 151322625, SummonTicket = 151389510, PlainStone = 151322624, SummonStone = 151322825;
 

@@ -6,7 +6,7 @@ namespace Pelteto.Tests
 {
     // The friend search, and the game's own messages in the chat handed on (a guild's message from another member, a
     // fishing broadcast).
-    public class Social6Tests : HostRun
+    public class FriendSearchAndChatTests : HostRun
     {
         [Fact]
         public void a_name_typed_in_the_friend_search_finds_the_player_who_is_then_asked()

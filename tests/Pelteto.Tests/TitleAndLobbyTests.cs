@@ -12,7 +12,7 @@ namespace Pelteto.Tests
 {
     // The title and the lobby as a user meets them: the title's parts, the kept settings, the lobby's header, a menu
     // reopened in the lobby, the asset update's download (see README, "Title").
-    public class Title2Tests : HostRun
+    public class TitleAndLobbyTests : HostRun
     {
         // A new start of the program on the same device (the same PlayerPrefs and files).
         static void restart()

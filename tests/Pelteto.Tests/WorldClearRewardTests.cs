@@ -5,7 +5,7 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // The world map's clear rewards, from the avatar's cleared stages on the game server, through the host.
-    public class Battle3Tests : HostRun
+    public class WorldClearRewardTests : HostRun
     {
         // Region 1 of the first nation, stages 1 to 7, at VeryHard (scene_table's stages): the seven clears the first triple star step asks.
         static readonly uint[] veryHardClears = Enumerable.Range(1, 7).Select(s => 0x32010130u | (uint)s).ToArray();

@@ -4,9 +4,9 @@ using static System.Linq.Enumerable;
 namespace Pelteto.Tests
 {
     // Guild total war from the lobby: the guild's war of the day from the game server, only for a guild's member.
-    public class Multi4Tests : HostRun
+    public class GuildTotalWarLobbyTests : HostRun
     {
-        public Multi4Tests() => outOfClosedHours();
+        public GuildTotalWarLobbyTests() => outOfClosedHours();
 
         [Fact]
         public void the_guild_total_war_lobby_shows_the_days_entries_and_the_cooperation_reward_boxes_for_a_guilds_member()

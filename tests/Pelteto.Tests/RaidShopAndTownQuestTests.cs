@@ -4,7 +4,7 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // The raid shop's equipment bought with raid coins, and the town quests begun again once the day's have ended.
-    public class Shop4Tests : HostRun
+    public class RaidShopAndTownQuestTests : HostRun
     {
         static string raidShop(uint serverCoins)
         {

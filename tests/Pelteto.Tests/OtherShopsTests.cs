@@ -3,7 +3,7 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // The other shops and the lobby's other menus, as the README runs them.
-    public class Shop2Tests : HostRun
+    public class OtherShopsTests : HostRun
     {
         const DataCode.Value FestivalCoin = (DataCode.Value)151324074;
 

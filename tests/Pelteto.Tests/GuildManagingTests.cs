@@ -4,7 +4,7 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // The guild managing popup's changes and the guild shop's refresh, through the host and the server stand-ins.
-    public class Social4Tests : HostRun
+    public class GuildManagingTests : HostRun
     {
         static readonly string[] foundLanterns = { "DialogMenuManager.openGuildEstablish false", "input guildName Lanterns", "gevEstablish", "gevOpenManaging" };
         static readonly string[] joinEmbers = { "DialogMenuManager.openGuildEstablish false", "gevSearch", "input inputName Embers", "gevSearchGuild", "gevJoinGuild" };

@@ -5,7 +5,7 @@ namespace Pelteto.Tests
 {
     // Items and growth as the README runs them: the prefix rank up's and reroll's balances, friend supporters after a friend
     // accepted, a supporter's max-grade reward taken once, the party screen's auto set on its first opening.
-    public class Items6Tests : HostRun
+    public class ItemsAndGrowthTests : HostRun
     {
         // The rank up takes 12,500 gold (grade 1), the reroll 20 cash (grade 2): the screen shows what the server holds, and
         // a new login reads the same.

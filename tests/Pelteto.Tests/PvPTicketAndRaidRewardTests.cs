@@ -5,9 +5,9 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // PvP tickets (bought once none is left, refilled while the device waits) and the raid ranking's weekly reward.
-    public class Multi7Tests : HostRun
+    public class PvPTicketAndRaidRewardTests : HostRun
     {
-        public Multi7Tests() => outOfClosedHours();
+        public PvPTicketAndRaidRewardTests() => outOfClosedHours();
 
         static string openPvP()
         {

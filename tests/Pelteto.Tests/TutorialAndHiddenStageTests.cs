@@ -5,7 +5,7 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // The tutorial stage from the world map, through the host.
-    public class Battle2Tests : HostRun
+    public class TutorialAndHiddenStageTests : HostRun
     {
         // The world map's tutorial button (after the seven stage buttons), its replay confirmed: the tutorial stage.
         static string enterTutorial()

@@ -7,7 +7,7 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // The bag's bundle recycled (DialogBundle.gevRecycle), the equipment catalog's reward, and the exp potions' max-level stop, as the README runs them.
-    public class Items5Tests : HostRun
+    public class RecycleAndCatalogRewardTests : HostRun
     {
         const DataCode.Value Sword = (DataCode.Value)33686704, Bow = (DataCode.Value)33621169, ArmorShard = (DataCode.Value)151060482, Gold = (DataCode.Value)151650305;
 

@@ -7,7 +7,7 @@ namespace Pelteto.Tests
 {
     // The player fights with the stage's controls: a touch on the ground walks him, the HUD's skill buttons cast his
     // equipped skills (skill_table's cool time, the skill steps' damage scripts).
-    public class Battle4Tests : HostRun
+    public class StageControlTests : HostRun
     {
         // Frames until the stage is played (its scene loaded, the player spawned).
         static PlayManager startStage()

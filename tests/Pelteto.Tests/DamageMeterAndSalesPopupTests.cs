@@ -6,7 +6,7 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // A stage's music and damage meter, the square's critters, the lobby's sales popup, notices and notifications, through the host.
-    public class Square2Tests : HostRun
+    public class DamageMeterAndSalesPopupTests : HostRun
     {
         [Fact]
         public void a_stage_plays_its_music_and_the_chat_command_opens_the_damage_meter_filled_from_the_battle()

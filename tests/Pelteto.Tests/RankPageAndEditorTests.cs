@@ -7,9 +7,9 @@ namespace Pelteto.Tests
 {
     // The raid ranking's own-rank page, the total war party editors following the team chosen, and the PvP match cancelled
     // while the match server's queue takes its time.
-    public class Multi9Tests : HostRun
+    public class RankPageAndEditorTests : HostRun
     {
-        public Multi9Tests() => outOfClosedHours();
+        public RankPageAndEditorTests() => outOfClosedHours();
 
         [Fact]
         public void after_a_raid_won_the_own_rank_page_shows_the_accounts_rank()

@@ -4,7 +4,7 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // The total war shop and the roulette's connected time, as the README runs them.
-    public class Shop3Tests : HostRun
+    public class TotalWarShopAndRouletteTests : HostRun
     {
         static string totalwarShop()
         {
@@ -93,7 +93,7 @@ namespace Pelteto.Tests
     }
 
     // The publisher's terms and notices, turned on for the host by the setting PELTETO_UDW.
-    public class Shop3NoticeTests : HostRun, IDisposable
+    public class TermsAndNoticeTests : HostRun, IDisposable
     {
         // Set before the host starts (field initializers run before the base constructor).
         readonly bool udw = set("1");

@@ -5,9 +5,9 @@ namespace Pelteto.Tests
 {
     // The total war challengers refreshed for gold, a guild total war entry bought once the day's are spent, and the guild
     // total war competition's weekly reward.
-    public class Multi8Tests : HostRun
+    public class TotalWarRefreshAndWeekTests : HostRun
     {
-        public Multi8Tests() => outOfClosedHours();
+        public TotalWarRefreshAndWeekTests() => outOfClosedHours();
 
         static void openGuildTotalWar()
         {

@@ -6,7 +6,7 @@ namespace Pelteto.Tests
 {
     // Expeditions, the guild hall and its shop, relationships and the fish bowl list from the lobby, through the host and the
     // server stand-ins.
-    public class Social2Tests : HostRun
+    public class ExpeditionAndGuildHallTests : HostRun
     {
         const uint firstRegionLastStage = 838926615; // stage 1-1-7, normal
 

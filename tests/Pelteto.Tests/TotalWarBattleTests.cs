@@ -5,9 +5,9 @@ namespace Pelteto.Tests
 {
     // Total war and guild total war battles from the lobby: the fifteen supporters in three teams of five, the war fought on
     // the play scene, its result from the game server.
-    public class Multi5Tests : HostRun
+    public class TotalWarBattleTests : HostRun
     {
-        public Multi5Tests() => outOfClosedHours();
+        public TotalWarBattleTests() => outOfClosedHours();
 
         static readonly string[] fillTeams =
         {

@@ -4,7 +4,7 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // An expedition's battle events, from the expedition list through the host and the server stand-ins.
-    public class Social5Tests : HostRun
+    public class ExpeditionEventTests : HostRun
     {
         const DataCode.Value eventStage = (DataCode.Value)838926618; // expedition 1-1's stage_1
 

@@ -14,9 +14,9 @@ namespace Pelteto.Tests
 {
     // The friendly duel's invited side: another player, Wren (a second client of the chat and match servers, speaking them as
     // its game's ChatSession, FriendlyDualMatcher and MultiPlayManager do), invites Hero through the chat server.
-    public class Multi6Tests : HostRun
+    public class FriendlyDuelTests : HostRun
     {
-        public Multi6Tests() => outOfClosedHours();
+        public FriendlyDuelTests() => outOfClosedHours();
 
         // Hero in the lobby and Wren on chat, its invitation sent; Wren's pushed answers kept.
         static (Pomelo.DotNetClient.PomeloClient chat, string session, ulong accountId, ulong avatarId) invitedByWren(List<JsonObject> answers)

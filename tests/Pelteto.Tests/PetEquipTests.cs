@@ -4,7 +4,7 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // A pet equipped from the pet management screen, as the README runs it, and the rules under it.
-    public class Growth3Tests : HostRun
+    public class PetEquipTests : HostRun
     {
         static PetEntity petInBattle()
         {

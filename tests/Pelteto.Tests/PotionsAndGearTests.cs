@@ -4,7 +4,7 @@ using Xunit;
 namespace Pelteto.Tests
 {
     // Exp potions from the character screen's info tab (CharacterStatusView, DialogExpPotion with a row a potion), as the README runs it.
-    public class Items4Tests : HostRun
+    public class PotionsAndGearTests : HostRun
     {
         const string OpenInfo = "DialogMenuManager.openInventory 16842752 NormalParty1 InfoTab";
         const DataCode.Value SmallPotion = (DataCode.Value)151257089, LargePotion = (DataCode.Value)151257090;

@@ -4,7 +4,7 @@ namespace Pelteto.Tests
 {
     // Goods bought into the bag, a stage clear counted for the achievements, the town quests asked again at each opening, and
     // the attendance book at a second login of the day, as the README runs them.
-    public class Shop5Tests : HostRun
+    public class AchievementAndAttendanceTests : HostRun
     {
         // Logout from the settings, and the same guest back into the lobby.
         static string loginAgain()
