@@ -33,7 +33,7 @@ namespace StandIns
 
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] items2Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] composeAndPrefixesRoutes =
         {
             ("POST", "/game/accounts/{account}/items/compose", ComposeEquipment),
             ("POST", "/game/accounts/{account}/avatars/{avatar}/shop/selection_equipments", BuySelectionEquipment),

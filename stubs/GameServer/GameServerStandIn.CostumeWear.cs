@@ -14,7 +14,7 @@ namespace StandIns
 
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] items3Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] costumeWearRoutes =
         {
             ("PUT", "/game/accounts/{account}/avatars/{avatar}/costume", WearCostume),
         };

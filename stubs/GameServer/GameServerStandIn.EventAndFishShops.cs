@@ -35,7 +35,7 @@ namespace StandIns
 
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] shop2Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] eventAndFishShopsRoutes =
         {
             ("GET", "/season_event/shop", c => new { list = c.State.SeasonEvents.Select(e => new { eventGroup = e.group, startDateUTC = e.startUTC, endDateUTC = e.endUTC }) }),
             ("POST", "/game/accounts/{account}/season_event/shop", BuyEventShopItem),

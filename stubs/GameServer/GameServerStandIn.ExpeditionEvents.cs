@@ -19,7 +19,7 @@ namespace StandIns
 
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] social5Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] expeditionEventsRoutes =
         {
             ("POST", "/game/accounts/{account}/expeditions/{key}/events/{event}/start", StartExpeditionEvent),
         };

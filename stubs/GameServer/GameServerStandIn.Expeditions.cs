@@ -34,7 +34,7 @@ namespace StandIns
     {
         const int MaxExpeditions = 10;
 
-        static readonly (string method, string path, Func<Call, object> answer)[] social2Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] expeditionsRoutes =
         {
             ("GET", "/game/accounts/{account}/expeditions", c => new { expeditions = c.Own().Expeditions.Select(ExpeditionInfo).ToList() }),
             ("POST", "/game/accounts/{account}/expeditions/{code}/avatars/{member}", c => StartExpedition(c, false)),

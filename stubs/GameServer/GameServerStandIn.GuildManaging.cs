@@ -17,7 +17,7 @@ namespace StandIns
         // The notice and introduction lengths the managing popup allows (GUIDE_NOTICE_MAX, GUIDE_INTRODUCTION_MAX).
         const int GuildNoticeMax = 48, GuildIntroductionMax = 24;
 
-        static readonly (string method, string path, Func<Call, object> answer)[] social4Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] guildManagingRoutes =
         {
             ("PUT", "/game/accounts/{account}/guilds/{guild}/notice", c => GuildText(c, "notice", GuildNoticeMax, (g, text) => g.Notice = text)),
             ("PUT", "/game/accounts/{account}/guilds/{guild}/introduction", c => GuildText(c, "introduction", GuildIntroductionMax, (g, text) => g.Introduction = text)),

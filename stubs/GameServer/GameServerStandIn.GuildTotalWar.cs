@@ -8,7 +8,7 @@ namespace StandIns
 {
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] multi4Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] guildTotalWarRoutes =
         {
             // GuildTotalWarInfo: the war of the server's weekday (guild_totalwar_table: CodeType 82, one a weekday).
             ("GET", "/game/accounts/{account}/guild_total_war", c =>

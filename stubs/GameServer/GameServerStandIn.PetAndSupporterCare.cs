@@ -25,7 +25,7 @@ namespace StandIns
 
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] growth4Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] petAndSupporterCareRoutes =
         {
             ("DELETE", "/game/accounts/{account}/pets/{pet}", FarewellPet),
             ("PUT", "/game/accounts/{account}/supporters/{code}/max_reward", SupporterMaxReward),

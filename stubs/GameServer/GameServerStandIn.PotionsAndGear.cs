@@ -10,7 +10,7 @@ namespace StandIns
 {
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] items4Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] potionsAndGearRoutes =
         {
             ("PUT", "/game/accounts/{account}/items/{item}/exp_potion", UseExpPotion),
             ("PUT", "/game/accounts/{account}/costumes/{costume}/upgrade", UpgradeCostume),

@@ -10,7 +10,7 @@ namespace StandIns
 {
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] multi7Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] pvpTicketsAndRaidRewardRoutes =
         {
             // PvPMyInfo_mini: the rank, score and tickets of the record (PvPMyInfo).
             ("GET", "/game/accounts/{account}/avatars/{avatar}/pvp/mini", c =>

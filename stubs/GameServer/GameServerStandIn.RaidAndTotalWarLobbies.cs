@@ -9,7 +9,7 @@ namespace StandIns
 {
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] multi2Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] raidAndTotalWarLobbiesRoutes =
         {
             // RaidScoreInfo: the account's raid score this week, its place among the accounts that raided.
             ("GET", "/game/accounts/{account}/raid", c => RaidInfo(c.State, c.Own())),

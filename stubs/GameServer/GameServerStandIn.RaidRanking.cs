@@ -10,7 +10,7 @@ namespace StandIns
 {
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] multi3Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] raidRankingRoutes =
         {
             // RaidRankerList: ten accounts of the week's raid ranking a page (page 1 first).
             ("GET", "/game/accounts/{account}/raid/ranks", c => { c.Own(); return RaidRanks(c.State, (int)Math.Max(1, c.Number(c.Field("page")))); }),

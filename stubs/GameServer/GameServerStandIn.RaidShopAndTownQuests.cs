@@ -16,7 +16,7 @@ namespace StandIns
 
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] shop4Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] raidShopAndTownQuestsRoutes =
         {
             ("POST", "/game/accounts/{account}/avatars/{avatar}/shop/equipments", BuyRaidEquipment),
             ("PUT", "/game/accounts/{account}/avatars/{avatar}/quests/town/reset", ResetTownQuests),

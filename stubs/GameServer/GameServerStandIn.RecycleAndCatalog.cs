@@ -15,7 +15,7 @@ namespace StandIns
 
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] items5Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] recycleAndCatalogRoutes =
         {
             ("PUT", "/game/accounts/{account}/items/recycle", Recycle),
             ("PUT", "/game/accounts/{account}/catalog/reward", CatalogReward),

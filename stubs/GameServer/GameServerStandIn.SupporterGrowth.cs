@@ -79,7 +79,7 @@ namespace StandIns
 
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] growth2Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] supporterGrowthRoutes =
         {
             ("PUT", "/game/accounts/{account}/supporters/{code}/upgrade", UpgradeSupporter),
             ("PUT", "/game/accounts/{account}/supporters/{code}/grade/initialize", ResetSupporterGrade),

@@ -11,7 +11,7 @@ namespace StandIns
 {
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] multi8Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] totalWarRefreshAndWeekRoutes =
         {
             // RefreshTotalwarListResult: the challengers again; the refresh costs cost.totalwar.matching.refresh gold times the
             // day's refreshes with it, up to count.max.totalwar.refresh a day.

@@ -29,7 +29,7 @@ namespace StandIns
         // The servers the UDW check names (game||chatHost:port||match), as the host started them.
         public static string ServerList = "";
 
-        static readonly (string method, string path, Func<Call, object> answer)[] shop3Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] totalWarShopAndRouletteRoutes =
         {
             ("POST", "/game/accounts/{account}/totalwar/shop", BuyTotalwarShopItem),
             ("PUT", "/game/accounts/{account}/totalwar/shop/refresh", RefreshTotalwarShop),

@@ -18,7 +18,7 @@ namespace StandIns
     {
         const int BasicTutorial = 0; // TutorialCategory.Basic
 
-        static readonly (string method, string path, Func<Call, object> answer)[] battle2Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] tutorialAndHiddenStagesRoutes =
         {
             ("PUT", "/game/accounts/{account}/avatars/{avatar}/tutorial/end", EndTutorial),
             ("PUT", "/game/accounts/{account}/avatars/{avatar}/tutorial/skip", SkipTutorial),

@@ -16,7 +16,7 @@ namespace StandIns
 
     public static partial class GameServerStandIn
     {
-        static readonly (string method, string path, Func<Call, object> answer)[] battle3Routes =
+        static readonly (string method, string path, Func<Call, object> answer)[] worldRewardsRoutes =
         {
             ("GET", "/game/accounts/{account}/avatars/{avatar}/world_clear_reward", c => new { list = c.Avatar().WorldRewards.Select(w => new { worldRewardCode = w }).ToList() }),
             ("PUT", "/game/accounts/{account}/avatars/{avatar}/world_clear_reward/{code}", WorldClearReward),
