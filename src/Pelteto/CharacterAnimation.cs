@@ -425,7 +425,7 @@ namespace Pelteto
         {
             _animator.SetTrigger(vFishUp);
 
-            return _animator.GetCurrentAnimatorClipInfo(0).Length;
+            return _animator.GetCurrentAnimatorStateInfo(0).length;
         }
 
         public void fishEnd()

@@ -300,6 +300,7 @@ namespace Pelteto
 		{
 			uint prevScore = 0;
 			PvPRank pvpRank = null;
+			gridCtrl.removeAllItem();
 			for (int i = 0; i < rankList.Count; ++i) {
 				pvpRank = rankList[i];
 				GameObject go = gridCtrl.addItem(false);

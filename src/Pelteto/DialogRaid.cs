@@ -93,11 +93,12 @@ namespace Pelteto
 			if( null == raidTemplateList ||  0 >= raidTemplateList.Count ) return;
 
 			raidButtons.Clear();
+			guiLinker.stageBtnGridCtrl.removeAllItem();
 
 			for( int i = 0; i < raidTemplateList.Count; ++i )
 			{
-				// Buttons are added on each activation, after raidButtons is cleared; the grid
-				// itself is not emptied here.
+				// Buttons are added on each activation, after raidButtons and the grid are
+				// cleared.
 				GameObject go = guiLinker.stageBtnGridCtrl.addItem();
 
 				RaidStageButtonItem stageButton = go.GetComponent< RaidStageButtonItem >();

@@ -103,9 +103,10 @@ namespace Pelteto
 		private void getSupporterInfo(DataCode.Value baseUnitCode)
 		{
 			guiUnitForum.itemIcon.gameObject.SetActive (true);
-			// The looked-up template is unused; the call still needs a valid code to get its
-			// entry.
 			Schemas.npc_t npc = BaseDataTable<NpcTable, NpcTemplate, DataCode.Value>.instance.getTemplate (baseUnitCode).entry;
+			guiUnitForum.itemIcon.atlas = MonoSingleton<ResourceManager>.instance.loadAtlas (npc.atlas_name);
+			guiUnitForum.itemIcon.spriteName = npc.portrait_name;
+			guiUnitForum.itemGrade.spriteName = ContentHelper.Item.getGradeSpriteName (baseUnitCode);
 			guiUnitForum.nameLabel.text = L10n.getDataCodeName (baseUnitCode);
 		}
 

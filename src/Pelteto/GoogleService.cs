@@ -39,14 +39,15 @@ namespace Pelteto
                 return;
             }
 
-            _isLoggingIn = true;
             // A non-null callback makes the auth-code result link Google to the current account
             // instead of starting a game login.
             _linkCallback = linkCallback;
             PlatFormService.lockGui(true);
             // Clearing the previous session first also detaches old handlers, so setCallbacks
-            // below never subscribes the same handler twice.
+            // below never subscribes the same handler twice; the flag is set after it, as logout
+            // clears it.
             logout();
+            _isLoggingIn = true;
             setCallbacks();
             GooglePlayConnection.Instance.Connect();
         }

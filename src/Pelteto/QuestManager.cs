@@ -782,17 +782,17 @@ namespace Pelteto
 						qInfo.currentCount = 1;
 					} else if (qInfo.targetType == (byte)QuestTargetType.CharacterReachLevel ||
 						qInfo.targetType == (byte)QuestTargetType.GoTowerFloor ||
-						qInfo.targetType == (byte)QuestTargetType.ClearStageReachedToCurrentTown ||
-						qInfo.targetType == (byte)QuestTargetType.MaterialPossessionCount) {
+						qInfo.targetType == (byte)QuestTargetType.OwnGoldAmount) {
 							if (qInfo.targetType == (byte)QuestTargetType.CharacterReachLevel) {
 							qInfo.currentCount = (uint)avatar.currentLevel;
 						} else if (qInfo.targetType == (byte)QuestTargetType.GoTowerFloor) {
 							qInfo.currentCount = (uint)account.clearedTowersManager.getMaxClearedFloor();
-						} else if (qInfo.targetType == (byte)QuestTargetType.ClearStageReachedToCurrentTown || 
-							qInfo.targetType == (byte)QuestTargetType.MaterialPossessionCount) {
-							// Both stage-reached and material targets are seeded with account
-							// gold.
+						} else if (qInfo.targetType == (byte)QuestTargetType.OwnGoldAmount) {
+							// The own-gold target is seeded with account gold.
 							qInfo.currentCount = account.gold;
+						}
+						if (qInfo.target_value <= qInfo.currentCount) {
+							qInfo.currentCount = qInfo.target_value;
 						}
 					} else {
 						qInfo.currentCount = 0;

@@ -27,6 +27,9 @@ namespace Pelteto.Tests
             screen = touch("DialogPVP.gevTabRank");
             Assert.Contains("name: Brannoc", screen);
             Assert.Contains("point: 120 pts", screen);
+            // The rank tab shown again lists each rival once.
+            screen = touch("DialogPVP.gevTabMatch", "DialogPVP.gevTabRank");
+            Assert.Single(screen.Split('\n'), line => line == "name: Brannoc");
 
             // One supporter only: the player is asked, says yes, and the rival of the league nearest in score (Ysolde) is found.
             screen = touch("DialogPVP.gevTabMatch", "DialogPVP.gevPlayMatch");
