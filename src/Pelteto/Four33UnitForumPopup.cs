@@ -104,8 +104,8 @@ namespace Pelteto
 		{
 			guiUnitForum.itemIcon.gameObject.SetActive (true);
 			Schemas.npc_t npc = BaseDataTable<NpcTable, NpcTemplate, DataCode.Value>.instance.getTemplate (baseUnitCode).entry;
-			guiUnitForum.itemIcon.atlas = MonoSingleton<ResourceManager>.instance.loadAtlas (npc.atlas_name);
-			guiUnitForum.itemIcon.spriteName = npc.portrait_name;
+			guiUnitForum.itemIcon.atlas = ContentHelper.Item.getAtlas (baseUnitCode);
+			guiUnitForum.itemIcon.spriteName = ContentHelper.Item.getIconName (baseUnitCode);
 			guiUnitForum.itemGrade.spriteName = ContentHelper.Item.getGradeSpriteName (baseUnitCode);
 			guiUnitForum.nameLabel.text = L10n.getDataCodeName (baseUnitCode);
 		}
